@@ -1,0 +1,15 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Serialized pairing of an object, a position and its box collider.
+/// </summary>
+[global::System.Serializable]
+public class ColliderInfo
+{
+	public GameObject go;
+
+	public Vector2 pos;
+
+	public BoxCollider2D collider;
+}
