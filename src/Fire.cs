@@ -239,7 +239,7 @@ public class Fire : PlayfieldObject
                     burningObject.transform.GetComponent<PlayfieldObject>().fire = null;
                     if (burningObject.transform.GetComponent<Window>() != null)
                     {
-                        burningObject.transform.GetComponent<Window>().SpecialWindowDestroy();
+                        burningObject.transform.GetComponent<Window>().SpecialWindowDestroy(this);
                     }
                     else
                     {

@@ -63,7 +63,7 @@ public class Sign : ObjectReal {
             textToShow = gc.nameDB.GetName("Sign_FirstElevator", "Dialogue");
         }
 
-        ShowBigImage(textToShow, string.Empty);
+        ShowBigImage(textToShow, string.Empty, string.Empty);
     }
 
     public override void DamagedObject(PlayfieldObject damagerObject, float damageAmount)

@@ -1,0 +1,298 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+// Builds and switches levels: the tile grid and its chunks, the border and the starting house, the
+// player's start; when a level is done, clears it and builds the next one around the same players.
+public class LoadLevel : MonoBehaviour
+{
+	public GameController gc;
+	public int levelSizeAxis = 4;
+	public int chunkTiles = 16;
+	public float chunkSize = 10.24f;
+	public float halfChunkSize = 5.12f;
+	public string switchLevelMessage = string.Empty;
+	public bool continueGame;
+	public bool loadingLevel;
+	public List<Chunk> chunkList = new List<Chunk>();
+	public GameObject chunksNest;
+	public Vector3 playerStartPos;
+	public LevelFeelings levelFeelings;
+
+	private void Awake()
+	{
+		gc = GameController.gameController;
+		chunkSize = chunkTiles * TileInfo.tileSize;
+		halfChunkSize = chunkSize / 2f;
+	}
+
+	public Chunk GetChunk(int chunkID)
+	{
+		foreach (Chunk chunk in chunkList)
+		{
+			if (chunk != null && chunk.chunkID == chunkID)
+				return chunk;
+		}
+		return null;
+	}
+
+	// Lays out the tiles of a level: chunks of 16 x 16 tiles, an unbreakable border, and a small house
+	// (indoors, walled, with a door) in the first chunk. The player starts just south of the house.
+	public void BuildLevel()
+	{
+		loadingLevel = true;
+		gc.loadComplete = false;
+		int tiles = levelSizeAxis * chunkTiles;
+		TileInfo tileInfo = gc.tileInfo;
+		tileInfo.SetupGrid(tiles, tiles);
+
+		if (chunksNest != null)
+			Destroy(chunksNest);
+		chunksNest = new GameObject("Chunks");
+		chunkList.Clear();
+		for (int cy = 0; cy < levelSizeAxis; cy++)
+		{
+			for (int cx = 0; cx < levelSizeAxis; cx++)
+			{
+				int chunkID = cy * levelSizeAxis + cx + 1;
+				GameObject chunkGo = new GameObject("Chunk" + chunkID);
+				chunkGo.transform.SetParent(chunksNest.transform);
+				chunkGo.transform.position = tileInfo.TilePosition(cx * chunkTiles, cy * chunkTiles) + new Vector3(halfChunkSize, halfChunkSize, 0f);
+				Chunk chunk = chunkGo.AddComponent<Chunk>();
+				chunk.chunkID = chunkID;
+				chunk.shape = gc.levelShape;
+				chunk.description = chunkID == 1 ? "Hideout" : "Generic";
+				chunkList.Add(chunk);
+				for (int x = cx * chunkTiles; x < (cx + 1) * chunkTiles; x++)
+				{
+					for (int y = cy * chunkTiles; y < (cy + 1) * chunkTiles; y++)
+						tileInfo.tileArray[x, y].chunkID = chunkID;
+				}
+			}
+		}
+
+		// The border: one long steel wall a side (steel, so blasts and chargers do not break it).
+		BuildBorder(0, 0, tiles, 1);
+		BuildBorder(0, tiles - 1, tiles, 1);
+		BuildBorder(0, 0, 1, tiles);
+		BuildBorder(tiles - 1, 0, 1, tiles);
+
+		// The house: walls round tiles 4..12 x 8..14, indoors inside, a door in the middle of its south wall.
+		for (int x = 4; x <= 12; x++)
+		{
+			for (int y = 8; y <= 14; y++)
+			{
+				bool edge = x == 4 || x == 12 || y == 8 || y == 14;
+				if (edge && !(x == 8 && y == 8))
+					tileInfo.BuildWallTile(x, y, "Normal");
+				else
+					tileInfo.tileArray[x, y].indoors = true;
+			}
+		}
+		tileInfo.tileArray[8, 8].indoors = true;
+		playerStartPos = tileInfo.TilePosition(8, 5);
+
+		if (GameObject.Find("FloorCover") == null)
+		{
+			GameObject floorCover = new GameObject("FloorCover");
+			floorCover.AddComponent<MeshRenderer>();
+			floorCover.AddComponent<tk2dSprite>();
+		}
+		gc.floorName = string.Empty;
+		gc.findFloorName();
+	}
+
+	void BuildBorder(int x0, int y0, int w, int h)
+	{
+		TileInfo tileInfo = gc.tileInfo;
+		GameObject wall = new GameObject("WallBorderSteel");
+		wall.tag = "Wall";
+		wall.layer = 8;
+		wall.isStatic = true;
+		wall.transform.SetParent(tileInfo.wallsNest.transform);
+		wall.transform.position = (tileInfo.TilePosition(x0, y0) + tileInfo.TilePosition(x0 + w - 1, y0 + h - 1)) / 2f;
+		wall.AddComponent<BoxCollider2D>().size = new Vector2(w * TileInfo.tileSize, h * TileInfo.tileSize);
+		wall.AddComponent<Pathfinding.GraphUpdateScene>();
+		for (int x = x0; x < x0 + w; x++)
+		{
+			for (int y = y0; y < y0 + h; y++)
+			{
+				tileInfo.tileArray[x, y].wallMaterial = "Border";
+				tileInfo.wallObjects[x, y] = wall;
+			}
+		}
+	}
+
+	// Places the level's objects once the players exist: the house door, then marks the level loaded.
+	public void PopulateLevel()
+	{
+		gc.spawnerMain.SpawnObjectReal(gc.tileInfo.TilePosition(8, 8), null, "Door", "S");
+		gc.spawnerMain.SpawnObjectReal(playerStartPos, null, "StartingPoint");
+		StartCoroutine(FinishLoading());
+	}
+
+	IEnumerator FinishLoading()
+	{
+		// One frame for every placed object's Start, then the level counts as loaded.
+		yield return null;
+		gc.tileInfo.DirtyWalls();
+		gc.loadComplete = true;
+		loadingLevel = false;
+		if (levelFeelings == null)
+			levelFeelings = gc.GetComponent<LevelFeelings>();
+		if (levelFeelings != null)
+		{
+			levelFeelings.StartLevelFeelings();
+			levelFeelings.startFeeling = true;
+		}
+	}
+
+	// The level is done: everything but the players (and the followers that come along) goes, the next
+	// floor is built, and the players start it where they start every level.
+	public void NextLevel()
+	{
+		if (loadingLevel)
+			return;
+		loadingLevel = true;
+		gc.sessionDataBig.curLevel++;
+		gc.levelFeeling = string.Empty;
+		StartCoroutine(NextLevelRoutine());
+	}
+
+	public IEnumerator NextLevelDelayed()
+	{
+		yield return new WaitForSeconds(0.5f);
+		NextLevel();
+	}
+
+	IEnumerator NextLevelRoutine()
+	{
+		List<Agent> keep = new List<Agent>();
+		foreach (Agent agent in gc.agentList)
+		{
+			if (agent == null)
+				continue;
+			if (agent.isPlayer > 0 || (agent.canGoBetweenLevels && !agent.dead && (agent.following == gc.playerAgent || agent.employer == gc.playerAgent)))
+				keep.Add(agent);
+		}
+		ClearLevel(keep);
+		// The cleared objects are gone at the end of this frame.
+		yield return null;
+		gc.finishedLevel = false;
+		BuildLevel();
+		int i = 0;
+		foreach (Agent agent in keep)
+		{
+			agent.finishedLevel = false;
+			agent.tr.position = playerStartPos + new Vector3(0.64f * i, 0f, 0f);
+			agent.startingChunk = gc.tileInfo.GetTileData(agent.tr.position).chunkID;
+			agent.startingChunkReal = GetChunk(agent.startingChunk);
+			if (agent.isPlayer == 0)
+				agent.npcFromPreviousLevel = gc.sessionDataBig.curLevel;
+			i++;
+		}
+		PopulateLevel();
+	}
+
+	public void ClearLevel(List<Agent> keep)
+	{
+		foreach (Agent agent in new List<Agent>(gc.agentList))
+		{
+			if (agent != null && !keep.Contains(agent))
+			{
+				if (agent.agentHealthBar != null)
+					Destroy(agent.agentHealthBar.gameObject);
+				gc.agentList.Remove(agent);
+				gc.agentListWithBackups.Remove(agent);
+				gc.agentDic.Remove(agent.agentID);
+				gc.agentDicWithBackups.Remove(agent.agentID);
+				gc.playfieldObjectDic.Remove(agent.UID);
+				Destroy(agent.gameObject);
+			}
+		}
+		foreach (ObjectReal objectReal in new List<ObjectReal>(gc.objectRealList))
+		{
+			if (objectReal != null)
+			{
+				gc.playfieldObjectDic.Remove(objectReal.UID);
+				Destroy(objectReal.gameObject);
+			}
+		}
+		foreach (Item item in new List<Item>(gc.itemList))
+		{
+			if (item != null)
+			{
+				gc.playfieldObjectDic.Remove(item.UID);
+				Destroy(item.gameObject);
+			}
+		}
+		foreach (Bullet bullet in new List<Bullet>(gc.bulletList))
+		{
+			if (bullet != null)
+				Destroy(bullet.gameObject);
+		}
+		foreach (Fire fire in new List<Fire>(gc.firesList))
+		{
+			if (fire != null)
+				Destroy(fire.gameObject);
+		}
+		foreach (Noise noise in new List<Noise>(gc.noiseList))
+		{
+			if (noise != null)
+				Destroy(noise.gameObject);
+		}
+		gc.objectRealList.Clear();
+		gc.objectRealDic.Clear();
+		gc.chestDic.Clear();
+		gc.itemList.Clear();
+		gc.itemDic.Clear();
+		gc.bulletList.Clear();
+		gc.bulletDic.Clear();
+		gc.firesList.Clear();
+		gc.noiseList.Clear();
+		gc.noiseDic.Clear();
+		gc.itemModifyEnvironmentList.Clear();
+		gc.lightRealsAmbientList.Clear();
+		gc.startingPoint = null;
+		gc.quests.mainQuestList.Clear();
+	}
+
+	// Starts over from the first floor: 0 keeps the players' mode, 101 goes back to the home base.
+	public void RestartGame(int restartType)
+	{
+		if (loadingLevel)
+			return;
+		continueGame = false;
+		gc.sessionDataBig.curLevel = restartType == 101 ? 0 : 1;
+		gc.levelFeeling = string.Empty;
+		gc.levelType = restartType == 101 ? "HomeBase" : "Normal";
+		loadingLevel = true;
+		StartCoroutine(RestartRoutine());
+	}
+
+	IEnumerator RestartRoutine()
+	{
+		List<Agent> none = new List<Agent>();
+		foreach (Agent agent in new List<Agent>(gc.agentList))
+		{
+			if (agent != null && agent.isPlayer > 0)
+			{
+				if (agent.agentHealthBar != null)
+					Destroy(agent.agentHealthBar.gameObject);
+				Destroy(agent.gameObject);
+			}
+		}
+		ClearLevel(none);
+		gc.agentList.Clear();
+		gc.agentListWithBackups.Clear();
+		gc.agentDic.Clear();
+		gc.agentDicWithBackups.Clear();
+		gc.playerAgent = null;
+		gc.playerAgent2 = null;
+		yield return null;
+		gc.finishedLevel = false;
+		BuildLevel();
+		gc.SpawnPlayers();
+		PopulateLevel();
+	}
+}

@@ -1,0 +1,82 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+// The HUD part of a player's screen that takes no clicks: the status effect list, the trait list and
+// the equipped-item row (BuffDisplay). Its pieces read their player from agent when they start, so
+// they sit in an inactive holder that wakes once the player is known (MainGUI hands it over, or it
+// finds player 1 or 2 itself).
+public class NonClickableGUI : MonoBehaviour
+{
+	GameController gc;
+
+	Agent myAgent;
+	public Agent agent
+	{
+		get { return myAgent; }
+		set
+		{
+			myAgent = value;
+			if (value != null && displays != null && !displays.activeSelf)
+			{
+				displays.SetActive(true);
+			}
+		}
+	}
+
+	public GameObject displays;
+	public StatusEffectDisplay statusEffectDisplay;
+	public StatusEffectDisplay traitDisplay;
+	public BuffDisplay buffDisplay;
+
+	void Awake()
+	{
+		gc = GameController.gameController;
+		GameObject prefabs = Child(gameObject, "Prefabs");
+		prefabs.SetActive(false);
+		displays = Child(gameObject, "Displays");
+		displays.SetActive(false);
+		statusEffectDisplay = BuildStatusEffectDisplay("StatusEffectDisplay");
+		traitDisplay = BuildStatusEffectDisplay("TraitDisplay");
+
+		// The slot BuffDisplay copies for each armour piece or special ability worn.
+		GameObject slot = Child(prefabs, "EquippedItemSlot");
+		slot.AddComponent<Image>();
+		Child(slot, "Text").AddComponent<Text>();
+		slot.AddComponent<EquippedItemSlot>();
+		buffDisplay = Child(displays, "BuffDisplay").AddComponent<BuffDisplay>();
+		buffDisplay.equippedItemSlotPrefab = slot;
+		if (myAgent != null)
+		{
+			displays.SetActive(true);
+		}
+	}
+
+	GameObject Child(GameObject parent, string childName)
+	{
+		GameObject child = new GameObject(childName, typeof(RectTransform));
+		child.transform.SetParent(parent.transform);
+		child.transform.localPosition = Vector3.zero;
+		return child;
+	}
+
+	StatusEffectDisplay BuildStatusEffectDisplay(string displayName)
+	{
+		GameObject displayGo = Child(displays, displayName);
+		displayGo.AddComponent<CanvasGroup>();
+		Child(displayGo, "StatusEffectText").AddComponent<Text>();
+		Child(displayGo, "Mask");
+		return displayGo.AddComponent<StatusEffectDisplay>();
+	}
+
+	void Update()
+	{
+		if (myAgent == null)
+		{
+			Agent player = this == gc.nonClickableGUI2 ? (gc.coopMode ? gc.playerAgent2 : null) : gc.playerAgent;
+			if (player != null)
+			{
+				agent = player;
+			}
+		}
+	}
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+
+/// <summary>
+/// A particle effect in the world (blood, smoke, sparks...): only shown. It may follow a
+/// transform, and one with a lifetime goes back to the pool when it runs out.
+/// </summary>
+public class ParticleEffect : MonoBehaviour
+{
+	public string particleType;
+	public float timeLeft = -1f;
+	public Transform followTransform;
+
+	public void SetupParticleEffect(string myParticleType, float lifetime, Transform follow)
+	{
+		particleType = myParticleType;
+		timeLeft = lifetime;
+		followTransform = follow;
+		if (GetComponent<ParticleSystem>() == null)
+			gameObject.AddComponent<ParticleSystem>();
+	}
+
+	void LateUpdate()
+	{
+		if (followTransform != null)
+			transform.position = followTransform.position;
+		if (timeLeft > 0f)
+		{
+			timeLeft -= Time.deltaTime;
+			if (timeLeft <= 0f)
+			{
+				followTransform = null;
+				gameObject.Recycle();
+			}
+		}
+	}
+}

@@ -1,0 +1,105 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The quest sheet: the accepted quests in its slots (questSlot), and, while it is open, the
+/// player who opened it (openedByPlayer), the agent whose quest it shows (otherAgent) and that
+/// quest (myQuest). Quests keeps the slots filled as quests are accepted and end.
+/// </summary>
+public class QuestSheet : MonoBehaviour
+{
+	GameController gc;
+
+	public Agent openedByPlayer;
+	public Agent otherAgent;
+	public Quest myQuest;
+	public List<QuestSlot> questSlot = new List<QuestSlot>();
+	public Text questText;
+
+	void Awake()
+	{
+		gc = GameController.gameController;
+		if (questSlot.Count == 0)
+		{
+			questSlot.AddRange(GetComponentsInChildren<QuestSlot>());
+		}
+		// The marker colours need three slots.
+		while (questSlot.Count < 3)
+		{
+			GameObject slotGo = new GameObject("QuestSlot" + questSlot.Count);
+			slotGo.transform.SetParent(transform);
+			GameObject textGo = new GameObject("QuestSlotText");
+			textGo.transform.SetParent(slotGo.transform);
+			textGo.AddComponent<Text>();
+			questSlot.Add(slotGo.AddComponent<QuestSlot>());
+		}
+	}
+
+	/// <summary>
+	/// Opens the sheet for a player. With otherAgent set, the sheet shows the quest that agent gives.
+	/// </summary>
+	public void OpenSheet(Agent player)
+	{
+		openedByPlayer = player;
+		myQuest = otherAgent != null ? otherAgent.questGiverQuest : null;
+		if (questText != null)
+		{
+			questText.text = myQuest == null ? string.Empty : (string.IsNullOrEmpty(myQuest.questText) ? myQuest.questType : myQuest.questText);
+		}
+		RefreshSlots();
+	}
+
+	public void CloseSheet()
+	{
+		otherAgent = null;
+		myQuest = null;
+		if (questText != null)
+		{
+			questText.text = string.Empty;
+		}
+	}
+
+	/// <summary>
+	/// Puts an accepted quest in the first free slot (no-op if it already has one or all are full).
+	/// </summary>
+	public void AddQuest(Quest quest)
+	{
+		foreach (QuestSlot slot in questSlot)
+		{
+			if (slot.myQuest == quest)
+			{
+				slot.Refresh();
+				return;
+			}
+		}
+		foreach (QuestSlot slot in questSlot)
+		{
+			if (slot.myQuest == null)
+			{
+				slot.SetQuest(quest);
+				return;
+			}
+		}
+	}
+
+	public void RemoveQuest(Quest quest)
+	{
+		foreach (QuestSlot slot in questSlot)
+		{
+			if (slot.myQuest == quest)
+			{
+				slot.SetQuest(null);
+			}
+		}
+		quest.questSlot = null;
+	}
+
+	public void RefreshSlots()
+	{
+		foreach (QuestSlot slot in questSlot)
+		{
+			slot.Refresh();
+		}
+	}
+}

@@ -1,0 +1,71 @@
+using UnityEngine;
+
+/// <summary>
+/// The small animated sign over an object or agent that shows its state ("HighVolume" waves from a
+/// loud machine, "MusicNotes", "NoAnim", ...). StateIndicatorOn shows it over its object (which
+/// then holds it in stateIndicator); StateIndicatorOff hides it; DestroyMe removes it for good.
+/// </summary>
+public class StateIndicator : MonoBehaviour
+{
+	GameController gc;
+
+	public PlayfieldObject playfieldObject;
+	public string indicatorType = string.Empty;
+	public bool indicatorOn;
+	public tk2dSprite spr;
+	public Vector3 offset = new Vector3(0f, 0.64f, -1f);
+
+	void Awake()
+	{
+		gc = GameController.gameController;
+		spr = GetComponentInChildren<tk2dSprite>();
+	}
+
+	public void StateIndicatorOn(PlayfieldObject myObject, string myType)
+	{
+		playfieldObject = myObject;
+		indicatorType = myType;
+		indicatorOn = true;
+		myObject.stateIndicator = this;
+		if (spr == null)
+		{
+			spr = GetComponentInChildren<tk2dSprite>();
+		}
+		if (spr != null)
+		{
+			spr.SetSprite(myType);
+		}
+		gameObject.SetActive(true);
+		FollowObject();
+	}
+
+	public void StateIndicatorOff()
+	{
+		indicatorOn = false;
+		indicatorType = string.Empty;
+		gameObject.SetActive(false);
+	}
+
+	public void DestroyMe()
+	{
+		indicatorOn = false;
+		if (playfieldObject != null && playfieldObject.stateIndicator == this)
+		{
+			playfieldObject.stateIndicator = null;
+		}
+		Destroy(gameObject);
+	}
+
+	void FollowObject()
+	{
+		if (playfieldObject != null)
+		{
+			transform.position = playfieldObject.transform.position + offset;
+		}
+	}
+
+	void LateUpdate()
+	{
+		FollowObject();
+	}
+}

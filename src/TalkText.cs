@@ -1,0 +1,79 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The line of dialogue shown over a talking agent. ShowText puts a line up for some seconds (the
+/// agent then holds it in talkText); the text clears when the time is up; DestroyMe removes it.
+/// </summary>
+public class TalkText : MonoBehaviour
+{
+	GameController gc;
+
+	public PlayfieldObject playfieldObject;
+	public Text myText;
+	public float timeLeft;
+	public Vector3 offset = new Vector3(0f, 0.96f, 0f);
+
+	void Awake()
+	{
+		gc = GameController.gameController;
+		if (myText == null)
+		{
+			myText = GetComponentInChildren<Text>();
+		}
+	}
+
+	public void ShowText(PlayfieldObject speaker, string text, float seconds)
+	{
+		playfieldObject = speaker;
+		speaker.talkText = this;
+		if (myText == null)
+		{
+			myText = GetComponentInChildren<Text>();
+		}
+		if (myText == null)
+		{
+			GameObject textGo = new GameObject("Text");
+			textGo.transform.SetParent(transform);
+			myText = textGo.AddComponent<Text>();
+		}
+		myText.text = text;
+		timeLeft = seconds;
+		gameObject.SetActive(true);
+		FollowObject();
+	}
+
+	public void DestroyMe()
+	{
+		if (playfieldObject != null && playfieldObject.talkText == this)
+		{
+			playfieldObject.talkText = null;
+		}
+		Destroy(gameObject);
+	}
+
+	void FollowObject()
+	{
+		if (playfieldObject != null)
+		{
+			transform.position = playfieldObject.transform.position + offset;
+		}
+	}
+
+	void Update()
+	{
+		if (timeLeft > 0f)
+		{
+			timeLeft -= Time.deltaTime;
+			if (timeLeft <= 0f && myText != null)
+			{
+				myText.text = string.Empty;
+			}
+		}
+	}
+
+	void LateUpdate()
+	{
+		FollowObject();
+	}
+}
