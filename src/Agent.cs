@@ -186,11 +186,16 @@ public class Agent : PlayfieldObject
 		agentInteractions = new AgentInteractions ();
 		FindHelpers ();
 		SetupAgentStats ();
-		if (!gc.agentList.Contains (this))
+		// Sellers get their shop stock while the level is being filled.
+		if (agentName == "Shopkeeper" || agentName == "Bartender" || agentName == "DrugDealer")
+			SetupSpecialInvDatabase ();
+		// The dummy and backup agents are kept only in the lists that include backups.
+		bool backup = name == "DummyAgent" || name == "BackupAgent1" || name == "BackupAgent2";
+		if (!backup && !gc.agentList.Contains (this))
 			gc.agentList.Add (this);
 		if (!gc.agentListWithBackups.Contains (this))
 			gc.agentListWithBackups.Add (this);
-		if (!gc.agentDic.ContainsKey (agentID))
+		if (!backup && !gc.agentDic.ContainsKey (agentID))
 			gc.agentDic.Add (agentID, this);
 		if (!gc.agentDicWithBackups.ContainsKey (agentID))
 			gc.agentDicWithBackups.Add (agentID, this);
@@ -206,6 +211,12 @@ public class Agent : PlayfieldObject
 		}
 		if (isPlayer > 0) {
 			controllerTypeSpecific = "Keyboard";
+			// The aiming reticle is drawn on the target.
+			if (target != null && targetImage == null) {
+				targetImage = target.GetComponent<Image> ();
+				if (targetImage == null)
+					targetImage = target.gameObject.AddComponent<Image> ();
+			}
 			if (isPlayer == 1 && gc.playerAgent == null)
 				gc.playerAgent = this;
 			else if (isPlayer == 2 && gc.playerAgent2 == null)
@@ -337,6 +348,10 @@ public class Agent : PlayfieldObject
 		agentInteractions.interactor = agent;
 		if (interactingAgent == null)
 			return;
+		if (dead) {
+			StopInteraction ();
+			return;
+		}
 		if (buttons.Count > 0)
 			ShowObjectButtons ();
 		else
@@ -346,6 +361,8 @@ public class Agent : PlayfieldObject
 	public override void DetermineButtons ()
 	{
 		base.DetermineButtons ();
+		if (dead)
+			return;
 		agentInteractions.DetermineButtons (this, interactingAgent, buttons, buttonsExtra, buttonPrices);
 	}
 
@@ -422,7 +439,7 @@ public class Agent : PlayfieldObject
 		wholeBody.gc = gc;
 		wholeBody.agent = this;
 		wholeBody.damagerItem = damagerItem;
-		if (isPlayer > 0)
+		if (isPlayer > 0 && gc.playerControl.cantPressGameplayButtonsP.Count >= isPlayer)
 			gc.playerControl.cantPressGameplayButtonsP [isPlayer - 1] = 1;
 		yield return new WaitForSeconds (0.5f);
 		if (!dead)

@@ -55,7 +55,7 @@ public class Brain : MonoBehaviour
 			return;
 		string goal;
 		Agent foe = null;
-		if (agent.isPlayer == 0 || agent.outOfControl)
+		if ((agent.isPlayer == 0 || agent.outOfControl) && !agent.objectAgent)
 			foe = FindOpponent ();
 		if (foe != null) {
 			agent.opponent = foe;
@@ -109,7 +109,7 @@ public class Brain : MonoBehaviour
 	// Carries out the first goal.
 	void Act ()
 	{
-		if (agent.frozen || agent.sleeping || agent.tripped || agent.knockedOut || agent.arrested || agent.tempDontMove
+		if (agent.objectAgent || agent.frozen || agent.sleeping || agent.tripped || agent.knockedOut || agent.arrested || agent.tempDontMove
 		    || agent.isOperating || (agent.movement != null && agent.movement.knockBackTime > 0f)) {
 			Stop ();
 			return;

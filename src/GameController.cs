@@ -105,6 +105,7 @@ public class GameController : MonoBehaviour
 	public float mainTimeScale = 1f;
 	public float selectedTimeScale = 1f;
 	public float secondaryTimeScale = 1f;
+	float appliedTimeScale = 1f;
 	public float freezeFrame = -1f;
 	public float shakeAmount;
 	public float shakeTime;
@@ -218,16 +219,26 @@ public class GameController : MonoBehaviour
 		yield return null;
 		if (agent == null)
 			yield break;
-		agent.inventory.AddItem("Money", 50);
-		agent.inventory.AddItem("Banana", 2);
-		agent.inventory.AddItem("Lockpick", 2);
-		agent.inventory.AddItem("Knife", 100);
+		agent.inventory.AddItemPlayerStart("Money", 50);
+		agent.inventory.AddItemPlayerStart("Banana", 2);
+		agent.inventory.AddItemPlayerStart("Lockpick", 2);
+		agent.inventory.AddItemPlayerStart("Knife", 0);
+	}
+
+	// Applies mainTimeScale (menus, weapon select) and secondaryTimeScale (slow motion) when they change.
+	void ApplyTimeScale()
+	{
+		float wanted = mainTimeScale * secondaryTimeScale;
+		if (freezeFrame == -1f && wanted != appliedTimeScale)
+		{
+			Time.timeScale = wanted;
+			appliedTimeScale = wanted;
+		}
 	}
 
 	private void Update()
 	{
-		if (freezeFrame == -1f)
-			Time.timeScale = mainTimeScale * secondaryTimeScale;
+		ApplyTimeScale();
 		if (shakeTime > 0f)
 			shakeTime -= Time.unscaledDeltaTime;
 		if (bumpAmount > 0f)
@@ -394,13 +405,15 @@ public class GameController : MonoBehaviour
 		for (int i = 0; i < frames; i++)
 			yield return null;
 		freezeFrame = -1f;
-		Time.timeScale = mainTimeScale * secondaryTimeScale;
+		appliedTimeScale = -1f;
+		ApplyTimeScale();
 	}
 
 	// Slow motion (a big blast): time runs at timeScale for duration real seconds.
 	public IEnumerator SetSecondaryTimeScale(float timeScale, float duration)
 	{
 		secondaryTimeScale = timeScale;
+		ApplyTimeScale();
 		float startTime = Time.realtimeSinceStartup;
 		float elapsed = 0f;
 		while (elapsed < duration)
@@ -411,6 +424,7 @@ public class GameController : MonoBehaviour
 				break;
 		}
 		secondaryTimeScale = 1f;
+		ApplyTimeScale();
 	}
 
 	// The floor's name as the loading screen shows it: its area and its number within the area.

@@ -97,7 +97,8 @@ public class InvItem : IComparable<InvItem>
 	// Details table: itemType, value, initCount, maxAmmo, then tags (name=value, or a flag).
 	// Tags: stack, stackC (stacks by contents), hier, aiInit, melee, throw, touch, other, dist,
 	// health, effect, cat (comma list), rapid, nonLethal, spMelee, armor, head, deplete, wear,
-	// permanent, canFix, speed, endur, acc, str, quest, cantDrop, noClone, owner, noSpill, toolbar.
+	// permanent, canFix, speed, endur, acc, str, quest, cantDrop, noClone, owner, noSpill, toolbar,
+	// noAuto (not equipped by itself when picked up).
 	static readonly Dictionary<string, string> Details = new Dictionary<string, string>
 	{
 		{ "Fist", "WeaponMelee 0 1 1 melee=10 cantDrop noClone" },
@@ -132,8 +133,8 @@ public class InvItem : IComparable<InvItem>
 		{ "GhostBlaster", "WeaponProjectile 200 100 200 stack hier=6 aiInit=100 rapid owner" },
 
 		{ "Rock", "WeaponThrown 5 5 20 stack hier=1 throw=10 dist=8" },
-		{ "BananaPeel", "WeaponThrown 2 1 20 stack hier=1 throw=2 touch=5 dist=6" },
-		{ "BearTrap", "WeaponThrown 40 1 10 stack hier=1 throw=5 touch=30 dist=4 owner" },
+		{ "BananaPeel", "WeaponThrown 2 1 20 stack hier=1 throw=2 touch=5 dist=6 noAuto" },
+		{ "BearTrap", "WeaponThrown 40 1 10 stack hier=1 throw=5 touch=30 dist=4 noAuto owner" },
 		{ "TossItem", "WeaponThrown 0 1 1 throw=30 dist=6 cantDrop noClone noSpill" },
 
 		{ "BalletShoes", "Armor 60 100 100 armor hier=1 deplete=Everything speed=1 owner" },
@@ -291,6 +292,7 @@ public class InvItem : IComparable<InvItem>
 				case "owner": canHaveStartingOwner = true; break;
 				case "noSpill": doSpill = false; break;
 				case "toolbar": goesInToolbar = true; break;
+				case "noAuto": dontAutomaticallySelect = true; break;
 			}
 		}
 

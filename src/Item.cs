@@ -70,6 +70,7 @@ public class Item : PlayfieldObject
 			gc.OwnCheck(agent, go, "Normal", 0);
 		}
 
+		invItem.equipped = false;
 		InvItem newItem = agent.inventory.AddItem(invItem);
 		newItem.ownerID = invItem.ownerID;
 		newItem.startingChunk = invItem.startingChunk;
@@ -131,6 +132,12 @@ public class Item : PlayfieldObject
 			single.SetupDetails(true);
 			invItem = single;
 		}
+		// The last one thrown has already left the inventory with a count of 0.
+		if (invItem.invItemCount < 1)
+		{
+			invItem.invItemCount = 1;
+		}
+		invItem.equipped = false;
 		thrownAsWeapon = true;
 		otherDamageMode = false;
 		canHitOwner = false;

@@ -61,7 +61,9 @@ public class LoadLevel : MonoBehaviour
 				Chunk chunk = chunkGo.AddComponent<Chunk>();
 				chunk.chunkID = chunkID;
 				chunk.shape = gc.levelShape;
-				chunk.description = chunkID == 1 ? "Hideout" : "Generic";
+				// The first chunk holds the house; its people (owner 1) own what is inside it.
+				chunk.description = chunkID == 1 ? "Home" : "Generic";
+				chunk.owner = chunkID == 1 ? 1 : 0;
 				chunkList.Add(chunk);
 				for (int x = cx * chunkTiles; x < (cx + 1) * chunkTiles; x++)
 				{

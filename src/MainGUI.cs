@@ -13,14 +13,26 @@ public class MainGUI : MonoBehaviour
 	protected GameController gc;
 
 	Agent myAgent;
-	// The player this GUI belongs to; its HUD (NonClickableGUI) follows it.
+	// The player this GUI belongs to: its inventory screen and its HUD (NonClickableGUI) follow it.
 	public Agent agent
 	{
 		get { return myAgent; }
 		set
 		{
 			myAgent = value;
-			if (nonClickableGUI != null && value != null)
+			if (value == null)
+			{
+				return;
+			}
+			if (invInterface != null)
+			{
+				invInterface.agent = value;
+				if (value.inventory != null)
+				{
+					value.inventory.invInterface = invInterface;
+				}
+			}
+			if (nonClickableGUI != null)
 			{
 				nonClickableGUI.agent = value;
 			}
@@ -240,10 +252,11 @@ public class MainGUI : MonoBehaviour
 		showingInterface = openedInventory || openedBigImage || openedCharacterSheet || openedScrollingMenu || openedStatsScreen || openedQuestSheet || openedCharacterSelect;
 	}
 
-	// Whether time may go back to normal speed (the weapon wheel slows it): not while a screen is open.
+	// Whether time may go back to its chosen speed (the weapon wheel slows it): not while the pause
+	// menu holds it still.
 	public bool CanSpeedUp()
 	{
-		return !showingInterface && !menuGUI.onMenu && gc.freezeFrame == -1f;
+		return !menuGUI.onMenu;
 	}
 
 	// ----- inventory -----
@@ -292,7 +305,7 @@ public class MainGUI : MonoBehaviour
 			}
 			int slotNum = i;
 			Button button = AddButton(useOnButtons, item.invItemName, delegate { UseItemOn(item, slotNum); });
-			button.GetComponentInChildren<Text>().text = WorldSpaceGUI.ItemName(item);
+			button.GetComponentInChildren<Text>(true).text = WorldSpaceGUI.ItemName(item);
 			button.interactable = useOnObject != null && useOnObject.UseItemOnObject(item, slotNum, "Test", useOnType);
 		}
 		AddButton(useOnButtons, "Done", CancelUseOn);

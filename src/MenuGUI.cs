@@ -1,6 +1,7 @@
 using UnityEngine;
 
-// The pause menu of a player's GUI (mainGUI.menuGUI): while it is open (onMenu) attacks are blocked.
+// The pause menu of a player's GUI (mainGUI.menuGUI): while it is open (onMenu) the game is paused
+// and attacks are blocked; closing it gives time back its chosen speed.
 public class MenuGUI : MonoBehaviour
 {
 	GameController gc;
@@ -21,11 +22,13 @@ public class MenuGUI : MonoBehaviour
 	{
 		onMenu = true;
 		gameObject.SetActive(true);
+		gc.mainTimeScale = 0f;
 	}
 
 	public void CloseMenu()
 	{
 		onMenu = false;
 		gameObject.SetActive(false);
+		gc.mainTimeScale = gc.selectedTimeScale;
 	}
 }

@@ -95,9 +95,10 @@ public class SpawnerMain : MonoBehaviour
 		specialInvDatabasePrefab = Child(prefabsNest, "SpecialInvDatabase", "SpecialInvDatabase");
 		NewInvDatabase(specialInvDatabasePrefab);
 		statusEffectDisplayPiecePrefab = Child(prefabsNest, "StatusEffectDisplayPiece");
-		GameObject pieceText = Child(statusEffectDisplayPiecePrefab, "Text");
-		pieceText.AddComponent<Text>();
-		statusEffectDisplayPiecePrefab.AddComponent<Image>();
+		statusEffectDisplayPiecePrefab.AddComponent<Text>();
+		// The traps a floor switch places by name.
+		foreach (string trap in new string[] { "TrapDoor", "Crusher", "DartTrap" })
+			RegisterObjectPrefab(trap);
 	}
 
 	// ----- building blocks -----
@@ -188,6 +189,13 @@ public class SpawnerMain : MonoBehaviour
 	Chunk ChunkRealAt(Vector3 pos)
 	{
 		return gc.loadLevel.GetChunk(ChunkAt(pos));
+	}
+
+	// Who owns what stands here: the chunk's owner, for the inside of its buildings.
+	int OwnerAt(Vector3 pos)
+	{
+		Chunk chunk = ChunkRealAt(pos);
+		return chunk != null && gc.tileInfo.IsIndoors(pos) ? chunk.owner : 0;
 	}
 
 	// ----- agents -----
@@ -316,7 +324,32 @@ public class SpawnerMain : MonoBehaviour
 		{
 			agent.startingChunk = ((Agent)spawner).startingChunk;
 		}
+		// Level content (placed with no spawner) gets its random items once it has set itself up;
+		// clones, holograms and players do not.
+		if (spawner == null && objectAgentFor == null)
+		{
+			if (agent.ownerID == 0)
+				agent.ownerID = OwnerAt(pos);
+			StartCoroutine(FillLater(agent.inventory));
+		}
 		return agent;
+	}
+
+	IEnumerator FillLater(InvDatabase inventory)
+	{
+		while (!gc.loadComplete)
+			yield return null;
+		yield return null;
+		if (inventory == null)
+			yield break;
+		if (inventory.CompareTag("Agent"))
+		{
+			Agent agent = inventory.GetComponent<Agent>();
+			if (agent.isPlayer == 0 && !agent.objectAgent && !agent.dead)
+				inventory.FillAgent();
+		}
+		else if (inventory.CompareTag("ObjectReal"))
+			inventory.FillChest();
 	}
 
 	AgentHealthBar SpawnHealthBar(Agent agent)
@@ -355,8 +388,34 @@ public class SpawnerMain : MonoBehaviour
 	public ObjectReal SpawnObjectReal(Vector3 pos, PlayfieldObject spawner, string objectName, string direction)
 	{
 		pos = new Vector3(pos.x, pos.y, 0f);
-		Type script = ObjectScript(objectName);
 		GameObject go = Build(objectName, pos, "ObjectReal");
+		ObjectReal objectReal = BuildObjectReal(go, objectName, direction);
+		Activate(go);
+
+		objectReal.startingChunk = ChunkAt(pos);
+		objectReal.curChunk = objectReal.startingChunk;
+		objectReal.startingChunkReal = ChunkRealAt(pos);
+		objectReal.startingPosition = pos;
+		objectReal.owner = OwnerAt(pos);
+		InvDatabase inventory = go.GetComponent<InvDatabase>();
+		if (inventory != null && spawner == null)
+			StartCoroutine(FillLater(inventory));
+		return objectReal;
+	}
+
+	// A copy-ready object kept for scripts that load one by name (Resources.Load(name)); it never wakes itself.
+	public GameObject RegisterObjectPrefab(string objectName)
+	{
+		GameObject go = Child(prefabsNest, objectName, "ObjectReal");
+		BuildObjectReal(go, objectName, string.Empty);
+		Resources.Register(objectName, go);
+		return go;
+	}
+
+	// Puts the parts, the script and its fixed references on an object that is not active yet.
+	ObjectReal BuildObjectReal(GameObject go, string objectName, string direction)
+	{
+		Type script = ObjectScript(objectName);
 		go.layer = 11;
 		Body(go).isKinematic = true;
 		Collider<BoxCollider2D>(go, false).size = new Vector2(0.56f, 0.56f);
@@ -376,16 +435,15 @@ public class SpawnerMain : MonoBehaviour
 			obstacleSprite.AddComponent<MeshRenderer>();
 			obstacleSprite.AddComponent<Light2D.LightObstacleSprite>();
 		}
-		if (script == typeof(Fire) || script == typeof(FireSpewer) || script == typeof(SwitchFloor))
+		if (script == typeof(FireSpewer) || script == typeof(SwitchFloor))
 		{
-			PlayfieldObject pathingHelper = Child(go, "PathingHelper").AddComponent<PlayfieldObject>();
-			pathingHelper.notRealObject = true;
+			GameObject pathing = Child(go, "PathingHelper");
+			Collider<BoxCollider2D>(pathing, true);
+			pathing.AddComponent<GraphUpdateScene>();
+			pathing.AddComponent<PlayfieldObject>().notRealObject = true;
 		}
 		if (script == typeof(FireSpewer))
-		{
-			PlayfieldObject dangerHelper = Child(go, "DangerHelper").AddComponent<PlayfieldObject>();
-			dangerHelper.notRealObject = true;
-		}
+			Child(go, "DangerHelper").AddComponent<PlayfieldObject>().notRealObject = true;
 		if (script == typeof(SecurityCam))
 		{
 			for (int i = 0; i < 8; i++)
@@ -395,8 +453,6 @@ public class SpawnerMain : MonoBehaviour
 				Child(beam, "BeamDirHelper");
 			}
 		}
-		if (script == typeof(StartingPoint))
-			gc.startingPoint = null;
 
 		ObjectReal objectReal = (ObjectReal)go.AddComponent(script);
 		objectReal.objectName = objectName;
@@ -406,23 +462,18 @@ public class SpawnerMain : MonoBehaviour
 		{
 			Door door = (Door)objectReal;
 			door.doorType = string.Empty;
-			door.doorHelper = SpawnHelper(go, "DoorHelper", new Vector3(0f, 0.64f, 0f));
-			door.doorHelper2 = SpawnHelper(go, "DoorHelper", new Vector3(0f, -0.64f, 0f));
+			// Where an agent stands to knock or wait: on both sides of the door.
+			Vector3 side = direction == "E" || direction == "W" ? new Vector3(0.64f, 0f, 0f) : new Vector3(0f, 0.64f, 0f);
+			door.doorHelper = SpawnHelper(go, "DoorHelper", side);
+			door.doorHelper2 = SpawnHelper(go, "DoorHelper", -side);
 		}
 		if (script == typeof(Window))
 		{
 			Window window = (Window)objectReal;
-			window.windowHelper = (WindowHelper)SpawnHelper(go, "WindowHelper", new Vector3(0f, -0.64f, 0f));
+			Vector3 outside = direction == "E" || direction == "W" ? new Vector3(0.64f, 0f, 0f) : new Vector3(0f, -0.64f, 0f);
+			window.windowHelper = (WindowHelper)SpawnHelper(go, "WindowHelper", outside);
 			window.windowHelper.window = window;
 		}
-		Activate(go);
-
-		objectReal.startingChunk = ChunkAt(pos);
-		objectReal.curChunk = objectReal.startingChunk;
-		objectReal.startingChunkReal = ChunkRealAt(pos);
-		objectReal.startingPosition = pos;
-		if (objectReal.startingChunkReal != null)
-			objectReal.owner = objectReal.startingChunkReal.owner;
 		return objectReal;
 	}
 

@@ -55,6 +55,6 @@ public class Target : MonoBehaviour
 	// player who has an object in its sights.
 	public bool AttackTowardTarget ()
 	{
-		return agent != null && agent.controllerType != "Keyboard" && playfieldObject != null && !playfieldObject.Equals (null);
+		return agent != null && agent.controllerType != "Keyboard" && playfieldObject != null;
 	}
 }

@@ -265,10 +265,16 @@ public class WorldSpaceGUI : MonoBehaviour
 		List<InvItem> items = new List<InvItem>();
 		foreach (InvItem item in chestDatabase.InvItemList)
 		{
-			if (item != null && !string.IsNullOrEmpty(item.invItemName))
+			if (item == null || string.IsNullOrEmpty(item.invItemName))
 			{
-				items.Add(item);
+				continue;
 			}
+			// A shop does not sell its money, its quest items or what has no value.
+			if (openedNPCChest && (item.invItemName == "Money" || item.questItem || item.itemValue == 0))
+			{
+				continue;
+			}
+			items.Add(item);
 		}
 		for (int i = 0; i < items.Count; i++)
 		{
