@@ -18,9 +18,7 @@ public static class Program
 
 	public static void Main()
 	{
-		// As a scene holding the GameController would: the engine wakes it and runs its frames.
-		gc = new GameObject("GameController").AddComponent<GameController>();
-		Host.Step(10);
+		Start();
 		Console.WriteLine("The game has started.");
 		Console.WriteLine(Screen());
 		string line;
@@ -32,15 +30,34 @@ public static class Program
 			Console.WriteLine("> " + string.Join(" ", words));
 			if (words[0] == "quit")
 				break;
-			string said;
-			try { said = Run(words); }
-			catch (Exception e) { said = "! " + e.GetType().Name + ": " + e.Message; }
-			if (!string.IsNullOrEmpty(said))
-				Console.WriteLine(said);
-			if (words[0] != "show" || words.Length == 1)
-				Console.WriteLine(Screen());
+			Console.WriteLine(Command(line));
 		}
 		Console.WriteLine("Bye.");
+	}
+
+	// As a scene holding the GameController would: the engine wakes it and runs its frames.
+	public static GameController Start()
+	{
+		named.Clear();
+		spawned = 0;
+		gc = new GameObject("GameController").AddComponent<GameController>();
+		Host.Step(10);
+		return gc;
+	}
+
+	// One command line; gives back what it printed.
+	public static string Command(string line)
+	{
+		string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		string said;
+		try { said = Run(words); }
+		catch (Exception e) { said = "! " + e.GetType().Name + ": " + e.Message; }
+		List<string> printed = new List<string>();
+		if (!string.IsNullOrEmpty(said))
+			printed.Add(said);
+		if (words[0] != "show" || words.Length == 1)
+			printed.Add(Screen());
+		return string.Join("\n", printed);
 	}
 
 	static string Arg(string[] words, int i) { return words.Length > i ? words[i] : null; }
@@ -107,7 +124,7 @@ public static class Program
 			|| item.stackable != none.stackable || !item.Categories.SequenceEqual(none.Categories);
 	}
 
-	static PlayfieldObject Find(string name)
+	public static PlayfieldObject Find(string name)
 	{
 		PlayfieldObject found;
 		if (named.TryGetValue(name, out found) && found != null)

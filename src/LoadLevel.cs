@@ -60,7 +60,8 @@ public class LoadLevel : MonoBehaviour
 				chunkGo.transform.position = tileInfo.TilePosition(cx * chunkTiles, cy * chunkTiles) + new Vector3(halfChunkSize, halfChunkSize, 0f);
 				Chunk chunk = chunkGo.AddComponent<Chunk>();
 				chunk.chunkID = chunkID;
-				chunk.shape = gc.levelShape;
+				// The player's starting chunk has shape 10, the one a start sign reads its rules in.
+				chunk.shape = chunkID == 1 ? 10 : gc.levelShape;
 				// The first chunk holds the house; its people (owner 1) own what is inside it.
 				chunk.description = chunkID == 1 ? "Home" : "Generic";
 				chunk.owner = chunkID == 1 ? 1 : 0;
