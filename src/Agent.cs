@@ -160,10 +160,10 @@ public class Agent : PlayfieldObject
 	public Agent gettingArrestedByAgent;
 
 	// Quests
-	public Quest killForQuest;
-	public Quest questGiverQuest;
-	public Quest questEnderQuest;
-	public Quest rescueForQuest;
+	[System.NonSerialized] public Quest killForQuest;
+	[System.NonSerialized] public Quest questGiverQuest;
+	[System.NonSerialized] public Quest questEnderQuest;
+	[System.NonSerialized] public Quest rescueForQuest;
 
 	// Interests
 	public Interest interest;
@@ -230,10 +230,6 @@ public class Agent : PlayfieldObject
 	{
 		inventory = GetComponent<InvDatabase> ();
 		agentInvDatabase = inventory;
-		// The inventory's money item is a serialized object on the agent: it exists before the
-		// inventory's Start fills it in.
-		if (inventory != null && inventory.money == null)
-			inventory.money = new InvItem ();
 		statusEffects = GetComponent<StatusEffects> ();
 		relationships = GetComponent<Relationships> ();
 		movement = GetComponent<Movement> ();

@@ -16,7 +16,7 @@ public class ButtonHelper : MonoBehaviour, IPointerEnterHandler
 	public Text myText;
 	public int scrollingButtonNum;
 	public string scrollingButtonType;
-	public Unlock scrollingButtonUnlock;
+	[System.NonSerialized] public Unlock scrollingButtonUnlock;
 	public bool scrollingHighlighted;
 	public bool scrollingHighlighted2;
 	public Sprite solidObjectButton;

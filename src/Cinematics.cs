@@ -28,9 +28,7 @@ public class Cinematics : MonoBehaviour
 		gc = GameController.gameController;
 		if (cinematicText == null)
 		{
-			GameObject textGo = new GameObject("CinematicText");
-			textGo.transform.SetParent(transform);
-			cinematicText = textGo.AddComponent<Text>();
+			cinematicText = MainGUI.AddText(gameObject, "CinematicText", string.Empty);
 		}
 	}
 

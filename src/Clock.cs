@@ -23,9 +23,7 @@ public class Clock : MonoBehaviour
 		gc = GameController.gameController;
 		if (clockText == null)
 		{
-			GameObject textGo = new GameObject("ClockText");
-			textGo.transform.SetParent(transform);
-			clockText = textGo.AddComponent<Text>();
+			clockText = MainGUI.AddText(gameObject, "ClockText", string.Empty);
 		}
 	}
 

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 // item of that kind the player wears, with its name and what is left of it.
 public class EquippedItemSlot : MonoBehaviour
 {
-	public InvItem item;
+	[System.NonSerialized] public InvItem item;
 	public Image itemImage;
 	public Text itemText;
 

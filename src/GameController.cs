@@ -205,7 +205,8 @@ public class GameController : MonoBehaviour
 		}
 		else
 		{
-			agent.mainGUI = mainGUI;
+			agent.mainGUI = mainGUI2;
+			mainGUI2.agent = agent;
 			agent.worldSpaceGUI = worldSpaceGUIP2Tr.GetComponent<WorldSpaceGUI>();
 			worldSpaceGUIP2Tr.gameObject.SetActive(true);
 		}
@@ -434,9 +435,7 @@ public class GameController : MonoBehaviour
 		string[] areas = { "Slums", "Industrial", "Park", "Downtown", "Uptown", "MayorVillage" };
 		int area = Mathf.Clamp((level - 1) / 3, 0, areas.Length - 1);
 		floorNameNum = (level - 1) % 3 + 1;
-		string areaName = nameDB.GetName("Floor" + areas[area], "Interface");
-		if (areaName.Contains("E_"))
-			areaName = areas[area];
+		string areaName = nameDB.GetNameOr("Floor" + areas[area], "Interface", areas[area]);
 		floorName = areaName + " " + floorNameNum;
 	}
 }

@@ -39,7 +39,7 @@ public class InteractionHelper : MonoBehaviour
 		boxCollider2D.isTrigger = true;
 	}
 
-	// The playfield object a sprite in reach belongs to.
+	// The playfield object a GameObject (a sprite in reach, a pusher) belongs to.
 	public static PlayfieldObject OwnerOf(GameObject spriteGo)
 	{
 		if (spriteGo == null)

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using static MainGUI;
 
 // The inventory screen's logic, one for each player's MainGUI (mainGUI.invInterface). Slots holds
 // the player's slots (0-19 main, 20-24 toolbar), then the on-screen toolbar copies (25-29), then the
@@ -17,10 +18,10 @@ public class InvInterface : MonoBehaviour
 	public List<InvSlot> Slots = new List<InvSlot>();
 
 	public InvDatabase chestDatabase;
-	public InvItem draggedInvItem;
+	[System.NonSerialized] public InvItem draggedInvItem;
 	public GameObject draggedItem;
 	public InvSlot draggedSlot;
-	public InvItem thrownItem;
+	[System.NonSerialized] public InvItem thrownItem;
 	public bool justThrewItem;
 	public bool justPressedAttackOnInterface;
 	public bool justPressedInteract;
@@ -45,14 +46,10 @@ public class InvInterface : MonoBehaviour
 		{
 			for (int i = 0; i < PlayerSlotCount + ToolbarCopyCount + ChestSlotCount; i++)
 			{
-				GameObject slotGo = new GameObject("InvSlot" + i, typeof(RectTransform));
-				slotGo.transform.SetParent(transform);
+				GameObject slotGo = Child(gameObject, "InvSlot" + i);
 				InvSlot slot = slotGo.AddComponent<InvSlot>();
 				slotGo.AddComponent<Button>().onClick.AddListener(slot.PressedSlot);
-				GameObject amountGo = new GameObject("Amount", typeof(RectTransform));
-				amountGo.transform.SetParent(slotGo.transform);
-				slot.itemAmountText = amountGo.AddComponent<Text>();
-				slot.itemAmountText.text = string.Empty;
+				slot.itemAmountText = AddText(slotGo, "Amount", string.Empty);
 				Slots.Add(slot);
 			}
 		}
@@ -66,23 +63,18 @@ public class InvInterface : MonoBehaviour
 
 		if (draggedItem == null)
 		{
-			draggedItem = new GameObject("DraggedItem", typeof(RectTransform));
-			draggedItem.transform.SetParent(transform);
+			draggedItem = Child(gameObject, "DraggedItem");
 			draggedItem.AddComponent<Image>();
 		}
 		draggedItem.SetActive(false);
 
 		if (cursorTextString == null)
 		{
-			GameObject cursorText = new GameObject("CursorText", typeof(RectTransform));
-			cursorText.transform.SetParent(transform);
+			GameObject cursorText = Child(gameObject, "CursorText");
 			cursorTextBackgroundImage = cursorText.AddComponent<Image>();
-			GameObject cursorText2 = new GameObject("CursorTextString", typeof(RectTransform));
-			cursorText2.transform.SetParent(cursorText.transform);
+			GameObject cursorText2 = Child(cursorText, "CursorTextString");
 			cursorTextBackgroundImage2 = cursorText2.AddComponent<Image>();
-			GameObject cursorText3 = new GameObject("Text", typeof(RectTransform));
-			cursorText3.transform.SetParent(cursorText2.transform);
-			cursorTextString = cursorText3.AddComponent<Text>();
+			cursorTextString = AddText(cursorText2, "Text", string.Empty);
 		}
 		cursorTextString.text = string.Empty;
 
@@ -98,13 +90,10 @@ public class InvInterface : MonoBehaviour
 
 	GameObject MakeTooltip(string tooltipName)
 	{
-		GameObject tip = new GameObject(tooltipName, typeof(RectTransform));
-		tip.transform.SetParent(transform);
+		GameObject tip = Child(gameObject, tooltipName);
 		for (int i = 0; i < 3; i++)
 		{
-			GameObject line = new GameObject("Line" + i, typeof(RectTransform));
-			line.transform.SetParent(tip.transform);
-			line.AddComponent<Text>().text = string.Empty;
+			AddText(tip, "Line" + i, string.Empty);
 		}
 		tip.SetActive(false);
 		return tip;

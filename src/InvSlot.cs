@@ -13,7 +13,7 @@ public class InvSlot : MonoBehaviour
 	public string slotType = "Player";
 	public int slotNumber;
 	public int listNumber;
-	public InvItem item;
+	[System.NonSerialized] public InvItem item;
 	public Image itemImage;
 	public Text itemAmountText;
 	public Button button;

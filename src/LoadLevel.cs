@@ -108,14 +108,7 @@ public class LoadLevel : MonoBehaviour
 	void BuildBorder(int x0, int y0, int w, int h)
 	{
 		TileInfo tileInfo = gc.tileInfo;
-		GameObject wall = new GameObject("WallBorderSteel");
-		wall.tag = "Wall";
-		wall.layer = 8;
-		wall.isStatic = true;
-		wall.transform.SetParent(tileInfo.wallsNest.transform);
-		wall.transform.position = (tileInfo.TilePosition(x0, y0) + tileInfo.TilePosition(x0 + w - 1, y0 + h - 1)) / 2f;
-		wall.AddComponent<BoxCollider2D>().size = new Vector2(w * TileInfo.tileSize, h * TileInfo.tileSize);
-		wall.AddComponent<Pathfinding.GraphUpdateScene>();
+		GameObject wall = tileInfo.MakeWall("WallBorderSteel", x0, y0, w, h);
 		for (int x = x0; x < x0 + w; x++)
 		{
 			for (int y = y0; y < y0 + h; y++)
@@ -270,6 +263,9 @@ public class LoadLevel : MonoBehaviour
 		gc.levelFeeling = string.Empty;
 		gc.levelType = restartType == 101 ? "HomeBase" : "Normal";
 		loadingLevel = true;
+		gc.mainGUI.questNotification.EndDeathSequence();
+		gc.mainGUI.HideStatsScreen();
+		gc.mainGUI2.HideStatsScreen();
 		StartCoroutine(RestartRoutine());
 	}
 

@@ -74,7 +74,7 @@ public class MainGUI : MonoBehaviour
 	public bool preventClicks;
 
 	// What the player aims with (InvInterface.ShowTarget): an item, or an order given to a follower.
-	public InvItem targetItem;
+	[System.NonSerialized] public InvItem targetItem;
 	public PlayfieldObject targetObject;
 
 	// The selected entry of a menu driven by a gamepad.
@@ -148,7 +148,8 @@ public class MainGUI : MonoBehaviour
 
 	// ----- building -----
 
-	protected GameObject Child(GameObject parent, string childName)
+	// The GUI builders, shared by the other screens (WorldSpaceGUI, NonClickableGUI, ...).
+	public static GameObject Child(GameObject parent, string childName)
 	{
 		GameObject child = new GameObject(childName, typeof(RectTransform));
 		child.transform.SetParent(parent.transform);
@@ -156,7 +157,7 @@ public class MainGUI : MonoBehaviour
 		return child;
 	}
 
-	protected Text AddText(GameObject parent, string childName, string text)
+	public static Text AddText(GameObject parent, string childName, string text)
 	{
 		Text myText = Child(parent, childName).AddComponent<Text>();
 		myText.text = text;
@@ -166,18 +167,37 @@ public class MainGUI : MonoBehaviour
 	// A button labelled with the interface name of buttonName; a click calls onClick.
 	protected Button AddButton(GameObject parent, string buttonName, UnityEngine.Events.UnityAction onClick)
 	{
+		return MakeButton(parent, buttonName, InterfaceName(buttonName), onClick);
+	}
+
+	// A button under parent showing label; a click calls onClick.
+	public static Button MakeButton(GameObject parent, string buttonName, string label, UnityEngine.Events.UnityAction onClick)
+	{
 		GameObject buttonGo = Child(parent, buttonName);
 		buttonGo.AddComponent<Image>();
 		Button button = buttonGo.AddComponent<Button>();
-		AddText(buttonGo, "Text", InterfaceName(buttonName));
+		AddText(buttonGo, "Text", label);
 		button.onClick.AddListener(onClick);
 		return button;
 	}
 
+	public static void ClearChildren(GameObject parent)
+	{
+		List<GameObject> old = new List<GameObject>();
+		foreach (Transform child in parent.transform)
+		{
+			old.Add(child.gameObject);
+		}
+		foreach (GameObject oldGo in old)
+		{
+			oldGo.SetActive(false);
+			Destroy(oldGo);
+		}
+	}
+
 	public string InterfaceName(string key)
 	{
-		string text = gc.nameDB != null ? gc.nameDB.GetName(key, "Interface") : null;
-		return string.IsNullOrEmpty(text) || text.StartsWith("E_") ? key : text;
+		return gc.nameDB.GetNameOr(key, "Interface", key);
 	}
 
 	void BuildScrollingMenu(GameObject prefabs)
@@ -350,16 +370,7 @@ public class MainGUI : MonoBehaviour
 		useOnObject = null;
 		useOnType = null;
 		useOnTitle.text = string.Empty;
-		List<GameObject> oldButtons = new List<GameObject>();
-		foreach (Transform child in useOnButtons.transform)
-		{
-			oldButtons.Add(child.gameObject);
-		}
-		foreach (GameObject oldButton in oldButtons)
-		{
-			oldButton.SetActive(false);
-			Destroy(oldButton);
-		}
+		ClearChildren(useOnButtons);
 		useOnInventory.SetActive(false);
 	}
 
@@ -444,9 +455,13 @@ public class MainGUI : MonoBehaviour
 		RefreshShowingInterface();
 	}
 
+	// Once the game is over the death screen's button starts a new run.
 	void ContinueStatsScreen()
 	{
-		statsScreenScript.Continue();
+		if (gc.mainGUI.questNotification.gameIsOver)
+			gc.loadLevel.RestartGame(0);
+		else
+			statsScreenScript.Continue();
 	}
 
 	// ----- quest sheet -----

@@ -370,22 +370,12 @@ public class Movement : MonoBehaviour
 		knockBackTime = 0.3f;
 	}
 
-	static PlayfieldObject FindPlayfieldObject(GameObject source)
-	{
-		if (source == null)
-			return null;
-		PlayfieldObject found = source.GetComponent<PlayfieldObject>();
-		if (found == null)
-			found = source.GetComponentInParent<PlayfieldObject>();
-		return found;
-	}
-
 	/// <summary>
 	/// Pushes away from source; a source at this object's own place pushes backward.
 	/// </summary>
 	public void KnockBack(GameObject source, float force)
 	{
-		KnockBack(source, force, FindPlayfieldObject(source));
+		KnockBack(source, force, InteractionHelper.OwnerOf(source));
 	}
 
 	public void KnockBack(GameObject source, float force, PlayfieldObject cause)

@@ -82,4 +82,11 @@ public class NameDB : MonoBehaviour
 			return "E_" + myName;
 		return text;
 	}
+
+	// GetName, or fallback where the table has no text for myName.
+	public string GetNameOr(string myName, string type, string fallback)
+	{
+		string text = GetName(myName, type);
+		return text.StartsWith("E_") ? fallback : text;
+	}
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using static MainGUI;
 
 // The HUD part of a player's screen that takes no clicks: the status effect list, the trait list and
 // the equipped-item row (BuffDisplay). Its pieces read their player from agent when they start, so
@@ -49,14 +50,6 @@ public class NonClickableGUI : MonoBehaviour
 		{
 			displays.SetActive(true);
 		}
-	}
-
-	GameObject Child(GameObject parent, string childName)
-	{
-		GameObject child = new GameObject(childName, typeof(RectTransform));
-		child.transform.SetParent(parent.transform);
-		child.transform.localPosition = Vector3.zero;
-		return child;
 	}
 
 	StatusEffectDisplay BuildStatusEffectDisplay(string displayName)

@@ -36,9 +36,7 @@ public class ObjectInfo : MonoBehaviour
 		}
 		if (myText == null)
 		{
-			GameObject textGo = new GameObject("Text");
-			textGo.transform.SetParent(transform);
-			myText = textGo.AddComponent<Text>();
+			myText = MainGUI.AddText(gameObject, "Text", string.Empty);
 		}
 		myText.text = text;
 		gameObject.SetActive(true);

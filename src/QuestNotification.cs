@@ -26,9 +26,7 @@ public class QuestNotification : MonoBehaviour
 		}
 		if (notificationText == null)
 		{
-			GameObject textGo = new GameObject("QuestNotificationText");
-			textGo.transform.SetParent(transform);
-			notificationText = textGo.AddComponent<Text>();
+			notificationText = MainGUI.AddText(gameObject, "QuestNotificationText", string.Empty);
 		}
 	}
 
@@ -63,13 +61,26 @@ public class QuestNotification : MonoBehaviour
 			timeLeft = 0f;
 			if (notificationText != null)
 			{
-				notificationText.text = gc.nameDB.GetName("YouDied", "Interface");
-				if (notificationText.text.StartsWith("E_"))
+				notificationText.text = gc.nameDB.GetNameOr("YouDied", "Interface", "You Died");
+			}
+			foreach (Agent player in new Agent[] { gc.playerAgent, gc.playerAgent2 })
+			{
+				if (player != null)
 				{
-					notificationText.text = "You Died";
+					player.mainGUI.ShowStatsScreen(player);
 				}
 			}
 		}
+	}
+
+	/// <summary>
+	/// A new run begins: no death sequence, no game over, no notice.
+	/// </summary>
+	public void EndDeathSequence()
+	{
+		deathSequenceBegan = false;
+		gameIsOver = false;
+		ShowNotification(string.Empty);
 	}
 
 	void Update()

@@ -13,7 +13,7 @@ public class QuestSheet : MonoBehaviour
 
 	public Agent openedByPlayer;
 	public Agent otherAgent;
-	public Quest myQuest;
+	[System.NonSerialized] public Quest myQuest;
 	public List<QuestSlot> questSlot = new List<QuestSlot>();
 	public Text questText;
 
@@ -27,11 +27,8 @@ public class QuestSheet : MonoBehaviour
 		// The marker colours need three slots.
 		while (questSlot.Count < 3)
 		{
-			GameObject slotGo = new GameObject("QuestSlot" + questSlot.Count);
-			slotGo.transform.SetParent(transform);
-			GameObject textGo = new GameObject("QuestSlotText");
-			textGo.transform.SetParent(slotGo.transform);
-			textGo.AddComponent<Text>();
+			GameObject slotGo = MainGUI.Child(gameObject, "QuestSlot" + questSlot.Count);
+			MainGUI.AddText(slotGo, "QuestSlotText", string.Empty);
 			questSlot.Add(slotGo.AddComponent<QuestSlot>());
 		}
 	}

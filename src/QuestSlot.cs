@@ -9,7 +9,7 @@ public class QuestSlot : MonoBehaviour
 {
 	GameController gc;
 
-	public Quest myQuest;
+	[System.NonSerialized] public Quest myQuest;
 	public Text myText;
 
 	void Awake()

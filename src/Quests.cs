@@ -81,11 +81,7 @@ public class Quests : MonoBehaviour
 	public IEnumerator QuestUpdateBig(Quest quest, string status)
 	{
 		yield return null;
-		string statusText = gc.nameDB.GetName("Quest" + status, "Interface");
-		if (statusText.StartsWith("E_"))
-		{
-			statusText = "Quest " + status;
-		}
+		string statusText = gc.nameDB.GetNameOr("Quest" + status, "Interface", "Quest " + status);
 		string title = string.IsNullOrEmpty(quest.questText) ? quest.questType : quest.questText;
 		string text = string.IsNullOrEmpty(title) ? statusText : statusText + ": " + title;
 		if (gc.mainGUI != null && gc.mainGUI.questNotification != null)
@@ -137,7 +133,7 @@ public class Quests : MonoBehaviour
 		GameObject labelGo = new GameObject("QuestMarkerText");
 		labelGo.transform.SetParent(markerGo.transform);
 		CanvasGroup canvasGroup = labelGo.AddComponent<CanvasGroup>();
-		Text label = MakeText(labelGo.transform, "QuestMarkerLabel");
+		Text label = MainGUI.AddText(labelGo, "QuestMarkerLabel", string.Empty);
 		QuestMarkerText markerText = labelGo.AddComponent<QuestMarkerText>();
 		markerText.canvasGroup = canvasGroup;
 		markerText.myText = label;
@@ -164,16 +160,9 @@ public class Quests : MonoBehaviour
 		GameObject iconGo = new GameObject(iconName);
 		iconGo.transform.SetParent(parent);
 		Image image = iconGo.AddComponent<Image>();
-		Text iconText = MakeText(iconGo.transform, iconName + "Text");
+		Text iconText = MainGUI.AddText(iconGo, iconName + "Text", string.Empty);
 		small = iconGo.AddComponent<QuestMarkerSmall>();
 		small.myText = iconText;
 		return image;
-	}
-
-	Text MakeText(Transform parent, string textName)
-	{
-		GameObject textGo = new GameObject(textName);
-		textGo.transform.SetParent(parent);
-		return textGo.AddComponent<Text>();
 	}
 }

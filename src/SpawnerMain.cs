@@ -93,7 +93,7 @@ public class SpawnerMain : MonoBehaviour
 		fancy.AddComponent<Light2D.LightSprite>();
 		lightReal2Prefab.AddComponent<LightReal>();
 		specialInvDatabasePrefab = Child(prefabsNest, "SpecialInvDatabase", "SpecialInvDatabase");
-		NewInvDatabase(specialInvDatabasePrefab);
+		specialInvDatabasePrefab.AddComponent<InvDatabase>();
 		statusEffectDisplayPiecePrefab = Child(prefabsNest, "StatusEffectDisplayPiece");
 		statusEffectDisplayPiecePrefab.AddComponent<Text>();
 		// The traps a floor switch places by name.
@@ -165,14 +165,6 @@ public class SpawnerMain : MonoBehaviour
 		hitbox.size = hitboxSize;
 		spriteGo.AddComponent<tk2dSpriteAnimator>();
 		return spriteGo.AddComponent<ObjectSprite>();
-	}
-
-	// An inventory as a prefab holds it: its money item already made (InvDatabase.Start fills it in).
-	InvDatabase NewInvDatabase(GameObject go)
-	{
-		InvDatabase inv = go.AddComponent<InvDatabase>();
-		inv.money = new InvItem();
-		return inv;
 	}
 
 	void Activate(GameObject go)
@@ -284,7 +276,7 @@ public class SpawnerMain : MonoBehaviour
 		meleeGo.AddComponent<Movement>();
 		meleeGo.AddComponent<Melee>();
 
-		NewInvDatabase(go);
+		go.AddComponent<InvDatabase>();
 		go.AddComponent<StatusEffects>();
 		go.AddComponent<Relationships>();
 		go.AddComponent<Movement>();
@@ -424,7 +416,7 @@ public class SpawnerMain : MonoBehaviour
 		go.AddComponent<Animator>();
 		go.AddComponent<GraphUpdateScene>();
 		if (containers.Contains(objectName))
-			NewInvDatabase(go);
+			go.AddComponent<InvDatabase>();
 
 		// Parts that some scripts look up by name.
 		if (script == typeof(Door))

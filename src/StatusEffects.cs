@@ -495,6 +495,8 @@ public class StatusEffects : MonoBehaviour
 			agent.resurrect = true;
 			StartCoroutine(ResurrectLater());
 		}
+		else if (agent.isPlayer > 0)
+			gc.mainGUI.questNotification.StartDeathSequence(agent);
 	}
 
 	IEnumerator ClearJustDied()

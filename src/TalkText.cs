@@ -33,9 +33,7 @@ public class TalkText : MonoBehaviour
 		}
 		if (myText == null)
 		{
-			GameObject textGo = new GameObject("Text");
-			textGo.transform.SetParent(transform);
-			myText = textGo.AddComponent<Text>();
+			myText = MainGUI.AddText(gameObject, "Text", string.Empty);
 		}
 		myText.text = text;
 		timeLeft = seconds;

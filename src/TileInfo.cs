@@ -98,17 +98,23 @@ public class TileInfo : MonoBehaviour
 		tile.wallMaterial = material;
 		if (wallObjects[x, y] == null)
 		{
-			GameObject wall = new GameObject("Wall");
-			wall.tag = "Wall";
-			wall.layer = 8;
-			wall.isStatic = true;
-			wall.transform.SetParent(wallsNest.transform);
-			wall.transform.position = TilePosition(x, y);
-			wall.AddComponent<BoxCollider2D>().size = new Vector2(tileSize, tileSize);
-			wall.AddComponent<GraphUpdateScene>();
-			wallObjects[x, y] = wall;
+			wallObjects[x, y] = MakeWall("Wall", x, y, 1, 1);
 		}
 		wallsDirty = true;
+	}
+
+	// A solid wall object covering w x h tiles from tile (x0, y0).
+	public GameObject MakeWall(string wallName, int x0, int y0, int w, int h)
+	{
+		GameObject wall = new GameObject(wallName);
+		wall.tag = "Wall";
+		wall.layer = 8;
+		wall.isStatic = true;
+		wall.transform.SetParent(wallsNest.transform);
+		wall.transform.position = (TilePosition(x0, y0) + TilePosition(x0 + w - 1, y0 + h - 1)) / 2f;
+		wall.AddComponent<BoxCollider2D>().size = new Vector2(w * tileSize, h * tileSize);
+		wall.AddComponent<GraphUpdateScene>();
+		return wall;
 	}
 
 	// What lies at a point: "Wall", "ObjectReal", "ObjectRealSprite", "Agent", "Item", "Hole" (by tag), or "Anything".

@@ -158,12 +158,7 @@ public class Unlocks : MonoBehaviour
 		{
 			table = "StatusEffect";
 		}
-		string text = gc.nameDB != null ? gc.nameDB.GetName(key, table) : null;
-		if (string.IsNullOrEmpty(text) || text.StartsWith("E_"))
-		{
-			return fallback;
-		}
-		return text;
+		return gc.nameDB != null ? gc.nameDB.GetNameOr(key, table, fallback) : fallback;
 	}
 
 	/// <summary>

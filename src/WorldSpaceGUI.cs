@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using static MainGUI;
 
 // The GUI drawn in the world beside what the player deals with: the buttons of the object being
 // interacted with (one engine Button each, labelled with the action's interface name; a click calls
@@ -74,44 +75,10 @@ public class WorldSpaceGUI : MonoBehaviour
 		objectNameDisplay.SetActive(false);
 	}
 
-	GameObject Child(GameObject parent, string childName)
-	{
-		GameObject child = new GameObject(childName, typeof(RectTransform));
-		child.transform.SetParent(parent.transform);
-		child.transform.localPosition = Vector3.zero;
-		return child;
-	}
-
-	// A button under parent showing label; a click calls onClick.
-	Button MakeButton(GameObject parent, string buttonName, string label, UnityEngine.Events.UnityAction onClick)
-	{
-		GameObject buttonGo = Child(parent, buttonName);
-		buttonGo.AddComponent<Image>();
-		Button button = buttonGo.AddComponent<Button>();
-		Child(buttonGo, "Text").AddComponent<Text>().text = label;
-		button.onClick.AddListener(onClick);
-		return button;
-	}
-
-	void ClearChildren(GameObject parent)
-	{
-		List<GameObject> old = new List<GameObject>();
-		foreach (Transform child in parent.transform)
-		{
-			old.Add(child.gameObject);
-		}
-		foreach (GameObject oldGo in old)
-		{
-			oldGo.SetActive(false);
-			Destroy(oldGo);
-		}
-	}
-
 	// How the game shows a name of the interface table (the key itself when the table lacks it).
 	public string InterfaceName(string key)
 	{
-		string text = gc.nameDB.GetName(key, "Interface");
-		return string.IsNullOrEmpty(text) || text.StartsWith("E_") ? key : text;
+		return gc.nameDB.GetNameOr(key, "Interface", key);
 	}
 
 	// ----- object buttons -----

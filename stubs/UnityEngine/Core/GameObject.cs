@@ -69,6 +69,7 @@ namespace UnityEngine
             if (componentType == typeof(RectTransform)) return MakeRectTransform();
             Component c = (Component)Activator.CreateInstance(componentType, true);
             c.go = this;
+            CreateSerializableFields(c);
             components.Add(c);
             if (activeInHierarchy) Host.Activate(c);
             return c;

@@ -193,17 +193,35 @@ namespace UnityEngine
             return t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour);
         }
 
+        // A class of the game's marked [Serializable] (not an engine object): the serializer never leaves such a field null, and copies its value.
+        internal static bool IsSerializableClass(Type t)
+        {
+            return t.IsClass && !typeof(Object).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly
+                && t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null;
+        }
+
+        // AddComponent: each null public field of such a class gets a new instance, as the serializer makes one.
+        internal static void CreateSerializableFields(Component c)
+        {
+            for (Type t = c.GetType(); t != null && !IsEngineBase(t); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                    if (!IsNotSerialized(f) && f.GetValue(c) == null && IsSerializableClass(f.FieldType))
+                        f.SetValue(c, Activator.CreateInstance(f.FieldType));
+        }
+
+#pragma warning disable SYSLIB0050
+        private static bool IsNotSerialized(FieldInfo f) { return (f.Attributes & FieldAttributes.NotSerialized) != 0; } // [NonSerialized]
+#pragma warning restore SYSLIB0050
+
         // Shallow copy of every instance field; references into the copied hierarchy point at the copies.
-        // Arrays and List<> get new collections; other mutable objects keep the copy's own fresh value when its constructor made one.
-        private static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map)
+        // Arrays and List<> get new collections, values of [Serializable] classes new copies; other mutable objects keep the copy's own fresh value when its constructor made one.
+        private static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
         {
             for (Type t = src.GetType(); t != null && !IsEngineBase(t); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-#pragma warning disable SYSLIB0050
-                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0) continue; // [NonSerialized]
-#pragma warning restore SYSLIB0050
+                    if (IsNotSerialized(f)) continue;
                     object v = f.GetValue(src);
                     object fresh = f.GetValue(dst);
                     f.SetValue(dst, Remap(v, fresh, map));
@@ -229,6 +247,12 @@ namespace UnityEngine
             {
                 IList copy = (IList)Activator.CreateInstance(vt);
                 foreach (object e in (IList)v) copy.Add(Remap(e, null, map));
+                return copy;
+            }
+            if (IsSerializableClass(vt))
+            {
+                object copy = Activator.CreateInstance(vt);
+                CopyFields(v, copy, map);
                 return copy;
             }
             if (v is Delegate) return fresh;
