@@ -411,7 +411,7 @@ public class Agent : PlayfieldObject
 		if (dead)
 			return;
 		deathMethod = "Suicide";
-		deathKiller = agentName;
+		deathKiller = "Self";
 		statusEffects.ChangeHealth (-(health + 1f), this);
 		if (!dead)
 			statusEffects.SetupDeath (this);

@@ -10,7 +10,6 @@ public class BigImageScript : MonoBehaviour
 	public PlayfieldObject otherObject;
 	public Image bigImage;
 	public Text bigImageText;
-	public string special;
 	// Whether the window was opened from an object (it closes when that object is gone).
 	public bool fromObject;
 
@@ -28,11 +27,10 @@ public class BigImageScript : MonoBehaviour
 	}
 
 	// Shows the image and the text named textName (a table key; shown as it is when no entry has it).
-	public void Show(string textName, string imageName, string mySpecial, PlayfieldObject myObject)
+	public void Show(string textName, string imageName, PlayfieldObject myObject)
 	{
 		otherObject = myObject;
 		fromObject = myObject != null;
-		special = mySpecial;
 		bigImage.sprite = string.IsNullOrEmpty(imageName) ? null : Resources.Load<Sprite>(imageName);
 		bigImageText.text = FindText(textName);
 		gameObject.SetActive(true);
@@ -42,7 +40,6 @@ public class BigImageScript : MonoBehaviour
 	{
 		otherObject = null;
 		fromObject = false;
-		special = null;
 		bigImageText.text = string.Empty;
 		gameObject.SetActive(false);
 	}

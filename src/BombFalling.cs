@@ -10,7 +10,6 @@ public class BombFalling : MonoBehaviour
 	public string bombType = "Normal";
 	public float fallTime = 1.5f;
 	public bool dropped;
-	public Explosion explosion;
 
 	private void Awake()
 	{
@@ -33,7 +32,7 @@ public class BombFalling : MonoBehaviour
 			timeLeft -= Time.deltaTime;
 			yield return null;
 		}
-		explosion = gc.spawnerMain.SpawnExplosion(null, tr.position, bombType == "Huge" ? "Huge" : (bombType == "Big" ? "Big" : "Normal"));
+		gc.spawnerMain.SpawnExplosion(null, tr.position, bombType == "Huge" ? "Huge" : (bombType == "Big" ? "Big" : "Normal"));
 		Destroy(gameObject);
 	}
 }

@@ -6,8 +6,6 @@ using UnityEngine.UI;
 // pushes it on its menu, pointing at it shows its details.
 public class ButtonHelper : MonoBehaviour, IPointerEnterHandler
 {
-	GameController gc;
-
 	public Agent agent;
 	public MainGUI mainGUI;
 	public WorldSpaceGUI worldSpaceGUI;
@@ -24,7 +22,6 @@ public class ButtonHelper : MonoBehaviour, IPointerEnterHandler
 
 	void Awake()
 	{
-		gc = GameController.gameController;
 		button = GetComponent<Button>();
 		myText = GetComponentInChildren<Text>(true);
 		solidObjectButton = Resources.Load<Sprite>("SolidObjectButton");

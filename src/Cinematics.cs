@@ -8,9 +8,6 @@ using UnityEngine.UI;
 /// </summary>
 public class Cinematics : MonoBehaviour
 {
-	GameController gc;
-
-	public string playingCinematic = string.Empty;
 	public Text cinematicText;
 	public float secondsPerLine = 3f;
 	Coroutine running;
@@ -25,7 +22,6 @@ public class Cinematics : MonoBehaviour
 
 	void Awake()
 	{
-		gc = GameController.gameController;
 		if (cinematicText == null)
 		{
 			cinematicText = MainGUI.AddText(gameObject, "CinematicText", string.Empty);
@@ -34,16 +30,15 @@ public class Cinematics : MonoBehaviour
 
 	public void AboutMeSoldier()
 	{
-		PlayCinematic("AboutMeSoldier", soldierLines);
+		PlayCinematic(soldierLines);
 	}
 
-	void PlayCinematic(string cinematicName, string[] lines)
+	void PlayCinematic(string[] lines)
 	{
 		if (running != null)
 		{
 			StopCoroutine(running);
 		}
-		playingCinematic = cinematicName;
 		running = StartCoroutine(ShowLines(lines));
 	}
 
@@ -69,7 +64,6 @@ public class Cinematics : MonoBehaviour
 	void EndCinematic()
 	{
 		running = null;
-		playingCinematic = string.Empty;
 		SetText(string.Empty);
 	}
 

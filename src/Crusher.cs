@@ -10,7 +10,6 @@ public class Crusher : ObjectReal
 {
 	public bool crushing;
 	public float crushRange = 0.48f;
-	public Agent crushingAgent;
 
 	protected override void Awake()
 	{
@@ -37,7 +36,6 @@ public class Crusher : ObjectReal
 		if (crushing || destroyed || destroying)
 			return;
 		crushing = true;
-		crushingAgent = causerAgent;
 		gc.audioHandler.Play(this, "Crusher");
 		List<Agent> victims = new List<Agent>();
 		for (int i = 0; i < gc.agentList.Count; i++)

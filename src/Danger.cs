@@ -10,13 +10,11 @@ using Pathfinding;
 /// </summary>
 public class Danger : MonoBehaviour
 {
-	GameController gc;
 	public Transform tr;
 	public BoxCollider2D boxCollider;
 	public GraphUpdateScene graphUpdateScene;
 
 	public PlayfieldObject playfieldObject;
-	public Agent targetAgent;
 	public string dangerType;
 	public string dangerSize;
 	public bool noFlee;
@@ -28,7 +26,6 @@ public class Danger : MonoBehaviour
 
 	void Awake()
 	{
-		gc = GameController.gameController;
 		tr = transform;
 		boxCollider = GetComponent<BoxCollider2D>();
 		if (boxCollider == null)
@@ -41,7 +38,7 @@ public class Danger : MonoBehaviour
 
 	/// <summary>
 	/// Places the danger on owner: it follows the owner and becomes owner.danger. dangerType is
-	/// "Major", "Minor", "Targeted" (aimed at targetAgent), "Prison", "Hole", "FireSpewer"...;
+	/// "Major", "Minor", "Targeted" (aimed at an agent), "Prison", "Hole", "FireSpewer"...;
 	/// "Minor" lasts 1 second and "Targeted" 3, the rest until DestroyMe.
 	/// </summary>
 	public void SetupDanger(PlayfieldObject owner, string myDangerType, string myDangerSize, Agent myTargetAgent)
@@ -50,7 +47,6 @@ public class Danger : MonoBehaviour
 		playfieldObject = owner;
 		dangerType = myDangerType;
 		dangerSize = myDangerSize;
-		targetAgent = myTargetAgent;
 		noFlee = false;
 		colliderList.Clear();
 		followOwner = false;
@@ -89,16 +85,6 @@ public class Danger : MonoBehaviour
 		case "Varied": return new Vector2(1f, 1f);
 		default: return new Vector2(1.28f, 1.28f);
 		}
-	}
-
-	public bool Contains(Agent someAgent)
-	{
-		for (int i = 0; i < colliderList.Count; i++)
-		{
-			if (colliderList[i] != null && colliderList[i].GetComponentInParent<Agent>() == someAgent)
-				return true;
-		}
-		return false;
 	}
 
 	void OnTriggerEnter2D(Collider2D other)

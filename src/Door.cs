@@ -366,7 +366,7 @@ public class Door : ObjectReal
 			break;
 		case "UseKey":
 		{
-			foreach (InvItem invItem in interactingAgent.inventory.InvItemList)
+			foreach (InvItem invItem in interactingAgent.inventory.InvItemList.ToArray())
 			{
 				// Every matching key found loses this chunk, sector and description and is spent,
 				// so holding several matches spends each.

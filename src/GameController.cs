@@ -109,7 +109,6 @@ public class GameController : MonoBehaviour
 	public float freezeFrame = -1f;
 	public float shakeAmount;
 	public float shakeTime;
-	public Vector2 shakeDirection;
 	public float bumpAmount;
 	public LevelFeelings levelFeelings;
 	public Color burntColor = new Color(0.25f, 0.25f, 0.25f, 1f);
@@ -381,7 +380,6 @@ public class GameController : MonoBehaviour
 			return;
 		this.shakeTime = Mathf.Max(this.shakeTime, shakeTime);
 		this.shakeAmount = Mathf.Max(this.shakeAmount, shakeAmount);
-		shakeDirection = direction;
 	}
 
 	public void ScreenBump(float bumpTime, int bumpAmount, Agent myAgent)

@@ -5,7 +5,6 @@ using UnityEngine;
 // radius gets the status effects it carries, once each.
 public class Gas : PlayfieldObject
 {
-	public GasVent gasVent;
 	public Agent agent;
 	public InvItem syringe;
 	public List<string> contents = new List<string>();
@@ -30,6 +29,10 @@ public class Gas : PlayfieldObject
 				foreach (string effect in contents)
 				{
 					myAgent.statusEffects.AddStatusEffect(effect);
+					// The agent who let the gas out is the cause of what it does.
+					StatusEffect se = myAgent.statusEffects.FindStatusEffect(effect);
+					if (agent != null && se != null)
+						se.causingAgent = agent;
 				}
 			}
 		}

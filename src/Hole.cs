@@ -11,7 +11,6 @@ public class Hole : PlayfieldObject
 {
 	public int agentsInHole;
 	public NoWalkZone noWalkZone;
-	public PlayfieldObject holeOwner;
 	public BoxCollider2D holeCollider;
 	public float fallTime = 0.5f;
 	public List<Agent> fallingAgents = new List<Agent>();

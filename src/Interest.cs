@@ -7,13 +7,4 @@
 public class Interest
 {
 	public ObjectReal playfieldObject;
-
-	public Interest()
-	{
-	}
-
-	public Interest(ObjectReal myObject)
-	{
-		playfieldObject = myObject;
-	}
 }

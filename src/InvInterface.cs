@@ -56,7 +56,6 @@ public class InvInterface : MonoBehaviour
 		for (int i = 0; i < Slots.Count; i++)
 		{
 			Slots[i].invInterface = this;
-			Slots[i].slotNumber = i;
 			Slots[i].slotType = i < PlayerSlotCount + ToolbarCopyCount ? "Player" : "Chest";
 			Slots[i].listNumber = i < PlayerSlotCount ? i : (i < PlayerSlotCount + ToolbarCopyCount ? i - ToolbarCopyCount : i - PlayerSlotCount - ToolbarCopyCount);
 		}

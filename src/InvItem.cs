@@ -153,7 +153,7 @@ public class InvItem : IComparable<InvItem>
 		{ "Cocktail", "Consumable 30 1 0 stackC cat=Drink,Usable toolbar owner" },
 		{ "Flask", "Tool 15 1 0 cat=Drink,Usable toolbar owner" },
 		{ "Syringe", "Consumable 30 1 0 stackC cat=Drugs,Usable toolbar owner" },
-		{ "Cigarettes", "Consumable 10 1 0 stack effect=Resistant cat=Drugs,Usable toolbar owner" },
+		{ "Cigarettes", "Consumable 10 1 0 stack effect=Nicotine cat=Drugs,Usable toolbar owner" },
 		{ "Cocaine", "Consumable 40 1 0 stack effect=Fast cat=Drugs,Usable toolbar owner" },
 		{ "Cologne", "Consumable 20 1 0 stack effect=NiceSmelling cat=Usable toolbar owner" },
 		{ "CritterUpper", "Consumable 30 1 0 stack effect=Strength cat=Drugs,Usable toolbar owner" },

@@ -11,7 +11,6 @@ public class InvSlot : MonoBehaviour
 	public InvInterface invInterface;
 	public Transform tr;
 	public string slotType = "Player";
-	public int slotNumber;
 	public int listNumber;
 	[System.NonSerialized] public InvItem item;
 	public Image itemImage;

@@ -18,7 +18,6 @@ public class Item : PlayfieldObject
 	public Agent throwerReal;
 	public bool canHitOwner;
 	public bool otherDamageMode;
-	public bool thrownAsWeapon;
 	public bool cantPickUp;
 	public bool justSpilled;
 	public bool makeObjectsHaveColliders;
@@ -84,6 +83,24 @@ public class Item : PlayfieldObject
 		interactable = !cant;
 	}
 
+	// A thrown item still in flight (on the thrown layer, at 4 or more: slower ones only touch,
+	// see ItemHitbox) hits each agent it flies into once with its throw damage, not its thrower.
+	void OnTriggerEnter2D(Collider2D other)
+	{
+		if (go.layer != 19 || rb.velocity.magnitude < 4f || !other.CompareTag("AgentSprite") || itemHitbox.objectList.Contains(other.gameObject))
+		{
+			return;
+		}
+		Agent hitAgent = other.GetComponent<ObjectSprite>().agent;
+		if (hitAgent == null || hitAgent.dead || hitAgent.ghost || (hitAgent == thrower && !canHitOwner))
+		{
+			return;
+		}
+		itemHitbox.objectList.Add(other.gameObject);
+		hitAgent.Damage(this);
+		gc.audioHandler.Play(hitAgent, "ItemHitItem");
+	}
+
 	// Something touched the item: a banana peel trips the agent (who takes its touch damage on landing),
 	// other traps hurt the agent straight away. Items and objects touching it are not affected.
 	public void TouchMe(PlayfieldObject toucher)
@@ -138,7 +155,6 @@ public class Item : PlayfieldObject
 			invItem.invItemCount = 1;
 		}
 		invItem.equipped = false;
-		thrownAsWeapon = true;
 		otherDamageMode = false;
 		canHitOwner = false;
 	}

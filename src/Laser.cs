@@ -8,9 +8,7 @@ using UnityEngine;
 public class Laser : ObjectReal
 {
 	public LaserEmitter emitter;
-	public float beamLength;
 	public float tripCooldown;
-	public Agent lastTripper;
 
 	protected override void Awake()
 	{
@@ -66,7 +64,6 @@ public class Laser : ObjectReal
 		if (tripper.statusEffects != null && tripper.statusEffects.hasTrait("IgnoreLasers"))
 			return;
 		tripCooldown = 1f;
-		lastTripper = tripper;
 		PlayfieldObject source = emitter != null ? (PlayfieldObject)emitter : this;
 		gc.audioHandler.Play(source, "LaserTrip");
 		gc.spawnerMain.SpawnNoise(tripper.tr.position, 4f, source, "Alarm", tripper);

@@ -79,7 +79,6 @@ public class LaserEmitter : ObjectReal
 			if (hits[i].collider != null && hits[i].collider.CompareTag("Wall") && hits[i].distance < length)
 				length = hits[i].distance;
 		}
-		laser.beamLength = length;
 		laser.transform.position = new Vector3(start.x + dir.x * length / 2f, start.y + dir.y * length / 2f, tr.position.z);
 		BoxCollider2D beamCollider = laser.GetComponent<BoxCollider2D>();
 		beamCollider.size = Mathf.Abs(dir.x) > Mathf.Abs(dir.y) ? new Vector2(length, 0.16f) : new Vector2(0.16f, length);

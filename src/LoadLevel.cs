@@ -134,6 +134,9 @@ public class LoadLevel : MonoBehaviour
 		gc.tileInfo.DirtyWalls();
 		gc.loadComplete = true;
 		loadingLevel = false;
+		// A run's floor is saved as it starts; the home base's soldier offers to continue it.
+		if (gc.levelType == "Normal")
+			gc.saveGame.Save();
 		if (levelFeelings == null)
 			levelFeelings = gc.GetComponent<LevelFeelings>();
 		if (levelFeelings != null)
@@ -150,7 +153,17 @@ public class LoadLevel : MonoBehaviour
 		if (loadingLevel)
 			return;
 		loadingLevel = true;
-		gc.sessionDataBig.curLevel++;
+		// The level's end screens close as the next floor comes (the engine would load a new scene).
+		foreach (MainGUI gui in new MainGUI[] { gc.mainGUI, gc.mainGUI2 })
+		{
+			gui.HideStatsScreen();
+			if (gui.openedScrollingMenu)
+				gui.HideScrollingMenu();
+		}
+		// Continuing a saved run goes to its saved floor; the floor after any level is a normal one.
+		gc.sessionDataBig.curLevel = continueGame && gc.saveGame.IsValid() ? gc.saveGame.savedLevel : gc.sessionDataBig.curLevel + 1;
+		continueGame = false;
+		gc.levelType = gc.sessionDataBig.nextLevelType = "Normal";
 		gc.levelFeeling = string.Empty;
 		StartCoroutine(NextLevelRoutine());
 	}
@@ -253,15 +266,15 @@ public class LoadLevel : MonoBehaviour
 		gc.quests.mainQuestList.Clear();
 	}
 
-	// Starts over from the first floor: 0 keeps the players' mode, 101 goes back to the home base.
+	// Starts over: 0 goes back to the home base (after a death, or to switch co-op), 101 starts the tutorial.
 	public void RestartGame(int restartType)
 	{
 		if (loadingLevel)
 			return;
 		continueGame = false;
-		gc.sessionDataBig.curLevel = restartType == 101 ? 0 : 1;
+		gc.sessionDataBig.curLevel = 0;
 		gc.levelFeeling = string.Empty;
-		gc.levelType = restartType == 101 ? "HomeBase" : "Normal";
+		gc.levelType = gc.sessionDataBig.nextLevelType = restartType == 101 ? "Tutorial" : "HomeBase";
 		loadingLevel = true;
 		gc.mainGUI.questNotification.EndDeathSequence();
 		gc.mainGUI.HideStatsScreen();

@@ -499,7 +499,7 @@ public class MainGUI : MonoBehaviour
 
 	public void ShowBigImage(string textName, string imageName, string special, PlayfieldObject otherObject)
 	{
-		bigImageScript.Show(textName, imageName, special, otherObject);
+		bigImageScript.Show(textName, imageName, otherObject);
 		openedBigImage = true;
 		RefreshShowingInterface();
 	}

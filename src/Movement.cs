@@ -178,11 +178,15 @@ public class Movement : MonoBehaviour
 		RotateToPosition(MouseWorldPosition(actualCamera));
 	}
 
+	// The holder turns to the pointer first, so that turning the body to the swing afterwards (as an
+	// attack or a throw does) leaves the held container aimed.
 	public void RotateToMouseOffset(ActualCamera actualCamera)
 	{
-		Vector2 direction = MouseWorldPosition(actualCamera) - RootOf(tr).position;
+		Transform holder = RootOf(tr);
+		Vector2 direction = MouseWorldPosition(actualCamera) - holder.position;
 		if (direction.sqrMagnitude < 0.000001f)
 			return;
+		holder.rotation = Quaternion.Euler(0f, 0f, AngleOf(direction));
 		RotateToAngleTransform(AngleOf(direction));
 	}
 

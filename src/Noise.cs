@@ -2,9 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// A sound in the world that agents can hear. While enabled it is registered in gc.noiseDic and
+/// A sound in the world. While enabled it is registered in gc.noiseDic and
 /// gc.noiseList under noiseID; when timeLeft runs out it leaves them and goes back to the pool.
-/// Agents within volume * hearingRange of it (not deafened) are listed in heardBy.
 /// </summary>
 public class Noise : MonoBehaviour
 {
@@ -14,17 +13,12 @@ public class Noise : MonoBehaviour
 	public static int noiseCount;
 
 	public PlayfieldObject playfieldObject;
-	public Agent agent;
 	public string type = "Normal";
 	public string type2;
-	public float volume = 1f;
 	public float timeLeft = 0.2f;
 	public bool distraction;
 	public bool bulletMadeNoise;
 	public bool registered;
-
-	public const float hearingRange = 2.56f;
-	public List<Agent> heardBy = new List<Agent>();
 
 	void Awake()
 	{
@@ -69,19 +63,17 @@ public class Noise : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Gives a spawned noise its place, loudness, source, type and causing agent. Knocks and raps
+	/// Gives a spawned noise its place, source and type. Knocks and raps
 	/// on doors and windows last until answered or 5 seconds, attractions 1 second, and other
 	/// noises a moment.
 	/// </summary>
-	public void SetupNoise(Vector3 position, float noiseVolume, PlayfieldObject source, string noiseType, Agent causerAgent, bool fromBullet)
+	public void SetupNoise(Vector3 position, PlayfieldObject source, string noiseType, bool fromBullet)
 	{
 		Register();
 		tr.position = position;
-		volume = noiseVolume;
 		playfieldObject = source;
 		type = string.IsNullOrEmpty(noiseType) ? "Normal" : noiseType;
 		type2 = null;
-		agent = causerAgent;
 		bulletMadeNoise = fromBullet;
 		distraction = false;
 		if (type == "DoorHelper" || type == "WindowHelper")
@@ -90,32 +82,6 @@ public class Noise : MonoBehaviour
 			timeLeft = 1f;
 		else
 			timeLeft = 0.2f;
-		FindListeners();
-	}
-
-	public void FindListeners()
-	{
-		heardBy.Clear();
-		if (gc == null || gc.agentList == null)
-			return;
-		for (int i = 0; i < gc.agentList.Count; i++)
-		{
-			Agent listener = gc.agentList[i];
-			if (CanHear(listener))
-				heardBy.Add(listener);
-		}
-	}
-
-	public bool CanHear(Agent listener)
-	{
-		if (listener == null || listener == agent || listener.dead || listener.statusEffects == null)
-			return false;
-		if (listener.statusEffects.hasStatusEffect("HearingBlocked"))
-			return false;
-		float range = Mathf.Max(volume, 0.25f) * hearingRange;
-		if (listener.statusEffects.hasTrait("BadHearing"))
-			range *= 0.5f;
-		return Vector2.Distance(listener.transform.position, tr.position) <= range;
 	}
 
 	void Update()
@@ -128,7 +94,6 @@ public class Noise : MonoBehaviour
 	public void DestroyMe()
 	{
 		Unregister();
-		heardBy.Clear();
 		gameObject.Recycle();
 	}
 }

@@ -25,8 +25,6 @@ public class NonClickableGUI : MonoBehaviour
 	}
 
 	public GameObject displays;
-	public StatusEffectDisplay statusEffectDisplay;
-	public StatusEffectDisplay traitDisplay;
 	public BuffDisplay buffDisplay;
 
 	void Awake()
@@ -36,8 +34,8 @@ public class NonClickableGUI : MonoBehaviour
 		prefabs.SetActive(false);
 		displays = Child(gameObject, "Displays");
 		displays.SetActive(false);
-		statusEffectDisplay = BuildStatusEffectDisplay("StatusEffectDisplay");
-		traitDisplay = BuildStatusEffectDisplay("TraitDisplay");
+		BuildStatusEffectDisplay("StatusEffectDisplay");
+		BuildStatusEffectDisplay("TraitDisplay");
 
 		// The slot BuffDisplay copies for each armour piece or special ability worn.
 		GameObject slot = Child(prefabs, "EquippedItemSlot");
@@ -52,13 +50,13 @@ public class NonClickableGUI : MonoBehaviour
 		}
 	}
 
-	StatusEffectDisplay BuildStatusEffectDisplay(string displayName)
+	void BuildStatusEffectDisplay(string displayName)
 	{
 		GameObject displayGo = Child(displays, displayName);
 		displayGo.AddComponent<CanvasGroup>();
 		Child(displayGo, "StatusEffectText").AddComponent<Text>();
 		Child(displayGo, "Mask");
-		return displayGo.AddComponent<StatusEffectDisplay>();
+		displayGo.AddComponent<StatusEffectDisplay>();
 	}
 
 	void Update()

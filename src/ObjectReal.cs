@@ -569,9 +569,7 @@ public class ObjectReal : PlayfieldObject
             }
             if (otherObject.objectName == "Turret")
             {
-                // Turrets match the singular type "Turret", unlike the plural names used by the
-                // other devices.
-                if (type == "Turret" || type == null)
+                if (type == "Turrets" || type == null)
                 {
                     Turret turret = (Turret)otherObject;
                     if (state == null)

@@ -13,7 +13,6 @@ public class ObjectSprite : MonoBehaviour
 	public MeshRenderer meshRenderer;
 	public BoxCollider2D objectHitbox;
 
-	public PlayfieldObject playfieldObject;
 	public Agent agent;
 	public ObjectReal objectReal;
 	public Item item;
@@ -30,10 +29,6 @@ public class ObjectSprite : MonoBehaviour
 	public float repeatFlashTimer;
 	public bool repeatFlashOn;
 
-	// What the renderer shows now: "Normal", "Flash", "FlashGhostBlaster", "Highlight<type>",
-	// "Dangerous" or "UseWithItem".
-	public string shownLook = "Normal";
-
 	void Awake()
 	{
 		tr = transform;
@@ -42,7 +37,6 @@ public class ObjectSprite : MonoBehaviour
 		objectHitbox = GetComponent<BoxCollider2D>();
 		if (tr.parent != null)
 		{
-			playfieldObject = tr.parent.GetComponent<PlayfieldObject>();
 			agent = tr.parent.GetComponent<Agent>();
 			objectReal = tr.parent.GetComponent<ObjectReal>();
 			item = tr.parent.GetComponent<Item>();
@@ -51,6 +45,9 @@ public class ObjectSprite : MonoBehaviour
 
 	void Update()
 	{
+		// An object works (animates, watches, fires) only while a player's screen shows it.
+		if (objectReal != null)
+			objectReal.activeObject = OnScreen(GameController.gameController.playerAgent) || OnScreen(GameController.gameController.playerAgent2);
 		bool changed = false;
 		if (flashTime > 0f)
 		{
@@ -77,6 +74,14 @@ public class ObjectSprite : MonoBehaviour
 			RefreshRenderer();
 	}
 
+	bool OnScreen(Agent player)
+	{
+		if (player == null || player.agentCamera == null || player.agentCamera.originalCamera == null)
+			return false;
+		Vector3 pos = player.agentCamera.originalCamera.WorldToScreenPoint(tr.position);
+		return pos.x >= 0f && pos.y >= 0f && pos.x <= Screen.width && pos.y <= Screen.height;
+	}
+
 	public void Flash()
 	{
 		Flash("Normal");
@@ -99,12 +104,6 @@ public class ObjectSprite : MonoBehaviour
 		RefreshRenderer();
 	}
 
-	public void SetHighlight(string highlightType, int playerSlot)
-	{
-		curHighlight[playerSlot] = highlightType;
-		RefreshRenderer();
-	}
-
 	public void RefreshRenderer()
 	{
 		string look = "Normal";
@@ -116,7 +115,6 @@ public class ObjectSprite : MonoBehaviour
 			look = "Highlight" + (curHighlight[0] != "Off" ? curHighlight[0] : curHighlight[1]);
 		else if (dangerous)
 			look = "Dangerous";
-		shownLook = look;
 		curShader[0] = curHighlight[0] != "Off" || look.StartsWith("Flash") ? look : "Off";
 		curShader[1] = curHighlight[1] != "Off" || look.StartsWith("Flash") ? look : "Off";
 	}

@@ -6,13 +6,11 @@ using UnityEngine;
 /// </summary>
 public class ParticleEffect : MonoBehaviour
 {
-	public string particleType;
 	public float timeLeft = -1f;
 	public Transform followTransform;
 
-	public void SetupParticleEffect(string myParticleType, float lifetime, Transform follow)
+	public void SetupParticleEffect(float lifetime, Transform follow)
 	{
-		particleType = myParticleType;
 		timeLeft = lifetime;
 		followTransform = follow;
 		if (GetComponent<ParticleSystem>() == null)

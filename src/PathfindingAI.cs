@@ -4,11 +4,5 @@ using UnityEngine;
 // brain work out its way again on its next frame.
 public class PathfindingAI : MonoBehaviour
 {
-	public Agent agent;
 	public bool rePath;
-
-	void Awake ()
-	{
-		agent = GetComponent<Agent> ();
-	}
 }

@@ -9,8 +9,6 @@ using UnityEngine;
 // attack was just released, and the controller rumble (only felt: its values are kept).
 public class PlayerControl : MonoBehaviour
 {
-	GameController gc;
-
 	public const int maxPlayers = 2;
 
 	public List<Player> rewiredPlayer = new List<Player>();
@@ -30,7 +28,6 @@ public class PlayerControl : MonoBehaviour
 
 	void Awake()
 	{
-		gc = GameController.gameController;
 		for (int i = 0; i < maxPlayers; i++)
 		{
 			rewiredPlayer.Add(ReInput.players.GetPlayer(i));

@@ -58,6 +58,8 @@ public class QuestNotification : MonoBehaviour
 		if (!gc.coopMode || other == null || other.dead)
 		{
 			gameIsOver = true;
+			// A run that ended in death cannot be continued from the home base.
+			gc.saveGame.Invalidate();
 			timeLeft = 0f;
 			if (notificationText != null)
 			{

@@ -9,8 +9,6 @@ using UnityEngine.UI;
 /// </summary>
 public class QuestSheet : MonoBehaviour
 {
-	GameController gc;
-
 	public Agent openedByPlayer;
 	public Agent otherAgent;
 	[System.NonSerialized] public Quest myQuest;
@@ -19,7 +17,6 @@ public class QuestSheet : MonoBehaviour
 
 	void Awake()
 	{
-		gc = GameController.gameController;
 		if (questSlot.Count == 0)
 		{
 			questSlot.AddRange(GetComponentsInChildren<QuestSlot>());

@@ -7,14 +7,11 @@ using UnityEngine.UI;
 /// </summary>
 public class QuestSlot : MonoBehaviour
 {
-	GameController gc;
-
 	[System.NonSerialized] public Quest myQuest;
 	public Text myText;
 
 	void Awake()
 	{
-		gc = GameController.gameController;
 		if (myText == null)
 		{
 			myText = GetComponentInChildren<Text>();

@@ -48,11 +48,6 @@ public class RandomSelection : MonoBehaviour
 		table.Add(new Entry { value = value, weight = weight });
 	}
 
-	public bool HasTable(string tableName, string category)
-	{
-		return tables.ContainsKey(category + "/" + tableName);
-	}
-
 	public string RandomSelect(string tableName, string category)
 	{
 		List<Entry> table;

@@ -12,5 +12,4 @@ public class Relationship
 	public string relType = "Neutral";
 	public int hate;
 	public int strikes;
-	public bool sawAttack;
 }

@@ -147,7 +147,7 @@ public class Safe : ObjectReal
             case "UseSafeCombination":
                 // Every matching combination entry spends its chunk and unlocks again, so
                 // duplicates each pay out TreasureBonus.
-                foreach (InvItem myItem in interactingAgent.inventory.InvItemList)
+                foreach (InvItem myItem in interactingAgent.inventory.InvItemList.ToArray())
                 {
                     if (myItem.invItemName == "SafeCombination")
                     {

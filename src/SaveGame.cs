@@ -11,7 +11,6 @@ public class SaveGame : MonoBehaviour
 
 	public bool hasSave;
 	public int savedLevel;
-	public bool savedCoopMode;
 
 	void Awake()
 	{
@@ -25,7 +24,6 @@ public class SaveGame : MonoBehaviour
 	{
 		hasSave = true;
 		savedLevel = gc.sessionDataBig.curLevel;
-		savedCoopMode = gc.sessionDataBig.coopMode;
 	}
 
 	public bool IsValid()
@@ -37,6 +35,5 @@ public class SaveGame : MonoBehaviour
 	{
 		hasSave = false;
 		savedLevel = 0;
-		savedCoopMode = false;
 	}
 }

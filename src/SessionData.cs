@@ -3,8 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// What a run carries from one level to the next: each player's session totals (endStats, indexed
-/// by agent.isPlayer; index 0 is unused) and the inventories stored at the end of a level, which
-/// InvDatabase takes back when the agent is spawned on the next level (RetrieveInventory).
+/// by agent.isPlayer; index 0 is unused) and inventories stored by id, which InvDatabase takes back
+/// when an agent is spawned (RetrieveInventory). Agents that go on to the next level stay alive
+/// with their inventory, so nothing is stored there.
 /// </summary>
 public class SessionData : MonoBehaviour
 {
@@ -72,41 +73,6 @@ public class SessionData : MonoBehaviour
 		{
 			endStats.Add(new EndStats());
 		}
-	}
-
-	/// <summary>
-	/// Stores the agent's inventory under id (the player number for players). Called at the end of a
-	/// level for each player and each NPC going along.
-	/// </summary>
-	public void StoreInventory(int id, Agent agent)
-	{
-		List<StoredItem> items = new List<StoredItem>();
-		InvDatabase inv = agent.inventory;
-		foreach (InvItem item in inv.InvItemList)
-		{
-			if (item != null && !string.IsNullOrEmpty(item.invItemName) && item.invItemCount > 0)
-			{
-				items.Add(MakeStoredItem(item));
-			}
-		}
-		if (inv.money != null && !inv.InvItemList.Contains(inv.money) && inv.money.invItemCount > 0)
-		{
-			items.Add(MakeStoredItem(inv.money));
-		}
-		storedInventories[id] = items;
-		if (agent.isPlayer > 0)
-		{
-			gotData = true;
-		}
-	}
-
-	StoredItem MakeStoredItem(InvItem item)
-	{
-		StoredItem stored = new StoredItem();
-		stored.invItemName = item.invItemName;
-		stored.invItemCount = item.invItemCount;
-		stored.contents = item.contents == null ? null : new List<string>(item.contents);
-		return stored;
 	}
 
 	/// <summary>

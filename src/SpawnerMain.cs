@@ -271,6 +271,9 @@ public class SpawnerMain : MonoBehaviour
 		Child(meleeArm1, "HitParticles").AddComponent<ParticleSystem>();
 		Sprite(Child(meleeGo, "MeleeArm2"));
 		GameObject meleeHitboxGo = Child(meleeGo, "MeleeHitbox", "MeleeHitbox");
+		// The swing reaches half a tile ahead, along the container's aim (its right); the swing
+		// clips that would carry a punch forward are only drawn here.
+		meleeHitboxGo.transform.localPosition = new Vector3(0.32f, 0f, 0f);
 		Collider<BoxCollider2D>(meleeHitboxGo, true).size = new Vector2(0.64f, 0.48f);
 		meleeHitboxGo.AddComponent<MeleeHitbox>();
 		meleeGo.AddComponent<Movement>();
@@ -389,6 +392,12 @@ public class SpawnerMain : MonoBehaviour
 		objectReal.startingChunkReal = ChunkRealAt(pos);
 		objectReal.startingPosition = pos;
 		objectReal.owner = OwnerAt(pos);
+		// What is not marked unlit carries a light of its own (a switch's lamp, a container's glow).
+		if (!objectReal.noLight)
+		{
+			objectReal.lightReal = ((GameObject)Instantiate(lightRealPrefab, pos, Quaternion.identity)).GetComponent<LightReal>();
+			objectReal.lightReal.transform.SetParent(go.transform);
+		}
 		InvDatabase inventory = go.GetComponent<InvDatabase>();
 		if (inventory != null && spawner == null)
 			StartCoroutine(FillLater(inventory));
@@ -408,7 +417,8 @@ public class SpawnerMain : MonoBehaviour
 	ObjectReal BuildObjectReal(GameObject go, string objectName, string direction)
 	{
 		Type script = ObjectScript(objectName);
-		go.layer = 11;
+		// Layer 30: the objects' layer, the one thrown items hit (ItemHitbox).
+		go.layer = 30;
 		Body(go).isKinematic = true;
 		Collider<BoxCollider2D>(go, false).size = new Vector2(0.56f, 0.56f);
 		ObjectSprite objectSprite = SpriteChild(go, "ObjectRealSprite", new Vector2(0.64f, 0.64f));
@@ -688,7 +698,6 @@ public class SpawnerMain : MonoBehaviour
 		Collider<CircleCollider2D>(go, true).radius = 1.6f;
 		Gas gas = go.AddComponent<Gas>();
 		Activate(go);
-		gas.gasVent = gasVent;
 		gas.agent = causer;
 		gas.contents = new List<string>(contents);
 		gas.startingChunk = gasVent != null ? gasVent.startingChunk : ChunkAt(pos);
@@ -710,7 +719,6 @@ public class SpawnerMain : MonoBehaviour
 		Hole hole = go.AddComponent<Hole>();
 		hole.noWalkZone = zone;
 		Activate(go);
-		hole.holeOwner = holeMaker;
 		hole.startingChunk = holeMaker != null ? holeMaker.startingChunk : ChunkAt(pos);
 		return hole;
 	}
@@ -727,14 +735,14 @@ public class SpawnerMain : MonoBehaviour
 		return SpawnNoise(pos, volume, source, noiseType, causer, false);
 	}
 
-	// A noise that agents within its reach hear and react to; it goes away by itself.
+	// A noise in the world (a door answers the knocks it finds in gc.noiseDic); it goes away by itself.
 	public Noise SpawnNoise(Vector3 pos, float volume, PlayfieldObject source, string noiseType, Agent causer, bool hitNoise)
 	{
 		GameObject go = Build("Noise", new Vector3(pos.x, pos.y, 0f), "Noise");
 		go.layer = 2;
 		Noise noise = go.AddComponent<Noise>();
 		Activate(go);
-		noise.SetupNoise(go.transform.position, volume, source, noiseType, causer, hitNoise);
+		noise.SetupNoise(go.transform.position, source, noiseType, hitNoise);
 		return noise;
 	}
 
@@ -831,7 +839,7 @@ public class SpawnerMain : MonoBehaviour
 		Activate(go);
 		go.transform.SetParent(gc.particleEffectsNest.transform);
 		bool lasting = particleType.StartsWith("Fire") || particleType == "Smoke" || particleType == "Gas" || particleType == "BulletFire" || particleType.StartsWith("SecurityCamBeam") || particleType == "MeleeTrail";
-		effect.SetupParticleEffect(particleType, lasting ? -1f : 2f, follow);
+		effect.SetupParticleEffect(lasting ? -1f : 2f, follow);
 		return go;
 	}
 

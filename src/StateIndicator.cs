@@ -7,25 +7,18 @@ using UnityEngine;
 /// </summary>
 public class StateIndicator : MonoBehaviour
 {
-	GameController gc;
-
 	public PlayfieldObject playfieldObject;
-	public string indicatorType = string.Empty;
-	public bool indicatorOn;
 	public tk2dSprite spr;
 	public Vector3 offset = new Vector3(0f, 0.64f, -1f);
 
 	void Awake()
 	{
-		gc = GameController.gameController;
 		spr = GetComponentInChildren<tk2dSprite>();
 	}
 
 	public void StateIndicatorOn(PlayfieldObject myObject, string myType)
 	{
 		playfieldObject = myObject;
-		indicatorType = myType;
-		indicatorOn = true;
 		myObject.stateIndicator = this;
 		if (spr == null)
 		{
@@ -41,14 +34,11 @@ public class StateIndicator : MonoBehaviour
 
 	public void StateIndicatorOff()
 	{
-		indicatorOn = false;
-		indicatorType = string.Empty;
 		gameObject.SetActive(false);
 	}
 
 	public void DestroyMe()
 	{
-		indicatorOn = false;
 		if (playfieldObject != null && playfieldObject.stateIndicator == this)
 		{
 			playfieldObject.stateIndicator = null;

@@ -6,7 +6,6 @@ public class StatusText : MonoBehaviour
 {
 	public GameController gc;
 	public PlayfieldObject playfieldObject;
-	public string statusTextType;
 	public Text text;
 	public Vector3 offset = new Vector3(0f, 0.48f, 0f);
 	public float lifeTime = 1.5f;
@@ -21,7 +20,6 @@ public class StatusText : MonoBehaviour
 	public void Setup(PlayfieldObject myObject, string textType, string shownText)
 	{
 		playfieldObject = myObject;
-		statusTextType = textType;
 		text.text = shownText;
 		switch (textType)
 		{

@@ -7,8 +7,6 @@ using UnityEngine.UI;
 /// </summary>
 public class TalkText : MonoBehaviour
 {
-	GameController gc;
-
 	public PlayfieldObject playfieldObject;
 	public Text myText;
 	public float timeLeft;
@@ -16,7 +14,6 @@ public class TalkText : MonoBehaviour
 
 	void Awake()
 	{
-		gc = GameController.gameController;
 		if (myText == null)
 		{
 			myText = GetComponentInChildren<Text>();

@@ -8,9 +8,6 @@ public class TileData
 	public bool prisonOpened;
 	public bool isNearDoorGeneral;
 	public bool indoors;
-	public bool door;
-	public bool doorOpen;
 	public string wallMaterial = string.Empty;
 	public string wallSide = string.Empty;
-	public string floorMaterial = string.Empty;
 }

@@ -17,7 +17,6 @@ public class TileInfo : MonoBehaviour
 	public tk2dTileMap tilemapFloors;
 	public tk2dTileMap tilemapShadows;
 	public GameObject wallsNest;
-	public bool wallsDirty;
 	public List<Vector2> doorShadowsRemoved = new List<Vector2>();
 
 	private void Awake()
@@ -42,7 +41,6 @@ public class TileInfo : MonoBehaviour
 				TileData tile = new TileData();
 				tile.posX = x;
 				tile.posY = y;
-				tile.floorMaterial = "Normal";
 				tileArray[x, y] = tile;
 			}
 		}
@@ -100,7 +98,6 @@ public class TileInfo : MonoBehaviour
 		{
 			wallObjects[x, y] = MakeWall("Wall", x, y, 1, 1);
 		}
-		wallsDirty = true;
 	}
 
 	// A solid wall object covering w x h tiles from tile (x0, y0).
@@ -246,22 +243,11 @@ public class TileInfo : MonoBehaviour
 		DirtyWalls();
 	}
 
-	// A door on the tile opens or closes (each call flips it); removeDoor takes the door away for good.
+	// A door on the tile opened, closed or went away: the pathing penalties around it are applied again.
 	public void ToggleDoorAtPosition(float posX, float posY, bool removeDoor)
 	{
 		int x, y;
 		TileAt(new Vector3(posX, posY, 0f), out x, out y);
-		TileData tile = tileArray[x, y];
-		if (removeDoor)
-		{
-			tile.door = false;
-			tile.doorOpen = true;
-		}
-		else
-		{
-			tile.door = true;
-			tile.doorOpen = !tile.doorOpen;
-		}
 		RefreshPenalties(TilePosition(x, y));
 	}
 
@@ -309,7 +295,6 @@ public class TileInfo : MonoBehaviour
 	// The wall look and the pathing graph must be worked out again.
 	public void DirtyWalls()
 	{
-		wallsDirty = true;
 		if (tilemapWalls != null)
 			tilemapWalls.Build();
 		if (tilemapShadows != null)

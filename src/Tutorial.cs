@@ -3,22 +3,13 @@ using UnityEngine;
 
 /// <summary>
 /// Hooks that the tutorial level's objects call when the player does (or runs out of) something
-/// the tutorial teaches. Each hook records its step in stepsDone (once) and counts it in
-/// stepCounts, so the tutorial knows which lessons are done.
+/// the tutorial teaches. Each hook records its step in stepsDone (once), so the tutorial knows
+/// which lessons are done.
 /// </summary>
 public class Tutorial : MonoBehaviour
 {
-	GameController gc;
-
 	public List<string> stepsDone = new List<string>();
-	public Dictionary<string, int> stepCounts = new Dictionary<string, int>();
-	public string lastStep = string.Empty;
 	public List<Agent> targetsShot = new List<Agent>();
-
-	void Awake()
-	{
-		gc = GameController.gameController;
-	}
 
 	void StepDone(string step)
 	{
@@ -26,15 +17,6 @@ public class Tutorial : MonoBehaviour
 		{
 			stepsDone.Add(step);
 		}
-		int count;
-		stepCounts.TryGetValue(step, out count);
-		stepCounts[step] = count + 1;
-		lastStep = step;
-	}
-
-	public bool IsStepDone(string step)
-	{
-		return stepsDone.Contains(step);
 	}
 
 	public void InteractedDoor() { StepDone("InteractedDoor"); }

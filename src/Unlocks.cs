@@ -60,10 +60,12 @@ public class Unlocks : MonoBehaviour
 		return null;
 	}
 
+	// A name that is no unlock of this type has nothing to unlock (the menus ask about a trait
+	// prerequisite as an item first).
 	public bool IsUnlocked(string unlockName, string unlockType)
 	{
 		Unlock unlock = FindUnlock(unlockName, unlockType);
-		return unlock != null && unlock.unlocked;
+		return unlock == null || unlock.unlocked;
 	}
 
 	/// <summary>

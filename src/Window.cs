@@ -71,11 +71,11 @@ public class Window : ObjectReal
         if (!interactingAgent.interactionHelper.TriggerList.Contains(windowHelper.tr.FindChild("ObjectSprite").gameObject))
         {
             buttons.Add("RapOnWindow");
+            // buttonsExtra gets an empty entry here and a count entry for the cutter button, which
+            // keeps it in step with buttons.
+            buttonsExtra.Add(string.Empty);
         }
 
-        // buttonsExtra gets an empty entry here and a count entry for the cutter button, which
-        // keeps it in step with buttons.
-        buttonsExtra.Add(string.Empty);
         if (interactingAgent.inventory.HasItem("WindowCutter"))
         {
             buttons.Add("UseWindowCutter");

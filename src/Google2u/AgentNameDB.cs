@@ -9,11 +9,6 @@ namespace Google2u
 /// </summary>
 public class AgentNameDB : Google2uComponentBase, IGoogle2uDB
 {
-    /// <summary>
-    /// Must list the same names in the same order as rowIds, since both describe the row positions.
-    /// </summary>
-    public string[] rowNames = new string[] { "FormerSlave", "Assassin", "Athlete", "Bartender", "Bouncer", "Celebrity", "Comedian", "Cop", "Doctor", "DrugDealer", "Gangbanger", "GangbangerB", "Ghost", "Gorilla", "Guard", "Hacker", "Hobo", "Hologram", "Judge", "ObjectAgent", "OfficeDrone", "Player", "Robot", "Scientist", "ShapeShifter", "Shopkeeper", "Slave", "Slavemaster", "Soldier", "Thief", "Vampire", "Worker", "Wrestler" };
-
     public enum rowIds
     {
         FormerSlave,

@@ -9,11 +9,6 @@ namespace Google2u
 /// </summary>
 public class DescriptionNameDB : Google2uComponentBase, IGoogle2uDB
 {
-    /// <summary>
-    /// Must list the same names in the same order as rowIds, since both describe the row positions.
-    /// </summary>
-    public string[] rowNames = new string[] { "AirConditioner", "AmmoDispenser", "ArcadeGame", "Ash", "AugmentationBooth", "BarStool", "Bars", "Bathtub", "Bed", "Chair", "ChallengeSetter", "Chest", "ChestBasic", "CloneMachine", "Computer", "CornerCombatHelper", "Counter", "Crate", "Crusher", "DartTrap", "Desk", "Door", "DoorHelper", "Elevator", "ExitPoint", "FireSpewer", "FlameGrate", "FlamingBarrel", "GasVent", "Generator", "Gravestone", "Jukebox", "Lamp", "Laser", "LaserEmitter", "Refrigerator", "Safe", "SecurityCam", "Shelf", "Sign", "SlotMachine", "Speaker", "StartingPoint", "Stove", "SwitchBasic", "SwitchFloor", "Table", "TableBig", "Television", "Toilet", "Transmogrifier", "TrapDoor", "TrashCan", "Turret", "Unlocker", "WasteBasket", "Window", "WindowHelper", "Likeable", "MoreFollowers", "GoodTrader", "KnockbackLess", "MedicalProfessional", "IdentifyScience", "RegenerateHealthWhenLow" };
-
     public enum rowIds
     {
         AirConditioner,

@@ -9,11 +9,6 @@ namespace Google2u
 /// </summary>
 public class ItemNameDB : Google2uComponentBase, IGoogle2uDB
 {
-    /// <summary>
-    /// Must list the same names in the same order as rowIds, since both describe the row positions.
-    /// </summary>
-    public string[] rowNames = new string[] { "Fist", "Knife", "BaseballBat", "Crowbar", "Wrench", "PoliceBaton", "Shovel", "Axe", "Sword", "FlamingSword", "Sledgehammer", "Chainsaw", "Blowtorch", "FlamingHook", "Jackhammer", "KnockerMelee", "ChloroformHankie", "Handcuffs", "StealingGlove", "Pistol", "Shotgun", "MachineGun", "RocketLauncher", "RocketLauncherInf", "TranquilizerGun", "FreezeRay", "ShrinkRay", "Flamethrower", "GhostBlaster", "Rock", "BananaPeel", "BearTrap", "TossItem", "BalletShoes", "BraceletStrength", "BulletproofVest", "FireproofSuit", "HardHat", "SlaveHelmet", "Banana", "BaconCheeseburger", "HamSandwich", "Beer", "Whiskey", "FirstAidKit", "Cocktail", "Flask", "Syringe", "Cigarettes", "Cocaine", "Cologne", "CritterUpper", "ElectroPill", "Giantizer", "Shrinker", "KillerThrower", "RagePoison", "Steroids", "ResurrectionShampoo", "Lockpick", "SkeletonKey", "SafeCrackingTool", "SafeBuster", "WindowCutter", "DoorDetonator", "Saw", "SlaveHelmetRemover", "Key", "KeyCard", "SafeCombination", "AugmentationCanister", "FreeItemVoucher", "Translator", "FourLeafClover", "FiveLeafClover", "SixLeafClover", "MiniFridge", "CigaretteLighter", "CubeOfLampey", "Money", "Silencer", "AccuracyMod", "IdentifyWand", "ArmorDurabilityDoubler", "MeleeDurabilityDoubler", "DrinkMixer", "FoodProcessor", "AmmoProcessor", "PortableSellOMatic", "AmmoStealer", "HackingTool", "Laptop", "RemoteControl", "Hypnotizer", "Hypnotizer2", "Haterator", "BodyVanisher", "Boombox", "CardboardBox", "Depossessor", "FriendPhone", "HearingBlocker", "HologramItem", "ItemTeleporter", "MagicLamp", "Map", "MindReaderDevice", "Newspaper", "Note", "QuickEscapeTeleporter", "Teleporter", "SlaveHelmetRemote", "TimeBomb", "BigBomb", "VisionDetector", "WallBypasser", "WarpZoner", "Wreckage" };
-
     public enum rowIds
     {
         Fist,
