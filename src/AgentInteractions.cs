@@ -787,9 +787,8 @@ public class AgentInteractions
                     agent.StopInteraction();
                     break;
                 }
-                // The list is changed while being walked, which relies on DestroyItem not removing
-                // entries from InvItemList during the loop.
-                foreach (InvItem invItem in agent.inventory.InvItemList)
+                // A copy is walked, since DestroyItem replaces entries of InvItemList during the loop.
+                foreach (InvItem invItem in agent.inventory.InvItemList.ToArray())
                 {
                     if (invItem.questItem)
                     {
@@ -811,7 +810,7 @@ public class AgentInteractions
                     agent.StopInteraction();
                     break;
                 }
-                foreach (InvItem invItem in agent.inventory.InvItemList)
+                foreach (InvItem invItem in agent.inventory.InvItemList.ToArray())
                 {
                     if (invItem.invItemName == "Key"
                         || invItem.invItemName == "SafeCombination")
@@ -853,7 +852,7 @@ public class AgentInteractions
                     agent.StopInteraction();
                     break;
                 }
-                foreach (InvItem invItem in agent.inventory.InvItemList)
+                foreach (InvItem invItem in agent.inventory.InvItemList.ToArray())
                 {
                     if (invItem.invItemName == "Key")
                     {
@@ -886,7 +885,7 @@ public class AgentInteractions
                     agent.StopInteraction();
                     break;
                 }
-                foreach (InvItem invItem in agent.inventory.InvItemList)
+                foreach (InvItem invItem in agent.inventory.InvItemList.ToArray())
                 {
                     if (invItem.invItemName == "SafeCombination")
                     {
@@ -927,7 +926,7 @@ public class AgentInteractions
                     agent.StopInteraction();
                     break;
                 }
-                foreach (InvItem invItem in agent.inventory.InvItemList)
+                foreach (InvItem invItem in agent.inventory.InvItemList.ToArray())
                 {
                     if (invItem.invItemName == "Key"
                         || invItem.invItemName == "SafeCombination")
@@ -986,7 +985,7 @@ public class AgentInteractions
                     agent.StopInteraction();
                     break;
                 }
-                foreach (InvItem invItem in agent.inventory.InvItemList)
+                foreach (InvItem invItem in agent.inventory.InvItemList.ToArray())
                 {
                     if (invItem.invItemName == "Key")
                     {
@@ -1025,7 +1024,7 @@ public class AgentInteractions
                     agent.StopInteraction();
                     break;
                 }
-                foreach (InvItem invItem in agent.inventory.InvItemList)
+                foreach (InvItem invItem in agent.inventory.InvItemList.ToArray())
                 {
                     if (invItem.invItemName == "SafeCombination")
                     {
@@ -1076,7 +1075,7 @@ public class AgentInteractions
                     agent.StopInteraction();
                     break;
                 }
-                foreach (InvItem invItem in agent.inventory.InvItemList)
+                foreach (InvItem invItem in agent.inventory.InvItemList.ToArray())
                 {
                     if (invItem.questItem)
                     {
@@ -1153,7 +1152,7 @@ public class AgentInteractions
                 // agent turns to hate and attacks.
                 if (agent.gc.percentChance( threatChance))
                 {
-                    foreach (InvItem invItem in agent.inventory.InvItemList)
+                    foreach (InvItem invItem in agent.inventory.InvItemList.ToArray())
                     {
                         if (invItem.questItem)
                         {
@@ -1278,7 +1277,7 @@ public class AgentInteractions
                 }
 
                 FreeSlave(agent);
-                foreach (InvItem invItem in agent.inventory.InvItemList)
+                foreach (InvItem invItem in agent.inventory.InvItemList.ToArray())
                 {
                     if (invItem.invItemName == "SlaveHelmet")
                     {
@@ -2049,7 +2048,7 @@ public class AgentInteractions
                     return true;
                 }
 
-                foreach (InvItem invItem in agent.inventory.InvItemList)
+                foreach (InvItem invItem in agent.inventory.InvItemList.ToArray())
                 {
                     if (invItem.questItem)
                     {
@@ -2240,7 +2239,7 @@ public class AgentInteractions
                     // FreeSlave needs at least one owner, so it runs after the loop, which only
                     // reads slaveOwners.
                     FreeSlave(agent);
-                    foreach (InvItem invItem in agent.inventory.InvItemList)
+                    foreach (InvItem invItem in agent.inventory.InvItemList.ToArray())
                     {
                         if (invItem.invItemName == "SlaveHelmet")
                         {

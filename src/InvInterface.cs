@@ -101,6 +101,11 @@ public class InvInterface : MonoBehaviour
 	void Update()
 	{
 		LinkAgent();
+		// With the keyboard an order's target follows the pointer; a click there can place a follower.
+		if (agent != null && agent.controllerType == "Keyboard" && mainGUI.showingTarget && mainGUI.targetObject != null && agent.target != null)
+		{
+			TargetAnywhere(agent.target.tr.position, gc.playerControl.keyCheck("Attack", agent));
+		}
 	}
 
 	void LateUpdate()
@@ -283,16 +288,6 @@ public class InvInterface : MonoBehaviour
 		PutDraggedItemBack();
 	}
 
-	// Dropping the dragged item outside the inventory drops it on the floor.
-	public void DropDraggedItemOnFloor()
-	{
-		if (draggedItem.activeSelf && draggedInvItem != null && draggedSlot.slotType == "Player" && !draggedInvItem.cantDrop)
-		{
-			agent.inventory.DropItem(draggedInvItem);
-		}
-		HideDraggedItem();
-	}
-
 	public void PutDraggedItemBack()
 	{
 		HideDraggedItem();
@@ -377,6 +372,21 @@ public class InvInterface : MonoBehaviour
 			else if (mainGUI.targetObject != null)
 			{
 				valid = mainGUI.targetObject.TargetObject(targetObject, "Test");
+			}
+		}
+		// A follower sent to a spot (GoHere, StandGuard) may go anywhere; the click gives the order.
+		Agent follower = mainGUI.targetObject as Agent;
+		string order = agent.target.targetType;
+		if (follower != null && (order == "GoHere" || order == "StandGuard"))
+		{
+			valid = true;
+			if (attacked)
+			{
+				follower.job = order;
+				follower.assignedPos = targetPos;
+				follower.StartCoroutine(follower.ChangeJobBig(string.Empty));
+				follower.StopInteraction();
+				HideTarget();
 			}
 		}
 		cursorTextBackgroundImage2.color = valid ? backgroundColorGreen : backgroundColorRed;

@@ -264,6 +264,10 @@ public class LoadLevel : MonoBehaviour
 		gc.lightRealsAmbientList.Clear();
 		gc.startingPoint = null;
 		gc.quests.mainQuestList.Clear();
+		// A level's events end with it; the next level gets its own, as a new scene would.
+		if (levelFeelings != null)
+			Destroy(levelFeelings);
+		levelFeelings = gc.levelFeelings = gc.gameObject.AddComponent<LevelFeelings>();
 	}
 
 	// Starts over: 0 goes back to the home base (after a death, or to switch co-op), 101 starts the tutorial.
@@ -303,6 +307,7 @@ public class LoadLevel : MonoBehaviour
 		gc.playerAgent2 = null;
 		yield return null;
 		gc.finishedLevel = false;
+		gc.coopMode = gc.sessionDataBig.coopMode;
 		BuildLevel();
 		gc.SpawnPlayers();
 		PopulateLevel();

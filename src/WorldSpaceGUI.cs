@@ -346,10 +346,11 @@ public class WorldSpaceGUI : MonoBehaviour
 		{
 			seller.SayDialogue("Bought");
 		}
-		// A voucher pays for one item only.
+		// A voucher pays for one item only, and is used up.
 		if (myAgent.usingVoucher)
 		{
 			myAgent.usingVoucher = false;
+			myAgent.inventory.SubtractFromItemCount(myAgent.inventory.FindItem("FreeItemVoucher"), 1);
 			if (seller != null && seller.interactingAgent != null)
 			{
 				seller.StopInteraction();
