@@ -41,7 +41,8 @@ public class Target : MonoBehaviour
 			PlayfieldObject obj = col.GetComponent<PlayfieldObject> ();
 			if (obj == null && col.transform.parent != null)
 				obj = col.transform.parent.GetComponent<PlayfieldObject> ();
-			if (obj == null || obj == agent || obj.transform.IsChildOf (agent.transform) || obj.notRealObject)
+			// An object's stand-in agent (a turret's, a camera's) is not pointed at: the object is.
+			if (obj == null || obj == agent || obj.transform.IsChildOf (agent.transform) || obj.notRealObject || (obj is Agent && ((Agent)obj).objectAgent))
 				continue;
 			if (obj is Agent)
 				return obj;
