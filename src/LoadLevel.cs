@@ -250,6 +250,9 @@ public class LoadLevel : MonoBehaviour
 			if (noise != null)
 				Destroy(noise.gameObject);
 		}
+		// A blast still going off must not reach the next level's objects.
+		foreach (Explosion explosion in FindObjectsOfType<Explosion>())
+			Destroy(explosion.gameObject);
 		gc.objectRealList.Clear();
 		gc.objectRealDic.Clear();
 		gc.chestDic.Clear();

@@ -757,6 +757,9 @@ public class SpawnerMain : MonoBehaviour
 		Vector3 pos = source != null ? source.transform.position : Vector3.zero;
 		GameObject go = Build("Danger", new Vector3(pos.x, pos.y, 0f), "Danger");
 		go.layer = 2;
+		// A body of its own: the zone sits on its owner (a fire) without becoming part of the
+		// owner's body, whose scripts would take the zone's touches for their own.
+		Body(go).isKinematic = true;
 		Collider<BoxCollider2D>(go, true);
 		go.AddComponent<GraphUpdateScene>();
 		Danger danger = go.AddComponent<Danger>();
