@@ -183,7 +183,7 @@ public class MachineTests
 	}
 
 	[Fact]
-	public void AComputerBeatenToPiecesRaisesTheAlarmAndDropsItsDoors()
+	public void AComputerBeatenToPiecesOpensTheLockedDoorsOfItsChunk()
 	{
 		Start();
 		Do("spawn Sign");
@@ -466,7 +466,7 @@ public class MachineTests
 	}
 
 	[Fact]
-	public void CameraAndTurretRulesCloseTryHackedTargetsAndWhatIsOffScreen()
+	public void CameraAndTurretRulesTheCloseTryHackedSwitchingAndWhomTheyWatch()
 	{
 		Start();
 		Do("spawn SecurityCam");
@@ -504,7 +504,7 @@ public class MachineTests
 		Host.Step(30);
 		Assert.Empty(houseCam.agentsInView);
 
-		// A hacked turret changes whom it shoots; one off screen does nothing.
+		// A hacked turret changes whom it shoots.
 		Do("spawn Turret");
 		Turret turret = Find<Turret>("Turret");
 		Hack("Turret");
