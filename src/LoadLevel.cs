@@ -144,6 +144,8 @@ public class LoadLevel : MonoBehaviour
 			levelFeelings.StartLevelFeelings();
 			levelFeelings.startFeeling = true;
 		}
+		// The level's quest, of the type its feeling chose.
+		gc.quests.StartCoroutine(gc.quests.SetupQuests());
 	}
 
 	// The level is done: everything but the players (and the followers that come along) goes, the next
@@ -267,6 +269,9 @@ public class LoadLevel : MonoBehaviour
 		gc.lightRealsAmbientList.Clear();
 		gc.startingPoint = null;
 		gc.quests.mainQuestList.Clear();
+		gc.quests.oneQuest = string.Empty;
+		foreach (Agent agent in keep)
+			agent.myQuests.Clear();
 		// A level's events end with it; the next level gets its own, as a new scene would.
 		if (levelFeelings != null)
 			Destroy(levelFeelings);

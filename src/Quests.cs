@@ -29,6 +29,41 @@ public class Quests : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Makes the level's quest of the oneQuest type once the level's content is placed. FindBombs:
+	/// three chests about the level each hide a BigBomb (the quest's targets, marked for the player);
+	/// a bomb taken out is defused, and those left inside go off when the clock runs out.
+	/// </summary>
+	public IEnumerator SetupQuests()
+	{
+		if (oneQuest != "FindBombs")
+		{
+			yield break;
+		}
+		Quest quest = new Quest();
+		quest.questType = oneQuest;
+		quest.player = gc.playerAgent;
+		quest.totalTargets = 3;
+		ObjectReal[] targets = new ObjectReal[quest.totalTargets];
+		for (int i = 0; i < targets.Length; i++)
+		{
+			targets[i] = gc.spawnerMain.SpawnObjectReal((Vector3)gc.tileInfo.FindRandLocationGeneral(), null, "Chest");
+		}
+		quest.questTarget1 = targets[0];
+		quest.questTarget2 = targets[1];
+		quest.questTarget3 = targets[2];
+		// A chest's inventory is made in its Start; the bomb goes in before its random items.
+		yield return null;
+		foreach (ObjectReal target in targets)
+		{
+			target.objectInvDatabase.AddItem("BigBomb", 1);
+			CreateQuestMarker(target, quest, "Target");
+		}
+		mainQuestList.Add(quest);
+		gc.playerAgent.myQuests.Add(quest);
+		SetQuestProgress(quest, "Accepted");
+	}
+
+	/// <summary>
 	/// The quest sheet is player 1's GUI sheet; without a GUI a sheet of its own is made.
 	/// </summary>
 	public QuestSheet FindQuestSheet()
