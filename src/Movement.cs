@@ -3,7 +3,9 @@ using System.Collections;
 
 /// <summary>
 /// Turns and moves the object it sits on (an agent, a bullet, an item, a held-weapon container).
-/// Facing is transform.right: a z angle of 0 faces east and angles grow counterclockwise.
+/// Agents and the melee container face transform.right (a z angle of 0 faces east); bullets, thrown
+/// items, the gun container and the aim target face transform.up (0 faces north), so the pointer and
+/// "Offset" turns give them the angle less 90 and they move along Flight. Angles grow counterclockwise.
 /// Knockbacks push the rigidbody, and the push dies away over a few fixed steps.
 /// </summary>
 public class Movement : MonoBehaviour
@@ -96,6 +98,11 @@ public class Movement : MonoBehaviour
 		return rotation * Vector3.right;
 	}
 
+	Vector2 Flight(Quaternion rotation)
+	{
+		return rotation * Vector3.up;
+	}
+
 	/// <summary>
 	/// "E", "NE", "N", "NW", "W", "SW", "S" or "SE" for a z angle.
 	/// </summary>
@@ -133,12 +140,12 @@ public class Movement : MonoBehaviour
 		tr.rotation = Quaternion.Euler(0f, 0f, angle);
 	}
 
-	public void RotateToPosition(Vector3 position)
+	public void RotateToPosition(Vector3 position, float offset = 0f)
 	{
 		Vector2 direction = position - tr.position;
 		if (direction.sqrMagnitude < 0.000001f)
 			return;
-		RotateToAngleTransform(AngleOf(direction));
+		RotateToAngleTransform(AngleOf(direction) + offset);
 	}
 
 	public void RotateToObject(GameObject target)
@@ -149,8 +156,8 @@ public class Movement : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Like RotateToObject, but the angle is measured from the holder (the root object) so a held
-	/// container off the body's centre points the same way as the body would.
+	/// Turns a bullet or thrown item (transform.up forward) toward target, the angle measured from
+	/// the holder (the root object) so a held container off the body's centre points as the body would.
 	/// </summary>
 	public void RotateToObjectOffset(GameObject target)
 	{
@@ -161,7 +168,7 @@ public class Movement : MonoBehaviour
 			direction = target.transform.position - tr.position;
 		if (direction.sqrMagnitude < 0.000001f)
 			return;
-		RotateToAngleTransform(AngleOf(direction));
+		RotateToAngleTransform(AngleOf(direction) - 90f);
 	}
 
 	public Vector3 MouseWorldPosition(ActualCamera actualCamera)
@@ -175,7 +182,7 @@ public class Movement : MonoBehaviour
 
 	public void RotateToMouse(ActualCamera actualCamera)
 	{
-		RotateToPosition(MouseWorldPosition(actualCamera));
+		RotateToPosition(MouseWorldPosition(actualCamera), -90f);
 	}
 
 	// The holder turns to the pointer first, so that turning the body to the swing afterwards (as an
@@ -209,7 +216,7 @@ public class Movement : MonoBehaviour
 			direction = target.transform.position - shooter.transform.position;
 		if (direction.sqrMagnitude < 0.000001f)
 			return;
-		bulletTr.rotation = Quaternion.Euler(0f, 0f, AngleOf(direction));
+		bulletTr.rotation = Quaternion.Euler(0f, 0f, AngleOf(direction) - 90f);
 	}
 
 	/// <summary>
@@ -305,13 +312,13 @@ public class Movement : MonoBehaviour
 
 	public void MoveForwardTransform(float distance)
 	{
-		tr.position += (Vector3)(Forward(tr.rotation) * distance);
+		tr.position += (Vector3)(Flight(tr.rotation) * distance);
 	}
 
 	public void MoveForwardAtSpeed(float speed)
 	{
 		if (rb != null)
-			rb.velocity = Forward(tr.rotation) * speed;
+			rb.velocity = Flight(tr.rotation) * speed;
 		else
 			MoveForwardTransform(speed * Time.deltaTime);
 	}
@@ -327,7 +334,7 @@ public class Movement : MonoBehaviour
 			return;
 		}
 		knockBackTime = 0f;
-		throwVelocity = Forward(tr.rotation) * throwSpeed;
+		throwVelocity = Flight(tr.rotation) * throwSpeed;
 		rb.velocity = throwVelocity * (1f + Time.fixedDeltaTime * rb.drag);
 		throwTimeLeft = Mathf.Max(0.02f, distance / throwSpeed);
 	}
@@ -401,7 +408,7 @@ public class Movement : MonoBehaviour
 	{
 		if (stopFirst && rb != null)
 			rb.velocity = Vector2.zero;
-		Push(Forward(bulletRotation), force, bullet);
+		Push(Flight(bulletRotation), force, bullet);
 	}
 
 	/// <summary>

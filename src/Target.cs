@@ -1,7 +1,8 @@
 using UnityEngine;
 
 // The spot an agent aims at. For a player it follows the pointer over the playfield and holds the
-// object under it (playfieldObject); its z angle points from the agent to the spot. targetType is what
+// object under it (playfieldObject); its z angle points from the agent to the spot, 0 facing north
+// as a bullet's does. targetType is what
 // the player is picking a target for (an order to a follower such as "Attack" or "GoHere").
 public class Target : MonoBehaviour
 {
@@ -30,7 +31,7 @@ public class Target : MonoBehaviour
 		}
 		Vector2 toTarget = tr.position - agent.tr.position;
 		if (toTarget.sqrMagnitude > 0.0001f)
-			tr.eulerAngles = new Vector3 (0f, 0f, Mathf.Atan2 (toTarget.y, toTarget.x) * Mathf.Rad2Deg);
+			tr.eulerAngles = new Vector3 (0f, 0f, Mathf.Atan2 (toTarget.y, toTarget.x) * Mathf.Rad2Deg - 90f);
 	}
 
 	// The playfield object under the point, not the agent itself; agents come before other objects.

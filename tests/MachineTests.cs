@@ -583,6 +583,7 @@ public class MachineTests
 	public void AFireSpewerSpewsFireInTurnsUntilTheComputerSwitchesItOff()
 	{
 		Start();
+		Random.InitState(3);
 		FireSpewer spewer = Place<FireSpewer>(3.2f, 3.2f, "W");
 		FireSpewer farSpewer = Place<FireSpewer>(40f, 3.2f, "W");
 		Place<SecurityCam>(8.96f, 1.92f, null);                   // a camera gives the computer its security buttons
@@ -600,6 +601,22 @@ public class MachineTests
 		Assert.DoesNotContain(gc.bulletList, b => b.objectReal == spewer);
 		Host.Step(300);
 		Assert.DoesNotContain(gc.bulletList, b => b.objectReal == spewer);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void AFireSpewerFacingWestSpewsItsFlamesWest()
+	{
+		Start();
+		Random.InitState(1);
+		FireSpewer spewer = Place<FireSpewer>(12.8f, 3.2f, "W");
+		spewer.StartSpewing();                                    // its idle turn is random (see above)
+		Host.Step(5);
+		Bullet flame = gc.bulletList.Last(b => b.objectReal == spewer);
+		Vector3 from = flame.transform.position;
+		Host.Step(3);
+		Assert.True(flame.transform.position.x < from.x - 0.1f);
+		Assert.Equal(from.y, flame.transform.position.y, 2);
 		Assert.Empty(Host.Errors);
 	}
 

@@ -470,8 +470,19 @@ namespace UnityEngine
             return found;
         }
 
-        // A one-parameter overload that takes value if there is one, else a parameterless one.
+        private static readonly Dictionary<(Type, string, Type), MethodInfo> sendTargets = new Dictionary<(Type, string, Type), MethodInfo>();
+
+        // A one-parameter overload that takes value if there is one, else a parameterless one (looked up once per type).
         internal static MethodInfo FindForSend(Type type, string name, object value)
+        {
+            var key = (type, name, value == null ? null : value.GetType());
+            MethodInfo found;
+            if (!sendTargets.TryGetValue(key, out found))
+                sendTargets[key] = found = FindForSendUncached(type, name, value);
+            return found;
+        }
+
+        private static MethodInfo FindForSendUncached(Type type, string name, object value)
         {
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
