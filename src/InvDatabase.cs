@@ -1435,7 +1435,6 @@ public class InvDatabase : MonoBehaviour
         // carried over. Key, KeyCard and SafeCombination contents are merged without duplicates.
         InvItem newItem = AddItem(item.invItemName, item.invItemCount, item.contents, -1, true, false);
 
-        newItem.equipped = item.equipped;
         newItem.tiedToItemCode = item.tiedToItemCode;
         newItem.identifiedContents = item.identifiedContents;
         newItem.specificChunk = item.specificChunk;

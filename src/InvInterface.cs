@@ -164,6 +164,11 @@ public class InvInterface : MonoBehaviour
 	public void PressedSlot(InvSlot slot)
 	{
 		LinkAgent();
+		// The dead use nothing.
+		if (agent != null && agent.dead)
+		{
+			return;
+		}
 		if (draggedItem.activeSelf)
 		{
 			DropOnSlot(slot);

@@ -98,7 +98,8 @@ public class InvItem : IComparable<InvItem>
 	// Tags: stack, stackC (stacks by contents), hier, aiInit, melee, throw, touch, other, dist,
 	// health, effect, cat (comma list), rapid, nonLethal, spMelee, armor, head, deplete, wear,
 	// permanent, canFix, speed, endur, acc, str, quest, cantDrop, noClone, owner, noSpill, toolbar,
-	// noAuto (not equipped by itself when picked up).
+	// noAuto (not equipped by itself when picked up), has (a starting content: for armor, the
+	// effect it gives while worn).
 	static readonly Dictionary<string, string> Details = new Dictionary<string, string>
 	{
 		{ "Fist", "WeaponMelee 0 1 1 melee=10 cantDrop noClone" },
@@ -139,9 +140,9 @@ public class InvItem : IComparable<InvItem>
 
 		{ "BalletShoes", "Armor 60 100 100 armor hier=1 deplete=Everything speed=1 owner" },
 		{ "BraceletStrength", "Armor 80 100 100 armor hier=1 deplete=MeleeAttack str=1 owner" },
-		{ "BulletproofVest", "Armor 100 100 100 armor hier=2 deplete=Bullet endur=1 canFix owner" },
-		{ "FireproofSuit", "Armor 100 100 100 armor hier=2 deplete=Fire owner" },
-		{ "HardHat", "Armor 40 100 100 head hier=1 deplete=Everything wear=30 owner" },
+		{ "BulletproofVest", "Armor 100 100 100 armor hier=2 deplete=Bullet endur=1 canFix owner has=ResistBullets" },
+		{ "FireproofSuit", "Armor 100 100 100 armor hier=2 deplete=Fire owner has=ResistFire" },
+		{ "HardHat", "Armor 40 100 100 head hier=1 deplete=Everything wear=30 owner has=ResistDamageSmall" },
 		{ "SlaveHelmet", "Armor 0 100 100 head hier=9 deplete=Everything wear=100 permanent cantDrop noClone" },
 
 		{ "Banana", "Food 5 1 0 stack health=10 cat=Food,Usable toolbar owner" },
@@ -293,6 +294,7 @@ public class InvItem : IComparable<InvItem>
 				case "noSpill": doSpill = false; break;
 				case "toolbar": goesInToolbar = true; break;
 				case "noAuto": dontAutomaticallySelect = true; break;
+				case "has": if (!notNew && !contents.Contains(val)) contents.Add(val); break;
 			}
 		}
 

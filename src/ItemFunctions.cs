@@ -1400,7 +1400,7 @@ public class ItemFunctions
 			return true;
 		}
 		else if (item.invItemName == "AmmoProcessor"
-			&& (item.itemType != "WeaponProjectile")
+			&& (otherItem.itemType != "WeaponProjectile")
 			&& (!otherItem.questItem) 
 			&& otherItem.invItemName != "Money" 
 		    && item != otherItem

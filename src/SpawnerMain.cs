@@ -642,12 +642,20 @@ public class SpawnerMain : MonoBehaviour
 		return explosion;
 	}
 
+	// An object or wall that is already burning keeps its one fire, which is given back.
 	public Fire SpawnFire(PlayfieldObject causer, GameObject burningObject)
 	{
+		PlayfieldObject burning = burningObject.GetComponent<PlayfieldObject>();
+		if (burning != null && burning.fire != null)
+			return burning.fire;
+		foreach (Fire lit in gc.firesList)
+		{
+			if (lit.burningObject == burningObject && !lit.destroying)
+				return lit;
+		}
 		Fire fire = MakeFire(causer, burningObject.transform.position);
 		fire.burningObject = burningObject;
 		fire.objectReal = burningObject.GetComponent<ObjectReal>();
-		PlayfieldObject burning = burningObject.GetComponent<PlayfieldObject>();
 		if (burning != null)
 			burning.fire = fire;
 		if (fire.objectReal != null || burningObject.CompareTag("Wall"))

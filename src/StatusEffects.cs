@@ -485,12 +485,14 @@ public class StatusEffects : MonoBehaviour
 			else
 				gc.stats.killed[killer.isPlayer]++;
 		}
+		// Read before the effects are cleared: the shampoo's Resurrection is one of them.
+		bool comesBack = !agent.knockedOut && (hasTrait("Resurrection") || hasTrait("ExtraLife"));
 		RemoveAllStatusEffects();
 		agent.invisible = false;
 		agent.sleeping = false;
 		if (agent.rb != null)
 			agent.rb.velocity = Vector2.zero;
-		if (!agent.knockedOut && (hasTrait("Resurrection") || hasTrait("ExtraLife")))
+		if (comesBack)
 		{
 			agent.resurrect = true;
 			StartCoroutine(ResurrectLater());

@@ -171,8 +171,8 @@ namespace UnityEngine
             return copy;
         }
 
-        // Gone at the end of the frame, as Destroy.
-        public void Recycle() { Destroy(this); }
+        // Back to the pool: inactive at once (as the pool leaves it), gone at the end of the frame.
+        public void Recycle() { SetActive(false); Destroy(this); }
 
         // ---- messages ----
 
