@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Viewer voting on the trait choice. NewVote opens a vote over the shown buttons, AddVote counts
-/// a viewer's vote (votes arrive from the stream's chat, which is an outside service), and
-/// TallyVote closes the vote and gives the winning button's index, or -1 when nobody voted.
-/// voteCount[i] is the vote count of button i, shown on the button.
+/// Viewer voting on the trait choice. NewVote opens a vote over the shown buttons, and TallyVote
+/// closes the vote and gives the winning button's index, or -1 when nobody voted.
+/// voteCount[i] is the vote count of button i, shown on the button (votes arrive from the stream's
+/// chat, which is an outside service).
 /// </summary>
 public class TwitchFunctions : MonoBehaviour
 {
@@ -15,7 +15,6 @@ public class TwitchFunctions : MonoBehaviour
 	public int twitchCountdownLimit = 30;
 	public List<int> voteCount = new List<int> { 0, 0, 0, 0 };
 	public int numOptions;
-	public bool voteOpen;
 
 	/// <summary>
 	/// Opens a vote over numButtons options with every count back at zero. The list never gets
@@ -30,19 +29,6 @@ public class TwitchFunctions : MonoBehaviour
 		{
 			voteCount.Add(0);
 		}
-		voteOpen = true;
-	}
-
-	/// <summary>
-	/// One vote for option number optionNum, counted from 1 as the buttons show it ("#1").
-	/// Ignored when no vote is open or the number is out of range.
-	/// </summary>
-	public void AddVote(int optionNum)
-	{
-		if (voteOpen && optionNum >= 1 && optionNum <= numOptions)
-		{
-			voteCount[optionNum - 1]++;
-		}
 	}
 
 	/// <summary>
@@ -51,7 +37,6 @@ public class TwitchFunctions : MonoBehaviour
 	/// </summary>
 	public int TallyVote()
 	{
-		voteOpen = false;
 		int best = -1;
 		int bestCount = 0;
 		for (int i = 0; i < numOptions && i < voteCount.Count; i++)

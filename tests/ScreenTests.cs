@@ -265,7 +265,7 @@ public class ScreenTests
 		// While the vote runs the player's click does nothing; the most votes win.
 		Program.Command("press " + Menu(gc).smallTraitList[0].unlockRealName);
 		Assert.Equal(2, player.skillPoints.levelsGained);
-		gc.twitchFunctions.AddVote(3);
+		gc.twitchFunctions.voteCount[2]++;
 		string voted = Menu(gc).smallTraitList[2].unlockName;
 		Host.Step(50);
 		Assert.True(player.statusEffects.hasTrait(voted));

@@ -16,8 +16,6 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) { listeners.Add(call); }
 
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-
         // Calls a snapshot, so listeners added or removed during the call take effect next time.
         public void Invoke()
         {

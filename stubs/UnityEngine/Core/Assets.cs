@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public static void Log(object message) { Console.Error.WriteLine(message); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
     }
@@ -62,8 +61,6 @@ namespace UnityEngine
         }
 
         public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-
-        public float GetFloat(string propertyName) { float v; return floats.TryGetValue(propertyName, out v) ? v : 0f; }
 
         internal override Object CloneAsset()
         {

@@ -80,7 +80,6 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) { Host.StopCoroutines(this, c => c.routine == routine); }
         public void StopCoroutine(Coroutine routine) { Host.StopCoroutines(this, c => c == routine); }
         public void StopCoroutine(string methodName) { Host.StopCoroutines(this, c => c.methodName == methodName); }
-        public void StopAllCoroutines() { Host.StopCoroutines(this, c => true); }
 
         // ---- Invoke ----
 

@@ -26,7 +26,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; private set; }
 
         public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
         public static bool GetButton(string buttonName) { bool v; return held.TryGetValue(buttonName, out v) && v; }
         public static bool GetButtonDown(string buttonName) { return down.Contains(buttonName); }
@@ -80,13 +79,6 @@ namespace UnityEngine
         }
 
         public static void SetMousePosition(Vector3 position) { mousePosition = position; }
-
-        public static void SetMouseButton(int button, bool isHeld)
-        {
-            if (mouse[button] == isHeld) return;
-            mouse[button] = isHeld;
-            if (isHeld) mouseDown[button] = true; else mouseUp[button] = true;
-        }
 
         internal static void EndFrame()
         {

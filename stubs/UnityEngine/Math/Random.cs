@@ -18,15 +18,5 @@ namespace UnityEngine
         }
 
         public static float Range(float min, float max) => min + (max - min) * value;
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                double ang = rng.NextDouble() * 2.0 * System.Math.PI;
-                float r = (float)System.Math.Sqrt(rng.NextDouble());
-                return new Vector2(r * (float)System.Math.Cos(ang), r * (float)System.Math.Sin(ang));
-            }
-        }
     }
 }

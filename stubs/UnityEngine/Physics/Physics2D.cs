@@ -24,7 +24,6 @@ namespace UnityEngine
         public Collider2D collider;      // the other object's collider
         public Collider2D otherCollider; // the receiving object's collider
         public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
-        public Rigidbody2D otherRigidbody => otherCollider != null ? otherCollider.attachedRigidbody : null;
         public GameObject gameObject => collider != null ? collider.gameObject : null;
         public Transform transform => collider != null ? collider.transform : null;
     }
@@ -57,9 +56,6 @@ namespace UnityEngine
             if (ignore) ignored.Add(new Pair(collider1, collider2));
             else ignored.Remove(new Pair(collider1, collider2));
         }
-
-        public static bool GetIgnoreCollision(Collider2D collider1, Collider2D collider2)
-            => ignored.Contains(new Pair(collider1, collider2));
 
         // Live, enabled colliders on active objects whose layer is in the mask, with their shapes.
         static List<(Collider2D col, Shape2D shape)> Live(int layerMask)
@@ -123,12 +119,6 @@ namespace UnityEngine
             int n = Math.Min(all.Length, results.Length);
             Array.Copy(all, results, n);
             return n;
-        }
-
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
-        {
-            Collider2D[] all = OverlapCircleAll(point, radius, layerMask);
-            return all.Length > 0 ? all[0] : null;
         }
 
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers)
