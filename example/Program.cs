@@ -81,6 +81,10 @@ public static class Program
 			case "target": return w.Length < 3 ? "! target ITEM NAME" : Target(w[1], w[2]);
 			case "combine": return w.Length < 3 ? "! combine ITEM ONTO" : Combine(w[1], w[2]);
 			case "attack": return Attack(w[1]);
+			case "key": return Key(w[1], Count(w, 2, 1));
+			case "hover": return Hover(string.Join(" ", w.Skip(1)));
+			case "type": return Type(w.Skip(1).ToArray());
+			case "go": return Go(w);
 			case "wait": Host.Step(Count(w, 1, 50)); return null;
 			case "show": return w.Length > 1 ? Show(w[1]) : null;
 			default: return "! unknown command " + w[0];
@@ -134,10 +138,27 @@ public static class Program
 			.OrderBy(p => Vector2.Distance(p.transform.position, Player.tr.position)).FirstOrDefault();
 	}
 
-	// Puts the player just below the object and lets the physics see it there.
-	static void WalkUpTo(PlayfieldObject target)
+	// Puts the player just beside the object (below it unless a side N, S, E or W is given) and lets
+	// the physics see it there.
+	static void WalkUpTo(PlayfieldObject target, string side = "S")
 	{
-		Player.tr.position = target.transform.position + new Vector3(0f, -0.64f, 0f);
+		Vector3 offset;
+		switch (side.ToUpperInvariant())
+		{
+			case "N": offset = new Vector3(0f, 0.64f, 0f); break;
+			case "E": offset = new Vector3(0.64f, 0f, 0f); break;
+			case "W": offset = new Vector3(-0.64f, 0f, 0f); break;
+			default: offset = new Vector3(0f, -0.64f, 0f); break;
+		}
+		MoveTo(target.transform.position + offset);
+	}
+
+	// A jump of the player: its camera snaps to it, as the game asks after a teleport.
+	static void MoveTo(Vector3 pos)
+	{
+		Player.tr.position = pos;
+		if (Player.agentCamera != null)
+			Player.agentCamera.fastLerpTime = 2;
 		Host.Step(2);
 	}
 
@@ -150,10 +171,10 @@ public static class Program
 		Host.Step(1);
 	}
 
-	static void Tap(string button)
+	static void Tap(string button, int frames = 1)
 	{
 		Input.SetButton(button, true);
-		Host.Step(1);
+		Host.Step(frames);
 		Input.SetButton(button, false);
 		Host.Step(5);
 	}
@@ -167,6 +188,28 @@ public static class Program
 			return "! nothing called " + name;
 		WalkUpTo(target);
 		Tap("Interact");
+		return null;
+	}
+
+	// A button that PlayerControl reads, pressed for a frame or held for some.
+	static string Key(string button, int frames)
+	{
+		Tap(button, Math.Max(1, frames));
+		return null;
+	}
+
+	static string Go(string[] w)
+	{
+		float x, y;
+		if (w.Length > 2 && float.TryParse(w[1], out x) && float.TryParse(w[2], out y))
+		{
+			MoveTo(new Vector3(x, y, Player.tr.position.z));
+			return null;
+		}
+		PlayfieldObject target = Find(w[1]);
+		if (target == null)
+			return "! nothing called " + w[1];
+		WalkUpTo(target, Arg(w, 2) ?? "S");
 		return null;
 	}
 
@@ -237,16 +280,54 @@ public static class Program
 		return string.Join(" ", b.GetComponentsInChildren<Text>().Where(Shown).Select(t => t.text));
 	}
 
-	// A click on the shown, clickable button whose label is (or starts with) the text.
-	static string Press(string label)
+	// The shown, clickable button whose label is (or starts with) the text.
+	static Button ShownButton(string label)
 	{
 		List<Button> shown = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.enabled && b.interactable && b.gameObject.activeInHierarchy).ToList();
-		Button button = shown.FirstOrDefault(b => string.Equals(Label(b), label, StringComparison.OrdinalIgnoreCase))
+		return shown.FirstOrDefault(b => string.Equals(Label(b), label, StringComparison.OrdinalIgnoreCase))
 			?? shown.FirstOrDefault(b => Label(b).StartsWith(label, StringComparison.OrdinalIgnoreCase));
+	}
+
+	static string Press(string label)
+	{
+		Button button = ShownButton(label);
 		if (button == null)
 			return "! no button " + label + " is shown";
 		button.OnPointerClick(new PointerEventData());
 		Host.Step(5);
+		return null;
+	}
+
+	// The pointer enters the button: the engine tells the button and the objects above it.
+	static string Hover(string label)
+	{
+		Button button = ShownButton(label);
+		if (button == null)
+			return "! no button " + label + " is shown";
+		for (Transform t = button.transform; t != null; t = t.parent)
+			foreach (IPointerEnterHandler handler in t.GetComponents<IPointerEnterHandler>())
+				handler.OnPointerEnter(new PointerEventData());
+		Host.Step(5);
+		return null;
+	}
+
+	// Text into the named input field, else into the one that has focus: the last typed into while it
+	// is shown, else the first shown, as the engine selects it.
+	static InputField focused;
+
+	static string Type(string[] w)
+	{
+		List<InputField> shown = UnityEngine.Object.FindObjectsOfType<InputField>().Where(f => f.enabled && f.interactable && f.gameObject.activeInHierarchy).ToList();
+		InputField field = w.Length > 1 ? shown.FirstOrDefault(f => string.Equals(f.gameObject.name, w[0], StringComparison.OrdinalIgnoreCase)) : null;
+		if (field != null)
+			w = w.Skip(1).ToArray();
+		else
+			field = shown.Contains(focused) ? focused : shown.FirstOrDefault();
+		if (field == null)
+			return "! no input field is shown";
+		focused = field;
+		field.text = string.Join(" ", w);
+		Host.Step(2);
 		return null;
 	}
 
