@@ -5,8 +5,9 @@ using UnityEngine;
 /// <summary>
 /// Builds the unlock lists in SessionDataBig from the data file Resources/UnlockData and keeps
 /// them: DoUnlock unlocks an entry, IsUnlocked asks, SaveUnlockData writes what has to last (the
-/// unlock flags, diamonds, loadouts, total deaths and the pro tips still to show) and LoadUnlockData reads it
-/// back. The save is kept in savedData; when saveFilePath is set it is also written to that file.
+/// unlock flags, diamonds, chosen challenges, loadouts, total deaths and the pro tips still to show) and
+/// LoadUnlockData reads it back. The save is kept in savedData and written to a file in the folder where
+/// the engine keeps the game's saved data, so the next start reads it back.
 /// </summary>
 public class Unlocks : MonoBehaviour
 {
@@ -14,7 +15,11 @@ public class Unlocks : MonoBehaviour
 
 	public bool loadedUnlocks;
 	public string savedData = string.Empty;
-	public static string saveFilePath = string.Empty;
+
+	static string SaveFilePath
+	{
+		get { return Path.Combine(Application.persistentDataPath, "Unlocks.txt"); }
+	}
 
 	void Awake()
 	{
@@ -128,12 +133,10 @@ public class Unlocks : MonoBehaviour
 			Unlock.achievementCount = sdb.achievementUnlocks.Count;
 		}
 
-		string saved = savedData;
-		if (saveFilePath != string.Empty && File.Exists(saveFilePath))
+		if (File.Exists(SaveFilePath))
 		{
-			saved = File.ReadAllText(saveFilePath);
+			ApplySave(File.ReadAllText(SaveFilePath));
 		}
-		ApplySave(saved);
 	}
 
 	List<string> SplitList(string field)
@@ -165,7 +168,7 @@ public class Unlocks : MonoBehaviour
 
 	/// <summary>
 	/// Writes the save: one line per unlock ("U", type, name, unlocked, nowAvailable), the diamonds,
-	/// the chosen loadouts, the early-tips flag and the tips still to show.
+	/// the chosen challenges and loadouts, the early-tips flag and the tips still to show.
 	/// </summary>
 	public void SaveUnlockData()
 	{
@@ -180,6 +183,7 @@ public class Unlocks : MonoBehaviour
 			}
 		}
 		lines.Add("Diamonds\t" + string.Join(",", sdb.diamonds));
+		lines.Add("Challenges\t" + string.Join(",", sdb.challenges));
 		lines.Add("Loadouts1\t" + string.Join(",", sdb.loadouts1));
 		lines.Add("Loadouts2\t" + string.Join(",", sdb.loadouts2));
 		lines.Add("FinishedEarlyProTips\t" + (sdb.finishedEarlyProTips ? 1 : 0));
@@ -199,10 +203,7 @@ public class Unlocks : MonoBehaviour
 			}
 		}
 		savedData = string.Join("\n", lines);
-		if (saveFilePath != string.Empty)
-		{
-			File.WriteAllText(saveFilePath, savedData);
-		}
+		File.WriteAllText(SaveFilePath, savedData);
 	}
 
 	void ApplySave(string saved)
@@ -233,6 +234,10 @@ public class Unlocks : MonoBehaviour
 					{
 						sdb.diamonds[i] = int.Parse(counts[i]);
 					}
+					break;
+				case "Challenges":
+					sdb.challenges.Clear();
+					sdb.challenges.AddRange(SplitList(col[1]));
 					break;
 				case "Loadouts1":
 					sdb.loadouts1.Clear();

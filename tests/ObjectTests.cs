@@ -49,21 +49,12 @@ public class ObjectTests
 		return item == null ? 0 : item.invItemCount;
 	}
 
-	static void Tap(string button)
-	{
-		Input.SetButton(button, true);
-		Host.Step(1);
-		Input.SetButton(button, false);
-		Host.Step(5);
-	}
-
 	// The player presses interact standing at a spot of the test's choosing.
 	static string InteractFrom(Vector3 pos)
 	{
 		player.tr.position = pos;
 		Host.Step(2);
-		Tap("Interact");
-		return Do("show");
+		return Do("key Interact", "show");
 	}
 
 	static Door LockedDoor(string name = "Door")

@@ -26,14 +26,6 @@ public class ScreenTests
 		return Menu(gc).buttons.First(b => b.scrollingButtonType == unlockName);
 	}
 
-	static void Tap(string button)
-	{
-		Input.SetButton(button, true);
-		Host.Step(1);
-		Input.SetButton(button, false);
-		Host.Step(2);
-	}
-
 	// A home-base NPC's menu button, as the player talks to them.
 	static void TalkAndPress(GameController gc, string npc, string label)
 	{
@@ -63,7 +55,7 @@ public class ScreenTests
 		Assert.StartsWith("! no button", Program.Command("press Everyone Hates You"));
 		Assert.Empty(gc.challenges);
 
-		Tap("UICancel");
+		Program.Command("key UICancel");
 		Assert.False(gc.mainGUI.openedScrollingMenu);
 		Assert.Null(Program.Find("ChallengeSetter").interactingAgent);
 		Assert.Empty(Host.Errors);
@@ -105,6 +97,26 @@ public class ScreenTests
 		Host.Step(1);
 		Input.SetAxis("Mouse ScrollWheel", 0f);
 		Assert.Equal(1f - 2f / (Unlock.itemCount - 12), Menu(gc).scrollBar.value, 3);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void TheNextStartReadsBackTheBoughtUnlocksAndChosenChallenges()
+	{
+		GameController gc = StartGame();
+		gc.sessionDataBig.diamonds[1] = 30;
+		Program.Command("spawn ChallengeSetter");
+		Program.Command("interact ChallengeSetter");
+		Program.Command("press No Guns");
+		Program.Command("key UICancel");
+		Program.Command("spawn Unlocker");
+		Program.Command("interact Unlocker");
+		Program.Command("press Silencer");
+
+		gc = StartGame();
+		Assert.True(gc.unlocks.IsUnlocked("Silencer", "Item"));
+		Assert.Equal(10, gc.sessionDataBig.diamonds[1]);
+		Assert.Equal(new[] { "NoGuns" }, gc.challenges);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -237,7 +249,7 @@ public class ScreenTests
 		Assert.Equal(4, offered.Distinct().Count());
 
 		// The level is over: cancel cannot skip the choice.
-		Tap("UICancel");
+		Program.Command("key UICancel");
 		Assert.True(gc.mainGUI.openedScrollingMenu);
 
 		Program.Command("press " + offered[1].unlockRealName);

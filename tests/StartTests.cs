@@ -1,12 +1,36 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using Xunit.Sdk;
 
 // The engine's state is static: one test at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+// Each test keeps the game's saved data in a scratch folder of its own, never in the user's.
+[assembly: ScratchSaveFolder]
+
+[AttributeUsage(AttributeTargets.Assembly)]
+public class ScratchSaveFolderAttribute : BeforeAfterTestAttribute
+{
+	string folder;
+
+	public override void Before(MethodInfo test)
+	{
+		folder = Path.Combine(Path.GetTempPath(), "tests-save-" + Guid.NewGuid().ToString("N"));
+		Environment.SetEnvironmentVariable("STANDIN_DATA_PATH", folder);
+	}
+
+	public override void After(MethodInfo test)
+	{
+		if (Directory.Exists(folder))
+			Directory.Delete(folder, true);
+	}
+}
 
 public class StartTests
 {
