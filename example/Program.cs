@@ -16,9 +16,10 @@ public static class Program
 
 	static Agent Player { get { return gc.playerAgent; } }
 
-	public static void Main()
+	// "--show-fps" sets the GameController's showFPS, as a scene's field would.
+	public static void Main(string[] args)
 	{
-		Start();
+		Start(args.Contains("--show-fps"));
 		Console.WriteLine("The game has started.");
 		Console.WriteLine(Screen());
 		string line;
@@ -36,11 +37,12 @@ public static class Program
 	}
 
 	// As a scene holding the GameController would: the engine wakes it and runs its frames.
-	public static GameController Start()
+	public static GameController Start(bool showFPS = false)
 	{
 		named.Clear();
 		spawned = 0;
 		gc = new GameObject("GameController").AddComponent<GameController>();
+		gc.showFPS = showFPS;
 		Host.Step(10);
 		return gc;
 	}

@@ -4,24 +4,22 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Short scripted scenes told in lines of text. AboutMeSoldier plays the home-base soldier's story
-/// one line at a time (cinematicText shows the current line); SkipCinematic ends the scene at once.
+/// one line at a time (cinematicText shows the current line, read from the Dialogue name table);
+/// SkipCinematic ends the scene at once.
 /// </summary>
 public class Cinematics : MonoBehaviour
 {
+	GameController gc;
 	public Text cinematicText;
 	public float secondsPerLine = 3f;
 	Coroutine running;
 
-	public static readonly string[] soldierLines =
-	{
-		"Me? I've been guarding this place since before the city went bad.",
-		"Every floor above us is run by someone who wants you gone.",
-		"Go up, get what you came for, and come back in one piece.",
-		"And if you don't come back, well. Somebody else will."
-	};
+	// The Dialogue keys of the soldier's story, in order.
+	public static readonly string[] soldierLines = { "Soldier_AboutMe_1", "Soldier_AboutMe_2", "Soldier_AboutMe_3", "Soldier_AboutMe_4" };
 
 	void Awake()
 	{
+		gc = GameController.gameController;
 		if (cinematicText == null)
 		{
 			cinematicText = MainGUI.AddText(gameObject, "CinematicText", string.Empty);
@@ -46,7 +44,7 @@ public class Cinematics : MonoBehaviour
 	{
 		foreach (string line in lines)
 		{
-			SetText(line);
+			SetText(gc.nameDB.GetName(line, "Dialogue"));
 			yield return new WaitForSeconds(secondsPerLine);
 		}
 		EndCinematic();

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 // A player's screen GUI. No scene exists, so Awake builds it as child objects with the engine's UI
 // components, named as the screens' own scripts look them up: the inventory (InvInterface), the
 // scrolling menu, the stats screen, the quest sheet and notice, the faders, the pro tip, the big
-// image, the pause menu, the use-on inventory (items to use on an object) and the character select.
+// image, the pause menu and its feedback form, the use-on inventory (items to use on an object) and the character select.
 // A screen that is closed is an inactive object; its texts and buttons show while it is open.
 public class MainGUI : MonoBehaviour
 {
@@ -137,6 +137,8 @@ public class MainGUI : MonoBehaviour
 		menuGUI = menuGo.AddComponent<MenuGUI>();
 		menuGUI.mainGUI = this;
 		AddButton(menuGo, "Resume", menuGUI.CloseMenu);
+		AddButton(menuGo, "Feedback", menuGUI.OpenFeedbackForm);
+		BuildFeedbackForm(menuGo);
 		menuGo.SetActive(false);
 
 		characterSelect = Child(gameObject, "CharacterSelect");
@@ -254,6 +256,26 @@ public class MainGUI : MonoBehaviour
 		// Wake it once (it finds its texts), then keep it closed.
 		statsGo.SetActive(true);
 		statsGo.SetActive(false);
+	}
+
+	// The feedback form, opened from the pause menu (mainMenu) in its place; its children are named as
+	// FeedbackForm.JustOpened looks them up.
+	void BuildFeedbackForm(GameObject menuGo)
+	{
+		GameObject formGo = Child(gameObject, "FeedbackForm");
+		AddText(formGo, "FeedbackStatus", string.Empty);
+		foreach (string field in new string[] { "FeedbackName", "FeedbackEmail", "FeedbackInput" })
+		{
+			GameObject fieldGo = Child(formGo, field);
+			fieldGo.AddComponent<InputField>();
+			AddText(fieldGo, "Label", InterfaceName(field));
+		}
+		FeedbackForm form = formGo.AddComponent<FeedbackForm>();
+		form.mainMenu = menuGo;
+		menuGUI.feedbackForm = form;
+		AddButton(formGo, "FeedbackSendButton", form.SubmitFeedback);
+		AddButton(formGo, "FeedbackCloseButton", menuGUI.CloseFeedbackForm);
+		formGo.SetActive(false);
 	}
 
 	Fader BuildFader(string faderName)

@@ -2,10 +2,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using static MainGUI;
 
-// The HUD part of a player's screen that takes no clicks: the status effect list, the trait list and
-// the equipped-item row (BuffDisplay). Its pieces read their player from agent when they start, so
-// they sit in an inactive holder that wakes once the player is known (MainGUI hands it over, or it
-// finds player 1 or 2 itself).
+// The HUD part of a player's screen that takes no clicks: the status effect list, the trait list,
+// the equipped-item row (BuffDisplay) and the frames-a-second counter (shown when gc.showFPS). Its
+// pieces read their player from agent when they start, so they sit in an inactive holder that wakes
+// once the player is known (MainGUI hands it over, or it finds player 1 or 2 itself).
 public class NonClickableGUI : MonoBehaviour
 {
 	GameController gc;
@@ -44,6 +44,7 @@ public class NonClickableGUI : MonoBehaviour
 		slot.AddComponent<EquippedItemSlot>();
 		buffDisplay = Child(displays, "BuffDisplay").AddComponent<BuffDisplay>();
 		buffDisplay.equippedItemSlotPrefab = slot;
+		AddText(displays, "FPSCounter", string.Empty).gameObject.AddComponent<FPSCounter>();
 		if (myAgent != null)
 		{
 			displays.SetActive(true);

@@ -476,6 +476,9 @@ public class StatusEffects : MonoBehaviour
 			agent.deathMethod = "Damage";
 		if (string.IsNullOrEmpty(agent.deathKiller))
 			agent.deathKiller = killer != null ? killer.agentName : "Nature";
+		// A player killer is named by the player's object name (Playerr, Playerr2), as the stats screen reads it.
+		if (killer != null && killer.isPlayer > 0 && agent.deathKiller == killer.agentName)
+			agent.deathKiller = killer.go.name;
 		if (agent.brain != null)
 			agent.brain.active = false;
 		if (killer != null && killer != agent && killer.isPlayer > 0 && gc != null && gc.stats != null)

@@ -334,6 +334,21 @@ public class ScreenTests
 		Assert.Empty(Host.Errors);
 	}
 
+	[Fact]
+	public void APlayerKilledByTheirOwnExplosionHasNoKillerLine()
+	{
+		GameController gc = StartGame();
+		Agent player = gc.playerAgent;
+		player.health = 5f;
+		gc.spawnerMain.SpawnExplosion(player, player.tr.position, "Normal");
+		Host.Step(5);
+		Assert.True(player.dead);
+		Assert.Equal("Playerr", player.deathKiller);
+		Assert.True(gc.mainGUI.openedStatsScreen);
+		Assert.Equal(string.Empty, gc.mainGUI.statsScreenScript.deathKiller.text);
+		Assert.Empty(Host.Errors);
+	}
+
 	// ----- HUD -----
 
 	static StatusEffectDisplay Display(string name)
@@ -479,29 +494,22 @@ public class ScreenTests
 	{
 		GameController gc = StartGame();
 		TalkAndPress(gc, "Soldier", gc.nameDB.GetName("AboutMe", "Interface"));
-		Assert.Equal(Cinematics.soldierLines[0], gc.cinematics.cinematicText.text);
+		Assert.Equal(gc.nameDB.GetName(Cinematics.soldierLines[0], "Dialogue"), gc.cinematics.cinematicText.text);
 		gc.mainGUI.fader.SkipCinematic();
 		Assert.Equal(string.Empty, gc.cinematics.cinematicText.text);
 		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
-	public void TheFpsCounterShowsFramesASecondOnlyWhenAskedAndMenuButtonsSoundOnHover()
+	public void TheHudsFpsCounterShowsFramesASecondOnlyWhenAskedAndMenuButtonsSoundOnHover()
 	{
-		GameController gc = StartGame();
-		gc.showFPS = true;
-		GameObject go = new GameObject("FPS");
-		Text text = go.AddComponent<Text>();
-		go.AddComponent<FPSCounter>();
+		Host.Reset();
+		GameController gc = Program.Start(true);
 		Host.Step(30);
-		Assert.InRange(int.Parse(text.text), 45, 55);
-		gc.showFPS = false;
-		GameObject quiet = new GameObject("FPS2");
-		Text quietText = quiet.AddComponent<Text>();
-		quietText.text = "x";
-		quiet.AddComponent<FPSCounter>();
+		Assert.InRange(int.Parse(gc.nonClickableGUI.GetComponentInChildren<FPSCounter>().GetComponent<Text>().text), 45, 55);
+		gc = StartGame();
 		Host.Step(30);
-		Assert.Equal(string.Empty, quietText.text);
+		Assert.Equal(string.Empty, gc.nonClickableGUI.GetComponentInChildren<FPSCounter>().GetComponent<Text>().text);
 
 		new GameObject("Follow").AddComponent<FollowButtonHelper>().OnPointerEnter(new PointerEventData());
 		Assert.Contains(gc.soundHelperList, s => s.clipName == "MenuMove" && s.playfieldObject == gc.playerAgent);
@@ -509,25 +517,24 @@ public class ScreenTests
 
 	// ----- feedback form -----
 
-	static FeedbackForm OpenFeedbackForm(string mapTo)
+	// The pause key opens the menu, whose Feedback button shows the form in its place.
+	static FeedbackForm OpenFeedbackForm(GameController gc, string mapTo)
 	{
 		Environment.SetEnvironmentVariable("STANDIN_HOST_MAP", "feedback.example=" + mapTo);
-		GameObject form = new GameObject("FeedbackForm", typeof(RectTransform));
-		MainGUI.AddText(form, "FeedbackStatus", string.Empty);
-		foreach (string field in new[] { "FeedbackName", "FeedbackEmail", "FeedbackInput" })
-			MainGUI.Child(form, field).AddComponent<InputField>();
-		FeedbackForm feedback = form.AddComponent<FeedbackForm>();
-		MainGUI.MakeButton(form, "FeedbackSendButton", "Send", feedback.SubmitFeedback);
-		MainGUI.MakeButton(form, "FeedbackCloseButton", "Close", () => form.SetActive(false));
-		feedback.JustOpened();
-		return feedback;
+		Tap("Pause");
+		Assert.True(gc.mainGUI.menuGUI.onMenu);
+		Program.Command("press " + gc.nameDB.GetName("Feedback", "Interface"));
+		FeedbackForm form = gc.mainGUI.menuGUI.feedbackForm;
+		Assert.True(form.gameObject.activeInHierarchy);
+		Assert.False(gc.mainGUI.menuGUI.gameObject.activeSelf);
+		return form;
 	}
 
 	static Text Status(FeedbackForm form) { return form.transform.Find("FeedbackStatus").GetComponent<Text>(); }
 
-	static void Send(FeedbackForm form)
+	static void Send(GameController gc, FeedbackForm form)
 	{
-		Program.Command("press Send");
+		Program.Command("press " + gc.nameDB.GetName("FeedbackSendButton", "Interface"));
 		for (int i = 0; i < 1000 && form.isRunning; i++)
 		{
 			Thread.Sleep(5);
@@ -537,18 +544,18 @@ public class ScreenTests
 	}
 
 	[Fact]
-	public void TheFeedbackFormMailsTheMessageToTheMailScript()
+	public void TheFeedbackFormFromTheMenuMailsTheMessageToTheMailScript()
 	{
 		GameController gc = StartGame();
 		using (MailServer server = new MailServer())
 		{
 			try
 			{
-				FeedbackForm form = OpenFeedbackForm(server.HostPort);
+				FeedbackForm form = OpenFeedbackForm(gc, server.HostPort);
 				form.transform.Find("FeedbackName").GetComponent<InputField>().text = "Ann";
 				form.transform.Find("FeedbackEmail").GetComponent<InputField>().text = "ann@example.org";
 				form.feedbackText.text = "The door & the key stick.";
-				Send(form);
+				Send(gc, form);
 
 				MailMessage mail = Assert.Single(server.Received);
 				Assert.Equal("Ann\nann@example.org\n\n" + gc.version + " - " + gc.versionDate + "\n\nThe door & the key stick.", mail.message);
@@ -566,25 +573,30 @@ public class ScreenTests
 	}
 
 	[Fact]
-	public void AnEmptyMessageIsNotSentAndAnUnreachableServerReportsAnError()
+	public void AnEmptyMessageIsNotSentAnUnreachableServerReportsAnErrorAndBackShowsTheMenu()
 	{
-		StartGame();
+		GameController gc = StartGame();
 		MailServer gone = new MailServer();
 		string deadPort = gone.HostPort;
 		gone.Dispose();
 		try
 		{
-			FeedbackForm form = OpenFeedbackForm(deadPort);
-			Send(form);
+			FeedbackForm form = OpenFeedbackForm(gc, deadPort);
+			Send(gc, form);
 			Assert.Equal("Message field must be filled in", Status(form).text);
 			Assert.True(form.sendButton.interactable);
 
 			form.feedbackText.text = "Hello";
-			Send(form);
+			Send(gc, form);
 			Assert.Equal("An error has occurred", Status(form).text);
 			Assert.Equal("Hello", form.feedbackText.text);
 			Assert.True(form.sendButton.interactable);
 			Assert.True(form.closeButton.interactable);
+
+			Program.Command("press " + gc.nameDB.GetName("FeedbackCloseButton", "Interface"));
+			Assert.False(form.gameObject.activeSelf);
+			Assert.True(gc.mainGUI.menuGUI.gameObject.activeSelf);
+			Assert.True(gc.mainGUI.menuGUI.onMenu);
 		}
 		finally { Environment.SetEnvironmentVariable("STANDIN_HOST_MAP", null); }
 	}
