@@ -282,10 +282,10 @@ public static class Program
 		return string.Join(" ", b.GetComponentsInChildren<Text>().Where(Shown).Select(t => t.text));
 	}
 
-	// The shown, clickable button whose label is (or starts with) the text.
-	static Button ShownButton(string label)
+	// The shown button (clickable, unless only pointed at) whose label is (or starts with) the text.
+	static Button ShownButton(string label, bool clickable = true)
 	{
-		List<Button> shown = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.enabled && b.interactable && b.gameObject.activeInHierarchy).ToList();
+		List<Button> shown = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.enabled && (b.interactable || !clickable) && b.gameObject.activeInHierarchy).ToList();
 		return shown.FirstOrDefault(b => string.Equals(Label(b), label, StringComparison.OrdinalIgnoreCase))
 			?? shown.FirstOrDefault(b => Label(b).StartsWith(label, StringComparison.OrdinalIgnoreCase));
 	}
@@ -300,10 +300,10 @@ public static class Program
 		return null;
 	}
 
-	// The pointer enters the button: the engine tells the button and the objects above it.
+	// The pointer enters the button, clickable or not: the engine tells the button and the objects above it.
 	static string Hover(string label)
 	{
-		Button button = ShownButton(label);
+		Button button = ShownButton(label, false);
 		if (button == null)
 			return "! no button " + label + " is shown";
 		for (Transform t = button.transform; t != null; t = t.parent)

@@ -521,7 +521,7 @@ public class ScreenTests
 	static FeedbackForm OpenFeedbackForm(GameController gc, string mapTo)
 	{
 		Environment.SetEnvironmentVariable("STANDIN_HOST_MAP", "feedback.example=" + mapTo);
-		Tap("Pause");
+		Program.Command("key Pause");
 		Assert.True(gc.mainGUI.menuGUI.onMenu);
 		Program.Command("press " + gc.nameDB.GetName("Feedback", "Interface"));
 		FeedbackForm form = gc.mainGUI.menuGUI.feedbackForm;
@@ -552,9 +552,9 @@ public class ScreenTests
 			try
 			{
 				FeedbackForm form = OpenFeedbackForm(gc, server.HostPort);
-				form.transform.Find("FeedbackName").GetComponent<InputField>().text = "Ann";
-				form.transform.Find("FeedbackEmail").GetComponent<InputField>().text = "ann@example.org";
-				form.feedbackText.text = "The door & the key stick.";
+				Program.Command("type FeedbackName Ann");
+				Program.Command("type FeedbackEmail ann@example.org");
+				Program.Command("type FeedbackInput The door & the key stick.");
 				Send(gc, form);
 
 				MailMessage mail = Assert.Single(server.Received);
@@ -586,7 +586,7 @@ public class ScreenTests
 			Assert.Equal("Message field must be filled in", Status(form).text);
 			Assert.True(form.sendButton.interactable);
 
-			form.feedbackText.text = "Hello";
+			Program.Command("type FeedbackInput Hello");
 			Send(gc, form);
 			Assert.Equal("An error has occurred", Status(form).text);
 			Assert.Equal("Hello", form.feedbackText.text);
