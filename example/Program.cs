@@ -300,10 +300,14 @@ public static class Program
 		return null;
 	}
 
-	// The pointer enters the button, clickable or not: the engine tells the button and the objects above it.
+	// The pointer enters the button, clickable or not, or else the inventory slot of the item so named:
+	// the engine tells the button and the objects above it.
 	static string Hover(string label)
 	{
 		Button button = ShownButton(label, false);
+		InvSlot slot = button == null ? SlotOf(label) : null;
+		if (slot != null)
+			button = slot.GetComponent<Button>();
 		if (button == null)
 			return "! no button " + label + " is shown";
 		for (Transform t = button.transform; t != null; t = t.parent)

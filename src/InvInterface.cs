@@ -16,6 +16,7 @@ public class InvInterface : MonoBehaviour
 	public MainGUI mainGUI;
 	public Agent agent;
 	public List<InvSlot> Slots = new List<InvSlot>();
+	public InvSlot hoveredSlot;
 
 	public InvDatabase chestDatabase;
 	[System.NonSerialized] public InvItem draggedInvItem;
@@ -101,6 +102,7 @@ public class InvInterface : MonoBehaviour
 	void Update()
 	{
 		LinkAgent();
+		ItemKeys();
 		// With the keyboard an order's target follows the pointer; a click there can place a follower.
 		if (agent != null && agent.controllerType == "Keyboard" && mainGUI.showingTarget && mainGUI.targetObject != null && agent.target != null)
 		{
@@ -111,9 +113,47 @@ public class InvInterface : MonoBehaviour
 	void LateUpdate()
 	{
 		LinkAgent();
+		// An item picked for throwing is thrown once.
+		if (justThrewItem && thrownItem != null)
+		{
+			HideThrownItem();
+		}
 		RefreshSlots();
 		justPressedAttackOnInterface = false;
 		justPressedInteract = false;
+	}
+
+	// The inventory's keys: the cycle keys step through the weapons; over one of the player's slots,
+	// DropItem drops its item and ThrowItem picks it to be thrown where the player next attacks.
+	void ItemKeys()
+	{
+		if (agent == null || agent.dead)
+		{
+			return;
+		}
+		if (gc.playerControl.keyCheck("CycleWeaponUp", agent))
+		{
+			agent.inventory.cycleWeapon("Up");
+		}
+		else if (gc.playerControl.keyCheck("CycleWeaponDown", agent))
+		{
+			agent.inventory.cycleWeapon("Down");
+		}
+		InvItem item = hoveredSlot != null && hoveredSlot.slotType == "Player" ? hoveredSlot.item : null;
+		if (item == null || item.cantDrop)
+		{
+			return;
+		}
+		if (gc.playerControl.keyCheck("DropItem", agent))
+		{
+			agent.inventory.DropItem(item);
+		}
+		else if (gc.playerControl.keyCheck("ThrowItem", agent))
+		{
+			thrownItem = item;
+			mainGUI.HideInventory();
+			ShowCursorText(item.invItemRealName);
+		}
 	}
 
 	// The player whose inventory this screen shows; that inventory's screen is this one.

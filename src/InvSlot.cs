@@ -1,10 +1,12 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 // One slot of the inventory screen. slotType is "Player" (the player's own slots, including the
 // toolbar) or "Chest" (the open container's slots). The inventory screen refreshes item, image and
-// count every frame from the inventories; clicking the slot uses, equips or takes its item.
-public class InvSlot : MonoBehaviour
+// count every frame from the inventories; clicking the slot uses, equips or takes its item. The
+// inventory screen knows which slot the pointer is over (for its drop and throw keys).
+public class InvSlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 {
 	public static bool autoSort;
 
@@ -61,6 +63,19 @@ public class InvSlot : MonoBehaviour
 	public void PressedSlot()
 	{
 		invInterface.PressedSlot(this);
+	}
+
+	public void OnPointerEnter(PointerEventData eventData)
+	{
+		invInterface.hoveredSlot = this;
+	}
+
+	public void OnPointerExit(PointerEventData eventData)
+	{
+		if (invInterface.hoveredSlot == this)
+		{
+			invInterface.hoveredSlot = null;
+		}
 	}
 
 	// Takes this container slot's item into the player's inventory. Returns false if there is no room.

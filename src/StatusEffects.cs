@@ -534,6 +534,9 @@ public class StatusEffects : MonoBehaviour
 		agent.fakeDead = false;
 		if (agent.brain != null && agent.isPlayer == 0)
 			agent.brain.active = true;
+		// The gun, which also starts melee attacks, turned itself off at death.
+		if (agent.gun != null)
+			agent.gun.enabled = true;
 		SetCollidersEnabled(true);
 		SetVisible(true);
 	}

@@ -154,7 +154,7 @@ public class WorldSpaceGUI : MonoBehaviour
 	// ----- containers and shops -----
 
 	// A container's window: a button for each item in it; a click takes the item (through the
-	// inventory screen's container slot, which also counts stealing).
+	// inventory screen's container slot, which also counts stealing); Take Everything takes them all.
 	public void ShowChest(GameObject go, InvDatabase myDatabase, Agent myAgent)
 	{
 		HideObjectButtons();
@@ -255,6 +255,10 @@ public class WorldSpaceGUI : MonoBehaviour
 			}
 			Child(button.gameObject, "Detail").AddComponent<Text>().text = detail;
 		}
+		if (!openedNPCChest && items.Count > 0)
+		{
+			MakeButton(chestButtons, "ChestTakeAll", InterfaceName("TakeAll"), PressedChestTakeAll);
+		}
 		MakeButton(chestButtons, "ChestDone", InterfaceName("Done"), PressedChestDone);
 	}
 
@@ -317,6 +321,21 @@ public class WorldSpaceGUI : MonoBehaviour
 			slot.PressedSlot();
 			invInterface.RefreshSlots();
 		}
+		if (chest.activeSelf)
+		{
+			RefreshChest();
+		}
+	}
+
+	// Everything the container holds goes into the inventory, as far as there is room.
+	void PressedChestTakeAll()
+	{
+		if (chestAgent == null || chestDatabase == null)
+		{
+			return;
+		}
+		chestAgent.mainGUI.invInterface.RefreshSlots();
+		chestAgent.inventory.TakeAll();
 		if (chest.activeSelf)
 		{
 			RefreshChest();

@@ -252,6 +252,15 @@ public class CombatTests
 
 		Assert.NotNull(chair.fire);
 		Assert.Same(chair.gameObject, chair.fire.burningObject);
+		// Sprayed on, it keeps the one fire; so does a wall.
+		Program.Command("key Attack 30");
+		Assert.Single(gc.firesList, f => f.burningObject == chair.gameObject);
+		GameObject wall = gc.tileInfo.wallObjects[10, 8];
+		Vector3 below = gc.tileInfo.TilePosition(10, 6);
+		Program.Command("go " + below.x + " " + below.y);
+		Input.SetMousePosition(gc.playerAgent.agentCamera.actualCamera.ScreenCamera.WorldToScreenPoint(wall.transform.position));
+		Program.Command("key Attack 30");
+		Assert.Single(gc.firesList, f => f.burningObject == wall);
 		Assert.Empty(Host.Errors);
 	}
 

@@ -510,6 +510,9 @@ public class ItemTests : System.IDisposable
 		Assert.Equal(30, shotgun.invItemCount); // capped at its maximum
 		Do("combine AmmoProcessor Banana"); // worth 5: every gun gains at least 1
 		Assert.Equal(42, pistol.invItemCount);
+		Do("combine AmmoProcessor Shotgun"); // a gun is not turned into ammo
+		Assert.Same(shotgun, Inv.FindItem("Shotgun"));
+		Assert.Equal(42, pistol.invItemCount);
 		Assert.True(Inv.HasItem("AmmoProcessor"));
 	}
 
@@ -654,6 +657,87 @@ public class ItemTests : System.IDisposable
 		Do("interact " + dropped.name);
 		Assert.True(dropped == null);
 		Assert.Equal(70, Count("Knife"));
+		Assert.True(Inv.FindItem("Knife").equipped); // taken in hand again, and shown so
+		Assert.Same(Inv.FindItem("Knife"), Inv.equippedWeapon);
+	}
+
+	[Fact]
+	public void OverASlotTheDropKeyDropsItsItemAndTheThrowKeyThrowsIt()
+	{
+		Begin();
+		Do("hover Banana");
+		Do("key DropItem");
+		Assert.False(Inv.HasItem("Banana"));
+		Item banana = Object.FindObjectsOfType<Item>().Single(i => i.invItem.invItemName == "Banana");
+		Assert.Equal(2, banana.invItem.invItemCount);
+		Agent cop = Spawn("Cop", "Cop");
+		Give("Rock", 5);
+		Do("hover Lockpick");
+		Do("key ThrowItem");
+		Assert.Same(Inv.FindItem("Lockpick"), gc.mainGUI.invInterface.thrownItem);
+		Do("attack Cop"); // the lockpick flies, not the rock in hand
+		Assert.Equal(1, Count("Lockpick"));
+		Assert.Equal(5, Count("Rock"));
+		Assert.Single(Object.FindObjectsOfType<Item>(), i => i.invItem.invItemName == "Lockpick" && i.thrower == P);
+		Assert.Null(gc.mainGUI.invInterface.thrownItem); // thrown once
+	}
+
+	[Fact]
+	public void TheCycleKeysStepThroughTheWeaponsAndBack()
+	{
+		Begin();
+		Give("Pistol", 24);
+		Give("Rock", 5);
+		InvItem held = Inv.equippedWeapon;
+		Do("key CycleWeaponDown");
+		InvItem next = Inv.equippedWeapon;
+		Assert.NotSame(held, next);
+		Do("key CycleWeaponDown");
+		Assert.NotSame(next, Inv.equippedWeapon);
+		Do("key CycleWeaponUp");
+		Assert.Same(next, Inv.equippedWeapon);
+		Assert.True(next.equipped);
+		Do("wait 50");
+		Assert.Equal(1f, Time.timeScale); // the slowed time of the weapon wheel ends
+	}
+
+	[Fact]
+	public void ResurrectionShampooBringsTheDeadPlayerBackOnce()
+	{
+		Begin();
+		Give("ResurrectionShampoo", 1);
+		Do("use ResurrectionShampoo");
+		HealthTo(0);
+		Assert.True(P.dead);
+		Do("use Banana"); // the dead use nothing
+		Assert.Equal(2, Count("Banana"));
+		Do("wait 150");
+		Assert.False(P.dead);
+		Assert.Equal(P.healthMax / 2, P.health);
+		Agent worker = Spawn("Worker", "Worker");
+		Do("attack Worker"); // and can fight again
+		Assert.True(worker.health < worker.healthMax);
+		HealthTo(0);
+		Do("wait 150");
+		Assert.True(P.dead);
+	}
+
+	[Fact]
+	public void ABulletproofVestLessensABulletsDamage()
+	{
+		Begin();
+		Agent cop = Spawn("Cop", "Cop");
+		Give("Pistol", 24);
+		Do("attack Cop");
+		float plainLoss = cop.healthMax - cop.health;
+		cop.inventory.AddItem("BulletproofVest", 100);
+		Assert.True(cop.inventory.FindItem("BulletproofVest").equipped);
+		float before = cop.health;
+		Do("wait 30");
+		Do("attack Cop");
+		Assert.True(plainLoss > 0f && before - cop.health > 0f);
+		Assert.True(before - cop.health < plainLoss);
+		Assert.True(cop.inventory.FindItem("BulletproofVest").invItemCount < 100);
 	}
 
 	[Fact]
@@ -764,5 +848,23 @@ public class ItemTests : System.IDisposable
 			Do("press " + gc.worldSpaceGUI.InterfaceName("Done"));
 		}
 		Assert.Equal(1, gc.stats.stoleItems[1]);
+	}
+
+	[Fact]
+	public void TakeEverythingEmptiesAnOwnedChestAsStealing()
+	{
+		Begin();
+		Random.InitState(3);
+		P.tr.position = gc.tileInfo.TilePosition(5, 10); // inside the house
+		Do("spawn ChestBasic Owned");
+		ObjectReal chest = (ObjectReal)Program.Find("Owned");
+		InvItem[] held = chest.objectInvDatabase.InvItemList.Where(i => !string.IsNullOrEmpty(i.invItemName)).ToArray();
+		Assert.True(held.Length > 1);
+		Do("interact Owned");
+		string shown = Do("press " + gc.worldSpaceGUI.InterfaceName("TakeAll"));
+		Assert.All(held, i => Assert.True(Inv.HasItem(i.invItemName), i.invItemName));
+		Assert.DoesNotContain(chest.objectInvDatabase.InvItemList, i => !string.IsNullOrEmpty(i.invItemName));
+		Assert.DoesNotContain("[" + gc.worldSpaceGUI.InterfaceName("TakeAll") + "]", shown);
+		Assert.Equal(held.Count(i => i.canHaveStartingOwner), gc.stats.stoleItems[1]); // a rock has no owner
 	}
 }

@@ -55,6 +55,7 @@ public class InterfaceNameDB : Google2uComponentBase, IGoogle2uDB
         PressToContinue,
         CharacterSelect,
         Done,
+        TakeAll,
         StartCoop,
         EndCoop,
         UnlockItems,
