@@ -1261,6 +1261,7 @@ public class AgentInteractions
                 QualifyHireAsProtection(agent, interactingAgent, buttonPrice);
                 break;
             case "HireAsProtection":
+            case "Hire as Celebrity":
                 QualifyHireAsProtection(agent, interactingAgent, buttonPrice);
                 break;
             case "GiveMeSlave":
@@ -2144,7 +2145,8 @@ public class AgentInteractions
                     for (int j = 0; j < agent.gc.agentList.Count; j++)
                     {
                         Agent agent3 = agent.gc.agentList[j];
-                        if (agent3.startingChunk == agent.startingChunk
+                        if (agent3 != agent
+                            && agent3.startingChunk == agent.startingChunk
                             && agent3.ownerID == agent.ownerID
                             && agent3.relationships.GetRel(agent2) != "Hateful"
                             && agent3.relationships.GetRel(agent2) != "Aligned"

@@ -122,6 +122,8 @@ public class Brain : MonoBehaviour
 		} else if (goal == "DoJob") {
 			if (agent.job == "Follow" && agent.following != null)
 				MoveTo (agent.following.tr.position, 1.28f);
+			else if (agent.job == "CauseRuckus" && agent.assignedPos != Vector3.zero)
+				CauseRuckus ();
 			else if ((agent.job == "GoHere" || agent.job == "StandGuard" || agent.job == "Attack") && agent.assignedPos != Vector3.zero)
 				MoveTo (agent.assignedPos, 0.32f);
 			else
@@ -152,6 +154,19 @@ public class Brain : MonoBehaviour
 			if (agent.melee != null && agent.weaponCooldown <= 0f)
 				agent.melee.Attack (foe);
 		}
+	}
+
+	// Make a Scene: goes to the spot it was sent to, shouts there to draw the people about (a
+	// distraction, as a television's noise is), then follows its employer again.
+	void CauseRuckus ()
+	{
+		MoveTo (agent.assignedPos, 0.32f);
+		if (Vector2.Distance (agent.tr.position, agent.assignedPos) > 0.32f)
+			return;
+		agent.SayDialogue ("Ruckus");
+		gc.spawnerMain.SpawnNoise (agent.tr.position, 3f, agent, "Attract", agent).distraction = true;
+		agent.job = "Follow";
+		agent.assignedPos = Vector3.zero;
 	}
 
 	// Walks toward pos until within stopDistance of it (0 walks on).

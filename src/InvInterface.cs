@@ -98,19 +98,16 @@ public class InvInterface : MonoBehaviour
 		return tip;
 	}
 
-	void Update()
+	void LateUpdate()
 	{
 		LinkAgent();
 		// With the keyboard an order's target follows the pointer; a click there can place a follower.
+		// It runs after the frame's updates, as Gun.Update does it for a gamepad after its attack
+		// check, so the click that gives the order is not also taken as an attack.
 		if (agent != null && agent.controllerType == "Keyboard" && mainGUI.showingTarget && mainGUI.targetObject != null && agent.target != null)
 		{
 			TargetAnywhere(agent.target.tr.position, gc.playerControl.keyCheck("Attack", agent));
 		}
-	}
-
-	void LateUpdate()
-	{
-		LinkAgent();
 		RefreshSlots();
 		justPressedAttackOnInterface = false;
 		justPressedInteract = false;
@@ -374,15 +371,17 @@ public class InvInterface : MonoBehaviour
 				valid = mainGUI.targetObject.TargetObject(targetObject, "Test");
 			}
 		}
-		// A follower sent to a spot (GoHere, StandGuard) may go anywhere; the click gives the order.
+		// A follower sent to a spot (GoHere, StandGuard, CauseRuckus) may go anywhere; the click gives
+		// the order. One standing guard has the job GoHere, the job for which AgentInteractions
+		// offers FollowMe.
 		Agent follower = mainGUI.targetObject as Agent;
 		string order = agent.target.targetType;
-		if (follower != null && (order == "GoHere" || order == "StandGuard"))
+		if (follower != null && (order == "GoHere" || order == "StandGuard" || order == "CauseRuckus"))
 		{
 			valid = true;
 			if (attacked)
 			{
-				follower.job = order;
+				follower.job = order == "StandGuard" ? "GoHere" : order;
 				follower.assignedPos = targetPos;
 				follower.StartCoroutine(follower.ChangeJobBig(string.Empty));
 				follower.StopInteraction();

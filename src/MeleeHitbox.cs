@@ -87,6 +87,45 @@ public class MeleeHitbox : MonoBehaviour
 		Hit(other);
 	}
 
+	// The hankie, the handcuffs and the glove do their deed in place of a blow: the hankie knocks out
+	// (as an arrest does in AgentInteractions.FinishedOperating), a player's handcuffs arrest (the
+	// "Arresting" operation of PlayfieldObject.Operating), the glove takes what InvDatabase.StealItem
+	// picks. False for any other weapon: it hits.
+	bool UseTool(InvItem tool, Agent hitAgent, Agent attacker)
+	{
+		switch (tool != null ? tool.invItemName : null)
+		{
+			case "ChloroformHankie":
+				hitAgent.knockedOut = true;
+				hitAgent.healthBeforeKnockout = hitAgent.health;
+				hitAgent.lastHitByAgent = attacker;
+				hitAgent.statusEffects.ChangeHealth(-200f, melee);
+				return true;
+			case "Handcuffs":
+				if (attacker.isPlayer == 0 || attacker.isOperating || hitAgent.gettingArrestedByAgent != null)
+				{
+					return false;
+				}
+				hitAgent.gettingArrestedByAgent = attacker;
+				attacker.arrestingAgent = hitAgent;
+				hitAgent.StartCoroutine(hitAgent.Operating(attacker, tool, 2f, false, "Arresting"));
+				return true;
+			case "StealingGlove":
+				InvItem stolen = hitAgent.inventory.StealItem();
+				if (stolen != null && attacker.inventory.hasEmptySlotForItem(stolen))
+				{
+					attacker.inventory.AddItem(stolen);
+					hitAgent.inventory.DestroyItem(stolen);
+					if (attacker.isPlayer > 0)
+					{
+						gc.stats.stoleItems[attacker.isPlayer]++;
+					}
+				}
+				return true;
+		}
+		return false;
+	}
+
 	void Hit(Collider2D other)
 	{
 		if (melee == null || !melee.attackAnimPlaying || melee.throwing || hitList.Contains(other.gameObject))
@@ -103,6 +142,10 @@ public class MeleeHitbox : MonoBehaviour
 				return;
 			}
 			hitList.Add(other.gameObject);
+			if (UseTool(melee.invItem, hitAgent, attacker))
+			{
+				return;
+			}
 			hitAgent.Damage(melee);
 			if (!hitAgent.justDied)
 			{

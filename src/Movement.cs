@@ -233,7 +233,8 @@ public class Movement : MonoBehaviour
 		for (int i = 0; i < gc.agentList.Count; i++)
 		{
 			Agent other = gc.agentList[i];
-			if (other == null || other == agent || other.dead || other.ghost || other.invisible)
+			// An object's stand-in agent (a camera's, a turret's) is not aimed at.
+			if (other == null || other == agent || other.dead || other.ghost || other.invisible || other.objectAgent)
 				continue;
 			if (agent != null && agent.relationships != null)
 			{

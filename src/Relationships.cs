@@ -286,13 +286,16 @@ public class Relationships : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Joins leader's party: this agent and the leader become allies, and so do the leader's
-	/// other followers.
+	/// Joins leader's party: this agent follows the leader as its employer, the two become allies,
+	/// and so do the leader's other followers.
 	/// </summary>
 	public void JoinParty(Agent leader)
 	{
 		if (leader == null || leader == agent)
 			return;
+		agent.employer = leader;
+		agent.following = leader;
+		agent.job = "Follow";
 		if (!IsAlly(GetRel(leader)))
 			SetRel(leader, "Aligned");
 		if (leader.relationships != null && leader.relationships.GetRel(agent) != "Aligned")

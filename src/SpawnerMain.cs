@@ -528,6 +528,12 @@ public class SpawnerMain : MonoBehaviour
 		item.invItem = invItem;
 		item.objectName = invItem.invItemName;
 		item.startingChunk = ChunkAt(item.tr.position);
+		// An owned item (from an owned container) stays its owner's on the floor, where the item allows
+		// it, as ObjectReal gives a spilled item its container's owner.
+		if (invItem.canHaveStartingOwner)
+		{
+			item.startingOwner = invItem.ownerID;
+		}
 		item.itemImageReal.SetSprite(string.IsNullOrEmpty(invItem.spriteName) ? invItem.invItemName : invItem.spriteName);
 	}
 

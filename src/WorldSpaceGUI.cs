@@ -102,7 +102,12 @@ public class WorldSpaceGUI : MonoBehaviour
 			}
 			bool hasPrice = buttonPrices != null && i < buttonPrices.Count;
 			int price = hasPrice ? buttonPrices[i] : 0;
-			if (price > 0)
+			// The price 6789 stands for one banana (PlayfieldObject.moneySuccess), not money.
+			if (price == 6789)
+			{
+				label += " - 1 " + gc.nameDB.GetName("Banana", "Item");
+			}
+			else if (price > 0)
 			{
 				label += " - $" + price;
 			}
