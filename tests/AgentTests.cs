@@ -136,7 +136,8 @@ public class AgentTests
 		Assert.Equal("Neutral", bouncer.relationships.GetRel(player));
 		Cmd("give Beer 1");
 		Cmd("interact Bouncer");
-		Press("BribeBeer");
+		// A lone bouncer, not counting itself as another, says the plain line.
+		Assert.Contains(Line("Bouncer_CanPass"), Press("BribeBeer"));
 		Assert.Equal("Friendly", bouncer.relationships.GetRel(player));
 		Assert.False(player.inventory.HasItem("Beer"));
 	}
@@ -180,7 +181,9 @@ public class AgentTests
 		Agent gorilla = Spawn("Gorilla");
 		Assert.DoesNotContain(Button("HireAsProtection"), Cmd("interact Gorilla"));
 		Cmd("give Translator 1");
-		Cmd("interact Gorilla");
+		string shown = Cmd("interact Gorilla");
+		Assert.Contains(Button("HireAsProtection") + " - 1 " + gc.nameDB.GetName("Banana", "Item") + "]", shown);
+		Assert.DoesNotContain("$6789", shown);
 		Press("HireAsProtection");
 		Assert.Same(player, gorilla.employer);
 		Assert.Equal(1, Count(player, "Banana"));
@@ -236,7 +239,7 @@ public class AgentTests
 	}
 
 	[Fact]
-	public void AFollowerToldToStandGuardGoesToTheSpotClicked()
+	public void AFollowerToldToStandGuardGoesToTheSpotClickedAndComesBackWhenCalled()
 	{
 		Start();
 		Agent gang = Spawn("Gangbanger");
@@ -246,12 +249,73 @@ public class AgentTests
 		Assert.Contains(Line("NA_WhereToStand"), Press("StandGuard"));
 		Vector3 spot = player.tr.position + new Vector3(0f, -1.92f, 0f);
 		ClickAt(spot);
-		Assert.Equal("StandGuard", gang.job);
+		Assert.Equal("GoHere", gang.job);
 		Assert.Equal(spot.x, gang.assignedPos.x, 1);
 		Assert.Equal(spot.y, gang.assignedPos.y, 1);
 		Assert.False(gc.mainGUI.showingTarget);
 		Host.Step(150);
 		Assert.True(Vector2.Distance(gang.tr.position, spot) < 0.64f);
+		string shown = Cmd("interact Gangbanger");
+		Assert.Contains(Button("FollowMe"), shown);
+		Assert.DoesNotContain(Button("StandGuard"), shown);
+		Press("FollowMe");
+		Assert.Equal("Follow", gang.job);
+		Assert.Same(player, gang.following);
+	}
+
+	[Fact]
+	public void AnOrderClickedOnSomeoneGivesTheOrderWithoutASwing()
+	{
+		Start();
+		Agent gang = Spawn("Gangbanger"), worker = Spawn("Worker");
+		Cmd("interact Gangbanger");
+		Press("HireAsProtection");
+		Cmd("interact Gangbanger");
+		Press("StandGuard");
+		Cmd("attack Worker");
+		Assert.Equal(worker.healthMax, worker.health);
+		Assert.Equal("Neutral", worker.relationships.GetRel(player));
+		Assert.Equal(worker.tr.position.x, gang.assignedPos.x, 1);
+	}
+
+	[Fact]
+	public void AHiredHoboMakesASceneWhereItIsSentThenFollowsAgain()
+	{
+		Start();
+		Agent hobo = Spawn("Hobo");
+		Cmd("interact Hobo");
+		Press("AssistMe");
+		Cmd("interact Hobo");
+		Press("CauseRuckus");
+		Vector3 spot = player.tr.position + new Vector3(0f, -1.92f, 0f);
+		ClickAt(spot);
+		Assert.Equal("CauseRuckus", hobo.job);
+		Assert.False(gc.mainGUI.showingTarget);
+		string shown = string.Empty;
+		for (int i = 0; i < 10 && hobo.job == "CauseRuckus"; i++)
+		{
+			shown = Cmd("wait 20");
+		}
+		Assert.Contains(Line("Hobo_Ruckus_1"), shown);
+		// The shout, a distraction, is made at the spot.
+		Assert.Contains(gc.noiseList, n => n.distraction && n.playfieldObject == hobo && Vector2.Distance(n.transform.position, spot) < 0.64f);
+		Assert.Equal("Follow", hobo.job);
+		Assert.Same(player, hobo.following);
+	}
+
+	[Fact]
+	public void ACelebrityIsHiredAndThenTakesOrders()
+	{
+		Start();
+		Agent celebrity = Spawn("Celebrity");
+		Cmd("interact Celebrity");
+		Press("Hire as Celebrity");
+		Assert.Same(player, celebrity.employer);
+		Assert.Equal(0, Money);
+		string shown = Cmd("interact Celebrity");
+		Assert.Contains(Button("SweetTalk"), shown);
+		Assert.Contains(Button("StandGuard"), shown);
+		Assert.Contains(Button("YouCanGo"), shown);
 	}
 
 	[Fact]
@@ -299,6 +363,20 @@ public class AgentTests
 		Cmd("press Syringe");
 		Assert.Equal(30, Money);
 		Assert.Equal(1, Count(player, "Syringe"));
+	}
+
+	[Fact]
+	public void TheStealingGloveTakesAnItemInsteadOfABlow()
+	{
+		Start();
+		Agent worker = Spawn("Worker");
+		worker.inventory.AddItem("Beer", 1);
+		Cmd("give StealingGlove 1");
+		Cmd("attack Worker");
+		Assert.True(player.inventory.HasItem("Beer"));
+		Assert.False(worker.inventory.HasItem("Beer"));
+		Assert.Equal(worker.healthMax, worker.health);
+		Assert.Equal(1, gc.stats.stoleItems[player.isPlayer]);
 	}
 
 	[Fact]
