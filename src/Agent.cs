@@ -223,6 +223,9 @@ public class Agent : PlayfieldObject
 				gc.playerAgent2 = this;
 		}
 		shownHealth = health;
+		// The Killer robot shows on the map from the start.
+		if (agentName == "Robot")
+			MinimapDisplay ();
 	}
 
 	// Picks up the helper components the agent's GameObject and its children carry.
@@ -271,6 +274,7 @@ public class Agent : PlayfieldObject
 		case "Robot":
 			startHealth = 150f;
 			inhuman = true;
+			defaultGoal = "RobotFollow";
 			break;
 		case "Soldier":
 		case "Guard":

@@ -3,9 +3,11 @@ using UnityEngine;
 
 // An agent's mind. Goals holds what it is doing, the first goal first: "Battle" or "Flee" against its
 // opponent (an agent it hates, or the one its employer set it on), "DoJob" for a job given by an
-// employer (Follow, GoHere, StandGuard, Attack), else its defaultGoal. A computer-run agent acts on
-// its goal: it walks toward or away from its opponent, fights it with the equipped weapon, follows
-// its employer or goes where it was sent. active is false while the agent is dead.
+// employer (Follow, GoHere, StandGuard, Attack), a noise it heard ("AnswerDoor", "Distracted",
+// "Investigate"), else its defaultGoal ("RobotFollow" for the Killer robot). A computer-run agent (or
+// a player out of control) acts on its goal: it walks toward or away from its opponent, fights it with
+// the equipped weapon (police arrest a foe they have brought down), follows its employer, goes where
+// it was sent or to what it heard. active is false while the agent is dead.
 public class Brain : MonoBehaviour
 {
 	GameController gc;
@@ -17,6 +19,14 @@ public class Brain : MonoBehaviour
 	public float sightRange = 10f;
 	public float meleeRange = 0.8f;
 	bool moving;
+
+	// The noise being answered: the goal it set, where it was, the door or window it came from, and
+	// how long the agent keeps at it.
+	string noiseGoal;
+	Vector3 noisePos;
+	PlayfieldObject noiseObject;
+	float noiseTime;
+	Vector2 staggerDir;
 
 	void Awake ()
 	{
@@ -38,6 +48,13 @@ public class Brain : MonoBehaviour
 		if (agent.pathfindingAI != null && agent.pathfindingAI.rePath) {
 			agent.pathfindingAI.rePath = false;
 			thinkTimer = 0f;
+		}
+		if (noiseTime > 0f) {
+			noiseTime -= Time.deltaTime;
+			if (noiseTime <= 0f) {
+				noiseGoal = null;
+				agent.answeringDoor = false;
+			}
 		}
 		thinkTimer -= Time.deltaTime;
 		if (thinkTimer <= 0f) {
@@ -65,9 +82,56 @@ public class Brain : MonoBehaviour
 			if (agent.isPlayer == 0)
 				agent.opponent = null;
 			goal = agent.job != string.Empty ? "DoJob" : agent.defaultGoal;
+			if (noiseGoal != null)
+				goal = noiseGoal;
 			if (string.IsNullOrEmpty (goal))
 				goal = "Idle";
 		}
+		// An answered door that stands open keeps its answerer only a moment longer.
+		Door door = noiseObject as Door;
+		if (door != null && door.open && noiseTime > 2f)
+			noiseTime = 2f;
+		if (agent.statusEffects.hasStatusEffect ("Dizzy"))
+			staggerDir = Random.insideUnitCircle.normalized;
+		SetGoal (goal);
+	}
+
+	// A noise heard: the owner of a door knocked on or a window rapped on comes to answer it, a
+	// distraction draws the idle to it, and an alarm or the noise of a fight brings guards and police
+	// to see (those with a line for it speak). Fighters, hirelings, sleepers and the deaf pay no heed.
+	public void HearNoise (Noise noise)
+	{
+		if (agent.dead || agent.isPlayer > 0 || agent.objectAgent || agent.sleeping || noise.causer == agent || agent.job != string.Empty
+		    || agent.statusEffects.hasStatusEffect ("HearingBlocked") || (Goals.Count > 0 && (Goals [0].goalName == "Battle" || Goals [0].goalName == "Flee")))
+			return;
+		string goal;
+		PlayfieldObject source = null;
+		float time = 5f;
+		if (noise.type == "DoorHelper" || noise.type2 == "RapOnWindow") {
+			WindowHelper windowHelper = noise.playfieldObject as WindowHelper;
+			ObjectReal place = windowHelper != null ? windowHelper.window : noise.playfieldObject.GetComponentInParent<Door> ();
+			if (place == null || place.owner == 0 || place.owner != agent.ownerID || place.startingChunk != agent.startingChunk)
+				return;
+			goal = "AnswerDoor";
+			source = place;
+			time = 10f;
+			agent.answeringDoor = true;
+		} else if (noise.distraction) {
+			if (Goals.Count > 0 && Goals [0].goalName != "Idle" && Goals [0].goalName != "Distracted")
+				return;
+			goal = "Distracted";
+		} else {
+			if (noiseTime <= 0f)
+				agent.SayDialogue ("NoiseReact");
+			noiseTime = time;
+			if (!agent.enforcer && agent.agentName != "Guard")
+				return;
+			goal = "Investigate";
+		}
+		noiseGoal = goal;
+		noisePos = noise.tr.position;
+		noiseObject = source;
+		noiseTime = time;
 		SetGoal (goal);
 	}
 
@@ -80,7 +144,8 @@ public class Brain : MonoBehaviour
 		agent.mostRecentGoal = goalName;
 	}
 
-	// The opponent: the target of an attack job, else the nearest agent in sight that it hates.
+	// The opponent: the target of an attack job, else the nearest agent in sight that it hates (any
+	// agent at all when enraged, and anyone haterated).
 	Agent FindOpponent ()
 	{
 		if (agent.job == "Attack" && agent.assignedAgent != null && !agent.assignedAgent.dead && !agent.assignedAgent.ghost)
@@ -96,7 +161,7 @@ public class Brain : MonoBehaviour
 			float distance = Vector2.Distance (agent.tr.position, other.tr.position);
 			if (distance >= bestDistance)
 				continue;
-			if (agent.relationships.GetRel (other) != "Hateful")
+			if (agent.relationships.GetRel (other) != "Hateful" && !agent.enraged && !other.haterated)
 				continue;
 			if (agent.movement != null && !agent.movement.HasLOSObjectNormal (other))
 				continue;
@@ -110,8 +175,14 @@ public class Brain : MonoBehaviour
 	void Act ()
 	{
 		if (agent.objectAgent || agent.frozen || agent.sleeping || agent.tripped || agent.knockedOut || agent.arrested || agent.tempDontMove
-		    || agent.isOperating || (agent.movement != null && agent.movement.knockBackTime > 0f)) {
+		    || agent.isOperating || agent.gettingArrestedByAgent != null || agent.statusEffects.hasStatusEffect ("Paralyzed")
+		    || (agent.movement != null && agent.movement.knockBackTime > 0f)) {
 			Stop ();
+			return;
+		}
+		// A dizzy agent only staggers about.
+		if (agent.statusEffects.hasStatusEffect ("Dizzy")) {
+			MoveTo (agent.tr.position + (Vector3)staggerDir, 0f);
 			return;
 		}
 		string goal = Goals.Count > 0 ? Goals [0].goalName : "Idle";
@@ -126,9 +197,29 @@ public class Brain : MonoBehaviour
 				MoveTo (agent.assignedPos, 0.32f);
 			else
 				Stop ();
+		} else if (goal == "RobotFollow" && NearestPlayer () != null) {
+			MoveTo (NearestPlayer ().tr.position, meleeRange * 0.75f);
+		} else if (goal == "AnswerDoor" || goal == "Distracted" || goal == "Investigate") {
+			// A door is walked into until it opens; a window or a noise is gone up to.
+			Door door = noiseObject as Door;
+			if (door != null && door.open)
+				Stop ();
+			else
+				MoveTo (noiseObject != null ? noiseObject.tr.position : noisePos, door != null ? 0f : 0.96f);
 		} else {
 			Stop ();
 		}
+	}
+
+	Agent NearestPlayer ()
+	{
+		Agent best = null;
+		foreach (Agent player in new Agent[] { gc.playerAgent, gc.playerAgent2 }) {
+			if (player != null && !player.dead && !player.ghost
+			    && (best == null || Vector2.Distance (agent.tr.position, player.tr.position) < Vector2.Distance (agent.tr.position, best.tr.position)))
+				best = player;
+		}
+		return best;
 	}
 
 	void Battle (Agent foe)
@@ -147,6 +238,12 @@ public class Brain : MonoBehaviour
 			}
 		} else if (distance > meleeRange) {
 			MoveTo (foe.tr.position, meleeRange * 0.75f);
+		} else if (agent.enforcer && foe.health < foe.healthMax * 0.25f && foe.gettingArrestedByAgent == null && agent.arrestingAgent == null) {
+			// Police arrest a foe they have brought down: it is held while the bar fills.
+			Stop ();
+			foe.gettingArrestedByAgent = agent;
+			agent.arrestingAgent = foe;
+			foe.StartCoroutine (foe.Operating (agent, null, 2f, false, "Arresting"));
 		} else {
 			Stop ();
 			if (agent.melee != null && agent.weaponCooldown <= 0f)
@@ -154,10 +251,13 @@ public class Brain : MonoBehaviour
 		}
 	}
 
-	// Walks toward pos until within stopDistance of it (0 walks on).
+	// Walks toward pos until within stopDistance of it (0 walks on); a confused agent walks the
+	// other way.
 	void MoveTo (Vector3 pos, float stopDistance)
 	{
 		Vector2 toPos = pos - agent.tr.position;
+		if (agent.statusEffects.hasStatusEffect ("Confused"))
+			toPos = -toPos;
 		if (stopDistance > 0f && toPos.magnitude <= stopDistance) {
 			Stop ();
 			return;

@@ -98,7 +98,8 @@ public class InteractionHelper : MonoBehaviour
 		{
 			return false;
 		}
-		if (otherAgent.dead || otherAgent.ghost || agent.dead || agent.ghost || !otherAgent.interactable)
+		// A player's ghost can be talked to, to revive it.
+		if (otherAgent.dead || (otherAgent.ghost && otherAgent.isPlayer == 0) || agent.dead || agent.ghost || !otherAgent.interactable)
 		{
 			return false;
 		}

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 /// <summary>
 /// A sound in the world. While enabled it is registered in gc.noiseDic and
 /// gc.noiseList under noiseID; when timeLeft runs out it leaves them and goes back to the pool.
+/// On its first frame (once its maker has marked it a distraction or a rap) everyone within its
+/// reach, three tiles for each unit of volume, hears it (Brain.HearNoise).
 /// </summary>
 public class Noise : MonoBehaviour
 {
@@ -15,10 +17,14 @@ public class Noise : MonoBehaviour
 	public PlayfieldObject playfieldObject;
 	public string type = "Normal";
 	public string type2;
+	public float volume;
+	public Agent causer;
 	public float timeLeft = 0.2f;
 	public bool distraction;
 	public bool bulletMadeNoise;
 	public bool registered;
+	bool heard;
+	const float reachPerVolume = 1.92f;
 
 	void Awake()
 	{
@@ -63,14 +69,17 @@ public class Noise : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Gives a spawned noise its place, source and type. Knocks and raps
+	/// Gives a spawned noise its place, volume, source, type and the agent who caused it. Knocks and raps
 	/// on doors and windows last until answered or 5 seconds, attractions 1 second, and other
 	/// noises a moment.
 	/// </summary>
-	public void SetupNoise(Vector3 position, PlayfieldObject source, string noiseType, bool fromBullet)
+	public void SetupNoise(Vector3 position, float noiseVolume, PlayfieldObject source, string noiseType, Agent causerAgent, bool fromBullet)
 	{
 		Register();
 		tr.position = position;
+		volume = noiseVolume;
+		causer = causerAgent;
+		heard = false;
 		playfieldObject = source;
 		type = string.IsNullOrEmpty(noiseType) ? "Normal" : noiseType;
 		type2 = null;
@@ -86,6 +95,16 @@ public class Noise : MonoBehaviour
 
 	void Update()
 	{
+		if (!heard)
+		{
+			heard = true;
+			float reach = volume * reachPerVolume;
+			foreach (Agent agent in new List<Agent>(gc.agentList))
+			{
+				if (agent != null && agent.brain != null && Vector2.Distance(agent.tr.position, tr.position) <= reach)
+					agent.brain.HearNoise(this);
+			}
+		}
 		timeLeft -= Time.deltaTime;
 		if (timeLeft <= 0f)
 			DestroyMe();

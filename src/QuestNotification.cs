@@ -55,7 +55,7 @@ public class QuestNotification : MonoBehaviour
 		}
 		deathSequenceBegan = true;
 		Agent other = deadPlayer == gc.playerAgent ? gc.playerAgent2 : gc.playerAgent;
-		if (!gc.coopMode || other == null || other.dead)
+		if (!gc.coopMode || other == null || other.dead || other.ghost)
 		{
 			gameIsOver = true;
 			// A run that ended in death cannot be continued from the home base.

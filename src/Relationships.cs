@@ -69,6 +69,8 @@ public class Relationships : MonoBehaviour
 		rel = new Relationship();
 		rel.agent = otherAgent;
 		rel.relType = StartingRel(otherAgent);
+		if (rel.relType == "Hateful")
+			rel.hate = hateLimit;
 		RelList.Add(rel);
 		RelDic.Add(otherAgent.UID, rel);
 		return rel;
@@ -78,6 +80,9 @@ public class Relationships : MonoBehaviour
 	{
 		if (agent.isPlayer > 0 && otherAgent.isPlayer > 0)
 			return "Aligned";
+		// The Killer robot and the players are at war from the start.
+		if ((agent.agentName == "Robot" && otherAgent.isPlayer > 0) || (agent.isPlayer > 0 && otherAgent.agentName == "Robot"))
+			return "Hateful";
 		if (agent.employer == otherAgent || otherAgent.employer == agent)
 			return "Aligned";
 		if (agent.employer != null && agent.employer == otherAgent.employer)

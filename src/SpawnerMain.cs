@@ -735,14 +735,14 @@ public class SpawnerMain : MonoBehaviour
 		return SpawnNoise(pos, volume, source, noiseType, causer, false);
 	}
 
-	// A noise in the world (a door answers the knocks it finds in gc.noiseDic); it goes away by itself.
+	// A noise in the world (a door answers the knocks it finds in gc.noiseDic), heard by those near; it goes away by itself.
 	public Noise SpawnNoise(Vector3 pos, float volume, PlayfieldObject source, string noiseType, Agent causer, bool hitNoise)
 	{
 		GameObject go = Build("Noise", new Vector3(pos.x, pos.y, 0f), "Noise");
 		go.layer = 2;
 		Noise noise = go.AddComponent<Noise>();
 		Activate(go);
-		noise.SetupNoise(go.transform.position, source, noiseType, hitNoise);
+		noise.SetupNoise(go.transform.position, volume, source, noiseType, causer, hitNoise);
 		return noise;
 	}
 

@@ -278,7 +278,11 @@ public class StatusEffects : MonoBehaviour
 			agent.SetSpeed(agent.speedStatMod - 1); break;
 		case "IncreaseAllStats": ChangeAllStats(1); break;
 		case "DecreaseAllStats": ChangeAllStats(-1); break;
+		case "Enraged":
+			agent.enraged = true;
+			break;
 		}
+		SetOutOfControl();
 	}
 
 	void EndEffect(string statusEffectName)
@@ -317,7 +321,18 @@ public class StatusEffects : MonoBehaviour
 			agent.SetSpeed(agent.speedStatMod + 1); break;
 		case "IncreaseAllStats": ChangeAllStats(-1); break;
 		case "DecreaseAllStats": ChangeAllStats(1); break;
+		case "Enraged":
+			agent.enraged = false;
+			break;
 		}
+		SetOutOfControl();
+	}
+
+	// A player who is enraged, paralyzed or dizzy is out of control: its brain moves it (to attack,
+	// not at all, or staggering) and its weapons no longer follow the player's aim.
+	void SetOutOfControl()
+	{
+		agent.outOfControl = agent.isPlayer > 0 && (hasStatusEffect("Enraged") || hasStatusEffect("Paralyzed") || hasStatusEffect("Dizzy"));
 	}
 
 	void ChangeAllStats(int amount)
@@ -496,7 +511,17 @@ public class StatusEffects : MonoBehaviour
 			StartCoroutine(ResurrectLater());
 		}
 		else if (agent.isPlayer > 0)
+		{
 			gc.mainGUI.questNotification.StartDeathSequence(agent);
+			// In co-op, while the other player lives, the dead one goes on as a ghost (through walls,
+			// unhurt, unable to act) until the other revives it.
+			if (!agent.knockedOut && !gc.mainGUI.questNotification.gameIsOver)
+			{
+				agent.ghost = true;
+				agent.dead = false;
+				SetCollidersEnabled(false);
+			}
+		}
 	}
 
 	IEnumerator ClearJustDied()
