@@ -228,7 +228,10 @@ public class Brain : MonoBehaviour
 		float distance = Vector2.Distance (agent.tr.position, foe.tr.position);
 		if (agent.movement != null)
 			agent.movement.RotateToObject (foe.go);
-		if (weapon != null && weapon.itemType == "WeaponProjectile") {
+		// Police arrest a foe they have brought down (they go right up to it, gun or not): it is held
+		// while the bar fills.
+		bool arrest = agent.enforcer && foe.health < foe.healthMax * 0.25f;
+		if (weapon != null && weapon.itemType == "WeaponProjectile" && !arrest) {
 			if (agent.combat != null && agent.combat.canSee && agent.combat.inGunRange) {
 				Stop ();
 				if (agent.gun != null)
@@ -236,14 +239,15 @@ public class Brain : MonoBehaviour
 			} else {
 				MoveTo (foe.tr.position, 0f);
 			}
-		} else if (distance > meleeRange) {
+		} else if (distance > (arrest ? meleeRange * 0.75f : meleeRange)) {
 			MoveTo (foe.tr.position, meleeRange * 0.75f);
-		} else if (agent.enforcer && foe.health < foe.healthMax * 0.25f && foe.gettingArrestedByAgent == null && agent.arrestingAgent == null) {
-			// Police arrest a foe they have brought down: it is held while the bar fills.
+		} else if (arrest) {
 			Stop ();
-			foe.gettingArrestedByAgent = agent;
-			agent.arrestingAgent = foe;
-			foe.StartCoroutine (foe.Operating (agent, null, 2f, false, "Arresting"));
+			if (foe.gettingArrestedByAgent == null && agent.arrestingAgent == null) {
+				foe.gettingArrestedByAgent = agent;
+				agent.arrestingAgent = foe;
+				foe.StartCoroutine (foe.Operating (agent, null, 2f, false, "Arresting"));
+			}
 		} else {
 			Stop ();
 			if (agent.melee != null && agent.weaponCooldown <= 0f)

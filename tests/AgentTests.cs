@@ -622,6 +622,91 @@ public class AgentTests
 		Host.Step(3);
 		Agent robot = gc.agentList.Single(a => a.agentName == "Robot");
 		Assert.True(Vector2.Distance(robot.tr.position, player.tr.position) >= 40f);
+		// It is on the map at once, comes for the player and attacks.
+		Host.Step(10);
+		Assert.True(robot.nonQuestObjectMarker.playerSeen);
+		Assert.Equal("RobotFollow", robot.brain.Goals[0].goalName);
+		float far = Vector2.Distance(robot.tr.position, player.tr.position);
+		Host.Step(25);
+		Assert.True(Vector2.Distance(robot.tr.position, player.tr.position) < far - 0.5f);
+		robot.Teleport(player.tr.position + new Vector3(1.92f, 0f, 0f));
+		Host.Step(60);
+		Assert.True(player.health < player.healthMax);
+	}
+
+	[Fact]
+	public void AKnockBringsTheOwnerToTheDoorAndATurnedUpTelevisionDrawsACop()
+	{
+		Start();
+		Cmd("go 20 15");
+		Cmd("spawn Door");
+		Door door = (Door)Program.Find("Door");
+		door.owner = 1;
+		door.Lock();
+		Agent owner = gc.spawnerMain.SpawnAgent(door.tr.position + new Vector3(0f, 2.56f, 0f), null, "Worker");
+		owner.ownerID = 1;
+		Cmd("interact Door");
+		Press("Knock");
+		Assert.True(owner.answeringDoor);
+		Host.Step(80);
+		Assert.True(door.open);
+		Cmd("go 20 26");
+		Cmd("give HackingTool");
+		Cmd("spawn Television");
+		Agent cop = Spawn("Cop");
+		Cmd("target HackingTool Television");
+		Host.Step(120);
+		Vector3 tv = Program.Find("Television").transform.position;
+		float before = Vector2.Distance(cop.tr.position, tv);
+		Press("IncreaseVolume");
+		Host.Step(60);
+		Assert.True(Vector2.Distance(cop.tr.position, tv) < before - 1f);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void AHateratedAgentIsSetUponAndTheCopsArrestWhomTheyBringDown()
+	{
+		Start();
+		Cmd("go 20 20");
+		Cmd("give Haterator");
+		Agent victim = Spawn("Worker", "Victim"), other = Spawn("Worker", "Other");
+		Cmd("target Haterator Victim");
+		Host.Step(60);
+		Assert.True(victim.health < victim.healthMax);
+		Assert.Same(victim, other.opponent);
+		Cmd("go 20 26");
+		Agent cop = gc.spawnerMain.SpawnAgent(player.tr.position + new Vector3(1.92f, 0f, 0f), null, "Cop");
+		cop.relationships.SetRel(player, "Hateful");
+		player.statusEffects.ChangeHealth(-80f);
+		Host.Step(180);
+		Assert.True(player.arrested && player.knockedOut && player.dead);
+		Assert.Equal("Arrested", player.deathMethod);
+		Assert.Null(cop.arrestingAgent);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ADeadCoopPlayerIsAGhostTheOtherRevives()
+	{
+		Start();
+		gc.sessionDataBig.coopMode = true;
+		gc.loadLevel.RestartGame(0);
+		Host.Step(5);
+		gc.loadLevel.NextLevel();
+		Host.Step(3);
+		player = gc.playerAgent;
+		Agent second = gc.playerAgent2;
+		second.Teleport(new Vector3(20f, 20f, 0f));
+		second.statusEffects.ChangeHealth(-second.healthMax);
+		Assert.True(second.ghost);
+		Assert.False(gc.mainGUI.questNotification.gameIsOver);
+		Cmd("interact Playerr2");
+		Press("ReviveTakeHealth");
+		Assert.False(second.ghost || second.dead);
+		Assert.Equal(50f, second.health);
+		Assert.Equal(50f, player.health);
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
