@@ -164,7 +164,7 @@ public class Item : PlayfieldObject
 	{
 		for (int i = 0; i < 15; i++)
 		{
-			gc.spawnerMain.SpawnNoise(tr.position, 1f, this, "Normal", owner);
+			gc.spawnerMain.SpawnNoise(tr.position, 3f, this, "Attract", owner).distraction = true;
 			yield return new WaitForSeconds(1f);
 		}
 		gc.audioHandler.Stop(this, "Boombox");
