@@ -65,7 +65,7 @@ public class Brain : MonoBehaviour
 			Act ();
 	}
 
-	// Picks the goal from the agent's foes and job.
+	// Picks the goal from the agent's foes, its job and the noise it is answering.
 	public void Think ()
 	{
 		if (agent == null || agent.dead)
