@@ -69,6 +69,8 @@ public class Relationships : MonoBehaviour
 		rel = new Relationship();
 		rel.agent = otherAgent;
 		rel.relType = StartingRel(otherAgent);
+		if (rel.relType == "Hateful")
+			rel.hate = hateLimit;
 		RelList.Add(rel);
 		RelDic.Add(otherAgent.UID, rel);
 		return rel;
@@ -78,6 +80,9 @@ public class Relationships : MonoBehaviour
 	{
 		if (agent.isPlayer > 0 && otherAgent.isPlayer > 0)
 			return "Aligned";
+		// The Killer robot and the players are at war from the start.
+		if ((agent.agentName == "Robot" && otherAgent.isPlayer > 0) || (agent.isPlayer > 0 && otherAgent.agentName == "Robot"))
+			return "Hateful";
 		if (agent.employer == otherAgent || otherAgent.employer == agent)
 			return "Aligned";
 		if (agent.employer != null && agent.employer == otherAgent.employer)
@@ -286,13 +291,16 @@ public class Relationships : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Joins leader's party: this agent and the leader become allies, and so do the leader's
-	/// other followers.
+	/// Joins leader's party: this agent follows the leader as its employer, the two become allies,
+	/// and so do the leader's other followers.
 	/// </summary>
 	public void JoinParty(Agent leader)
 	{
 		if (leader == null || leader == agent)
 			return;
+		agent.employer = leader;
+		agent.following = leader;
+		agent.job = "Follow";
 		if (!IsAlly(GetRel(leader)))
 			SetRel(leader, "Aligned");
 		if (leader.relationships != null && leader.relationships.GetRel(agent) != "Aligned")

@@ -528,6 +528,12 @@ public class SpawnerMain : MonoBehaviour
 		item.invItem = invItem;
 		item.objectName = invItem.invItemName;
 		item.startingChunk = ChunkAt(item.tr.position);
+		// An owned item (from an owned container) stays its owner's on the floor, where the item allows
+		// it, as ObjectReal gives a spilled item its container's owner.
+		if (invItem.canHaveStartingOwner)
+		{
+			item.startingOwner = invItem.ownerID;
+		}
 		item.itemImageReal.SetSprite(string.IsNullOrEmpty(invItem.spriteName) ? invItem.invItemName : invItem.spriteName);
 	}
 
@@ -743,14 +749,14 @@ public class SpawnerMain : MonoBehaviour
 		return SpawnNoise(pos, volume, source, noiseType, causer, false);
 	}
 
-	// A noise in the world (a door answers the knocks it finds in gc.noiseDic); it goes away by itself.
+	// A noise in the world (a door answers the knocks it finds in gc.noiseDic), heard by those near; it goes away by itself.
 	public Noise SpawnNoise(Vector3 pos, float volume, PlayfieldObject source, string noiseType, Agent causer, bool hitNoise)
 	{
 		GameObject go = Build("Noise", new Vector3(pos.x, pos.y, 0f), "Noise");
 		go.layer = 2;
 		Noise noise = go.AddComponent<Noise>();
 		Activate(go);
-		noise.SetupNoise(go.transform.position, source, noiseType, hitNoise);
+		noise.SetupNoise(go.transform.position, volume, source, noiseType, causer, hitNoise);
 		return noise;
 	}
 
