@@ -43,6 +43,10 @@ public class SpawnerMain : MonoBehaviour
 
 	// Layers: 1 is what the scripts give destroyed walls and objects (nothing hits it), 2 ignores raycasts.
 	public const int hitMask = ~((1 << 1) | (1 << 2));
+	// Layer 8 holds the walls, 30 the objects: walls block a camera's or turret's sight; walls and
+	// objects stop a camera's beams and a charging agent.
+	public const int wallMask = 1 << 8;
+	public const int wallObjectMask = (1 << 8) | (1 << 30);
 
 	// Object names whose script class is not named after them.
 	static readonly Dictionary<string, Type> objectScripts = new Dictionary<string, Type>
@@ -55,7 +59,7 @@ public class SpawnerMain : MonoBehaviour
 	};
 
 	// Objects that hold items (containers).
-	static readonly List<string> containers = new List<string> { "ChestBasic", "Chest", "Crate", "Safe", "TrashCan", "WasteBasket", "SlotMachine", "Refrigerator", "Desk", "Counter" };
+	static readonly List<string> containers = new List<string> { "ChestBasic", "Chest", "Crate", "Safe", "TrashCan", "WasteBasket", "SlotMachine", "Refrigerator", "Desk", "Counter", "Lamp" };
 
 	private void Awake()
 	{
@@ -242,7 +246,7 @@ public class SpawnerMain : MonoBehaviour
 		GameObject wallDetectorGo = Child(go, "WallDestroyDetector");
 		wallDetectorGo.layer = 2;
 		Collider<CircleCollider2D>(wallDetectorGo, true).radius = 0.28f;
-		wallDetectorGo.AddComponent<WallDestroyDetector>();
+		wallDetectorGo.AddComponent<WallDestroyDetector>().myLayerMask = wallObjectMask;
 
 		Child(go, "Target").AddComponent<Target>();
 		Child(go, "OperatingBar").AddComponent<OperatingBar>();
@@ -469,6 +473,13 @@ public class SpawnerMain : MonoBehaviour
 			door.doorHelper = SpawnHelper(go, "DoorHelper", side);
 			door.doorHelper2 = SpawnHelper(go, "DoorHelper", -side);
 		}
+		if (script == typeof(SecurityCam))
+		{
+			((SecurityCam)objectReal).myLayerMaskEfficient = wallMask;
+			((SecurityCam)objectReal).myLayerMask = wallObjectMask;
+		}
+		if (script == typeof(Turret))
+			((Turret)objectReal).myLayerMaskEfficient = wallMask;
 		if (script == typeof(Window))
 		{
 			Window window = (Window)objectReal;
@@ -636,6 +647,8 @@ public class SpawnerMain : MonoBehaviour
 			explosion.agent = ((Bullet)causer).agent;
 		else if (causer is Item)
 			explosion.agent = ((Item)causer).thrower;
+		else if (causer is Melee)
+			explosion.agent = ((Melee)causer).agent;
 		else if (causer is ObjectReal)
 			explosion.agent = ((ObjectReal)causer).lastHitByAgent;
 		explosion.SetupExplosion();
