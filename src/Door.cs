@@ -1194,7 +1194,10 @@ public class Door : ObjectReal
 		doorDetonatorAgent = null;
 		hasDetonator = false;
 		((Component)attachmentImage).gameObject.SetActive(false);
-		FreeFromPrison("Door");
+		if (prisonObject > 0 && !prisonWallDown)
+		{
+			FreeFromPrison("Door");
+		}
 	}
 
 	public override void ObjectCollide(PlayfieldObject collidingObject, bool isTrigger)

@@ -29,6 +29,12 @@ public class GasVent : ObjectReal
         syringe = null;
 	}
 
+    protected override void Start()
+    {
+        base.Start();
+        StartCoroutine(RemoveIfNoAirConditioner());
+    }
+
     protected IEnumerator RemoveIfNoAirConditioner()
     {
         do

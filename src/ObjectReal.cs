@@ -512,9 +512,8 @@ public class ObjectReal : PlayfieldObject
             if (otherObject.objectName == "Crusher" && (type == "Crushers" || type == null))
             {
                 Crusher crusher = (Crusher)otherObject;
-                // The crusher is credited to this object's interacting agent, not to the myAgent
-                // argument.
-                crusher.Crush(this.interactingAgent);
+                // The crusher is credited to the agent that set it off.
+                crusher.Crush(myAgent);
             }
             if (otherObject.objectName == "LaserEmitter")
             {
