@@ -35,6 +35,7 @@ public class WorldSpaceGUI : MonoBehaviour
 
 	public GameObject objectNameDisplay;
 	public Text objectNameDisplayText;
+	public float objectNameDisplayTime;
 
 	void Awake()
 	{
@@ -107,12 +108,21 @@ public class WorldSpaceGUI : MonoBehaviour
 				label += " - $" + price;
 			}
 			PlayfieldObject myObject = buttonsObject;
-			objectButtonList.Add(MakeButton(objectButtons, "ObjectButton" + i, label, delegate { PressedObjectButton(myObject, buttonName, hasPrice, price); }));
+			objectButtonList.Add(Pointable(MakeButton(objectButtons, "ObjectButton" + i, label, delegate { PressedObjectButton(myObject, buttonName, hasPrice, price); }), buttonName));
 		}
 		PlayfieldObject doneObject = buttonsObject;
-		objectButtonList.Add(MakeButton(objectButtons, "ObjectButtonDone", InterfaceName("Done"), delegate { PressedDone(doneObject); }));
+		objectButtonList.Add(Pointable(MakeButton(objectButtons, "ObjectButtonDone", InterfaceName("Done"), delegate { PressedDone(doneObject); }), "Done"));
 		objectButtons.SetActive(true);
 		openedObjectButtons = true;
+	}
+
+	// The pointer over a button tells the object which of its buttons it is on.
+	Button Pointable(Button button, string buttonName)
+	{
+		ObjectButton objectButton = button.gameObject.AddComponent<ObjectButton>();
+		objectButton.myObject = buttonsObject;
+		objectButton.buttonName = buttonName;
+		return button;
 	}
 
 	void PressedObjectButton(PlayfieldObject myObject, string buttonName, bool hasPrice, int price)
@@ -390,6 +400,7 @@ public class WorldSpaceGUI : MonoBehaviour
 			objectNameDisplay.transform.position = intObject.transform.position;
 		}
 		objectNameDisplay.SetActive(true);
+		objectNameDisplayTime = 2f;
 	}
 
 	public void HideObjectNameDisplay()
@@ -406,6 +417,17 @@ public class WorldSpaceGUI : MonoBehaviour
 			if (image != null && image.agent != null)
 			{
 				weaponSelection.SetActive(true);
+			}
+		}
+		// The name of an object worked from afar goes when that ends (StopInteraction); one shown for a
+		// single switch from afar (a remote control) goes after a moment.
+		if (objectNameDisplay.activeSelf)
+		{
+			objectNameDisplayTime -= Time.deltaTime;
+			Agent agent = gc.playerAgent != null && gc.playerAgent.worldSpaceGUI == this ? gc.playerAgent : gc.playerAgent2;
+			if (objectNameDisplayTime <= 0f && (agent == null || !agent.interactionHelper.interactingFar))
+			{
+				HideObjectNameDisplay();
 			}
 		}
 		// Windows of an object that is gone (a level change destroys objects without ending their
