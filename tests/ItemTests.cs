@@ -400,8 +400,9 @@ public class ItemTests : System.IDisposable
 		Computer computer = (Computer)Program.Find("Computer");
 		computer.startingChunk = door.startingChunk;
 		Give("RemoteControl", 1);
-		Do("target RemoteControl Computer");
+		Assert.Contains("\"" + computer.objectRealRealName + "\"", Do("target RemoteControl Computer"));
 		Assert.False(door.locked);
+		Assert.DoesNotContain("\"" + computer.objectRealRealName + "\"", Do("wait 120"));   // the switched object's name goes
 		Do("target RemoteControl Computer");
 		Assert.True(door.locked);
 		Assert.True(Inv.HasItem("RemoteControl"));

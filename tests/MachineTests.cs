@@ -138,14 +138,13 @@ public class MachineTests
 	public void AComputerOffersWhatItsChunkHoldsAndTheTechExpertRunsIt()
 	{
 		Start();
-		GasVent farVent = Place<GasVent>(8.96f, 3.2f, null);            // in the start chunk
-		GasVent vent = Place<GasVent>(10.88f, 6.4f, null);              // the rest in the next one
+		Place<Computer>(18.56f, 6.4f, null);                            // in the chunk next to the start
+		GasVent vent = Place<GasVent>(10.88f, 6.4f, null);
 		Place<TrapDoor>(12.16f, 6.4f, null);
-		Place<Crusher>(13.44f, 6.4f, null);
+		Crusher crusher = Place<Crusher>(13.44f, 6.4f, null);
 		Place<Safe>(14.72f, 6.4f, null);
 		Place<SecurityCam>(16f, 6.4f, null);
 		Place<Turret>(17.28f, 6.4f, null);
-		Place<Computer>(18.56f, 6.4f, null);
 		Do("interact Computer");
 		Assert.Equal(new[] { Button("ReadEmail"), Button("UnlockSafe"), Button("Done") }, Buttons());
 		Do("press " + Button("UnlockSafe"));
@@ -156,14 +155,16 @@ public class MachineTests
 		Assert.Equal(new[] { Button("ReadEmail"), Button("ReleaseGas"), Button("OpenTrapDoors"), Button("OperateCrushers"), Button("TurnOffSecuritySystem"), Button("Done") }, Buttons());
 		Do("press " + Button("ReleaseGas"));
 		Assert.Equal(new[] { "Poisoned" }, vent.contents);
-		Assert.Empty(farVent.contents);
 		Assert.Single(Object.FindObjectsOfType<Gas>());
 		Do("interact Computer");
 		Do("press " + Button("OpenTrapDoors"));
 		Assert.True(Find<TrapDoor>("TrapDoor").opened);
+		Agent victim = gc.spawnerMain.SpawnAgent(crusher.transform.position, null, "Thief");
 		Do("interact Computer");
 		Do("press " + Button("OperateCrushers"));
-		Assert.True(Find<Crusher>("Crusher").crushing);
+		Assert.True(crusher.crushing);
+		Assert.True(victim.dead);
+		Assert.Equal(Player.agentName, victim.deathKiller);             // the crush is the player's doing
 
 		Do("interact Computer");
 		Do("press " + Button("TurnOffSecuritySystem"));
@@ -229,6 +230,7 @@ public class MachineTests
 		Start();
 		Do("spawn Generator");
 		Generator generator = Find<Generator>("Generator");
+		Agent bystander = gc.spawnerMain.SpawnAgent(generator.transform.position + new Vector3(0.64f, 0f, 0f), null, "Thief");
 		Hit("Generator");
 		Assert.False(generator.startedFlashing);
 		Hit("Generator");                // 20 in all: 15 or more lights the fuse, 30 would blow it at once
@@ -236,6 +238,7 @@ public class MachineTests
 		Assert.False(generator.destroyed);
 		Host.Step(150);
 		Assert.True(generator.destroyed);
+		Assert.Same(Player, bystander.lastHitByAgent);                 // the fists' owner set off the blast
 		Assert.Empty(Host.Errors);
 	}
 
@@ -243,9 +246,10 @@ public class MachineTests
 	public void AnAirConditionerTakesADrugAndGassesTheVentsOfItsChunk()
 	{
 		Start();
-		Do("spawn GasVent FarVent");
-		Do("spawn GasVent");
+		Do("spawn GasVent FarVent");                                     // the start chunk has no air conditioner
 		Do("spawn AirConditioner");
+		Do("spawn GasVent");
+		Assert.Null(Find<GasVent>("FarVent"));
 		Assert.Contains(Line("CantUseAirConditioner"), Do("interact AirConditioner"));
 
 		Do("give Cocaine");
@@ -255,7 +259,6 @@ public class MachineTests
 		Host.Step(110);
 		Assert.False(Player.inventory.HasItem("Cocaine"));
 		Assert.Equal(new[] { "Fast" }, Find<GasVent>("GasVent").contents);
-		Assert.Empty(Find<GasVent>("FarVent").contents);
 		Gas gas = Object.FindObjectsOfType<Gas>().Single();
 		Assert.Equal(Find<GasVent>("GasVent").transform.position, gas.transform.position);
 		Assert.Equal(new[] { "Fast" }, gas.contents);
@@ -349,6 +352,9 @@ public class MachineTests
 		Do("interact AugmentationBooth");
 		string trait = booth.finalTraitList[0];
 		Assert.Equal(booth.finalTraitList.Select(Button).Concat(new[] { Button("Done") }), Buttons());
+		string details = "\"" + gc.nameDB.GetName(trait, "Description") + "\"";
+		Assert.Contains(details, Do("hover " + Button(trait)));        // the pointer on a trait shows its details
+		Assert.DoesNotContain(details, Do("hover " + Button("Done")));
 		Assert.Contains(Line("AugmentationBoothSuccess"), Do("press " + Button(trait)));
 		Assert.True(Player.statusEffects.hasTrait(trait));
 		Assert.False(Player.inventory.HasItem("AugmentationCanister"));
@@ -416,10 +422,14 @@ public class MachineTests
 	public void HitsBreakJukeboxesAndLampsAtTheirThresholdsAndABarrelLeavesFire()
 	{
 		Start();
+		Do("give CubeOfLampey");                                        // its holder gets a lamp's money
 		Do("spawn Jukebox");
+		Random.InitState(1);
 		Do("spawn Lamp");
 		Do("spawn FlamingBarrel");
 		Lamp lamp = Find<Lamp>("Lamp");
+		int money = lamp.objectInvDatabase.money.invItemCount;
+		Assert.True(money > 0);
 		LightTemp lampLight = lamp.GetComponentInChildren<LightTemp>();
 		Assert.Equal("Lamp", lampLight.lightType);
 		Assert.True(lampLight.wallsBlock);
@@ -433,6 +443,7 @@ public class MachineTests
 		Assert.False(lamp.destroyed);
 		Hit("Lamp");
 		Assert.True(lamp.destroyed);
+		Assert.Contains(gc.itemList, i => i.invItem.invItemName == "Money" && i.invItem.invItemCount == money);
 
 		FlamingBarrel barrel = Find<FlamingBarrel>("FlamingBarrel");
 		Hit("FlamingBarrel");
@@ -462,6 +473,21 @@ public class MachineTests
 		Host.Step(5);
 		Assert.Null(turret.opponent);
 		Assert.Empty(cam.particles);
+
+		// Walls block the view: one before the turret keeps it from shooting what the camera sees,
+		// one before the camera keeps it from seeing.
+		Start();
+		turret = Place<Turret>(3.2f, 8f, "E");
+		cam = Place<SecurityCam>(3.2f, 7.04f, "E");
+		gc.tileInfo.BuildWallTile(7, 12, "Normal");
+		Player.tr.position = new Vector3(5.76f, 7.04f, 0f);
+		Host.Step(30);
+		Assert.Contains(Player, cam.agentsInView);
+		Assert.Null(turret.opponent);
+		gc.tileInfo.BuildWallTile(7, 11, "Normal");
+		Host.Step(10);
+		Assert.Empty(cam.agentsInView);
+		Assert.Equal(Player.healthMax, Player.health);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -556,6 +582,16 @@ public class MachineTests
 		Assert.True(plate.switchOn);
 		Assert.True(crusher.crushing);
 		Assert.True(victim.dead);
+
+		// Another switch's dart trap shoots the one who steps on it.
+		Start();
+		Random.InitState(5);
+		Do("spawn SwitchFloor");
+		plate = Find<SwitchFloor>("SwitchFloor");
+		Assert.Single(Object.FindObjectsOfType<DartTrap>());
+		Player.tr.position = plate.transform.position;
+		Host.Step(10);
+		Assert.Single(Player.statusEffects.StatusEffectList);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -624,6 +660,7 @@ public class MachineTests
 	public void ATrippedLaserSetsOffTheGasVentLinkedToIt()
 	{
 		Start();
+		Place<AirConditioner>(17.92f, 5.12f, null);
 		GasVent vent = Place<GasVent>(14.08f, 5.12f, null);
 		Place<LaserEmitter>(10.88f, 3.84f, "W");
 		Player.tr.position = new Vector3(13.44f, 4.48f, 0f);

@@ -206,6 +206,7 @@ public class ObjectTests
 		Assert.False(door.hasDetonator);
 		Assert.True(player.health < player.healthMax);
 		Assert.True(window.destroyed);
+		Assert.NotEqual("WanderFar", player.defaultGoal);        // no prison here: no one breaks out
 		Assert.Empty(Host.Errors);
 	}
 
@@ -573,6 +574,22 @@ public class ObjectTests
 		Do("wait 5");
 		Assert.True(alone != null);
 		Assert.True(beside == null);
+		Assert.Empty(Host.Errors);
+	}
+
+	// An agent flung so fast that it passed a wall between two steps breaks it: its wall detector casts
+	// back along the step for the walls it passed.
+	[Fact]
+	public void AnAgentFlungThroughAWallBetweenTwoStepsBreaksIt()
+	{
+		StartGame();
+		Agent thief = gc.spawnerMain.SpawnAgent(gc.tileInfo.TilePosition(3, 11), null, "Thief");
+		Host.Step(2);
+		Assert.Equal("Normal", gc.tileInfo.tileArray[4, 11].wallMaterial);
+		thief.tr.position = gc.tileInfo.TilePosition(5, 11);
+		thief.rb.velocity = new Vector2(30f, 0f);
+		Host.Step(1);
+		Assert.Equal(string.Empty, gc.tileInfo.tileArray[4, 11].wallMaterial);
 		Assert.Empty(Host.Errors);
 	}
 
