@@ -339,8 +339,15 @@ public static class Program
 
 	// ----- what is shown -----
 
+	// Drawn and not faded out: a canvas group at alpha 0 hides what it holds.
 	static bool Shown(Text text)
 	{
+		for (Transform t = text.transform; t != null; t = t.parent)
+		{
+			CanvasGroup group = t.GetComponent<CanvasGroup>();
+			if (group != null && group.alpha <= 0f)
+				return false;
+		}
 		return text.enabled && !string.IsNullOrWhiteSpace(text.text);
 	}
 

@@ -164,7 +164,7 @@ public class MachineTests
 		Do("press " + Button("OperateCrushers"));
 		Assert.True(crusher.crushing);
 		Assert.True(victim.dead);
-		Assert.Equal(Player.agentName, victim.deathKiller);             // the crush is the player's doing
+		Assert.Equal(Player.name, victim.deathKiller);             // the crush is the player's doing
 
 		Do("interact Computer");
 		Do("press " + Button("TurnOffSecuritySystem"));

@@ -430,7 +430,7 @@ public class ScreenTests
 		Program.Command("give Cocaine 1");
 		Program.Command("use Cocaine");
 		Assert.NotNull(buffs.myArmorSlot);
-		Assert.Equal(2, buffs.slotsFilled);
+		Assert.Equal(3, buffs.slotsFilled);                // the vest, its bullet resistance and the cocaine
 		Assert.Equal(new Vector3(-654f, 434f, 0f), buffs.myArmorSlot.transform.localPosition);
 
 		Program.Command("use BulletproofVest");
