@@ -339,16 +339,21 @@ public static class Program
 
 	// ----- what is shown -----
 
-	// Drawn and not faded out: a canvas group at alpha 0 hides what it holds.
 	static bool Shown(Text text)
+	{
+		return text.enabled && !string.IsNullOrWhiteSpace(text.text);
+	}
+
+	// A canvas group at alpha 0 hides what it holds from sight (its buttons can still be clicked).
+	static bool FadedOut(Text text)
 	{
 		for (Transform t = text.transform; t != null; t = t.parent)
 		{
 			CanvasGroup group = t.GetComponent<CanvasGroup>();
 			if (group != null && group.alpha <= 0f)
-				return false;
+				return true;
 		}
-		return text.enabled && !string.IsNullOrWhiteSpace(text.text);
+		return false;
 	}
 
 	// Texts on screen, a button's texts together; the inventory slots' counts are in the last line.
@@ -359,7 +364,7 @@ public static class Program
 		foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
 		{
 			Button button = text.GetComponentInParent<Button>();
-			if (!Shown(text) || text.GetComponentInParent<InvSlot>() != null || (button != null && !done.Add(button)))
+			if (!Shown(text) || FadedOut(text) || text.GetComponentInParent<InvSlot>() != null || (button != null && !done.Add(button)))
 				continue;
 			TalkText talk = text.GetComponentInParent<TalkText>();
 			PlayfieldObject speaker = talk != null ? talk.playfieldObject : null;
