@@ -4,8 +4,8 @@ using UnityEngine.UI;
 /// <summary>
 /// The level clock for timed scenarios. LevelFeelings sets countingDown when the scenario starts.
 /// In "HarmAtIntervals" each time the clock runs out the radiation blast hits and the clock starts
-/// again; in "FindBombs" the bombs go off when it runs out and the clock stops. clockText (when
-/// present) shows the time left as m:ss.
+/// again; in "FindBombs" the bombs go off when it runs out, the quest fails and the clock stops
+/// (finding them all in time stops it first). clockText (when present) shows the time left as m:ss.
 /// </summary>
 public class Clock : MonoBehaviour
 {
@@ -64,6 +64,8 @@ public class Clock : MonoBehaviour
 				if (gc.levelFeeling == "FindBombs" && levelFeelings != null)
 				{
 					levelFeelings.FindBombsExplode();
+					// The bombs left inside went off: the job of finding them failed.
+					gc.quests.ChangeQuest(gc.playerAgent.myQuests[0], "Failed");
 				}
 				timeLeft = -1f;
 			}

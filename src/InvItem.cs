@@ -185,6 +185,7 @@ public class InvItem : IComparable<InvItem>
 		{ "MiniFridge", "Tool 60 1 0 cat=Passive owner" },
 		{ "CigaretteLighter", "Tool 10 1 0 cat=Passive owner" },
 		{ "CubeOfLampey", "Tool 100 1 0 quest cat=Passive" },
+		{ "Package", "Tool 0 1 0 cat=NonUsableTool quest noClone" },
 		{ "Money", "Tool 1 1 0 stack owner" },
 
 		{ "Silencer", "Combine 40 1 0 stack owner" },

@@ -111,6 +111,9 @@ public class MainGUI : MonoBehaviour
 		questSheetScript = sheetGo.AddComponent<QuestSheet>();
 		questSheetScript.questText = AddText(sheetGo, "QuestText", string.Empty);
 		AddButton(sheetGo, "Done", CloseQuestSheet);
+		ChooseQuestButton chooseQuest = AddButton(sheetGo, "AcceptQuest", ChooseQuest).gameObject.AddComponent<ChooseQuestButton>();
+		chooseQuest.questSheet = questSheetScript;
+		questSheetScript.chooseQuestButton = chooseQuest;
 		sheetGo.SetActive(false);
 
 		GameObject noticeGo = Child(gameObject, "QuestNotification");
@@ -480,6 +483,11 @@ public class MainGUI : MonoBehaviour
 		questSheetScript.gameObject.SetActive(false);
 		openedQuestSheet = false;
 		RefreshShowingInterface();
+	}
+
+	void ChooseQuest()
+	{
+		questSheetScript.chooseQuestButton.ChooseQuest();
 	}
 
 	void CloseQuestSheet()

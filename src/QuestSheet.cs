@@ -14,6 +14,7 @@ public class QuestSheet : MonoBehaviour
 	[System.NonSerialized] public Quest myQuest;
 	public List<QuestSlot> questSlot = new List<QuestSlot>();
 	public Text questText;
+	public ChooseQuestButton chooseQuestButton;
 
 	void Awake()
 	{
@@ -31,17 +32,54 @@ public class QuestSheet : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Opens the sheet for a player. With otherAgent set, the sheet shows the quest that agent gives.
+	/// Opens the sheet for a player. With otherAgent set, the sheet shows the completed quest that
+	/// agent ends (what it takes and pays), or else the quest that agent gives (what it pays).
 	/// </summary>
 	public void OpenSheet(Agent player)
 	{
 		openedByPlayer = player;
-		myQuest = otherAgent != null ? otherAgent.questGiverQuest : null;
+		myQuest = null;
+		if (otherAgent != null)
+		{
+			myQuest = otherAgent.questEnderQuest != null && otherAgent.questEnderQuest.questStatus == "Completed" ? otherAgent.questEnderQuest : otherAgent.questGiverQuest;
+		}
 		if (questText != null)
 		{
 			questText.text = myQuest == null ? string.Empty : (string.IsNullOrEmpty(myQuest.questText) ? myQuest.questType : myQuest.questText);
+			if (myQuest != null && myQuest.questEnder != null && myQuest.questEnder != otherAgent)
+			{
+				questText.text += Line("QuestEnder", myQuest.questEnder.agentRealName);
+			}
+			if (myQuest != null && myQuest.questStatus == "Completed" && myQuest.targetItem != null)
+			{
+				questText.text += Line("QuestTakes", myQuest.targetItem.invItemRealName);
+			}
+			if (myQuest != null && myQuest.reward1 != null)
+			{
+				questText.text += Line("QuestReward", "$" + myQuest.reward1.invItemCount);
+			}
+		}
+		if (chooseQuestButton != null)
+		{
+			chooseQuestButton.SetQuest(myQuest);
+			if (myQuest != null)
+			{
+				if (player.isPlayer == 2)
+				{
+					myQuest.chooseQuestButton2 = chooseQuestButton;
+				}
+				else
+				{
+					myQuest.chooseQuestButton = chooseQuestButton;
+				}
+			}
 		}
 		RefreshSlots();
+	}
+
+	string Line(string key, string text)
+	{
+		return "\n" + GameController.gameController.nameDB.GetName(key, "Interface") + " " + text;
 	}
 
 	public void CloseSheet()

@@ -17,6 +17,7 @@ public class Quests : MonoBehaviour
 	public string oneQuest = string.Empty;
 	public QuestSheet questSheet;
 	public float questUpdateShowTime = 3f;
+	public int jobReward = 50;
 
 	void Awake()
 	{
@@ -29,18 +30,24 @@ public class Quests : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Makes the level's quest of the oneQuest type once the level's content is placed. FindBombs:
-	/// three chests about the level each hide a BigBomb (the quest's targets, marked for the player);
-	/// a bomb taken out is defused, and those left inside go off when the clock runs out.
+	/// Makes the level's quests once the level's content is placed: the one quest of the oneQuest type
+	/// when the level's feeling set it, else on a normal floor the jobs that its people offer.
+	/// FindBombs: three chests about the level each hide a BigBomb (the quest's targets, marked for
+	/// the player); a bomb taken out is defused, and those left inside go off when the clock runs out.
 	/// </summary>
 	public IEnumerator SetupQuests()
 	{
 		if (oneQuest != "FindBombs")
 		{
+			if (oneQuest == string.Empty && gc.levelType == "Normal")
+			{
+				MakeJobs();
+			}
 			yield break;
 		}
 		Quest quest = new Quest();
 		quest.questType = oneQuest;
+		quest.questText = gc.nameDB.GetName("QuestFindBombs", "Interface");
 		quest.player = gc.playerAgent;
 		quest.totalTargets = 3;
 		ObjectReal[] targets = new ObjectReal[quest.totalTargets];
@@ -61,6 +68,199 @@ public class Quests : MonoBehaviour
 		mainQuestList.Add(quest);
 		gc.playerAgent.myQuests.Add(quest);
 		SetQuestProgress(quest, "Accepted");
+	}
+
+	/// <summary>
+	/// A job for each thing of the level that one is made from, each offered by one of the level's
+	/// people who has no other part in a job: the switch to throw, the crate to smash and the
+	/// wastebasket to plant a note in (they are there only for a job, and go without one), a prisoner
+	/// (or else a slave) to free, someone to take out, and someone holding a package that another wants.
+	/// Its giver ends it, but for the package, which its ender takes.
+	/// </summary>
+	void MakeJobs()
+	{
+		List<Agent> people = new List<Agent>();
+		Agent rescued = null;
+		foreach (Agent agent in gc.agentList)
+		{
+			if (agent.isPlayer > 0 || agent.dead || agent.objectAgent || agent.employer != null)
+			{
+				continue;
+			}
+			if (agent.prisoner > 0 || agent.agentName == "Slave")
+			{
+				if (rescued == null || rescued.prisoner == 0)
+				{
+					rescued = agent;
+				}
+				continue;
+			}
+			people.Add(agent);
+		}
+		foreach (ObjectReal objectReal in gc.objectRealList)
+		{
+			string questType = objectReal is SwitchBasic ? "UseObject" : (objectReal is Crate ? "Destroy" : (objectReal is WasteBasket ? "PlantItem" : null));
+			if (questType != null && people.Count > 0)
+			{
+				Quest quest = MakeJob(questType, people, objectReal, objectReal.objectRealRealName);
+				objectReal.useForQuest = quest;
+				if (questType == "Destroy")
+				{
+					objectReal.destroyForQuest = quest;
+				}
+				else if (questType == "PlantItem")
+				{
+					quest.startingItem1 = NewItem("Note", 1);
+				}
+			}
+		}
+		if (rescued != null && people.Count > 0)
+		{
+			rescued.rescueForQuest = MakeJob("Rescue", people, rescued, rescued.agentRealName);
+		}
+		if (people.Count > 1)
+		{
+			Agent target = people[people.Count - 1];
+			people.Remove(target);
+			target.killForQuest = MakeJob("Kill", people, target, target.agentRealName);
+		}
+		if (people.Count > 2)
+		{
+			Agent holder = people[people.Count - 1];
+			people.Remove(holder);
+			Quest quest = MakeJob("KillAndRetrieve", people, holder, holder.agentRealName);
+			holder.killForQuest = quest;
+			quest.questTargetName1 = "Package";
+			quest.targetItem = holder.inventory.AddItem(quest.questTargetName1, 1);
+			quest.questEnder.questEnderQuest = null;
+			quest.questEnder = people[0];
+			people.RemoveAt(0);
+			quest.questEnder.questEnderQuest = quest;
+		}
+		foreach (Quest quest in mainQuestList)
+		{
+			CreateQuestMarker(quest.questEnder, quest, "Ender");
+		}
+	}
+
+	/// <summary>
+	/// A job that the first of people gives (and ends), about target, for a reward in money.
+	/// </summary>
+	Quest MakeJob(string questType, List<Agent> people, PlayfieldObject target, string targetName)
+	{
+		Quest quest = new Quest();
+		quest.questType = questType;
+		quest.questText = gc.nameDB.GetName("Quest" + questType, "Interface") + " " + targetName;
+		quest.player = gc.playerAgent;
+		quest.questGiver = quest.questEnder = people[0];
+		people.RemoveAt(0);
+		quest.questGiver.questGiverQuest = quest.questGiver.questEnderQuest = quest;
+		quest.questTarget1 = target;
+		quest.totalTargets = 1;
+		quest.reward1 = NewItem("Money", jobReward);
+		CreateQuestMarker(quest.questGiver, quest, "Giver");
+		CreateQuestMarker(target, quest, "Target");
+		mainQuestList.Add(quest);
+		return quest;
+	}
+
+	InvItem NewItem(string itemName, int count)
+	{
+		InvItem item = new InvItem();
+		item.invItemName = itemName;
+		item.SetupDetails(false);
+		item.invItemCount = count;
+		return item;
+	}
+
+	/// <summary>
+	/// An accepted quest whose target is met is Completed (its ender then gives the reward) or, with
+	/// no ender, Done. Finding the bombs in time stops the clock.
+	/// </summary>
+	void Update()
+	{
+		for (int i = 0; i < mainQuestList.Count; i++)
+		{
+			Quest quest = mainQuestList[i];
+			if (quest.questStatus == "Accepted" && TargetMet(quest))
+			{
+				ChangeQuest(quest, quest.questEnder != null ? "Completed" : "Done");
+				if (quest.questType == "FindBombs")
+				{
+					gc.clock.countingDown = false;
+				}
+			}
+		}
+	}
+
+	bool TargetMet(Quest quest)
+	{
+		Agent target = quest.questTarget1 as Agent;
+		switch (quest.questType)
+		{
+			case "Kill":
+				return target == null || target.dead;
+			case "KillAndRetrieve":
+				return quest.player.inventory.HasItem(quest.questTargetName1);
+			case "Rescue":
+				// Taken once the person follows the player; rescued when brought near the ender.
+				quest.tookRetrieveTarget = target != null && !target.dead && (target.following == quest.player || target.employer == quest.player);
+				return quest.tookRetrieveTarget && Vector2.Distance(target.tr.position, quest.questEnder.tr.position) < gc.loadLevel.halfChunkSize;
+			case "FindBombs":
+				foreach (PlayfieldObject bombChest in new PlayfieldObject[] { quest.questTarget1, quest.questTarget2, quest.questTarget3 })
+				{
+					if (bombChest != null && bombChest.objectInvDatabase.HasItem("BigBomb"))
+					{
+						return false;
+					}
+				}
+				return true;
+			default:
+				// UseObject, Destroy and PlantItem: the players' tally of uses or breaks of the object.
+				return quest.player1Tally + quest.player2Tally >= quest.totalTargets;
+		}
+	}
+
+	/// <summary>
+	/// Sets the quest's status and shows its notice.
+	/// </summary>
+	public void ChangeQuest(Quest quest, string status)
+	{
+		SetQuestProgress(quest, status);
+		StartCoroutine(QuestUpdateBig(quest, status));
+	}
+
+	/// <summary>
+	/// The player takes the job that the quest's giver offers; a job to plant something gives the
+	/// thing to plant.
+	/// </summary>
+	public void AcceptQuest(Quest quest, Agent player)
+	{
+		quest.player = player;
+		player.myQuests.Add(quest);
+		if (quest.startingItem1 != null)
+		{
+			player.inventory.AddItemOrDrop(quest.startingItem1);
+		}
+		SetQuestProgress(quest, "Accepted");
+	}
+
+	/// <summary>
+	/// The ender of a completed quest takes what it asked for and pays the reward; the quest is Done.
+	/// </summary>
+	public void EndQuest(Quest quest, Agent player)
+	{
+		if (quest.questType == "KillAndRetrieve")
+		{
+			InvItem item = player.inventory.FindItem(quest.questTargetName1);
+			if (item == null)
+			{
+				return;
+			}
+			player.inventory.DestroyItem(item);
+		}
+		player.inventory.AddItemOrDrop(quest.reward1);
+		ChangeQuest(quest, "Done");
 	}
 
 	/// <summary>

@@ -90,6 +90,7 @@ public class ItemNameDB : Google2uComponentBase, IGoogle2uDB
         MiniFridge,
         CigaretteLighter,
         CubeOfLampey,
+        Package,
         Money,
         Silencer,
         AccuracyMod,
