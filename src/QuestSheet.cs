@@ -41,7 +41,8 @@ public class QuestSheet : MonoBehaviour
 		myQuest = null;
 		if (otherAgent != null)
 		{
-			myQuest = otherAgent.questEnderQuest != null && otherAgent.questEnderQuest.questStatus == "Completed" ? otherAgent.questEnderQuest : otherAgent.questGiverQuest;
+			Quest ends = otherAgent.questEnderQuest;
+			myQuest = ends != null && (ends.questStatus == "Completed" || otherAgent.questGiverQuest == null) ? ends : otherAgent.questGiverQuest;
 		}
 		if (questText != null)
 		{

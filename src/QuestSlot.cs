@@ -44,7 +44,7 @@ public class QuestSlot : MonoBehaviour
 		else
 		{
 			string title = string.IsNullOrEmpty(myQuest.questText) ? myQuest.questType : myQuest.questText;
-			myText.text = title + " (" + myQuest.questStatus + ")";
+			myText.text = title + " (" + GameController.gameController.nameDB.GetNameOr("Quest" + myQuest.questStatus, "Interface", myQuest.questStatus) + ")";
 		}
 	}
 }

@@ -183,6 +183,7 @@ public class InterfaceNameDB : Google2uComponentBase, IGoogle2uDB
         FloorUptown,
         FloorMayorVillage,
         QuestFailed,
+        QuestAccepted,
         QuestCompleted,
         QuestDone,
         AcceptQuest,
