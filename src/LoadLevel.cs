@@ -2,8 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-// Builds and switches levels: the tile grid and its chunks, the border and the starting house, the
-// player's start; when a level is done, clears it and builds the next one around the same players.
+// Builds and switches levels: the tile grid and its chunks, the border, and what the floor's layout
+// (Resources/Layout*.txt) places: buildings, walls, objects, people and the player's start; when a level is done, clears it and builds the next one around the same players.
 public class LoadLevel : MonoBehaviour
 {
 	public GameController gc;
@@ -18,6 +18,7 @@ public class LoadLevel : MonoBehaviour
 	public GameObject chunksNest;
 	public Vector3 playerStartPos;
 	public LevelFeelings levelFeelings;
+	List<string[]> layout;
 
 	private void Awake()
 	{
@@ -36,8 +37,8 @@ public class LoadLevel : MonoBehaviour
 		return null;
 	}
 
-	// Lays out the tiles of a level: chunks of 16 x 16 tiles, an unbreakable border, and a small house
-	// (indoors, walled, with a door) in the first chunk. The player starts just south of the house.
+	// Lays out the tiles of a level: chunks of 16 x 16 tiles, an unbreakable border, then the walls,
+	// buildings and tiles of the floor's layout; the player starts at its starting point.
 	public void BuildLevel()
 	{
 		loadingLevel = true;
@@ -60,11 +61,7 @@ public class LoadLevel : MonoBehaviour
 				chunkGo.transform.position = tileInfo.TilePosition(cx * chunkTiles, cy * chunkTiles) + new Vector3(halfChunkSize, halfChunkSize, 0f);
 				Chunk chunk = chunkGo.AddComponent<Chunk>();
 				chunk.chunkID = chunkID;
-				// The player's starting chunk has shape 10, the one a start sign reads its rules in.
-				chunk.shape = chunkID == 1 ? 10 : gc.levelShape;
-				// The first chunk holds the house; its people (owner 1) own what is inside it.
-				chunk.description = chunkID == 1 ? "Home" : "Generic";
-				chunk.owner = chunkID == 1 ? 1 : 0;
+				chunk.shape = gc.levelShape;
 				chunkList.Add(chunk);
 				for (int x = cx * chunkTiles; x < (cx + 1) * chunkTiles; x++)
 				{
@@ -80,20 +77,48 @@ public class LoadLevel : MonoBehaviour
 		BuildBorder(0, 0, 1, tiles);
 		BuildBorder(tiles - 1, 0, 1, tiles);
 
-		// The house: walls round tiles 4..12 x 8..14, indoors inside, a door in the middle of its south wall.
-		for (int x = 4; x <= 12; x++)
+		layout = ReadLayout();
+		foreach (string[] line in layout)
 		{
-			for (int y = 8; y <= 14; y++)
+			int x = int.Parse(line[1]), y = int.Parse(line[2]);
+			int w = int.Parse(Field(line, "w", "1")), h = int.Parse(Field(line, "h", "1"));
+			switch (line[0])
 			{
-				bool edge = x == 4 || x == 12 || y == 8 || y == 14;
-				if (edge && !(x == 8 && y == 8))
-					tileInfo.BuildWallTile(x, y, "Normal");
-				else
-					tileInfo.tileArray[x, y].indoors = true;
+				case "Building":
+					// Walls round it, indoors inside; its chunk takes its name and owner.
+					for (int i = x; i < x + w; i++)
+					{
+						for (int j = y; j < y + h; j++)
+						{
+							if (i == x || i == x + w - 1 || j == y || j == y + h - 1)
+								tileInfo.BuildWallTile(i, j, "Normal");
+							else
+								tileInfo.tileArray[i, j].indoors = true;
+						}
+					}
+					Chunk chunk = GetChunk(tileInfo.tileArray[x, y].chunkID);
+					chunk.description = line[3];
+					SetState(chunk, line, null);
+					break;
+				case "Walls":
+					for (int i = x; i < x + w; i++)
+					{
+						for (int j = y; j < y + h; j++)
+							tileInfo.BuildWallTile(i, j, "Normal");
+					}
+					break;
+				case "Tiles":
+					for (int i = x; i < x + w; i++)
+					{
+						for (int j = y; j < y + h; j++)
+							SetState(tileInfo.tileArray[i, j], line, null);
+					}
+					break;
+				case "StartingPoint":
+					playerStartPos = tileInfo.TilePosition(x, y);
+					break;
 			}
 		}
-		tileInfo.tileArray[8, 8].indoors = true;
-		playerStartPos = tileInfo.TilePosition(8, 5);
 
 		if (GameObject.Find("FloorCover") == null)
 		{
@@ -103,6 +128,60 @@ public class LoadLevel : MonoBehaviour
 		}
 		gc.floorName = string.Empty;
 		gc.findFloorName();
+	}
+
+	// The floor's layout: Resources/Layout<levelType>.txt (LayoutNormal for a level type that has none),
+	// one placement a line, words apart; "#" starts a comment.
+	List<string[]> ReadLayout()
+	{
+		TextAsset asset = Resources.Load<TextAsset>("Layout" + gc.levelType) ?? Resources.Load<TextAsset>("LayoutNormal");
+		List<string[]> lines = new List<string[]>();
+		foreach (string raw in asset.text.Split('\n'))
+		{
+			string[] words = raw.Split(new char[] { '\t', ' ', '\r' }, System.StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length >= 4 && !words[0].StartsWith("#"))
+				lines.Add(words);
+		}
+		return lines;
+	}
+
+	static string Field(string[] line, string field, string otherwise)
+	{
+		for (int i = 4; i < line.Length; i++)
+		{
+			if (line[i].StartsWith(field + "="))
+				return line[i].Substring(field.Length + 1);
+		}
+		return otherwise;
+	}
+
+	// A placement's state: field=value sets the field (a name refers to an earlier placement, added to a
+	// list field), item=NAME gives the agent an item, a bare word calls the method of that name.
+	void SetState(object target, string[] line, Dictionary<string, PlayfieldObject> placed)
+	{
+		for (int i = 4; i < line.Length; i++)
+		{
+			string[] pair = line[i].Split('=');
+			if (pair.Length == 1)
+			{
+				target.GetType().GetMethod(pair[0], System.Type.EmptyTypes).Invoke(target, null);
+				continue;
+			}
+			if (pair[0] == "w" || pair[0] == "h" || pair[0] == "direction")
+				continue;
+			if (pair[0] == "item")
+			{
+				((Agent)target).inventory.AddItem(pair[1], 1);
+				continue;
+			}
+			System.Reflection.FieldInfo field = target.GetType().GetField(pair[0]);
+			if (typeof(PlayfieldObject).IsAssignableFrom(field.FieldType))
+				field.SetValue(target, placed[pair[1]]);
+			else if (field.FieldType == typeof(List<Agent>))
+				((List<Agent>)field.GetValue(target)).Add((Agent)placed[pair[1]]);
+			else
+				field.SetValue(target, System.Convert.ChangeType(pair[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+		}
 	}
 
 	void BuildBorder(int x0, int y0, int w, int h)
@@ -119,11 +198,50 @@ public class LoadLevel : MonoBehaviour
 		}
 	}
 
-	// Places the level's objects once the players exist: the house door, then marks the level loaded.
+	// Places the layout's objects and people once the players exist, through the game's spawner while
+	// the level loads (sellers are stocked then), then marks the level loaded.
 	public void PopulateLevel()
 	{
-		gc.spawnerMain.SpawnObjectReal(gc.tileInfo.TilePosition(8, 8), null, "Door", "S");
-		gc.spawnerMain.SpawnObjectReal(playerStartPos, null, "StartingPoint");
+		TileInfo tileInfo = gc.tileInfo;
+		Dictionary<string, PlayfieldObject> placed = new Dictionary<string, PlayfieldObject>();
+		foreach (string[] line in layout)
+		{
+			string kind = line[0];
+			if (kind == "Building" || kind == "Walls" || kind == "Tiles")
+				continue;
+			int x = int.Parse(line[1]), y = int.Parse(line[2]);
+			Vector3 pos = tileInfo.TilePosition(x, y);
+			string name = line[3] == "-" ? kind : line[3];
+			if (kind == "SpawnerLight")
+			{
+				SpawnerLight marker = new GameObject(name).AddComponent<SpawnerLight>();
+				marker.transform.position = pos;
+				SetState(marker, line, placed);
+				marker.spawn(name);
+				continue;
+			}
+			PlayfieldObject made;
+			if (SpawnerMain.ObjectScript(kind) != typeof(ObjectReal))
+			{
+				// In a wall: the tile counts as the building's; a door or bars take the wall's place.
+				if (tileInfo.wallObjects[x, y] != null)
+				{
+					tileInfo.tileArray[x, y].indoors = true;
+					if (kind == "Door" || kind == "Bars")
+					{
+						Destroy(tileInfo.wallObjects[x, y]);
+						tileInfo.wallObjects[x, y] = null;
+						tileInfo.tileArray[x, y].wallMaterial = string.Empty;
+					}
+				}
+				made = gc.spawnerMain.SpawnObjectReal(pos, null, kind, Field(line, "direction", string.Empty));
+			}
+			else
+				made = gc.spawnerMain.SpawnAgent(pos, null, kind);
+			made.gameObject.name = name;
+			placed[name] = made;
+			SetState(made, line, placed);
+		}
 		StartCoroutine(FinishLoading());
 	}
 

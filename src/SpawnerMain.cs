@@ -51,7 +51,6 @@ public class SpawnerMain : MonoBehaviour
 		{ "Desk", typeof(ChestBasic) },
 		{ "Chest", typeof(ChestBasic) },
 		{ "Elevator", typeof(ObjectReal) },
-		{ "ExitPoint", typeof(ObjectReal) },
 	};
 
 	// Objects that hold items (containers).
@@ -472,8 +471,14 @@ public class SpawnerMain : MonoBehaviour
 		if (script == typeof(Window))
 		{
 			Window window = (Window)objectReal;
-			Vector3 outside = direction == "E" || direction == "W" ? new Vector3(0.64f, 0f, 0f) : new Vector3(0f, -0.64f, 0f);
-			window.windowHelper = (WindowHelper)SpawnHelper(go, "WindowHelper", outside);
+			// The helper stands on the side the window's direction names (a building's inside), else below it.
+			Vector3 side = new Vector3(0f, -0.64f, 0f);
+			if (!string.IsNullOrEmpty(direction))
+			{
+				window.windowHelperDir = direction;
+				side = direction == "N" ? new Vector3(0f, 0.64f, 0f) : direction == "S" ? side : new Vector3(direction == "E" ? 0.64f : -0.64f, 0f, 0f);
+			}
+			window.windowHelper = (WindowHelper)SpawnHelper(go, "WindowHelper", side);
 			window.windowHelper.window = window;
 		}
 		return objectReal;
