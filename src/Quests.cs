@@ -73,8 +73,8 @@ public class Quests : MonoBehaviour
 	/// <summary>
 	/// A job for each thing of the level that one is made from, each offered by one of the level's
 	/// people who has no other part in a job: the switch to throw, the crate to smash and the
-	/// wastebasket to plant a note in (they are there only for a job, and go without one), a prisoner
-	/// (or else a slave) to free, someone to take out, and someone holding a package that another wants.
+	/// wastebasket to plant a note in (they are there only for a job, and go without one), a slave (or
+	/// else a prisoner) to free, someone to take out, and someone holding a package that another wants.
 	/// Its giver ends it, but for the package, which its ender takes.
 	/// </summary>
 	void MakeJobs()
@@ -89,7 +89,7 @@ public class Quests : MonoBehaviour
 			}
 			if (agent.prisoner > 0 || agent.agentName == "Slave")
 			{
-				if (rescued == null || rescued.prisoner == 0)
+				if (rescued == null || rescued.agentName != "Slave")
 				{
 					rescued = agent;
 				}

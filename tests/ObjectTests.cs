@@ -557,9 +557,9 @@ public class ObjectTests
 	public void ObjectsThatOnlyAQuestUsesAreTakenAwayWithoutOne()
 	{
 		StartGame();
-		Do("spawn Crate", "spawn WasteBasket", "wait 5");
-		Assert.Null(Program.Find("Crate"));
-		Assert.Null(Program.Find("WasteBasket"));
+		Do("spawn Crate SpareCrate", "spawn WasteBasket SpareBasket", "wait 5");
+		Assert.Null(Program.Find("SpareCrate"));
+		Assert.Null(Program.Find("SpareBasket"));
 		Assert.Empty(Host.Errors);
 	}
 
