@@ -16,9 +16,10 @@ public static class Program
 
 	static Agent Player { get { return gc.playerAgent; } }
 
-	public static void Main()
+	// "--show-fps" sets the GameController's showFPS, as a scene's field would.
+	public static void Main(string[] args)
 	{
-		Start();
+		Start(args.Contains("--show-fps"));
 		Console.WriteLine("The game has started.");
 		Console.WriteLine(Screen());
 		string line;
@@ -36,11 +37,12 @@ public static class Program
 	}
 
 	// As a scene holding the GameController would: the engine wakes it and runs its frames.
-	public static GameController Start()
+	public static GameController Start(bool showFPS = false)
 	{
 		named.Clear();
 		spawned = 0;
 		gc = new GameObject("GameController").AddComponent<GameController>();
+		gc.showFPS = showFPS;
 		Host.Step(10);
 		return gc;
 	}
@@ -280,10 +282,10 @@ public static class Program
 		return string.Join(" ", b.GetComponentsInChildren<Text>().Where(Shown).Select(t => t.text));
 	}
 
-	// The shown, clickable button whose label is (or starts with) the text.
-	static Button ShownButton(string label)
+	// The shown button (clickable, unless only pointed at) whose label is (or starts with) the text.
+	static Button ShownButton(string label, bool clickable = true)
 	{
-		List<Button> shown = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.enabled && b.interactable && b.gameObject.activeInHierarchy).ToList();
+		List<Button> shown = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.enabled && (b.interactable || !clickable) && b.gameObject.activeInHierarchy).ToList();
 		return shown.FirstOrDefault(b => string.Equals(Label(b), label, StringComparison.OrdinalIgnoreCase))
 			?? shown.FirstOrDefault(b => Label(b).StartsWith(label, StringComparison.OrdinalIgnoreCase));
 	}
@@ -298,10 +300,10 @@ public static class Program
 		return null;
 	}
 
-	// The pointer enters the button: the engine tells the button and the objects above it.
+	// The pointer enters the button, clickable or not: the engine tells the button and the objects above it.
 	static string Hover(string label)
 	{
-		Button button = ShownButton(label);
+		Button button = ShownButton(label, false);
 		if (button == null)
 			return "! no button " + label + " is shown";
 		for (Transform t = button.transform; t != null; t = t.parent)

@@ -26,14 +26,6 @@ public class ScreenTests
 		return Menu(gc).buttons.First(b => b.scrollingButtonType == unlockName);
 	}
 
-	static void Tap(string button)
-	{
-		Input.SetButton(button, true);
-		Host.Step(1);
-		Input.SetButton(button, false);
-		Host.Step(2);
-	}
-
 	// A home-base NPC's menu button, as the player talks to them.
 	static void TalkAndPress(GameController gc, string npc, string label)
 	{
@@ -63,7 +55,7 @@ public class ScreenTests
 		Assert.StartsWith("! no button", Program.Command("press Everyone Hates You"));
 		Assert.Empty(gc.challenges);
 
-		Tap("UICancel");
+		Program.Command("key UICancel");
 		Assert.False(gc.mainGUI.openedScrollingMenu);
 		Assert.Null(Program.Find("ChallengeSetter").interactingAgent);
 		Assert.Empty(Host.Errors);
@@ -105,6 +97,26 @@ public class ScreenTests
 		Host.Step(1);
 		Input.SetAxis("Mouse ScrollWheel", 0f);
 		Assert.Equal(1f - 2f / (Unlock.itemCount - 12), Menu(gc).scrollBar.value, 3);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void TheNextStartReadsBackTheBoughtUnlocksAndChosenChallenges()
+	{
+		GameController gc = StartGame();
+		gc.sessionDataBig.diamonds[1] = 30;
+		Program.Command("spawn ChallengeSetter");
+		Program.Command("interact ChallengeSetter");
+		Program.Command("press No Guns");
+		Program.Command("key UICancel");
+		Program.Command("spawn Unlocker");
+		Program.Command("interact Unlocker");
+		Program.Command("press Silencer");
+
+		gc = StartGame();
+		Assert.True(gc.unlocks.IsUnlocked("Silencer", "Item"));
+		Assert.Equal(10, gc.sessionDataBig.diamonds[1]);
+		Assert.Equal(new[] { "NoGuns" }, gc.challenges);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -237,7 +249,7 @@ public class ScreenTests
 		Assert.Equal(4, offered.Distinct().Count());
 
 		// The level is over: cancel cannot skip the choice.
-		Tap("UICancel");
+		Program.Command("key UICancel");
 		Assert.True(gc.mainGUI.openedScrollingMenu);
 
 		Program.Command("press " + offered[1].unlockRealName);
@@ -265,7 +277,7 @@ public class ScreenTests
 		// While the vote runs the player's click does nothing; the most votes win.
 		Program.Command("press " + Menu(gc).smallTraitList[0].unlockRealName);
 		Assert.Equal(2, player.skillPoints.levelsGained);
-		gc.twitchFunctions.AddVote(3);
+		gc.twitchFunctions.voteCount[2]++;
 		string voted = Menu(gc).smallTraitList[2].unlockName;
 		Host.Step(50);
 		Assert.True(player.statusEffects.hasTrait(voted));
@@ -331,6 +343,21 @@ public class ScreenTests
 			Assert.EndsWith(how == "Knife" ? gc.nameDB.GetName("Knife", "Item") : gc.nameDB.GetName("DeathMethod_Suicide", "Interface"), stats.deathMethod.text);
 			Assert.Equal(string.Empty, stats.deathKiller.text);
 		}
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void APlayerKilledByTheirOwnExplosionHasNoKillerLine()
+	{
+		GameController gc = StartGame();
+		Agent player = gc.playerAgent;
+		player.health = 5f;
+		gc.spawnerMain.SpawnExplosion(player, player.tr.position, "Normal");
+		Host.Step(5);
+		Assert.True(player.dead);
+		Assert.Equal("Playerr", player.deathKiller);
+		Assert.True(gc.mainGUI.openedStatsScreen);
+		Assert.Equal(string.Empty, gc.mainGUI.statsScreenScript.deathKiller.text);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -479,29 +506,22 @@ public class ScreenTests
 	{
 		GameController gc = StartGame();
 		TalkAndPress(gc, "Soldier", gc.nameDB.GetName("AboutMe", "Interface"));
-		Assert.Equal(Cinematics.soldierLines[0], gc.cinematics.cinematicText.text);
+		Assert.Equal(gc.nameDB.GetName(Cinematics.soldierLines[0], "Dialogue"), gc.cinematics.cinematicText.text);
 		gc.mainGUI.fader.SkipCinematic();
 		Assert.Equal(string.Empty, gc.cinematics.cinematicText.text);
 		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
-	public void TheFpsCounterShowsFramesASecondOnlyWhenAskedAndMenuButtonsSoundOnHover()
+	public void TheHudsFpsCounterShowsFramesASecondOnlyWhenAskedAndMenuButtonsSoundOnHover()
 	{
-		GameController gc = StartGame();
-		gc.showFPS = true;
-		GameObject go = new GameObject("FPS");
-		Text text = go.AddComponent<Text>();
-		go.AddComponent<FPSCounter>();
+		Host.Reset();
+		GameController gc = Program.Start(true);
 		Host.Step(30);
-		Assert.InRange(int.Parse(text.text), 45, 55);
-		gc.showFPS = false;
-		GameObject quiet = new GameObject("FPS2");
-		Text quietText = quiet.AddComponent<Text>();
-		quietText.text = "x";
-		quiet.AddComponent<FPSCounter>();
+		Assert.InRange(int.Parse(gc.nonClickableGUI.GetComponentInChildren<FPSCounter>().GetComponent<Text>().text), 45, 55);
+		gc = StartGame();
 		Host.Step(30);
-		Assert.Equal(string.Empty, quietText.text);
+		Assert.Equal(string.Empty, gc.nonClickableGUI.GetComponentInChildren<FPSCounter>().GetComponent<Text>().text);
 
 		new GameObject("Follow").AddComponent<FollowButtonHelper>().OnPointerEnter(new PointerEventData());
 		Assert.Contains(gc.soundHelperList, s => s.clipName == "MenuMove" && s.playfieldObject == gc.playerAgent);
@@ -509,25 +529,24 @@ public class ScreenTests
 
 	// ----- feedback form -----
 
-	static FeedbackForm OpenFeedbackForm(string mapTo)
+	// The pause key opens the menu, whose Feedback button shows the form in its place.
+	static FeedbackForm OpenFeedbackForm(GameController gc, string mapTo)
 	{
 		Environment.SetEnvironmentVariable("STANDIN_HOST_MAP", "feedback.example=" + mapTo);
-		GameObject form = new GameObject("FeedbackForm", typeof(RectTransform));
-		MainGUI.AddText(form, "FeedbackStatus", string.Empty);
-		foreach (string field in new[] { "FeedbackName", "FeedbackEmail", "FeedbackInput" })
-			MainGUI.Child(form, field).AddComponent<InputField>();
-		FeedbackForm feedback = form.AddComponent<FeedbackForm>();
-		MainGUI.MakeButton(form, "FeedbackSendButton", "Send", feedback.SubmitFeedback);
-		MainGUI.MakeButton(form, "FeedbackCloseButton", "Close", () => form.SetActive(false));
-		feedback.JustOpened();
-		return feedback;
+		Program.Command("key Pause");
+		Assert.True(gc.mainGUI.menuGUI.onMenu);
+		Program.Command("press " + gc.nameDB.GetName("Feedback", "Interface"));
+		FeedbackForm form = gc.mainGUI.menuGUI.feedbackForm;
+		Assert.True(form.gameObject.activeInHierarchy);
+		Assert.False(gc.mainGUI.menuGUI.gameObject.activeSelf);
+		return form;
 	}
 
 	static Text Status(FeedbackForm form) { return form.transform.Find("FeedbackStatus").GetComponent<Text>(); }
 
-	static void Send(FeedbackForm form)
+	static void Send(GameController gc, FeedbackForm form)
 	{
-		Program.Command("press Send");
+		Program.Command("press " + gc.nameDB.GetName("FeedbackSendButton", "Interface"));
 		for (int i = 0; i < 1000 && form.isRunning; i++)
 		{
 			Thread.Sleep(5);
@@ -537,18 +556,18 @@ public class ScreenTests
 	}
 
 	[Fact]
-	public void TheFeedbackFormMailsTheMessageToTheMailScript()
+	public void TheFeedbackFormFromTheMenuMailsTheMessageToTheMailScript()
 	{
 		GameController gc = StartGame();
 		using (MailServer server = new MailServer())
 		{
 			try
 			{
-				FeedbackForm form = OpenFeedbackForm(server.HostPort);
-				form.transform.Find("FeedbackName").GetComponent<InputField>().text = "Ann";
-				form.transform.Find("FeedbackEmail").GetComponent<InputField>().text = "ann@example.org";
-				form.feedbackText.text = "The door & the key stick.";
-				Send(form);
+				FeedbackForm form = OpenFeedbackForm(gc, server.HostPort);
+				Program.Command("type FeedbackName Ann");
+				Program.Command("type FeedbackEmail ann@example.org");
+				Program.Command("type FeedbackInput The door & the key stick.");
+				Send(gc, form);
 
 				MailMessage mail = Assert.Single(server.Received);
 				Assert.Equal("Ann\nann@example.org\n\n" + gc.version + " - " + gc.versionDate + "\n\nThe door & the key stick.", mail.message);
@@ -566,25 +585,30 @@ public class ScreenTests
 	}
 
 	[Fact]
-	public void AnEmptyMessageIsNotSentAndAnUnreachableServerReportsAnError()
+	public void AnEmptyMessageIsNotSentAnUnreachableServerReportsAnErrorAndBackShowsTheMenu()
 	{
-		StartGame();
+		GameController gc = StartGame();
 		MailServer gone = new MailServer();
 		string deadPort = gone.HostPort;
 		gone.Dispose();
 		try
 		{
-			FeedbackForm form = OpenFeedbackForm(deadPort);
-			Send(form);
+			FeedbackForm form = OpenFeedbackForm(gc, deadPort);
+			Send(gc, form);
 			Assert.Equal("Message field must be filled in", Status(form).text);
 			Assert.True(form.sendButton.interactable);
 
-			form.feedbackText.text = "Hello";
-			Send(form);
+			Program.Command("type FeedbackInput Hello");
+			Send(gc, form);
 			Assert.Equal("An error has occurred", Status(form).text);
 			Assert.Equal("Hello", form.feedbackText.text);
 			Assert.True(form.sendButton.interactable);
 			Assert.True(form.closeButton.interactable);
+
+			Program.Command("press " + gc.nameDB.GetName("FeedbackCloseButton", "Interface"));
+			Assert.False(form.gameObject.activeSelf);
+			Assert.True(gc.mainGUI.menuGUI.gameObject.activeSelf);
+			Assert.True(gc.mainGUI.menuGUI.onMenu);
 		}
 		finally { Environment.SetEnvironmentVariable("STANDIN_HOST_MAP", null); }
 	}
