@@ -17,7 +17,6 @@ public class Quests : MonoBehaviour
 	public string oneQuest = string.Empty;
 	public QuestSheet questSheet;
 	public float questUpdateShowTime = 3f;
-	public int jobReward = 50;
 
 	void Awake()
 	{
@@ -157,7 +156,7 @@ public class Quests : MonoBehaviour
 		quest.questGiver.questGiverQuest = quest.questGiver.questEnderQuest = quest;
 		quest.questTarget1 = target;
 		quest.totalTargets = 1;
-		quest.reward1 = NewItem("Money", jobReward);
+		quest.reward1 = NewItem("Money", 50);
 		CreateQuestMarker(quest.questGiver, quest, "Giver");
 		CreateQuestMarker(target, quest, "Target");
 		mainQuestList.Add(quest);
