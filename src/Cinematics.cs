@@ -49,7 +49,8 @@ public class Cinematics : MonoBehaviour
 			SetText(line);
 			yield return new WaitForSeconds(secondsPerLine);
 		}
-		EndCinematic();
+		// The screen fades, and the fade's end skips what is left of the scene (Fader.SkipCinematic).
+		GameController.gameController.mainGUI.fader.GetComponent<Animator>().Play("CinematicEnd");
 	}
 
 	public void SkipCinematic()

@@ -209,12 +209,15 @@ public class GameController : MonoBehaviour
 			agent.worldSpaceGUI = worldSpaceGUIP2Tr.GetComponent<WorldSpaceGUI>();
 			worldSpaceGUIP2Tr.gameObject.SetActive(true);
 		}
-		StartCoroutine(GiveStartingItems(agent));
+		// The home base is no run: its players get their kit as they leave it (LoadLevel.NextLevel).
+		if (levelType != "HomeBase")
+			StartCoroutine(GiveStartingItems(agent));
 		return agent;
 	}
 
-	// The kit every player starts a run with, given once the inventory has set itself up.
-	IEnumerator GiveStartingItems(Agent agent)
+	// The kit every player starts a run with, and the loadout the player chose at the home base,
+	// given once the inventory has set itself up.
+	public IEnumerator GiveStartingItems(Agent agent)
 	{
 		yield return null;
 		if (agent == null)
@@ -223,6 +226,8 @@ public class GameController : MonoBehaviour
 		agent.inventory.AddItemPlayerStart("Banana", 2);
 		agent.inventory.AddItemPlayerStart("Lockpick", 2);
 		agent.inventory.AddItemPlayerStart("Knife", 0);
+		foreach (string loadout in agent.isPlayer == 2 ? sessionDataBig.loadouts2 : sessionDataBig.loadouts1)
+			agent.inventory.AddItemPlayerStart(loadout, 0);
 	}
 
 	// Applies mainTimeScale (menus, weapon select) and secondaryTimeScale (slow motion) when they change.

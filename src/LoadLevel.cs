@@ -283,9 +283,11 @@ public class LoadLevel : MonoBehaviour
 		// Continuing a saved run goes to its saved floor; the floor after any level is a normal one.
 		gc.sessionDataBig.curLevel = continueGame && gc.saveGame.IsValid() ? gc.saveGame.savedLevel : gc.sessionDataBig.curLevel + 1;
 		continueGame = false;
+		bool newRun = gc.levelType == "HomeBase";
 		gc.levelType = gc.sessionDataBig.nextLevelType = "Normal";
 		gc.levelFeeling = string.Empty;
-		StartCoroutine(NextLevelRoutine());
+		gc.mainGUI.fader.GetComponent<Animator>().Play("FadeOut");
+		StartCoroutine(NextLevelRoutine(newRun));
 	}
 
 	public IEnumerator NextLevelDelayed()
@@ -294,7 +296,7 @@ public class LoadLevel : MonoBehaviour
 		NextLevel();
 	}
 
-	IEnumerator NextLevelRoutine()
+	IEnumerator NextLevelRoutine(bool newRun)
 	{
 		List<Agent> keep = new List<Agent>();
 		foreach (Agent agent in gc.agentList)
@@ -305,9 +307,15 @@ public class LoadLevel : MonoBehaviour
 				keep.Add(agent);
 		}
 		ClearLevel(keep);
-		// The cleared objects are gone at the end of this frame.
-		yield return null;
+		// The cleared objects are gone at the end of this frame; the floor is built once the screen has
+		// faded out (the fade's end, Fader.FadedOut, puts up the next floor's pro tip).
+		Animator fade = gc.mainGUI.fader.GetComponent<Animator>();
+		do
+			yield return null;
+		while (!fade.GetCurrentAnimatorStateInfo(0).IsName("FadedOut"));
 		gc.finishedLevel = false;
+		// A warp (WarpZoner) hid the players and held their buttons until the next floor.
+		gc.playerControl.cantPressButtons = false;
 		BuildLevel();
 		int i = 0;
 		foreach (Agent agent in keep)
@@ -318,9 +326,22 @@ public class LoadLevel : MonoBehaviour
 			agent.startingChunkReal = GetChunk(agent.startingChunk);
 			if (agent.isPlayer == 0)
 				agent.npcFromPreviousLevel = gc.sessionDataBig.curLevel;
+			else if (agent.fakeDead)
+			{
+				agent.fakeDead = false;
+				agent.statusEffects.Reappear();
+			}
+			// A run from the home base starts with the kit and the chosen loadout.
+			if (agent.isPlayer > 0 && newRun)
+				gc.StartCoroutine(gc.GiveStartingItems(agent));
 			i++;
 		}
 		PopulateLevel();
+		// The new floor shows the tip kept from the level's end for a while (as a new scene's ProTip
+		// does), and fades in.
+		gc.mainGUI.proTip.SetProTipLevelStart();
+		gc.mainGUI.proTip.textTimer = 5f;
+		fade.Play("FadeIn");
 	}
 
 	public void ClearLevel(List<Agent> keep)
@@ -386,6 +407,10 @@ public class LoadLevel : MonoBehaviour
 		gc.itemModifyEnvironmentList.Clear();
 		gc.lightRealsAmbientList.Clear();
 		gc.startingPoint = null;
+		// The level's clock stops with it.
+		gc.clock.countingDown = false;
+		gc.clock.timeLeft = -1f;
+		gc.clock.clockText.text = string.Empty;
 		gc.quests.mainQuestList.Clear();
 		gc.quests.oneQuest = string.Empty;
 		foreach (Agent agent in keep)

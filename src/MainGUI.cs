@@ -117,8 +117,10 @@ public class MainGUI : MonoBehaviour
 		AddText(noticeGo, "QuestNotificationText", string.Empty);
 		questNotification = noticeGo.AddComponent<QuestNotification>();
 
-		fader = BuildFader("Fader");
-		fader2 = BuildFader("Fader2");
+		// The faders' states, whose clips call the Fader when they end: the fade out before a new floor,
+		// the end of a cinematic, the white-out of a giant blast.
+		fader = BuildFader("Fader", Clip("FadeOut", 0.02f, "FadedOut"), Clip("FadedOut", 0f, null), Clip("FadeIn", 0f, null), Clip("CinematicEnd", 0.5f, "SkipCinematic"));
+		fader2 = BuildFader("Fader2", Clip("GiantExplosionFade", 1f, "Exploded"));
 
 		GameObject proTipGo = Child(gameObject, "ProTip");
 		GameObject proTipAnim = Child(proTipGo, "ProTipAnim");
@@ -256,13 +258,23 @@ public class MainGUI : MonoBehaviour
 		statsGo.SetActive(false);
 	}
 
-	Fader BuildFader(string faderName)
+	Fader BuildFader(string faderName, params AnimationClip[] clips)
 	{
 		GameObject faderGo = Child(gameObject, faderName);
 		Image image = faderGo.AddComponent<Image>();
 		image.color = new Color(0f, 0f, 0f, 0f);
-		faderGo.AddComponent<Animator>();
+		faderGo.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController(clips);
 		return faderGo.AddComponent<Fader>();
+	}
+
+	// An animation state's clip that, seconds in, calls the handler named (none if null).
+	static AnimationClip Clip(string state, float seconds, string handler)
+	{
+		AnimationClip clip = new AnimationClip();
+		clip.name = state;
+		if (handler != null)
+			clip.AddEvent(new AnimationEvent { functionName = handler, time = seconds });
+		return clip;
 	}
 
 	// ----- state -----

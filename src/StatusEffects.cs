@@ -543,6 +543,15 @@ public class StatusEffects : MonoBehaviour
 		SetVisible(true);
 	}
 
+	// Back in the world after a Disappear that was no death (a warp to the next floor).
+	public void Reappear()
+	{
+		agent.disappeared = false;
+		agent.invisible = false;
+		SetCollidersEnabled(true);
+		SetVisible(true);
+	}
+
 	/// <summary>
 	/// The body leaves the world: hidden, without colliders and stopped, but the agent object
 	/// stays for the code that still refers to it.

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's drawn, heard and animated components (not the real engine): Camera, Renderer, MeshRenderer, Light, RenderSettings, AudioSource, Animator, ParticleSystem keep what is set on them and do nothing more.
+// Stand-in for the Unity engine's drawn, heard and animated components (not the real engine): Camera, Renderer, MeshRenderer, Light, RenderSettings, AudioSource, Animator, ParticleSystem keep what is set on them and do nothing more; an Animator's state whose clip has events calls them as the clip would.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -80,13 +80,43 @@ namespace UnityEngine
         public void Stop() { playing = false; }
     }
 
+    // A clip's event: time seconds into the clip, the function of that name is called on the animator's object.
+    public class AnimationEvent
+    {
+        public string functionName;
+        public float time;
+    }
+
+    public class AnimationClip : Object
+    {
+        internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+        public void AddEvent(AnimationEvent evt) { events.Add(evt); }
+    }
+
+    // Stands for the controller asset made in the editor: each state plays the clip of its name.
+    public class RuntimeAnimatorController : Object
+    {
+        private readonly AnimationClip[] clips;
+        public RuntimeAnimatorController(params AnimationClip[] clips) { this.clips = clips; }
+        public AnimationClip[] animationClips { get { return clips; } }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal string state;
+        public bool IsName(string name) { return state == name; }
+    }
+
     public class Animator : Behaviour
     {
         public float speed = 1f;
+        public RuntimeAnimatorController runtimeAnimatorController;
         internal string state;
         private readonly Dictionary<string, int> ints = new Dictionary<string, int>();
 
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { state = stateName; }
+        // The state's clip events are due from now (in unscaled time); playing another state drops them.
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { state = stateName; Host.PlayClip(this); }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { state = state }; }
         public void Stop() { state = null; }
         public void SetInteger(string name, int value) { ints[name] = value; }
         public int GetInteger(string name) { int v; return ints.TryGetValue(name, out v) ? v : 0; }

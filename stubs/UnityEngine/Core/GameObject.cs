@@ -71,6 +71,7 @@ namespace UnityEngine
             c.go = this;
             CreateSerializableFields(c);
             components.Add(c);
+            componentsVersion++;
             if (activeInHierarchy) Host.Activate(c);
             return c;
         }
@@ -180,10 +181,9 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             bool received = false;
-            foreach (Component c in components.ToArray())
+            foreach (MonoBehaviour mb in Receivers(methodName))
             {
-                MonoBehaviour mb = c as MonoBehaviour;
-                if (mb == null || mb.destroyed) continue;
+                if (mb.destroyed) continue;
                 if (Messages.Send(mb, methodName, value)) received = true;
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
@@ -191,6 +191,26 @@ namespace UnityEngine
         }
 
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+
+        internal int componentsVersion;
+        private Dictionary<string, KeyValuePair<int, MonoBehaviour[]>> receivers;
+
+        // The scripts that have a method of that name, found again when the components change.
+        private MonoBehaviour[] Receivers(string methodName)
+        {
+            if (receivers == null) receivers = new Dictionary<string, KeyValuePair<int, MonoBehaviour[]>>();
+            KeyValuePair<int, MonoBehaviour[]> known;
+            if (receivers.TryGetValue(methodName, out known) && known.Key == componentsVersion) return known.Value;
+            List<MonoBehaviour> found = new List<MonoBehaviour>();
+            foreach (Component c in components)
+            {
+                MonoBehaviour mb = c as MonoBehaviour;
+                if (mb != null && Messages.HasMethod(mb.GetType(), methodName)) found.Add(mb);
+            }
+            MonoBehaviour[] all = found.ToArray();
+            receivers[methodName] = new KeyValuePair<int, MonoBehaviour[]>(componentsVersion, all);
+            return all;
+        }
 
         // First active object with this name; "a/b" finds child b of an active object a ("/a/b": a must be at the root).
         public static GameObject Find(string name)

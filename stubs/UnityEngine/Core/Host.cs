@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's player loop (not the real engine): Host.Step runs one frame (Start, FixedUpdate + physics, Update, coroutines, Invoke, LateUpdate, end of frame, destroys); Time.
+// Stand-in for the Unity engine's player loop (not the real engine): Host.Step runs one frame (Start, FixedUpdate + physics, Update, animation events, coroutines, Invoke, LateUpdate, end of frame, destroys); Time.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,6 +26,13 @@ namespace UnityEngine
         internal static readonly List<KeyValuePair<Object, double>> timedDestroys = new List<KeyValuePair<Object, double>>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
+        internal sealed class ClipEvent
+        {
+            internal Animator animator;
+            internal AnimationEvent evt;
+            internal float played;
+        }
+        internal static readonly List<ClipEvent> clipEvents = new List<ClipEvent>();
 
         internal static bool inFrame, inFixedStep;
         internal static Phase phase;
@@ -61,6 +68,7 @@ namespace UnityEngine
                 phase = Phase.Update;
                 RunStarts();
                 CallAll("Update");
+                RunClipEvents();
                 phase = Phase.Coroutines;
                 RunCoroutines();
                 phase = Phase.Invokes;
@@ -113,6 +121,8 @@ namespace UnityEngine
             timedDestroys.Clear();
             coroutines.Clear();
             invokes.Clear();
+            clipEvents.Clear();
+            Collider2D.made.Clear();
             frameCount = 0;
             fixedCount = 0;
             time = unscaledTime = fixedAccum = 0;
@@ -274,6 +284,7 @@ namespace UnityEngine
             if (b != null && b.awoken && b.m_enabled && c.go.activeInHierarchy) Messages.Call(c, "OnDisable");
             if (c.awoken) Messages.Call(c, "OnDestroy");
             c.go.components.Remove(c);
+            c.go.componentsVersion++;
             Forget(c);
         }
 
@@ -411,6 +422,32 @@ namespace UnityEngine
             }
         }
 
+        // ---- animation events ----
+
+        internal static void PlayClip(Animator animator)
+        {
+            clipEvents.RemoveAll(e => ReferenceEquals(e.animator, animator));
+            RuntimeAnimatorController controller = animator.runtimeAnimatorController;
+            if (controller == null) return;
+            foreach (AnimationClip clip in controller.animationClips)
+                if (clip.name == animator.state)
+                    foreach (AnimationEvent evt in clip.events)
+                        clipEvents.Add(new ClipEvent { animator = animator, evt = evt });
+        }
+
+        // Each frame the playing clips advance (in unscaled time, after Update); an event whose time is reached is called.
+        private static void RunClipEvents()
+        {
+            foreach (ClipEvent e in clipEvents.ToArray())
+            {
+                e.played += Time.unscaledDeltaTime;
+                if (e.played < e.evt.time - 1e-5f) continue;
+                clipEvents.Remove(e);
+                if (e.animator != null && e.animator.gameObject.activeInHierarchy)
+                    e.animator.gameObject.SendMessage(e.evt.functionName);
+            }
+        }
+
         // ---- Invoke ----
 
         internal static void AddInvoke(MonoBehaviour mb, string methodName, float delay, float rate)
@@ -468,6 +505,20 @@ namespace UnityEngine
                     if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == 0) { found = m; break; }
             zeroArg[key] = found;
             return found;
+        }
+
+        private static readonly Dictionary<(Type, string), bool> named = new Dictionary<(Type, string), bool>();
+
+        // Whether the class (below MonoBehaviour) has any method of that name.
+        internal static bool HasMethod(Type type, string name)
+        {
+            bool has;
+            if (named.TryGetValue((type, name), out has)) return has;
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && !has; t = t.BaseType)
+                foreach (MethodInfo m in t.GetMethods(Declared))
+                    if (m.Name == name) { has = true; break; }
+            named[(type, name)] = has;
+            return has;
         }
 
         private static readonly Dictionary<(Type, string, Type), MethodInfo> sendTargets = new Dictionary<(Type, string, Type), MethodInfo>();

@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine's 2D colliders (not the real engine): box and circle shapes in world space (box rotation ignored).
+using System.Collections.Generic;
 using System;
 
 namespace UnityEngine
@@ -7,6 +8,10 @@ namespace UnityEngine
     {
         public bool isTrigger;
         public Vector2 offset;
+
+        // Every collider made (the physics queries look only at these).
+        internal static readonly List<Collider2D> made = new List<Collider2D>();
+        public Collider2D() { made.Add(this); }
 
         // Nearest Rigidbody2D on this object or an ancestor.
         public Rigidbody2D attachedRigidbody

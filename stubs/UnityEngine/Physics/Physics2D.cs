@@ -65,9 +65,9 @@ namespace UnityEngine
         static List<(Collider2D col, Shape2D shape)> Live(int layerMask)
         {
             var list = new List<(Collider2D, Shape2D)>();
-            foreach (Collider2D c in Object.FindObjectsOfType<Collider2D>())
+            foreach (Collider2D c in Collider2D.made)
             {
-                if (c == null || !c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                if (c.destroyed || !c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || !c.gameObject.activeInHierarchy) continue;
                 if (c.TryShape(out Shape2D s)) list.Add((c, s));
             }
             return list;
@@ -149,6 +149,7 @@ namespace UnityEngine
 
         internal static void Simulate(float step)
         {
+            Collider2D.made.RemoveAll(c => c.destroyed);
             foreach (Rigidbody2D rb in Object.FindObjectsOfType<Rigidbody2D>())
                 if (rb != null) rb.Step(step);
 
@@ -213,13 +214,24 @@ namespace UnityEngine
             Send(p.b, p.a, trigger, phase);
         }
 
+        static readonly Dictionary<string, string> triggerNames = new Dictionary<string, string>(), collisionNames = new Dictionary<string, string>();
+
+        static string MessageName(bool trigger, string phase)
+        {
+            Dictionary<string, string> names = trigger ? triggerNames : collisionNames;
+            string name;
+            if (!names.TryGetValue(phase, out name))
+                names[phase] = name = (trigger ? "OnTrigger" : "OnCollision") + phase + "2D";
+            return name;
+        }
+
         // Tells the receiver's object (and its rigidbody's object, if another one) about contact with other.
         static void Send(Collider2D self, Collider2D other, bool trigger, string phase)
         {
             if (self == null) return;
             GameObject go = self.gameObject;
             if (go == null || !go.activeInHierarchy) return;
-            string name = (trigger ? "OnTrigger" : "OnCollision") + phase + "2D";
+            string name = MessageName(trigger, phase);
             object arg = trigger ? (object)other : new Collision2D { collider = other, otherCollider = self };
             Rigidbody2D rb = self.attachedRigidbody;
             go.SendMessage(name, arg, SendMessageOptions.DontRequireReceiver);
