@@ -198,6 +198,9 @@ public class QuestTests
 		Assert.True(defused != null && !((ObjectReal)defused).destroyed);
 		Assert.Equal("Failed", quest.questStatus);
 		Assert.Contains(Name("QuestFailed") + ": " + Name("QuestFindBombs"), Cmd("wait 1"));
+		// The giant blast's fade ends with the player blown up.
+		Cmd("wait 60");
+		Assert.True(player.dead);
 		Assert.Empty(Host.Errors);
 	}
 
