@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // Builds and switches levels: the tile grid and its chunks, the border, and what the floor's layout
-// (Resources/Layout*.txt) places: buildings, walls, objects, people and the player's start; when a level is done, clears it and builds the next one around the same players.
+// (Resources/Layout*.txt) places: buildings, walls, objects, people and the player's start; when a
+// level is done, clears it and builds the next one around the same players.
 public class LoadLevel : MonoBehaviour
 {
 	public GameController gc;

@@ -71,9 +71,7 @@ public class AgentTests
 	public void AShopkeeperStockedAsTheLevelLoadsSellsForItsPrice()
 	{
 		Start();
-		Cmd("spawn Shopkeeper Late");
-		Assert.DoesNotContain(Button("Buy"), Cmd("interact Late"));
-		Agent shop = PlaceDuringLoad("Shopkeeper");
+		Agent shop = (Agent)Program.Find("Shopkeeper");    // the level's
 		Cmd("give Money 500");
 		Cmd("interact Shopkeeper");
 		Press("Buy");
@@ -84,6 +82,9 @@ public class AgentTests
 		Assert.Equal(money - price, Money);
 		Assert.True(Count(player, ware.invItemName) > had);
 		Assert.DoesNotContain(ware, shop.specialInvDatabase.InvItemList);
+		Cmd("press Done");
+		Cmd("spawn Shopkeeper Late");
+		Assert.DoesNotContain(Button("Buy"), Cmd("interact Late"));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -605,7 +606,7 @@ public class AgentTests
 		Host.Step(3);
 		Assert.True(outside == null);
 		Assert.Equal(2, inside.modProtectsProperty);
-		Door door = gc.objectRealList.OfType<Door>().Single();
+		Door door = (Door)Program.Find("Door");     // the house's
 		Assert.True(door.outsideDoor && door.locked);
 	}
 
@@ -616,12 +617,32 @@ public class AgentTests
 		LoadLevelWith("Riot");
 		Host.Step(10);
 		Assert.True(gc.agentList.Count(a => a.rioter) >= 35);
-		Assert.All(gc.agentList.Where(a => a.rioter), a => Assert.Equal("Hateful", a.relationships.GetRel(player)));
+		// Those outdoors turn; slaves riot too, but never change whom they like.
+		Assert.All(gc.agentList.Where(a => a.rioter && a.agentName != "Slave" && !gc.tileInfo.IsIndoors(a.tr.position)), a => Assert.Equal("Hateful", a.relationships.GetRel(player)));
 		Assert.True(player.alwaysRun);
 		LoadLevelWith("Killer");
 		Host.Step(3);
 		Agent robot = gc.agentList.Single(a => a.agentName == "Robot");
 		Assert.True(Vector2.Distance(robot.tr.position, player.tr.position) >= 40f);
+	}
+
+	[Fact]
+	public void AWarpToTheNextFloorStopsTheLevelClockAndBringsThePlayerBack()
+	{
+		Start();
+		gc.sessionDataBig.curLevel = 3;
+		LoadLevelWith("HarmAtIntervals");
+		Host.Step(3);
+		Assert.True(gc.clock.countingDown);
+		Cmd("give WarpZoner 1");
+		Cmd("use WarpZoner");
+		Assert.True(player.fakeDead && player.disappeared);
+		Cmd("wait 40");
+		Assert.Equal(5, gc.sessionDataBig.curLevel);
+		Assert.False(gc.clock.countingDown);
+		Assert.False(player.fakeDead || player.disappeared || gc.playerControl.cantPressButtons);
+		Assert.Contains(Button("Buy"), Cmd("interact Shopkeeper"));
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]

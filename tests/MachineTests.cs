@@ -546,7 +546,7 @@ public class MachineTests
 		Random.InitState(3);
 		Do("spawn SwitchFloor");
 		SwitchFloor plate = Find<SwitchFloor>("SwitchFloor");
-		Crusher crusher = Object.FindObjectsOfType<Crusher>().Single();
+		Crusher crusher = Object.FindObjectsOfType<Crusher>().OrderBy(c => Vector2.Distance(c.transform.position, plate.transform.position)).First();
 		Assert.Equal(plate.startingChunk, crusher.startingChunk);
 		Agent victim = gc.spawnerMain.SpawnAgent(crusher.transform.position, null, "Thief");
 		Host.Step(2);

@@ -166,6 +166,35 @@ public class ScreenTests
 
 	// ----- stats screen and level-up traits -----
 
+	[Fact]
+	public void TheExitEndsTheLevelAndAtTheHomeBaseOpensTheFloorsWhereARunStartsWithTheLoadout()
+	{
+		GameController gc = StartGame();
+		Agent player = gc.playerAgent;
+		Program.Command("interact Exit");
+		Assert.True(gc.finishedLevel && player.finishedLevel);
+		Assert.True(gc.mainGUI.openedStatsScreen);
+		Host.Step(25);
+		string shown = Program.Command("press " + gc.nameDB.GetName("Continue", "Interface"));
+		Assert.Equal(2, gc.sessionDataBig.curLevel);
+		Assert.False(gc.finishedLevel || player.finishedLevel);
+		Assert.Contains("\"" + gc.nameDB.GetName("GeneratingFloor", "Interface") + " 2", shown);
+		Assert.Contains(gc.nameDB.GetName("Sign_CopRules", "Dialogue"), Program.Command("interact Sign"));
+
+		// After a death, the home base's exit opens the floors; a floor starts a run with the chosen loadout.
+		gc.sessionDataBig.loadouts1.Add("BaseballBat");
+		gc.loadLevel.RestartGame(0);
+		Host.Step(3);
+		Program.Command("interact Exit");
+		Assert.Equal("Floors", Menu(gc).menuType);
+		Program.Command("press " + gc.sessionDataBig.floorUnlocks[0].unlockRealName);
+		Program.Command("press " + gc.nameDB.GetName("StartGame", "Interface"));
+		Assert.Equal(1, gc.sessionDataBig.curLevel);
+		Assert.Equal("Normal", gc.levelType);
+		Assert.True(gc.playerAgent.inventory.HasItem("BaseballBat"));
+		Assert.Empty(Host.Errors);
+	}
+
 	static StatsScreen FinishLevel(GameController gc)
 	{
 		gc.finishedLevel = true;

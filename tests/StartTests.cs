@@ -19,16 +19,6 @@ public class StartTests
 		return gc;
 	}
 
-	static List<Button> ShownButtons(Component gui)
-	{
-		return gui.GetComponentsInChildren<Button>().Where(b => b.gameObject.activeInHierarchy && b.interactable).ToList();
-	}
-
-	static string Label(Button b)
-	{
-		return b.GetComponentInChildren<Text>().text;
-	}
-
 	[Fact]
 	public void TheStartMakesALivePlayerWithFullHealthAndTheStartingKit()
 	{
@@ -49,27 +39,22 @@ public class StartTests
 	}
 
 	[Fact]
-	public void InteractingWithALockedDoorShowsItsButtonsAndTheLockpickOpensIt()
+	public void TheLevelsLockedDoorShowsItsButtonsAndTheLockpickOpensIt()
 	{
-		GameController gc = StartGame();
+		Host.Reset();
+		GameController gc = Program.Start();
 		Agent player = gc.playerAgent;
-		Door door = (Door)gc.spawnerMain.SpawnObjectReal(player.tr.position + new Vector3(2.56f, 0f, 0f), null, "Door");
-		door.Lock();
-		player.tr.position = door.tr.position + new Vector3(0f, -0.64f, 0f);
-		Host.Step(2);
+		Door door = (Door)Program.Find("FrontDoor");
+		Assert.True(door.locked);
+		Assert.NotEqual(0, door.owner);
 
-		Input.SetButton("Interact", true);
-		Host.Step(1);
-		Input.SetButton("Interact", false);
-		Host.Step(2);
-
-		List<string> labels = ShownButtons(gc.worldSpaceGUI).Select(Label).ToList();
+		string shown = Program.Command("interact FrontDoor");
 		string lockpick = gc.worldSpaceGUI.InterfaceName("UseLockpick");
-		Assert.Contains(labels, l => l.StartsWith(lockpick));
-		Assert.Contains(gc.worldSpaceGUI.InterfaceName("Done"), labels);
+		Assert.Contains("[" + lockpick + " (2)]", shown);
+		Assert.Contains("[" + gc.worldSpaceGUI.InterfaceName("Done") + "]", shown);
 		Assert.False(door.open);
 
-		ShownButtons(gc.worldSpaceGUI).First(b => Label(b).StartsWith(lockpick)).OnPointerClick(new PointerEventData());
+		Program.Command("press " + lockpick);
 		Host.Step(200);
 		Assert.False(door.locked);
 		Assert.True(door.open);
