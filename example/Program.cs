@@ -300,10 +300,14 @@ public static class Program
 		return null;
 	}
 
-	// The pointer enters the button, clickable or not: the engine tells the button and the objects above it.
+	// The pointer enters the button, clickable or not, or else the inventory slot of the item so named:
+	// the engine tells the button and the objects above it.
 	static string Hover(string label)
 	{
 		Button button = ShownButton(label, false);
+		InvSlot slot = button == null ? SlotOf(label) : null;
+		if (slot != null)
+			button = slot.GetComponent<Button>();
 		if (button == null)
 			return "! no button " + label + " is shown";
 		for (Transform t = button.transform; t != null; t = t.parent)
@@ -335,8 +339,15 @@ public static class Program
 
 	// ----- what is shown -----
 
+	// Drawn and not faded out: a canvas group at alpha 0 hides what it holds.
 	static bool Shown(Text text)
 	{
+		for (Transform t = text.transform; t != null; t = t.parent)
+		{
+			CanvasGroup group = t.GetComponent<CanvasGroup>();
+			if (group != null && group.alpha <= 0f)
+				return false;
+		}
 		return text.enabled && !string.IsNullOrWhiteSpace(text.text);
 	}
 

@@ -43,6 +43,10 @@ public class SpawnerMain : MonoBehaviour
 
 	// Layers: 1 is what the scripts give destroyed walls and objects (nothing hits it), 2 ignores raycasts.
 	public const int hitMask = ~((1 << 1) | (1 << 2));
+	// Layer 8 holds the walls, 30 the objects: walls block a camera's or turret's sight; walls and
+	// objects stop a camera's beams and a charging agent.
+	public const int wallMask = 1 << 8;
+	public const int wallObjectMask = (1 << 8) | (1 << 30);
 
 	// Object names whose script class is not named after them.
 	static readonly Dictionary<string, Type> objectScripts = new Dictionary<string, Type>
@@ -54,7 +58,7 @@ public class SpawnerMain : MonoBehaviour
 	};
 
 	// Objects that hold items (containers).
-	static readonly List<string> containers = new List<string> { "ChestBasic", "Chest", "Crate", "Safe", "TrashCan", "WasteBasket", "SlotMachine", "Refrigerator", "Desk", "Counter" };
+	static readonly List<string> containers = new List<string> { "ChestBasic", "Chest", "Crate", "Safe", "TrashCan", "WasteBasket", "SlotMachine", "Refrigerator", "Desk", "Counter", "Lamp" };
 
 	private void Awake()
 	{
@@ -241,7 +245,7 @@ public class SpawnerMain : MonoBehaviour
 		GameObject wallDetectorGo = Child(go, "WallDestroyDetector");
 		wallDetectorGo.layer = 2;
 		Collider<CircleCollider2D>(wallDetectorGo, true).radius = 0.28f;
-		wallDetectorGo.AddComponent<WallDestroyDetector>();
+		wallDetectorGo.AddComponent<WallDestroyDetector>().myLayerMask = wallObjectMask;
 
 		Child(go, "Target").AddComponent<Target>();
 		Child(go, "OperatingBar").AddComponent<OperatingBar>();
@@ -468,6 +472,13 @@ public class SpawnerMain : MonoBehaviour
 			door.doorHelper = SpawnHelper(go, "DoorHelper", side);
 			door.doorHelper2 = SpawnHelper(go, "DoorHelper", -side);
 		}
+		if (script == typeof(SecurityCam))
+		{
+			((SecurityCam)objectReal).myLayerMaskEfficient = wallMask;
+			((SecurityCam)objectReal).myLayerMask = wallObjectMask;
+		}
+		if (script == typeof(Turret))
+			((Turret)objectReal).myLayerMaskEfficient = wallMask;
 		if (script == typeof(Window))
 		{
 			Window window = (Window)objectReal;
@@ -647,18 +658,28 @@ public class SpawnerMain : MonoBehaviour
 			explosion.agent = ((Bullet)causer).agent;
 		else if (causer is Item)
 			explosion.agent = ((Item)causer).thrower;
+		else if (causer is Melee)
+			explosion.agent = ((Melee)causer).agent;
 		else if (causer is ObjectReal)
 			explosion.agent = ((ObjectReal)causer).lastHitByAgent;
 		explosion.SetupExplosion();
 		return explosion;
 	}
 
+	// An object or wall that is already burning keeps its one fire, which is given back.
 	public Fire SpawnFire(PlayfieldObject causer, GameObject burningObject)
 	{
+		PlayfieldObject burning = burningObject.GetComponent<PlayfieldObject>();
+		if (burning != null && burning.fire != null)
+			return burning.fire;
+		foreach (Fire lit in gc.firesList)
+		{
+			if (lit.burningObject == burningObject && !lit.destroying)
+				return lit;
+		}
 		Fire fire = MakeFire(causer, burningObject.transform.position);
 		fire.burningObject = burningObject;
 		fire.objectReal = burningObject.GetComponent<ObjectReal>();
-		PlayfieldObject burning = burningObject.GetComponent<PlayfieldObject>();
 		if (burning != null)
 			burning.fire = fire;
 		if (fire.objectReal != null || burningObject.CompareTag("Wall"))
@@ -746,14 +767,14 @@ public class SpawnerMain : MonoBehaviour
 		return SpawnNoise(pos, volume, source, noiseType, causer, false);
 	}
 
-	// A noise in the world (a door answers the knocks it finds in gc.noiseDic); it goes away by itself.
+	// A noise in the world (a door answers the knocks it finds in gc.noiseDic), heard by those near; it goes away by itself.
 	public Noise SpawnNoise(Vector3 pos, float volume, PlayfieldObject source, string noiseType, Agent causer, bool hitNoise)
 	{
 		GameObject go = Build("Noise", new Vector3(pos.x, pos.y, 0f), "Noise");
 		go.layer = 2;
 		Noise noise = go.AddComponent<Noise>();
 		Activate(go);
-		noise.SetupNoise(go.transform.position, source, noiseType, hitNoise);
+		noise.SetupNoise(go.transform.position, volume, source, noiseType, causer, hitNoise);
 		return noise;
 	}
 

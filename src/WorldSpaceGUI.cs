@@ -35,6 +35,7 @@ public class WorldSpaceGUI : MonoBehaviour
 
 	public GameObject objectNameDisplay;
 	public Text objectNameDisplayText;
+	public float objectNameDisplayTime;
 
 	void Awake()
 	{
@@ -112,12 +113,21 @@ public class WorldSpaceGUI : MonoBehaviour
 				label += " - $" + price;
 			}
 			PlayfieldObject myObject = buttonsObject;
-			objectButtonList.Add(MakeButton(objectButtons, "ObjectButton" + i, label, delegate { PressedObjectButton(myObject, buttonName, hasPrice, price); }));
+			objectButtonList.Add(Pointable(MakeButton(objectButtons, "ObjectButton" + i, label, delegate { PressedObjectButton(myObject, buttonName, hasPrice, price); }), buttonName));
 		}
 		PlayfieldObject doneObject = buttonsObject;
-		objectButtonList.Add(MakeButton(objectButtons, "ObjectButtonDone", InterfaceName("Done"), delegate { PressedDone(doneObject); }));
+		objectButtonList.Add(Pointable(MakeButton(objectButtons, "ObjectButtonDone", InterfaceName("Done"), delegate { PressedDone(doneObject); }), "Done"));
 		objectButtons.SetActive(true);
 		openedObjectButtons = true;
+	}
+
+	// The pointer over a button tells the object which of its buttons it is on.
+	Button Pointable(Button button, string buttonName)
+	{
+		ObjectButton objectButton = button.gameObject.AddComponent<ObjectButton>();
+		objectButton.myObject = buttonsObject;
+		objectButton.buttonName = buttonName;
+		return button;
 	}
 
 	void PressedObjectButton(PlayfieldObject myObject, string buttonName, bool hasPrice, int price)
@@ -159,7 +169,7 @@ public class WorldSpaceGUI : MonoBehaviour
 	// ----- containers and shops -----
 
 	// A container's window: a button for each item in it; a click takes the item (through the
-	// inventory screen's container slot, which also counts stealing).
+	// inventory screen's container slot, which also counts stealing); Take Everything takes them all.
 	public void ShowChest(GameObject go, InvDatabase myDatabase, Agent myAgent)
 	{
 		HideObjectButtons();
@@ -260,6 +270,10 @@ public class WorldSpaceGUI : MonoBehaviour
 			}
 			Child(button.gameObject, "Detail").AddComponent<Text>().text = detail;
 		}
+		if (!openedNPCChest && items.Count > 0)
+		{
+			MakeButton(chestButtons, "ChestTakeAll", InterfaceName("TakeAll"), PressedChestTakeAll);
+		}
 		MakeButton(chestButtons, "ChestDone", InterfaceName("Done"), PressedChestDone);
 	}
 
@@ -322,6 +336,21 @@ public class WorldSpaceGUI : MonoBehaviour
 			slot.PressedSlot();
 			invInterface.RefreshSlots();
 		}
+		if (chest.activeSelf)
+		{
+			RefreshChest();
+		}
+	}
+
+	// Everything the container holds goes into the inventory, as far as there is room.
+	void PressedChestTakeAll()
+	{
+		if (chestAgent == null || chestDatabase == null)
+		{
+			return;
+		}
+		chestAgent.mainGUI.invInterface.RefreshSlots();
+		chestAgent.inventory.TakeAll();
 		if (chest.activeSelf)
 		{
 			RefreshChest();
@@ -395,6 +424,7 @@ public class WorldSpaceGUI : MonoBehaviour
 			objectNameDisplay.transform.position = intObject.transform.position;
 		}
 		objectNameDisplay.SetActive(true);
+		objectNameDisplayTime = 2f;
 	}
 
 	public void HideObjectNameDisplay()
@@ -411,6 +441,17 @@ public class WorldSpaceGUI : MonoBehaviour
 			if (image != null && image.agent != null)
 			{
 				weaponSelection.SetActive(true);
+			}
+		}
+		// The name of an object worked from afar goes when that ends (StopInteraction); one shown for a
+		// single switch from afar (a remote control) goes after a moment.
+		if (objectNameDisplay.activeSelf)
+		{
+			objectNameDisplayTime -= Time.deltaTime;
+			Agent agent = gc.playerAgent != null && gc.playerAgent.worldSpaceGUI == this ? gc.playerAgent : gc.playerAgent2;
+			if (objectNameDisplayTime <= 0f && (agent == null || !agent.interactionHelper.interactingFar))
+			{
+				HideObjectNameDisplay();
 			}
 		}
 		// Windows of an object that is gone (a level change destroys objects without ending their
