@@ -47,7 +47,8 @@ public class Cinematics : MonoBehaviour
 			SetText(gc.nameDB.GetName(line, "Dialogue"));
 			yield return new WaitForSeconds(secondsPerLine);
 		}
-		EndCinematic();
+		// The screen fades, and the fade's end skips what is left of the scene (Fader.SkipCinematic).
+		GameController.gameController.mainGUI.fader.GetComponent<Animator>().Play("CinematicEnd");
 	}
 
 	public void SkipCinematic()
