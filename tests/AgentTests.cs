@@ -755,7 +755,7 @@ public class AgentTests
 		Host.Step(60);
 		Assert.True(victim.health < victim.healthMax);
 		Assert.Same(victim, other.opponent);
-		Cmd("go 20 26");
+		Cmd("go 30 20");
 		Agent cop = gc.spawnerMain.SpawnAgent(player.tr.position + new Vector3(1.92f, 0f, 0f), null, "Cop");
 		cop.relationships.SetRel(player, "Hateful");
 		player.statusEffects.ChangeHealth(-80f);
