@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using static MainGUI;
 
 // The inventory screen's logic, one for each player's MainGUI (mainGUI.invInterface). Slots holds
 // the player's slots (0-19 main, 20-24 toolbar), then the on-screen toolbar copies (25-29), then the
@@ -47,10 +46,10 @@ public class InvInterface : MonoBehaviour
 		{
 			for (int i = 0; i < PlayerSlotCount + ToolbarCopyCount + ChestSlotCount; i++)
 			{
-				GameObject slotGo = Child(gameObject, "InvSlot" + i);
+				GameObject slotGo = MainGUI.Child(gameObject, "InvSlot" + i);
 				InvSlot slot = slotGo.AddComponent<InvSlot>();
 				slotGo.AddComponent<Button>().onClick.AddListener(slot.PressedSlot);
-				slot.itemAmountText = AddText(slotGo, "Amount", string.Empty);
+				slot.itemAmountText = MainGUI.AddText(slotGo, "Amount", string.Empty);
 				Slots.Add(slot);
 			}
 		}
@@ -63,18 +62,18 @@ public class InvInterface : MonoBehaviour
 
 		if (draggedItem == null)
 		{
-			draggedItem = Child(gameObject, "DraggedItem");
+			draggedItem = MainGUI.Child(gameObject, "DraggedItem");
 			draggedItem.AddComponent<Image>();
 		}
 		draggedItem.SetActive(false);
 
 		if (cursorTextString == null)
 		{
-			GameObject cursorText = Child(gameObject, "CursorText");
+			GameObject cursorText = MainGUI.Child(gameObject, "CursorText");
 			cursorTextBackgroundImage = cursorText.AddComponent<Image>();
-			GameObject cursorText2 = Child(cursorText, "CursorTextString");
+			GameObject cursorText2 = MainGUI.Child(cursorText, "CursorTextString");
 			cursorTextBackgroundImage2 = cursorText2.AddComponent<Image>();
-			cursorTextString = AddText(cursorText2, "Text", string.Empty);
+			cursorTextString = MainGUI.AddText(cursorText2, "Text", string.Empty);
 		}
 		cursorTextString.text = string.Empty;
 
@@ -90,10 +89,10 @@ public class InvInterface : MonoBehaviour
 
 	GameObject MakeTooltip(string tooltipName)
 	{
-		GameObject tip = Child(gameObject, tooltipName);
+		GameObject tip = MainGUI.Child(gameObject, tooltipName);
 		for (int i = 0; i < 3; i++)
 		{
-			AddText(tip, "Line" + i, string.Empty);
+			MainGUI.AddText(tip, "Line" + i, string.Empty);
 		}
 		tip.SetActive(false);
 		return tip;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using static MainGUI;
 
 // The HUD part of a player's screen that takes no clicks: the status effect list, the trait list,
 // the equipped-item row (BuffDisplay) and the frames-a-second counter (shown when gc.showFPS). Its
@@ -30,21 +29,21 @@ public class NonClickableGUI : MonoBehaviour
 	void Awake()
 	{
 		gc = GameController.gameController;
-		GameObject prefabs = Child(gameObject, "Prefabs");
+		GameObject prefabs = MainGUI.Child(gameObject, "Prefabs");
 		prefabs.SetActive(false);
-		displays = Child(gameObject, "Displays");
+		displays = MainGUI.Child(gameObject, "Displays");
 		displays.SetActive(false);
 		BuildStatusEffectDisplay("StatusEffectDisplay");
 		BuildStatusEffectDisplay("TraitDisplay");
 
 		// The slot BuffDisplay copies for each armour piece or special ability worn.
-		GameObject slot = Child(prefabs, "EquippedItemSlot");
+		GameObject slot = MainGUI.Child(prefabs, "EquippedItemSlot");
 		slot.AddComponent<Image>();
-		Child(slot, "Text").AddComponent<Text>();
+		MainGUI.Child(slot, "Text").AddComponent<Text>();
 		slot.AddComponent<EquippedItemSlot>();
-		buffDisplay = Child(displays, "BuffDisplay").AddComponent<BuffDisplay>();
+		buffDisplay = MainGUI.Child(displays, "BuffDisplay").AddComponent<BuffDisplay>();
 		buffDisplay.equippedItemSlotPrefab = slot;
-		AddText(displays, "FPSCounter", string.Empty).gameObject.AddComponent<FPSCounter>();
+		MainGUI.AddText(displays, "FPSCounter", string.Empty).gameObject.AddComponent<FPSCounter>();
 		if (myAgent != null)
 		{
 			displays.SetActive(true);
@@ -53,10 +52,10 @@ public class NonClickableGUI : MonoBehaviour
 
 	void BuildStatusEffectDisplay(string displayName)
 	{
-		GameObject displayGo = Child(displays, displayName);
+		GameObject displayGo = MainGUI.Child(displays, displayName);
 		displayGo.AddComponent<CanvasGroup>();
-		Child(displayGo, "StatusEffectText").AddComponent<Text>();
-		Child(displayGo, "Mask");
+		MainGUI.Child(displayGo, "StatusEffectText").AddComponent<Text>();
+		MainGUI.Child(displayGo, "Mask");
 		displayGo.AddComponent<StatusEffectDisplay>();
 	}
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using static MainGUI;
 
 // The GUI drawn in the world beside what the player deals with: the buttons of the object being
 // interacted with (one engine Button each, labelled with the action's interface name; a click calls
@@ -41,38 +40,38 @@ public class WorldSpaceGUI : MonoBehaviour
 	{
 		gc = GameController.gameController;
 		gameObject.AddComponent<Canvas>();
-		scaler = Child(gameObject, "Scaler").transform;
+		scaler = MainGUI.Child(gameObject, "Scaler").transform;
 
-		GameObject thrownItemTarget = Child(scaler.gameObject, "ThrownItemTarget");
+		GameObject thrownItemTarget = MainGUI.Child(scaler.gameObject, "ThrownItemTarget");
 		thrownItemTarget.AddComponent<Image>();
 		thrownItemTarget.AddComponent<Movement>();
 		thrownItemTarget.SetActive(false);
 
 		// The weapon wheel: a box and nine images that InvDatabase fills with the player's weapons.
 		// It wakes once the player's inventory has given its images their agent.
-		weaponSelection = Child(scaler.gameObject, "WeaponSelection");
+		weaponSelection = MainGUI.Child(scaler.gameObject, "WeaponSelection");
 		weaponSelection.SetActive(false);
 		weaponSelection.AddComponent<CanvasGroup>();
-		Child(weaponSelection, "WeaponSelectBox").AddComponent<Image>();
+		MainGUI.Child(weaponSelection, "WeaponSelectBox").AddComponent<Image>();
 		for (int i = 1; i <= 9; i++)
 		{
-			GameObject image = Child(weaponSelection, "WeaponSelectImage" + i);
+			GameObject image = MainGUI.Child(weaponSelection, "WeaponSelectImage" + i);
 			image.AddComponent<Image>();
 			image.AddComponent<CanvasGroup>();
-			Child(image, "Text").AddComponent<Text>();
+			MainGUI.Child(image, "Text").AddComponent<Text>();
 			image.AddComponent<WeaponSelectImage>();
 		}
 
-		objectButtons = Child(scaler.gameObject, "ObjectButtons");
+		objectButtons = MainGUI.Child(scaler.gameObject, "ObjectButtons");
 		objectButtons.SetActive(false);
 
-		chest = Child(scaler.gameObject, "Chest");
-		chestTitle = Child(chest, "ChestTitle").AddComponent<Text>();
-		chestButtons = Child(chest, "ChestButtons");
+		chest = MainGUI.Child(scaler.gameObject, "Chest");
+		chestTitle = MainGUI.Child(chest, "ChestTitle").AddComponent<Text>();
+		chestButtons = MainGUI.Child(chest, "ChestButtons");
 		chest.SetActive(false);
 
-		objectNameDisplay = Child(scaler.gameObject, "ObjectNameDisplay");
-		objectNameDisplayText = Child(objectNameDisplay, "ObjectNameDisplayText").AddComponent<Text>();
+		objectNameDisplay = MainGUI.Child(scaler.gameObject, "ObjectNameDisplay");
+		objectNameDisplayText = MainGUI.Child(objectNameDisplay, "ObjectNameDisplayText").AddComponent<Text>();
 		objectNameDisplay.SetActive(false);
 	}
 
@@ -113,10 +112,10 @@ public class WorldSpaceGUI : MonoBehaviour
 				label += " - $" + price;
 			}
 			PlayfieldObject myObject = buttonsObject;
-			objectButtonList.Add(Pointable(MakeButton(objectButtons, "ObjectButton" + i, label, delegate { PressedObjectButton(myObject, buttonName, hasPrice, price); }), buttonName));
+			objectButtonList.Add(Pointable(MainGUI.MakeButton(objectButtons, "ObjectButton" + i, label, delegate { PressedObjectButton(myObject, buttonName, hasPrice, price); }), buttonName));
 		}
 		PlayfieldObject doneObject = buttonsObject;
-		objectButtonList.Add(Pointable(MakeButton(objectButtons, "ObjectButtonDone", InterfaceName("Done"), delegate { PressedDone(doneObject); }), "Done"));
+		objectButtonList.Add(Pointable(MainGUI.MakeButton(objectButtons, "ObjectButtonDone", InterfaceName("Done"), delegate { PressedDone(doneObject); }), "Done"));
 		objectButtons.SetActive(true);
 		openedObjectButtons = true;
 	}
@@ -159,7 +158,7 @@ public class WorldSpaceGUI : MonoBehaviour
 
 	public void HideObjectButtons()
 	{
-		ClearChildren(objectButtons);
+		MainGUI.ClearChildren(objectButtons);
 		objectButtonList.Clear();
 		buttonsObject = null;
 		objectButtons.SetActive(false);
@@ -225,7 +224,7 @@ public class WorldSpaceGUI : MonoBehaviour
 			myAgent.mainGUI.invInterface.CloseChest();
 			myAgent.mainGUI.HideInventory();
 		}
-		ClearChildren(chestButtons);
+		MainGUI.ClearChildren(chestButtons);
 		chestTitle.text = string.Empty;
 		chest.SetActive(false);
 		openedChest = false;
@@ -238,7 +237,7 @@ public class WorldSpaceGUI : MonoBehaviour
 	// Redoes the window's buttons from what the container now holds.
 	public void RefreshChest()
 	{
-		ClearChildren(chestButtons);
+		MainGUI.ClearChildren(chestButtons);
 		if (chestDatabase == null)
 		{
 			return;
@@ -262,19 +261,19 @@ public class WorldSpaceGUI : MonoBehaviour
 		{
 			InvItem item = items[i];
 			string label = ItemName(item);
-			Button button = MakeButton(chestButtons, "ChestItem" + i, label, delegate { PressedChestItem(item); });
+			Button button = MainGUI.MakeButton(chestButtons, "ChestItem" + i, label, delegate { PressedChestItem(item); });
 			string detail = item.invItemCount > 1 || item.isWeapon ? item.invItemCount.ToString() : string.Empty;
 			if (openedNPCChest)
 			{
 				detail += (detail.Length > 0 ? " " : string.Empty) + "$" + ItemPrice(item);
 			}
-			Child(button.gameObject, "Detail").AddComponent<Text>().text = detail;
+			MainGUI.Child(button.gameObject, "Detail").AddComponent<Text>().text = detail;
 		}
 		if (!openedNPCChest && items.Count > 0)
 		{
-			MakeButton(chestButtons, "ChestTakeAll", InterfaceName("TakeAll"), PressedChestTakeAll);
+			MainGUI.MakeButton(chestButtons, "ChestTakeAll", InterfaceName("TakeAll"), PressedChestTakeAll);
 		}
-		MakeButton(chestButtons, "ChestDone", InterfaceName("Done"), PressedChestDone);
+		MainGUI.MakeButton(chestButtons, "ChestDone", InterfaceName("Done"), PressedChestDone);
 	}
 
 	// The name an item is shown by (its table name, else its own name).
