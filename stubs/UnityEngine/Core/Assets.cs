@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's assets and services (not the real engine): Debug (warnings and errors to stderr; plain logs, as a built player keeps them out of sight, only with STANDIN_LOG set), Resources (text files beside the assembly, blank sprites, registered prefabs), TextAsset, Sprite, AudioClip, Material, Shader, Screen, SceneManager.
+// Stand-in for the Unity engine's assets and services (not the real engine): Debug (logs and errors to stderr, the engine's log), Resources (text files beside the assembly, blank sprites, registered prefabs), TextAsset, Sprite, AudioClip, Material, Shader, Screen, SceneManager.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,8 +7,7 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        static readonly bool showLogs = Environment.GetEnvironmentVariable("STANDIN_LOG") != null;
-        public static void Log(object message) { if (showLogs) Console.Error.WriteLine(message); }
+        public static void Log(object message) { Console.Error.WriteLine(message); }
         public static void Log(object message, Object context) { Log(message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
