@@ -16,9 +16,14 @@ public static class Program
 
 	static Agent Player { get { return gc.playerAgent; } }
 
-	// "--show-fps" sets the GameController's showFPS, as a scene's field would.
+	// "--show-fps" sets the GameController's showFPS, as a scene's field would; "--mail-server" runs
+	// the feedback form's mail server stand-in beside the game, with the form's host pointed at it,
+	// and prints what it received at the end.
 	public static void Main(string[] args)
 	{
+		MailServer mail = args.Contains("--mail-server") ? new MailServer() : null;
+		if (mail != null)
+			Environment.SetEnvironmentVariable("STANDIN_HOST_MAP", "feedback.example=" + mail.HostPort);
 		Start(args.Contains("--show-fps"));
 		Console.WriteLine("The game has started.");
 		Console.WriteLine(Screen());
@@ -33,6 +38,9 @@ public static class Program
 				break;
 			Console.WriteLine(Command(line));
 		}
+		if (mail != null)
+			foreach (MailMessage m in mail.Received)
+				Console.WriteLine("The mail server holds: \"" + m.subject + "\" from " + m.email + ": " + m.message.Replace("\n", " / "));
 		Console.WriteLine("Bye.");
 	}
 
