@@ -57,6 +57,12 @@ public class TalkText : MonoBehaviour
 
 	void Update()
 	{
+		// The speaker gone (its level cleared), its line goes with it.
+		if (playfieldObject == null)
+		{
+			Destroy(gameObject);
+			return;
+		}
 		if (timeLeft > 0f)
 		{
 			timeLeft -= Time.deltaTime;

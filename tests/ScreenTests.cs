@@ -183,6 +183,9 @@ public class ScreenTests
 	{
 		GameController gc = StartGame();
 		Agent player = gc.playerAgent;
+		string said = gc.nameDB.GetName("Shopkeeper_Interact_1", "Dialogue");
+		Assert.Contains(said, Program.Command("interact Shopkeeper"));
+		Program.Command("press " + gc.nameDB.GetName("Done", "Interface"));
 		Program.Command("interact Exit");
 		Assert.True(gc.finishedLevel && player.finishedLevel);
 		Assert.True(gc.mainGUI.openedStatsScreen);
@@ -191,6 +194,7 @@ public class ScreenTests
 		Assert.Equal(2, gc.sessionDataBig.curLevel);
 		Assert.False(gc.finishedLevel || player.finishedLevel);
 		Assert.Contains("\"" + gc.nameDB.GetName("GeneratingFloor", "Interface") + " 2", shown);
+		Assert.DoesNotContain(said, shown);                          // the cleared level's lines go with it
 		Assert.Contains(gc.nameDB.GetName("Sign_CopRules", "Dialogue"), Program.Command("interact Sign"));
 
 		// After a death, the home base's exit opens the floors; a floor starts a run with the chosen loadout.
