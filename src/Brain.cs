@@ -199,8 +199,12 @@ public class Brain : MonoBehaviour
 				MoveTo (agent.assignedPos, 0.32f);
 			else
 				Stop ();
-		} else if (goal == "RobotFollow" && NearestPlayer () != null) {
-			MoveTo (NearestPlayer ().tr.position, meleeRange * 0.75f);
+		} else if (goal == "RobotFollow") {
+			Agent target = NearestPlayer ();
+			if (target != null)
+				MoveTo (target.tr.position, meleeRange * 0.75f);
+			else
+				Stop ();
 		} else if (goal == "AnswerDoor" || goal == "Distracted" || goal == "Investigate") {
 			// A door is walked into until it opens; a window or a noise is gone up to.
 			Door door = noiseObject as Door;
