@@ -28,6 +28,11 @@ public class Brain : MonoBehaviour
 	float noiseTime;
 	Vector2 staggerDir;
 
+	// The way round the walls: the tile centres still to walk through, and the goal's tile it leads to (x -1: to
+	// be worked out again).
+	List<Vector3> path = new List<Vector3> ();
+	int pathGoalX = -1, pathGoalY;
+
 	void Awake ()
 	{
 		gc = GameController.gameController;
@@ -48,6 +53,7 @@ public class Brain : MonoBehaviour
 		if (agent.pathfindingAI != null && agent.pathfindingAI.rePath) {
 			agent.pathfindingAI.rePath = false;
 			thinkTimer = 0f;
+			pathGoalX = -1;
 		}
 		if (noiseTime > 0f) {
 			noiseTime -= Time.deltaTime;
@@ -274,17 +280,21 @@ public class Brain : MonoBehaviour
 		agent.assignedPos = Vector3.zero;
 	}
 
-	// Walks toward pos until within stopDistance of it (0 walks on); a confused agent walks the
-	// other way.
+	// Walks toward pos until within stopDistance of it (0 walks on), round the walls that stand
+	// between; a confused agent walks the other way.
 	void MoveTo (Vector3 pos, float stopDistance)
 	{
 		Vector2 toPos = pos - agent.tr.position;
-		if (agent.statusEffects.hasStatusEffect ("Confused"))
+		bool confused = agent.statusEffects.hasStatusEffect ("Confused");
+		if (confused)
 			toPos = -toPos;
-		if (stopDistance > 0f && toPos.magnitude <= stopDistance) {
+		bool walled = !confused && WallsBetween (pos);
+		if (stopDistance > 0f && toPos.magnitude <= stopDistance && !walled) {
 			Stop ();
 			return;
 		}
+		if (walled)
+			toPos = NextStep (pos) - agent.tr.position;
 		if (agent.rb == null || toPos.sqrMagnitude < 0.0001f)
 			return;
 		float runSpeed = agent.speed * ((agent.alwaysRun || agent.tempRun) ? 1.5f : 1f);
@@ -293,6 +303,75 @@ public class Brain : MonoBehaviour
 		agent.walking = true;
 		agent.pathing = 1;
 		moving = true;
+	}
+
+	// A wall tile on the line from the agent to pos, pos's own tile aside (a window gone up to).
+	bool WallsBetween (Vector3 pos)
+	{
+		TileInfo tiles = gc.tileInfo;
+		if (tiles == null || tiles.tileArray == null)
+			return false;
+		int gx, gy, x, y;
+		tiles.TileAt (pos, out gx, out gy);
+		int steps = Mathf.CeilToInt (Vector2.Distance (agent.tr.position, pos) / (TileInfo.tileSize / 4f));
+		for (int i = 1; i < steps; i++) {
+			tiles.TileAt (Vector3.Lerp (agent.tr.position, pos, (float)i / steps), out x, out y);
+			if ((x != gx || y != gy) && tiles.tileArray [x, y].wallMaterial != string.Empty)
+				return true;
+		}
+		return false;
+	}
+
+	// The next tile centre on the way to pos, worked out again when pos moves to another tile, rePath
+	// is set or the agent is pushed off the way; pos itself when there is no way.
+	Vector3 NextStep (Vector3 pos)
+	{
+		int gx, gy;
+		gc.tileInfo.TileAt (pos, out gx, out gy);
+		if (gx != pathGoalX || gy != pathGoalY || (path.Count > 0 && Vector2.Distance (agent.tr.position, path [0]) > TileInfo.tileSize * 2f)) {
+			pathGoalX = gx;
+			pathGoalY = gy;
+			FindPath (gx, gy);
+		}
+		while (path.Count > 0 && Vector2.Distance (agent.tr.position, path [0]) < 0.16f)
+			path.RemoveAt (0);
+		return path.Count > 0 ? path [0] : pos;
+	}
+
+	// A plain search over the tile grid from the goal's tile back to the agent's: walls are closed
+	// (the two tiles themselves open, door tiles are floor), and no step cuts a wall's corner.
+	void FindPath (int gx, int gy)
+	{
+		TileInfo tiles = gc.tileInfo;
+		int sx, sy, w = tiles.width, goal = gx + gy * w;
+		tiles.TileAt (agent.tr.position, out sx, out sy);
+		path.Clear ();
+		int[] toward = new int[w * tiles.height]; // 1 + the tile one step nearer the goal; 0 not reached
+		Queue<int> open = new Queue<int> ();
+		toward [goal] = goal + 1;
+		open.Enqueue (goal);
+		while (open.Count > 0 && toward [sx + sy * w] == 0) {
+			int i = open.Dequeue (), x = i % w, y = i / w;
+			for (int dx = -1; dx <= 1; dx++) {
+				for (int dy = -1; dy <= 1; dy++) {
+					int nx = x + dx, ny = y + dy;
+					if (!tiles.InGrid (nx, ny) || toward [nx + ny * w] != 0 || !Open (nx, ny, sx, sy, gx, gy)
+					    || !Open (nx, y, sx, sy, gx, gy) || !Open (x, ny, sx, sy, gx, gy))
+						continue;
+					toward [nx + ny * w] = i + 1;
+					open.Enqueue (nx + ny * w);
+				}
+			}
+		}
+		for (int i = sx + sy * w; toward [i] != 0 && i != goal;) {
+			i = toward [i] - 1;
+			path.Add (tiles.TilePosition (i % w, i / w));
+		}
+	}
+
+	bool Open (int x, int y, int sx, int sy, int gx, int gy)
+	{
+		return gc.tileInfo.tileArray [x, y].wallMaterial == string.Empty || (x == sx && y == sy) || (x == gx && y == gy);
 	}
 
 	void Stop ()

@@ -73,6 +73,23 @@ namespace UnityEngine
         public float radius;
         public Vector2 half;
 
+        // The same shape, by more (or less) all round.
+        public Shape2D Grown(float by) => new Shape2D { circle = circle, center = center, radius = radius + by, half = new Vector2(half.x + by, half.y + by) };
+
+        // The way out of o for this shape where they meet: from o's nearest point (a box's corner too), or out of
+        // the nearer face of two boxes.
+        public Vector2 Away(Shape2D o)
+        {
+            if (!circle && !o.circle)
+            {
+                float px = half.x + o.half.x - Math.Abs(center.x - o.center.x), py = half.y + o.half.y - Math.Abs(center.y - o.center.y);
+                return px < py ? new Vector2(Math.Sign(center.x - o.center.x), 0f) : new Vector2(0f, Math.Sign(center.y - o.center.y));
+            }
+            if (!circle) return -o.Away(this);
+            Vector2 q = o.circle ? o.center : new Vector2(Mathf.Clamp(center.x, o.center.x - o.half.x, o.center.x + o.half.x), Mathf.Clamp(center.y, o.center.y - o.half.y, o.center.y + o.half.y));
+            return (center - q).normalized;
+        }
+
         public float MinX => center.x - (circle ? radius : half.x);
         public float MaxX => center.x + (circle ? radius : half.x);
 

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's 2D physics (not the real engine): queries against box/circle colliders, and a step that
-// moves rigidbodies and raises trigger/collision enter/stay/exit messages (no solid response, no rigidbody required).
+// moves rigidbodies (a dynamic body stops at solid colliders that have no rigidbody or a kinematic one, and slides along
+// them) and raises trigger/collision enter/stay/exit messages (no rigidbody required).
 using System;
 using System.Collections.Generic;
 
@@ -47,7 +48,13 @@ namespace UnityEngine
                                                  + System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(b);
         }
 
+        // How far a body may sink into a solid (so it slides along one it touches), and how near a dynamic body must come
+        // to a solid for the two to touch.
+        internal const float Slop = 0.0001f, Skin = 0.01f;
+
         static readonly HashSet<Pair> ignored = new HashSet<Pair>();
+
+        internal static bool Ignored(Collider2D a, Collider2D b) => ignored.Contains(new Pair(a, b));
         static Dictionary<Pair, bool> touching = new Dictionary<Pair, bool>(); // value: trigger contact
 
         public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)
@@ -140,8 +147,9 @@ namespace UnityEngine
         internal static void Simulate(float step)
         {
             Collider2D.made.RemoveAll(c => c.destroyed);
+            var solids = Live(AllLayers).FindAll(e => !e.col.isTrigger && (e.col.attachedRigidbody == null || e.col.attachedRigidbody.isKinematic));
             foreach (Rigidbody2D rb in Object.FindObjectsOfType<Rigidbody2D>())
-                if (rb != null) rb.Step(step);
+                if (rb != null) rb.Step(step, solids);
 
             ignored.RemoveWhere(p => p.a == null || p.b == null);
 
@@ -157,7 +165,7 @@ namespace UnityEngine
             for (int oi = 0; oi < order.Length; oi++)
             {
                 var (ca, sa) = live[order[oi]];
-                float maxX = sa.MaxX;
+                float maxX = sa.MaxX + Skin;
                 for (int oj = oi + 1; oj < order.Length; oj++)
                 {
                     var (cb, sb) = live[order[oj]];
@@ -166,7 +174,9 @@ namespace UnityEngine
                     Rigidbody2D ra = rbs[order[oi]], rb = rbs[order[oj]];
                     if (!ReferenceEquals(ra, null) && ReferenceEquals(ra, rb)) continue; // parts of one body
                     var pair = new Pair(ca, cb);
-                    if (ignored.Contains(pair) || !sa.Overlaps(sb)) continue;
+                    // A dynamic body and a solid touch when they are within Skin of each other, as a body stopped at a solid is.
+                    bool skin = !ca.isTrigger && !cb.isTrigger && (ra != null && !ra.isKinematic || rb != null && !rb.isKinematic);
+                    if (ignored.Contains(pair) || !(skin ? sa.Grown(Skin) : sa).Overlaps(sb)) continue;
                     now[pair] = ca.isTrigger || cb.isTrigger;
                 }
             }
