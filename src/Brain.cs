@@ -305,21 +305,43 @@ public class Brain : MonoBehaviour
 		moving = true;
 	}
 
-	// A wall tile on the line from the agent to pos, pos's own tile aside (a window gone up to).
+	// A wall or a solid object on the line from the agent to pos, pos's own tile aside (a window or
+	// a television gone up to).
 	bool WallsBetween (Vector3 pos)
 	{
 		TileInfo tiles = gc.tileInfo;
 		if (tiles == null || tiles.tileArray == null)
 			return false;
+		HashSet<int> objects = ObjectTiles ();
 		int gx, gy, x, y;
 		tiles.TileAt (pos, out gx, out gy);
 		int steps = Mathf.CeilToInt (Vector2.Distance (agent.tr.position, pos) / (TileInfo.tileSize / 4f));
 		for (int i = 1; i < steps; i++) {
 			tiles.TileAt (Vector3.Lerp (agent.tr.position, pos, (float)i / steps), out x, out y);
-			if ((x != gx || y != gy) && tiles.tileArray [x, y].wallMaterial != string.Empty)
+			if ((x != gx || y != gy) && !Open (x, y, objects))
 				return true;
 		}
 		return false;
+	}
+
+	// The tiles (x + y * width) of the solid objects that the pathing graph knows, doors aside: a
+	// closed door is walked into, to be opened or knocked on.
+	HashSet<int> ObjectTiles ()
+	{
+		HashSet<int> objects = new HashSet<int> ();
+		int x, y;
+		foreach (ObjectReal objectReal in gc.objectRealList) {
+			if (objectReal == null || objectReal is Door || objectReal.objectCollider == null || !objectReal.objectCollider.enabled || objectReal.objectCollider.isTrigger)
+				continue;
+			gc.tileInfo.TileAt (objectReal.tr.position, out x, out y);
+			objects.Add (x + y * gc.tileInfo.width);
+		}
+		return objects;
+	}
+
+	bool Open (int x, int y, HashSet<int> objects)
+	{
+		return gc.tileInfo.tileArray [x, y].wallMaterial == string.Empty && !objects.Contains (x + y * gc.tileInfo.width);
 	}
 
 	// The next tile centre on the way to pos, worked out again when pos moves to another tile, rePath
@@ -338,40 +360,37 @@ public class Brain : MonoBehaviour
 		return path.Count > 0 ? path [0] : pos;
 	}
 
-	// A plain search over the tile grid from the goal's tile back to the agent's: walls are closed
-	// (the two tiles themselves open, door tiles are floor), and no step cuts a wall's corner.
+	// A plain search over the tile grid from the goal's tile back to the agent's, through open tiles
+	// (the two tiles themselves open too), no step cutting a corner.
 	void FindPath (int gx, int gy)
 	{
 		TileInfo tiles = gc.tileInfo;
-		int sx, sy, w = tiles.width, goal = gx + gy * w;
+		HashSet<int> objects = ObjectTiles ();
+		int sx, sy, w = tiles.width, start, goal = gx + gy * w;
 		tiles.TileAt (agent.tr.position, out sx, out sy);
+		start = sx + sy * w;
 		path.Clear ();
 		int[] toward = new int[w * tiles.height]; // 1 + the tile one step nearer the goal; 0 not reached
 		Queue<int> open = new Queue<int> ();
 		toward [goal] = goal + 1;
 		open.Enqueue (goal);
-		while (open.Count > 0 && toward [sx + sy * w] == 0) {
+		while (open.Count > 0 && toward [start] == 0) {
 			int i = open.Dequeue (), x = i % w, y = i / w;
 			for (int dx = -1; dx <= 1; dx++) {
 				for (int dy = -1; dy <= 1; dy++) {
-					int nx = x + dx, ny = y + dy;
-					if (!tiles.InGrid (nx, ny) || toward [nx + ny * w] != 0 || !Open (nx, ny, sx, sy, gx, gy)
-					    || !Open (nx, y, sx, sy, gx, gy) || !Open (x, ny, sx, sy, gx, gy))
+					int nx = x + dx, ny = y + dy, next = nx + ny * w;
+					if (!tiles.InGrid (nx, ny) || toward [next] != 0 || !(Open (nx, ny, objects) || next == start)
+					    || !(Open (nx, y, objects) || nx + y * w == start) || !(Open (x, ny, objects) || x + ny * w == start))
 						continue;
-					toward [nx + ny * w] = i + 1;
-					open.Enqueue (nx + ny * w);
+					toward [next] = i + 1;
+					open.Enqueue (next);
 				}
 			}
 		}
-		for (int i = sx + sy * w; toward [i] != 0 && i != goal;) {
+		for (int i = start; toward [i] != 0 && i != goal;) {
 			i = toward [i] - 1;
 			path.Add (tiles.TilePosition (i % w, i / w));
 		}
-	}
-
-	bool Open (int x, int y, int sx, int sy, int gx, int gy)
-	{
-		return gc.tileInfo.tileArray [x, y].wallMaterial == string.Empty || (x == sx && y == sy) || (x == gx && y == gy);
 	}
 
 	void Stop ()

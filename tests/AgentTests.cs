@@ -744,6 +744,47 @@ public class AgentTests
 		Assert.Empty(Host.Errors);
 	}
 
+	// Walks the agent for a while: never inside a wall; how near it came to the place.
+	float WalkNear(Agent agent, Vector3 place)
+	{
+		float nearest = float.MaxValue;
+		for (int i = 0; i < 80; i++)
+		{
+			Host.Step(5);
+			Assert.Null(gc.tileInfo.IsOverlapping(agent.tr.position, "Wall"));
+			nearest = Mathf.Min(nearest, Vector2.Distance(agent.tr.position, place));
+		}
+		return nearest;
+	}
+
+	[Fact]
+	public void ACopCalledByTheOfficeCameraComesInByItsDoor()
+	{
+		Start();
+		Cmd("go 15.5 19.5");
+		Agent cop = Spawn("Cop");
+		Cmd("go 14.08 24.96");
+		Assert.True(WalkNear(cop, Program.Find("FrontDoor").transform.position) < 0.7f);
+		Assert.True(gc.tileInfo.IsIndoors(cop.tr.position));
+	}
+
+	[Fact]
+	public void AFollowerFollowsThePlayerIntoTheOfficeByItsDoor()
+	{
+		Start();
+		Cmd("go 17 19");
+		Agent gang = Spawn("Gangbanger");
+		Cmd("give Money 100");
+		Cmd("interact Gangbanger");
+		Press("HireAsProtection");
+		Cmd("interact FrontDoor");
+		Cmd("press Use Lockpick");
+		Cmd("wait 150");
+		Cmd("go 16.6 25.6");
+		Assert.True(WalkNear(gang, player.tr.position) < 1.4f);
+		Assert.True(gc.tileInfo.IsIndoors(gang.tr.position));
+	}
+
 	[Fact]
 	public void AHateratedAgentIsSetUponAndTheCopsArrestWhomTheyBringDown()
 	{

@@ -348,4 +348,21 @@ public class CombatTests
 		Host.Step(5);
 		Assert.DoesNotContain(walledOff.gameObject, sight.LOSList);
 	}
+
+	// Shotgun pellets knock a hobo toward the start house's corner: it stops at the wall, where the shots still reach it.
+	[Fact]
+	public void AnAgentKnockedBackStopsAtAWallAndIsShotDeadThere()
+	{
+		GameController gc = StartGame();
+		Program.Command("go 5.12 4.2");
+		Agent hobo = Spawn<Agent>("Hobo");
+		Program.Command("go 7.5 2.9");
+		Arm(gc, "Shotgun", 50);
+		for (int shots = 0; shots < 12 && !hobo.dead; shots++)
+		{
+			Program.Command("attack Hobo");
+			Assert.DoesNotContain(Physics2D.OverlapCircleAll(hobo.tr.position, 0.23f), c => c.CompareTag("Wall"));
+		}
+		Assert.True(hobo.dead);
+	}
 }
