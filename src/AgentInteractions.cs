@@ -1820,6 +1820,7 @@ public class AgentInteractions
         {
             InvItem remoteItem = new InvItem();
             remoteItem.invItemName = "SlaveHelmetRemote";
+            remoteItem.invItemCount = 1;
             remoteItem.SetupDetails(false);
             bool okToContinue = true;
             // The remote item is built first only so the inventory check can test for room for

@@ -221,7 +221,7 @@ public class InvItem : IComparable<InvItem>
 		{ "Note", "Tool 0 1 0 cat=Usable toolbar owner" },
 		{ "QuickEscapeTeleporter", "Tool 60 1 0 stack cat=Usable toolbar owner" },
 		{ "Teleporter", "Tool 80 1 0 stack cat=Usable toolbar owner" },
-		{ "SlaveHelmetRemote", "Tool 0 1 0 stack cat=Usable toolbar noClone" },
+		{ "SlaveHelmetRemote", "Tool 0 1 0 cat=Usable toolbar noClone" },
 		{ "TimeBomb", "Tool 80 1 0 stack cat=Usable,Explosive toolbar owner" },
 		{ "BigBomb", "Tool 120 1 0 stack cat=Explosive owner" },
 		{ "VisionDetector", "Tool 40 1 0 cat=Usable toolbar owner" },

@@ -20,6 +20,7 @@ public class LoadLevel : MonoBehaviour
 	public Vector3 playerStartPos;
 	public LevelFeelings levelFeelings;
 	List<string[]> layout;
+	List<KeyValuePair<Agent, string>> layoutItems = new List<KeyValuePair<Agent, string>>();
 
 	private void Awake()
 	{
@@ -157,7 +158,8 @@ public class LoadLevel : MonoBehaviour
 	}
 
 	// A placement's state: field=value sets the field (a name refers to an earlier placement, added to a
-	// list field), item=NAME gives the agent an item, a bare word calls the method of that name.
+	// list field), item=NAME gives the agent an item once it has started, a bare word calls the method
+	// of that name.
 	void SetState(object target, string[] line, Dictionary<string, PlayfieldObject> placed)
 	{
 		for (int i = 4; i < line.Length; i++)
@@ -172,7 +174,7 @@ public class LoadLevel : MonoBehaviour
 				continue;
 			if (pair[0] == "item")
 			{
-				((Agent)target).inventory.AddItem(pair[1], 1);
+				layoutItems.Add(new KeyValuePair<Agent, string>((Agent)target, pair[1]));
 				continue;
 			}
 			System.Reflection.FieldInfo field = target.GetType().GetField(pair[0]);
@@ -250,6 +252,9 @@ public class LoadLevel : MonoBehaviour
 	{
 		// One frame for every placed object's Start, then the level counts as loaded.
 		yield return null;
+		foreach (KeyValuePair<Agent, string> item in layoutItems)
+			item.Key.inventory.AddItem(item.Value, 1);
+		layoutItems.Clear();
 		gc.tileInfo.DirtyWalls();
 		gc.loadComplete = true;
 		loadingLevel = false;

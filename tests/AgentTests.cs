@@ -441,6 +441,28 @@ public class AgentTests
 		Assert.Empty(Host.Errors);
 	}
 
+	// The level's own slaves wear the helmets of its layout; each bought one comes with a remote of its own.
+	[Fact]
+	public void EachOfTheLevelsBoughtSlavesHasItsOwnRemote()
+	{
+		Start();
+		Agent[] slaves = { (Agent)Program.Find("Slave"), (Agent)Program.Find("Slave2") };
+		Cmd("give Money 200");
+		Cmd("interact Slavemaster");
+		Press("PurchaseSlave");
+		Cmd("interact Slavemaster");
+		Press("PurchaseSlave");
+		InvItem[] remotes = player.inventory.InvItemList.Where(i => i.invItemName == "SlaveHelmetRemote").ToArray();
+		Assert.Equal(2, remotes.Length);
+		Assert.All(remotes, r => Assert.Equal(1, r.invItemCount));
+		Assert.Equal(remotes.Select(r => r.tiedToItemCode).OrderBy(c => c), slaves.Select(a => a.inventory.FindItem("SlaveHelmet").tiedToItemCode).OrderBy(c => c));
+		Agent first = slaves.Single(a => a.inventory.FindItem("SlaveHelmet").tiedToItemCode == remotes[0].tiedToItemCode);
+		Cmd("use SlaveHelmetRemote");
+		Assert.True(first.dead);
+		Assert.NotNull(slaves.Single(a => a != first).inventory.FindItem("SlaveHelmet"));
+		Assert.Empty(Host.Errors);
+	}
+
 	[Fact]
 	public void AnAlignedSlavemasterGivesOneSlaveFree()
 	{
