@@ -479,6 +479,8 @@ public class MainGUI : MonoBehaviour
 		statsScreenScript.timeToNextStep = 0f;
 		statsScreenScript.firstTimeNormal = true;
 		statsScreenScript.firstTimeDeath = true;
+		statsScreenScript.gavePoints = false;
+		statsScreenScript.gaveHighScore = false;
 		statsScreenScript.instructionText.gameObject.SetActive(true);
 		statsScreenScript.gameObject.SetActive(true);
 		openedStatsScreen = true;

@@ -295,6 +295,23 @@ public class ScreenTests
 	}
 
 	[Fact]
+	public void TheSecondFloorsExitAwardsItsBonusesTooAndTheLevelGainedOpensTheTraitChoice()
+	{
+		GameController gc = StartGame();
+		string cont = "press " + gc.nameDB.GetName("Continue", "Interface");
+		Program.Command("interact Exit");
+		Host.Step(25);
+		Program.Command(cont);
+		Program.Command("wait 100");
+		Program.Command("interact Exit");
+		Assert.Equal(1, gc.playerAgent.skillPoints.levelsGained);
+		Host.Step(25);
+		Program.Command(cont);
+		Assert.Equal(gc.nameDB.GetName("TraitSelection", "Interface"), Menu(gc).titleText.text);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void TwoLevelsGainedReopenTheTraitChoiceAndATwitchVoteChoosesForThePlayer()
 	{
 		GameController gc = StartGame();
