@@ -4,7 +4,8 @@ using UnityEngine.UI;
 // The HUD part of a player's screen that takes no clicks: the status effect list, the trait list,
 // the equipped-item row (BuffDisplay) and the frames-a-second counter (shown when gc.showFPS). Its
 // pieces read their player from agent when they start, so they sit in an inactive holder that wakes
-// once the player is known (MainGUI hands it over, or it finds player 1 or 2 itself).
+// once the player is known (MainGUI hands it over, or it finds player 1 or 2 itself); a later player
+// is handed to the status effect and trait lists.
 public class NonClickableGUI : MonoBehaviour
 {
 	GameController gc;
@@ -19,6 +20,19 @@ public class NonClickableGUI : MonoBehaviour
 			if (value != null && displays != null && !displays.activeSelf)
 			{
 				displays.SetActive(true);
+			}
+			else if (value != null && displays != null)
+			{
+				// A new player (after a death): the lists follow it, and the last one's lines slide out.
+				foreach (StatusEffectDisplay display in displays.GetComponentsInChildren<StatusEffectDisplay>())
+				{
+					display.agent = value;
+					display.statusEffects = value.statusEffects;
+					foreach (StatusEffectDisplayPiece piece in display.textPieces)
+					{
+						piece.isDone = true;
+					}
+				}
 			}
 		}
 	}

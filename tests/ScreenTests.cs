@@ -472,6 +472,26 @@ public class ScreenTests
 	}
 
 	[Fact]
+	public void AfterADeathTheListsShowTheNewCharactersEffectsNotTheDeadOnesTraits()
+	{
+		GameController gc = StartGame();
+		gc.playerAgent.statusEffects.AddTrait("MedicalProfessional");
+		gc.playerAgent.statusEffects.ChangeHealth(-500f);
+		Host.Step(2);
+		gc.loadLevel.RestartGame(0);
+		Host.Step(3);
+		Program.Command("interact Exit");
+		Program.Command("press " + gc.sessionDataBig.floorUnlocks[0].unlockRealName);
+		Program.Command("press " + gc.nameDB.GetName("StartGame", "Interface"));
+		Program.Command("give Cocaine 1");
+		string shown = Program.Command("use Cocaine");
+		Assert.Contains("<color=magenta>" + gc.nameDB.GetName("Fast", "StatusEffect") + " ", shown);
+		Assert.DoesNotContain(gc.nameDB.GetName("MedicalProfessional", "StatusEffect"), shown);
+		Assert.Same(gc.playerAgent, Display("TraitDisplay").agent);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void WornArmorTakesASlotInTheBuffRowAndLeavesItWhenTakenOff()
 	{
 		GameController gc = StartGame();
