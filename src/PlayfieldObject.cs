@@ -511,7 +511,7 @@ public class PlayfieldObject : MonoBehaviour
 			}
 		}
 
-		// Victim modifiers stack multiplicatively in this order, e.g. 30 with ResistDamageMed and
+		// Victim modifiers stack multiplicatively in this order, e.g. 30 with ResistDamageMedium and
 		// Frozen is 30 / 1.5 * 2 = 40.
 		if (agent != null) {
 			if (agent.statusEffects.hasTrait ("NumbToPain")) {
@@ -520,7 +520,7 @@ public class PlayfieldObject : MonoBehaviour
 			if (agent.statusEffects.hasTrait ("ResistDamageSmall")) {
 				damage /= 1.25f;
 			}	
-			if (agent.statusEffects.hasTrait ("ResistDamageMed")) {
+			if (agent.statusEffects.hasTrait ("ResistDamageMedium")) {
 				damage /= 1.5f;
 			}	
 			if (agent.statusEffects.hasTrait ("ResistDamageLarge")) {

@@ -177,6 +177,22 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void ThickerSkinLessensTheDamageTaken()
+	{
+		GameController gc = StartGame();
+		Agent player = gc.playerAgent;
+		gc.spawnerMain.SpawnExplosion(null, player.tr.position, "Normal");
+		Program.Command("wait 50");
+		float plain = player.healthMax - player.health;
+		player.statusEffects.ChangeHealth(plain);
+		player.statusEffects.AddTrait("ResistDamageMedium");
+		gc.spawnerMain.SpawnExplosion(null, player.tr.position, "Normal");
+		Program.Command("wait 50");
+		Assert.Equal((int)(plain / 1.5f), player.healthMax - player.health);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void ASteelWallTakesABlastAndShieldsWhatIsBehindIt()
 	{
 		GameController gc = StartGame();
