@@ -591,4 +591,18 @@ public class ObjectTests
 		Assert.NotNull(gc.startingPoint);
 		Assert.Equal(gc.loadLevel.playerStartPos, gc.startingPoint.tr.position);
 	}
+
+	[Fact]
+	public void TheLevelsArmedBackDoorOffersADisarmAndAFailedTrySetsItOff()
+	{
+		StartGame();
+		Door door = (Door)Program.Find("BackDoor");
+		Assert.True(door.hasDetonator && door.locked);
+		Assert.Contains(Button("AttemptDisarmDoorDetonator") + " (50%)]", Do("interact BackDoor"));
+		Random.InitState(2); // a seed whose 50% try fails
+		Do(Press("AttemptDisarmDoorDetonator"), "wait 150");
+		Assert.True(door.destroyed);
+		Assert.True(player.health < player.healthMax);
+		Assert.Empty(Host.Errors);
+	}
 }
