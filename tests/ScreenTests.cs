@@ -295,6 +295,23 @@ public class ScreenTests
 	}
 
 	[Fact]
+	public void TheSecondFloorsExitAwardsItsBonusesTooAndTheLevelGainedOpensTheTraitChoice()
+	{
+		GameController gc = StartGame();
+		string cont = "press " + gc.nameDB.GetName("Continue", "Interface");
+		Program.Command("interact Exit");
+		Host.Step(25);
+		Program.Command(cont);
+		Program.Command("wait 100");
+		Program.Command("interact Exit");
+		Assert.Equal(1, gc.playerAgent.skillPoints.levelsGained);
+		Host.Step(25);
+		Program.Command(cont);
+		Assert.Equal(gc.nameDB.GetName("TraitSelection", "Interface"), Menu(gc).titleText.text);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void TwoLevelsGainedReopenTheTraitChoiceAndATwitchVoteChoosesForThePlayer()
 	{
 		GameController gc = StartGame();
@@ -451,6 +468,26 @@ public class ScreenTests
 		gc.levelType = "HomeBase";
 		effects.RefreshDisplays();
 		Assert.Equal(string.Empty, traits.textPieces[0].myText.text);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void AfterADeathTheListsShowTheNewCharactersEffectsNotTheDeadOnesTraits()
+	{
+		GameController gc = StartGame();
+		gc.playerAgent.statusEffects.AddTrait("MedicalProfessional");
+		gc.playerAgent.statusEffects.ChangeHealth(-500f);
+		Host.Step(2);
+		gc.loadLevel.RestartGame(0);
+		Host.Step(3);
+		Program.Command("interact Exit");
+		Program.Command("press " + gc.sessionDataBig.floorUnlocks[0].unlockRealName);
+		Program.Command("press " + gc.nameDB.GetName("StartGame", "Interface"));
+		Program.Command("give Cocaine 1");
+		string shown = Program.Command("use Cocaine");
+		Assert.Contains("<color=magenta>" + gc.nameDB.GetName("Fast", "StatusEffect") + " ", shown);
+		Assert.DoesNotContain(gc.nameDB.GetName("MedicalProfessional", "StatusEffect"), shown);
+		Assert.Same(gc.playerAgent, Display("TraitDisplay").agent);
 		Assert.Empty(Host.Errors);
 	}
 
