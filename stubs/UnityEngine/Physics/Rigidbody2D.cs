@@ -54,9 +54,10 @@ namespace UnityEngine
                     }
                     Free(s, done + rest * hi, near, out Shape2D met);
                     done += rest * lo;
-                    s.center += rest * lo;
                     rest *= 1f - lo;
-                    Vector2 n = s.Away(met);
+                    Shape2D at = s;
+                    at.center += done;
+                    Vector2 n = at.Away(met);
                     rest -= n * Mathf.Min(0f, Vector2.Dot(rest, n));
                 }
                 move = done;
