@@ -288,13 +288,14 @@ public class Brain : MonoBehaviour
 		bool confused = agent.statusEffects.hasStatusEffect ("Confused");
 		if (confused)
 			toPos = -toPos;
-		bool walled = !confused && WallsBetween (pos);
+		HashSet<int> objects = null;
+		bool walled = !confused && WallsBetween (pos, out objects);
 		if (stopDistance > 0f && toPos.magnitude <= stopDistance && !walled) {
 			Stop ();
 			return;
 		}
 		if (walled)
-			toPos = NextStep (pos) - agent.tr.position;
+			toPos = NextStep (pos, objects) - agent.tr.position;
 		if (agent.rb == null || toPos.sqrMagnitude < 0.0001f)
 			return;
 		float runSpeed = agent.speed * ((agent.alwaysRun || agent.tempRun) ? 1.5f : 1f);
@@ -306,13 +307,14 @@ public class Brain : MonoBehaviour
 	}
 
 	// A wall or a solid object on the line from the agent to pos, pos's own tile aside (a window or
-	// a television gone up to).
-	bool WallsBetween (Vector3 pos)
+	// a television gone up to); objects is left holding the solid objects' tiles, for the way round.
+	bool WallsBetween (Vector3 pos, out HashSet<int> objects)
 	{
 		TileInfo tiles = gc.tileInfo;
+		objects = null;
 		if (tiles == null || tiles.tileArray == null)
 			return false;
-		HashSet<int> objects = ObjectTiles ();
+		objects = ObjectTiles ();
 		int gx, gy, x, y;
 		tiles.TileAt (pos, out gx, out gy);
 		int steps = Mathf.CeilToInt (Vector2.Distance (agent.tr.position, pos) / (TileInfo.tileSize / 4f));
@@ -346,14 +348,14 @@ public class Brain : MonoBehaviour
 
 	// The next tile centre on the way to pos, worked out again when pos moves to another tile, rePath
 	// is set or the agent is pushed off the way; pos itself when there is no way.
-	Vector3 NextStep (Vector3 pos)
+	Vector3 NextStep (Vector3 pos, HashSet<int> objects)
 	{
 		int gx, gy;
 		gc.tileInfo.TileAt (pos, out gx, out gy);
 		if (gx != pathGoalX || gy != pathGoalY || (path.Count > 0 && Vector2.Distance (agent.tr.position, path [0]) > TileInfo.tileSize * 2f)) {
 			pathGoalX = gx;
 			pathGoalY = gy;
-			FindPath (gx, gy);
+			FindPath (gx, gy, objects);
 		}
 		while (path.Count > 0 && Vector2.Distance (agent.tr.position, path [0]) < 0.16f)
 			path.RemoveAt (0);
@@ -362,10 +364,9 @@ public class Brain : MonoBehaviour
 
 	// A plain search over the tile grid from the goal's tile back to the agent's, through open tiles
 	// (the two tiles themselves open too), no step cutting a corner.
-	void FindPath (int gx, int gy)
+	void FindPath (int gx, int gy, HashSet<int> objects)
 	{
 		TileInfo tiles = gc.tileInfo;
-		HashSet<int> objects = ObjectTiles ();
 		int sx, sy, w = tiles.width, start, goal = gx + gy * w;
 		tiles.TileAt (agent.tr.position, out sx, out sy);
 		start = sx + sy * w;
