@@ -260,12 +260,11 @@ public class Gun : MonoBehaviour {
 			myBulletAngle += Random.Range (-inaccuracy, inaccuracy);
 			
 			if (agent.agentName == "Robot") {
-				// rotation.z is a quaternion component, not an angle in degrees.
-				myBulletAngle = newBullet.tr.rotation.z;
+				myBulletAngle = newBullet.tr.eulerAngles.z;
 			}
 			
 			if (agent.statusEffects.hasTrait ("Accurate") == true) {
-				myBulletAngle = newBullet.tr.rotation.z;
+				myBulletAngle = newBullet.tr.eulerAngles.z;
 			}
 			
 			// The shotgun angle is taken from the transform again, so the random spread above does
@@ -283,6 +282,8 @@ public class Gun : MonoBehaviour {
 				}
 				
 				newBullet.movement.RotateToAngleTransform (newAngle);
+			} else {
+				newBullet.movement.RotateToAngleTransform (myBulletAngle);
 			}
 			
 			//moving forward

@@ -106,6 +106,28 @@ public class CombatTests
 		Assert.Empty(Host.Errors);
 	}
 
+	// A shot strays by up to 12 degrees from where the player aims; the Accurate trait takes the stray away.
+	[Fact]
+	public void AShotStraysFromTheAimUnlessTheShooterIsAccurate()
+	{
+		GameController gc = StartGame();
+		Arm(gc, "Pistol", 24);
+		Vector3 spot = gc.playerAgent.tr.position + new Vector3(2f, 0f, 0f);
+		float Stray()
+		{
+			Input.SetMousePosition(gc.playerAgent.agentCamera.actualCamera.ScreenCamera.WorldToScreenPoint(spot));
+			Host.Step(30);
+			Input.SetButton("Attack", true);
+			Host.Step(1);
+			Input.SetButton("Attack", false);
+			return Vector2.Angle(gc.bulletList.Last().tr.rotation * Vector3.up, spot - gc.playerAgent.tr.position);
+		}
+
+		Assert.True(Stray() > 1f);
+		gc.playerAgent.statusEffects.AddTrait("Accurate");
+		Assert.True(Stray() < 0.1f);
+	}
+
 	[Fact]
 	public void TheLastBulletPutsTheEmptyGunAway()
 	{
