@@ -1118,7 +1118,7 @@ public class Melee : PlayfieldObject
 				// weapon instead takes that slot and hides the first held item.
 				if (agent.inventory.equippedSpecialAbility != null)
 				{
-					if (agent.inventory.equippedWeapon.itemType == "WeaponThrown")
+					if (agent.inventory.equippedWeapon != null && agent.inventory.equippedWeapon.itemType == "WeaponThrown")
 					{
 						Transform heldItem2Tr = agent.agentHitboxScript.heldItem2TR;
 						heldItem2Tr.localPosition = new Vector3(0.12f, 0.08f, arm2Tr.localPosition.z + 0.00001f);
@@ -1154,13 +1154,13 @@ public class Melee : PlayfieldObject
 							{
 								// A drawn gun takes precedence, so the ability and arm 2 are
 								// hidden.
-								if (!(agent.inventory.equippedWeapon.itemType == "WeaponProjectile" && agent.gun.visibleGun != null))
+								if (!(agent.inventory.equippedWeapon != null && agent.inventory.equippedWeapon.itemType == "WeaponProjectile" && agent.gun.visibleGun != null))
 								{
 									agent.agentHitboxScript.heldItem2Renderer.enabled = true;
 									
 									if (agent.inventory.equippedSpecialAbility.specialMeleeTexture)
 									{
-										if (agent.inventory.equippedWeapon.itemType != "WeaponThrown")
+										if (agent.inventory.equippedWeapon == null || agent.inventory.equippedWeapon.itemType != "WeaponThrown")
 										{
 											agent.agentHitboxScript.heldItem2.SetSprite(meleeSprite.GetSpriteIdByName(agent.inventory.equippedSpecialAbility.invItemName + "Melee"));
 											realArm2.enabled = false;
