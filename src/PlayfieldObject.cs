@@ -540,21 +540,21 @@ public class PlayfieldObject : MonoBehaviour
 			}
 			if (damagerAgent != null && !testOnly) {
 				int critChance = damagerAgent.critChance;
-				if (agent.inventory.HasItem ("FourLeafClover")) {
+				if (damagerAgent.inventory.HasItem ("FourLeafClover")) {
 					critChance += 3;
 				}	
-				if (agent.inventory.HasItem ("FiveLeafClover")) {
+				if (damagerAgent.inventory.HasItem ("FiveLeafClover")) {
 					critChance += 5;
 				}	
-				if (agent.inventory.HasItem ("SixLeafClover")) {
+				if (damagerAgent.inventory.HasItem ("SixLeafClover")) {
 					critChance += 7;
 				}		
 				if (damagerAgent.statusEffects.hasTrait ("IncreasedCritChance")) {
 					critChance += 3;
 				}		
 
-				// Range(0,100) yields 0..99, so critChance N gives exactly N percent; clover items
-				// raise the chance even though they belong to the victim.
+				// Range(0,100) yields 0..99, so critChance N gives exactly N percent; the
+				// attacker's clover items raise the chance.
 				if (Random.Range (0, 100) <= critChance - 1) {
 					damage *= 2f;
 					agent.critted = true;
@@ -671,8 +671,8 @@ public class PlayfieldObject : MonoBehaviour
 
 		// Shotgun pellets hitting a non-ObjectReal are not applied here: their damage is summed
 		// into tickEndDamage and applied once in LateUpdate, and the sentinel 9999 tells the
-		// caller this hit was deferred.
-		if (giveCut && objectReal == null) {
+		// caller this hit was deferred. A test-only estimate is returned as it is.
+		if (giveCut && objectReal == null && !testOnly) {
 			tickEndDamage += finalDamage;
 			tickEndObject = damagerObject;
 			tickEndRotation = damagerObject.tr.rotation;
