@@ -141,9 +141,7 @@ public class Bullet : PlayfieldObject
 			RaycastHit2D raycastHit2D = this.hitsAlloc[i];
 			if (raycastHit2D.collider.CompareTag("Wall")) 
 			{
-				// The candidate test uses the collider's centre distance, but the recorded
-				// distance is the ray hit distance.
-				if (Vector2.Distance(this.agent.tr.position, raycastHit2D.collider.transform.position) < num) 
+				if (raycastHit2D.distance < num) 
 				{
 					num = raycastHit2D.distance;
 					result = raycastHit2D.collider.transform.position;
@@ -176,7 +174,7 @@ public class Bullet : PlayfieldObject
 						}
 					}
 				}
-				if (flag && Vector2.Distance(this.agent.tr.position, raycastHit2D.collider.transform.position) < num) 
+				if (flag && raycastHit2D.distance < num) 
 				{
 					num = raycastHit2D.distance;
 					result = raycastHit2D.collider.transform.position;
@@ -188,7 +186,7 @@ public class Bullet : PlayfieldObject
 				Agent agent = raycastHit2D.collider.transform.parent.GetComponent<Agent> ();
 				if (!agent.bulletsCanPass || agent.ghost) 
 				{
-					if (Vector2.Distance(this.agent.tr.position, raycastHit2D.collider.transform.position) < num) {
+					if (raycastHit2D.distance < num) {
 						num = raycastHit2D.distance;
 						result = raycastHit2D.collider.transform.position;
 						this.stoppingPointObject = raycastHit2D.collider.transform.parent.GetComponent<PlayfieldObject> ();
