@@ -632,9 +632,9 @@ public class SpawnerMain : MonoBehaviour
 		if (shooter != null)
 			bullet.belongsToUID = shooter.UID;
 		bullet.SetupBullet();
-		if (bulletType == "Fire")
+		if (bulletType == "Fire" || bulletType == "GhostBlaster")
 		{
-			bullet.particles = SpawnParticleEffect("BulletFire", bullet.tr.position, 0f, bullet.tr);
+			bullet.particles = SpawnParticleEffect("Bullet" + bulletType, bullet.tr.position, 0f, bullet.tr);
 			bullet.particles.transform.SetParent(bullet.tr);
 		}
 		return bullet;
@@ -873,7 +873,7 @@ public class SpawnerMain : MonoBehaviour
 		ParticleEffect effect = go.AddComponent<ParticleEffect>();
 		Activate(go);
 		go.transform.SetParent(gc.particleEffectsNest.transform);
-		bool lasting = particleType.StartsWith("Fire") || particleType == "Smoke" || particleType == "Gas" || particleType == "BulletFire" || particleType.StartsWith("SecurityCamBeam") || particleType == "MeleeTrail";
+		bool lasting = particleType.StartsWith("Fire") || particleType == "Smoke" || particleType == "Gas" || particleType == "BulletFire" || particleType == "BulletGhostBlaster" || particleType.StartsWith("SecurityCamBeam") || particleType == "MeleeTrail";
 		effect.SetupParticleEffect(lasting ? -1f : 2f, follow);
 		return go;
 	}

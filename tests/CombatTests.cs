@@ -106,6 +106,23 @@ public class CombatTests
 		Assert.Empty(Host.Errors);
 	}
 
+	// The beam hurts only ghosts: a living agent in it is pushed away.
+	[Fact]
+	public void AGhostBlastersBeamPushesBackTheLivingAgentAimedAt()
+	{
+		GameController gc = StartGame();
+		Agent cop = Spawn<Agent>("Cop");
+		Arm(gc, "GhostBlaster", 100);
+		Program.Command("go Cop W");
+		float before = Vector2.Distance(cop.tr.position, gc.playerAgent.tr.position);
+
+		Program.Command("attack Cop");
+
+		Assert.True(Vector2.Distance(cop.tr.position, gc.playerAgent.tr.position) > before);
+		Assert.Equal(cop.healthMax, cop.health);
+		Assert.Empty(Host.Errors);
+	}
+
 	// A shot strays by up to 12 degrees from where the player aims; the Accurate trait takes the stray away.
 	[Fact]
 	public void AShotStraysFromTheAimUnlessTheShooterIsAccurate()
