@@ -124,7 +124,7 @@ public class Bars : ObjectReal
 				// Breaking bars frees a locked prison door with the same prisonObject and chunk.
 				// The first such break frees it, crediting the last hitter; prisonWallDown blocks
 				// repeats.
-				if (door.locked && door.prisonDoor == prisonObject && door.startingChunk == startingChunk)
+				if (door.locked && door.prisonObject == prisonObject && door.startingChunk == startingChunk)
 				{
 					if (door.prisonObject > 0 && !door.prisonWallDown)
 					{

@@ -368,8 +368,8 @@ public class Door : ObjectReal
 		{
 			foreach (InvItem invItem in interactingAgent.inventory.InvItemList.ToArray())
 			{
-				// Every matching key found loses this chunk, sector and description and is spent,
-				// so holding several matches spends each.
+				// The first matching key found loses this chunk, sector and description and is
+				// spent; the others are kept.
 				if ((invItem.invItemName == "Key" || invItem.invItemName == "KeyCard") && (invItem.chunks.Contains(startingChunk) || (invItem.sectors.Contains(startingSector) && startingSector != 0)))
 				{
 					invItem.chunks.Remove(startingChunk);
@@ -379,6 +379,7 @@ public class Door : ObjectReal
 					Unlock();
 					OpenDoor(interactingAgent);
 					StopInteraction();
+					break;
 				}
 			}
 			break;

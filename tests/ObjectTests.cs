@@ -133,6 +133,20 @@ public class ObjectTests
 	}
 
 	[Fact]
+	public void OfTwoKeysThatFitADoorOnlyOneIsSpent()
+	{
+		StartGame();
+		Door door = LockedDoor();
+		Do("give Key", "give KeyCard");
+		player.inventory.FindItem("Key").chunks.Add(door.startingChunk);
+		player.inventory.FindItem("KeyCard").chunks.Add(door.startingChunk);
+		Do("interact Door", Press("UseKey"));
+		Assert.True(door.open);
+		Assert.Equal(1, Count("Key") + Count("KeyCard"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void ACrowbarCostsThirtyWhileASkeletonKeyOpensForFreeAndHidesTheOtherTools()
 	{
 		StartGame();
@@ -307,6 +321,27 @@ public class ObjectTests
 		Assert.Equal(3, prisoner.prisonEscape);
 		Assert.Equal("WanderFar", prisoner.defaultGoal);
 		Assert.Equal(30, player.skillPoints.skillPoints);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void BreakingAPrisonsBarsFreesItsPrisoner()
+	{
+		StartGame();
+		Door door = Place<Door>("Door");
+		ObjectReal bars = PlaceAt<ObjectReal>("Bars", door.tr.position - new Vector3(1.92f, 0f, 0f));
+		Agent prisoner = gc.spawnerMain.SpawnAgent(door.tr.position + new Vector3(0f, 1.28f, 0f), null, "Gorilla");
+		// A chunk's second prison: its door is a prison door, and its number is 2.
+		door.prisonDoor = 1;
+		door.prisonObject = bars.prisonObject = prisoner.prisoner = 2;
+		door.Lock();
+		gc.spawnerMain.SpawnExplosion(null, bars.tr.position, "Normal");
+		Do("wait 40");
+		Assert.True(bars.destroyed);
+		Assert.False(door.destroyed);
+		Assert.True(door.prisonWallDown);
+		Assert.Equal(0, prisoner.prisoner);
+		Assert.Equal(2, prisoner.prisonEscape);
 		Assert.Empty(Host.Errors);
 	}
 
