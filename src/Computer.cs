@@ -296,9 +296,9 @@ public class Computer : ObjectReal
                 {
                     if (gcObjects.Value.objectName == "Safe")
                     {
-                        // Safes are unlocked by chunk only, though the button appears for a locked
-                        // safe in the same sector too.
-                        if (startingChunk == gcObjects.Value.startingChunk)
+                        // Safes are unlocked by chunk, or by sector when it is not 0, as the button
+                        // is shown.
+                        if (startingChunk == gcObjects.Value.startingChunk || startingSector == gcObjects.Value.startingSector && startingSector != 0)
                         {
                             Safe safeObj = (Safe)gcObjects.Value;
                             safeObj.UnlockSafe();
@@ -342,8 +342,8 @@ public class Computer : ObjectReal
         SwitchLinkOperate("LaserEmitters", "Off", lastHitByAgent);
         SwitchLinkOperate("SecurityCams", "Off", lastHitByAgent);
         SwitchLinkOperate("Turrets", "Off", lastHitByAgent);
-        SwitchLinkOperate("FireSpewers", "Off", interactingAgent);
-        SwitchLinkOperate("SwitchFloors", "Off", interactingAgent);
+        SwitchLinkOperate("FireSpewers", "Off", lastHitByAgent);
+        SwitchLinkOperate("SwitchFloors", "Off", lastHitByAgent);
     }
 
     public override bool UseItemOnObject(InvItem item, int slotNum, string combineType, string useOnType)

@@ -145,8 +145,8 @@ public class Safe : ObjectReal
                 ShowUseOn("Unlock");
                 break;
             case "UseSafeCombination":
-                // Every matching combination entry spends its chunk and unlocks again, so
-                // duplicates each pay out TreasureBonus.
+                // The first matching combination entry spends its chunk and unlocks the safe,
+                // paying out TreasureBonus once.
                 foreach (InvItem myItem in interactingAgent.inventory.InvItemList.ToArray())
                 {
                     if (myItem.invItemName == "SafeCombination")
@@ -162,6 +162,7 @@ public class Safe : ObjectReal
                             UnlockSafe();
                             ShowChest();
                             TreasureBonus(interactingAgent);
+                            break;
                         }
                     }
                 }
