@@ -317,12 +317,12 @@ public class Turret : ObjectReal
 
     public void FindOpponent()
     {
+        agentsInView.Clear();
         if (functional && !destroyed)
         {
-            agentsInView.Clear();
             opponent = null;
-            // When the turret is off or destroyed the list is not rebuilt, so the closest-agent
-            // search below runs over the old agentsInView.
+            // When the turret is off or destroyed the list stays empty, so the closest-agent
+            // search below finds no opponent.
             for (int i = 0; i < gc.agentList.Count; i++)
             {
                 bool agentIsOpponent = isOpponent(gc.agentList[i], true);
@@ -360,7 +360,7 @@ public class Turret : ObjectReal
 
     void Update()
     {
-        if (!destroyed && activeObject && opponent != null)
+        if (functional && !destroyed && activeObject && opponent != null)
         {
             timeSinceLastBullet -= Time.deltaTime;
             Vector3 dirToSecurityCamera = opponent.tr.position - tr.position;

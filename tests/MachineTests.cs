@@ -492,6 +492,35 @@ public class MachineTests
 	}
 
 	[Fact]
+	public void ATurretSwitchedOffWithAnIntruderInViewHoldsItsFireWhenTheCameraComesBackOn()
+	{
+		Start();
+		Turret turret = Place<Turret>(3.2f, 8f, "E");
+		SecurityCam cam = Place<SecurityCam>(3.2f, 7.04f, "E");
+		Player.tr.position = new Vector3(5.76f, 7.04f, 0f);
+		Host.Step(30);
+		Assert.Same(Player, turret.opponent);
+
+		// The remote switches the chunk's camera and turret off; the camera is hacked back on once
+		// its sweep, which follows the clock, faces the intruder again, and the turret stays off.
+		Do("give RemoteControl");
+		Do("target RemoteControl Turret");
+		Host.Step(5);
+		Assert.False(turret.functional);
+		Hack("SecurityCam");
+		Host.Step(75);
+		Player.tr.position = new Vector3(5.76f, 7.04f, 0f);
+		Host.Step(1);
+		float health = Player.health;
+		Do("press " + Button("TurnCameraOn"));
+		Host.Step(60);
+		Assert.Contains(Player, cam.agentsInView);
+		Assert.Null(turret.opponent);
+		Assert.Equal(health, Player.health);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void CameraAndTurretRulesTheCloseTryHackedSwitchingAndWhomTheyWatch()
 	{
 		Start();
