@@ -614,7 +614,7 @@ public class FireSpewer : ObjectReal
                         break;
                 }
                 // Slides at 3 units per second.
-                tr.Translate(movementVector * Time.deltaTime * 3);
+                tr.Translate(movementVector * Time.deltaTime * 3, Space.World);
                 // Z follows Y (z = -2 + y/1000), so objects lower on screen draw in front.
                 tr.position = new Vector3(tr.position.x, tr.position.y, -2 + tr.position.y * 100 / 100000);
             }

@@ -686,6 +686,25 @@ public class MachineTests
 	}
 
 	[Fact]
+	public void ATrippedLaserSetsOffAnEastFacingFireSpewerThatThenSlidesNorthAlongItsWall()
+	{
+		Start();
+		FireSpewer spewer = Place<FireSpewer>(12.8f, 1.92f, "E");
+		LaserEmitter emitter = Place<LaserEmitter>(10.88f, 3.84f, "W");
+		Player.tr.position = new Vector3(13.44f, 4.48f, 0f);
+		Host.Step(2);
+		Assert.Contains(spewer, emitter.potentialTraps);
+		Player.tr.position = new Vector3(13.44f, 3.84f, 0f);     // through the beam
+		Host.Step(5);
+		Assert.True(spewer.movingObject);
+		Vector3 from = spewer.transform.position;
+		Host.Step(10);
+		Assert.Equal(from.x, spewer.transform.position.x, 2);
+		Assert.True(spewer.transform.position.y > from.y + 0.1f);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void ATrippedLaserSetsOffTheGasVentLinkedToIt()
 	{
 		Start();
