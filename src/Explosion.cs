@@ -67,6 +67,7 @@ public class Explosion : PlayfieldObject
         initialHitSteel = false;
 
         circleCollider2D = GetComponent<CircleCollider2D>();
+        circleCollider2D.enabled = true;
     }
 
     void OnDisable()

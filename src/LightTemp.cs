@@ -68,7 +68,10 @@ public class LightTemp : MonoBehaviour
 	{
 		wallsBlock = false;
 		// Reset every setup because pooled lights keep the offset a fire light applied.
-		fancyLight.transform.localPosition = Vector3.zero;
+		if (fancyLight != null)
+		{
+			fancyLight.transform.localPosition = Vector3.zero;
+		}
 		switch (lightType)
 		{
 		case "Item":
@@ -92,7 +95,10 @@ public class LightTemp : MonoBehaviour
 			break;
 		case "BulletFire":
 			animator.Play("FlamethrowerLight");
-			fancyLight.transform.localPosition = new Vector3(0f, 1f, 0f);
+			if (fancyLight != null)
+			{
+				fancyLight.transform.localPosition = new Vector3(0f, 1f, 0f);
+			}
 			break;
 		case "BulletGhostBlaster":
 			animator.Play("GhostBlasterLight");
@@ -120,7 +126,7 @@ public class LightTemp : MonoBehaviour
 		{
 			StartCoroutine(SetNoWallCollisions());
 		}
-		else
+		else if (fancyLight != null)
 		{
 			StartCoroutine(SetWallCollisions());
 		}
