@@ -332,8 +332,9 @@ public class Fire : PlayfieldObject
     // Update is called once per frame
     void Update()
     {
-        // If the host vanishes while noObject is false, the fire ends at once.
-        if(burningObject == null && !noObject)
+        // If the host vanishes while noObject is false, the fire ends at once, unless it is already
+        // ending.
+        if(burningObject == null && !noObject && !destroying)
         {
             timeLeft = 0f;
             DestroyMe();

@@ -413,9 +413,8 @@ public class SecurityCam : ObjectReal
             RaycastHit2D _hit = hitsAlloc[i];
             if (_hit.collider.CompareTag("Wall"))
             {
-                // Hits are compared by the collider's centre distance, but the stored value is the
-                // ray hit distance, so the two can differ for wide colliders.
-                if (Vector2.Distance(tr.position, _hit.collider.transform.position) < closestDist)
+                // Hits are compared by the ray hit distance, the value that is stored.
+                if (_hit.distance < closestDist)
                 {
                     closestDist = _hit.distance;
                     pos = _hit.collider.transform.position;
@@ -441,7 +440,7 @@ public class SecurityCam : ObjectReal
 
                 if (isAnObstacle == true)
                 {
-                    if (Vector2.Distance(tr.position, _hit.collider.transform.position) < closestDist)
+                    if (_hit.distance < closestDist)
                     {
                         closestDist = _hit.distance;
                         pos = _hit.collider.transform.position;
