@@ -492,6 +492,35 @@ public class MachineTests
 	}
 
 	[Fact]
+	public void ATurretSwitchedOffWithAnIntruderInViewHoldsItsFireWhenTheCameraComesBackOn()
+	{
+		Start();
+		Turret turret = Place<Turret>(3.2f, 8f, "E");
+		SecurityCam cam = Place<SecurityCam>(3.2f, 7.04f, "E");
+		Player.tr.position = new Vector3(5.76f, 7.04f, 0f);
+		Host.Step(30);
+		Assert.Same(Player, turret.opponent);
+
+		// The remote switches the chunk's camera and turret off; the camera is hacked back on once
+		// its sweep, which follows the clock, faces the intruder again, and the turret stays off.
+		Do("give RemoteControl");
+		Do("target RemoteControl Turret");
+		Host.Step(5);
+		Assert.False(turret.functional);
+		Hack("SecurityCam");
+		Host.Step(75);
+		Player.tr.position = new Vector3(5.76f, 7.04f, 0f);
+		Host.Step(1);
+		float health = Player.health;
+		Do("press " + Button("TurnCameraOn"));
+		Host.Step(60);
+		Assert.Contains(Player, cam.agentsInView);
+		Assert.Null(turret.opponent);
+		Assert.Equal(health, Player.health);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void CameraAndTurretRulesTheCloseTryHackedSwitchingAndWhomTheyWatch()
 	{
 		Start();
@@ -653,6 +682,25 @@ public class MachineTests
 		Host.Step(3);
 		Assert.True(flame.transform.position.x < from.x - 0.1f);
 		Assert.Equal(from.y, flame.transform.position.y, 2);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ATrippedLaserSetsOffAnEastFacingFireSpewerThatThenSlidesNorthAlongItsWall()
+	{
+		Start();
+		FireSpewer spewer = Place<FireSpewer>(12.8f, 1.92f, "E");
+		LaserEmitter emitter = Place<LaserEmitter>(10.88f, 3.84f, "W");
+		Player.tr.position = new Vector3(13.44f, 4.48f, 0f);
+		Host.Step(2);
+		Assert.Contains(spewer, emitter.potentialTraps);
+		Player.tr.position = new Vector3(13.44f, 3.84f, 0f);     // through the beam
+		Host.Step(5);
+		Assert.True(spewer.movingObject);
+		Vector3 from = spewer.transform.position;
+		Host.Step(10);
+		Assert.Equal(from.x, spewer.transform.position.x, 2);
+		Assert.True(spewer.transform.position.y > from.y + 0.1f);
 		Assert.Empty(Host.Errors);
 	}
 
