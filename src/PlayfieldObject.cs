@@ -930,10 +930,10 @@ public class PlayfieldObject : MonoBehaviour
 
 				if (CompareTag ("Agent")) {
 					Agent deadAgent = (Agent)this;
-					foreach (Relationship rel in deadAgent.relationships.RelList) {
+					foreach (Relationship rel in tempAgent.relationships.RelList) {
 						if (rel.agent == deadAgent) {
-							deadAgent.relationships.RelList.Remove (rel);
-							deadAgent.relationships.RelDic.Remove (UID);
+							tempAgent.relationships.RelList.Remove (rel);
+							tempAgent.relationships.RelDic.Remove (UID);
 							break;
 						}
 					}

@@ -885,6 +885,19 @@ public class AgentTests
 	}
 
 	[Fact]
+	public void ThoseTakenAwayBeforeRadiationLeaveNoTiesWithTheOthers()
+	{
+		Start();
+		LoadLevelWith("HarmAtIntervals");
+		Agent outside = Place(2, 2, "Worker");
+		Agent inside = Place(8, 11, "Worker");
+		Assert.Equal("Neutral", inside.relationships.GetRel(outside));
+		Host.Step(3);
+		Assert.True(outside == null);
+		Assert.All(gc.agentList, a => Assert.DoesNotContain(a.relationships.RelList, r => ReferenceEquals(r.agent, outside)));
+	}
+
+	[Fact]
 	public void BombsFallNearThePlayerAndFindingBombsRunsAgainstTheClock()
 	{
 		Start();
