@@ -57,8 +57,8 @@ public class WeaponSelectImage : MonoBehaviour, IComparable<WeaponSelectImage>
 		{
 			this.weaponSelectNum = 8;
 		}
-		// Slot 3 starts centred at position 0.
-		this.curPos = this.weaponSelectNum - 3;
+		// Slot 4 starts centred at position 0, so the nine slots take -4 to 4.
+		this.curPos = this.weaponSelectNum - 4;
 		WeaponSelectImage.weaponSelectNumTotal++;
 		if (this.gc.coopMode)
 		{
