@@ -47,12 +47,19 @@ public class ProTip : MonoBehaviour
             proTips = gc.sessionDataBig.proTips;
         }
       
-        // The chosen list can be null on first run. A new empty list is attached to session data
-        // so the tips added below persist.
+        // The chosen list can be null on first run. A new empty list takes its place in session
+        // data so the tips added below persist.
         if (proTips == null)
         {
-            gc.sessionDataBig.earlyProTips = new List<string>();
-            proTips = gc.sessionDataBig.earlyProTips;
+            proTips = new List<string>();
+            if (gc.sessionDataBig.finishedEarlyProTips == false && gc.debugMode == false)
+            {
+                gc.sessionDataBig.earlyProTips = proTips;
+            }
+            else
+            {
+                gc.sessionDataBig.proTips = proTips;
+            }
         }
                 
         SetProTipLevelStart ();

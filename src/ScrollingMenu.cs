@@ -306,7 +306,6 @@ public class ScrollingMenu : MonoBehaviour
                             // agents list contains this agent's name. The retry cap of 500 keeps
                             // this loop from running forever when no trait qualifies.
                             possibleTrait = gc.sessionDataBig.traitUnlocks[Random.Range(0, gc.sessionDataBig.traitUnlocks.Count)];
-                            iLimit++;
                             if (!smallTraitList.Contains(possibleTrait) &&
                                 !agent.statusEffects.hasTrait(possibleTrait.unlockName) &&
                                 possibleTrait.unlocked &&
@@ -314,6 +313,7 @@ public class ScrollingMenu : MonoBehaviour
                             {
                                 break;
                             }
+                            iLimit++;
                         } while (iLimit < 500);
                     }
                     else
@@ -324,7 +324,6 @@ public class ScrollingMenu : MonoBehaviour
                             // list does not contain this agent's name, so at most one offered
                             // trait comes from that list.
                             possibleTrait = gc.sessionDataBig.traitUnlocks[Random.Range(0, gc.sessionDataBig.traitUnlocks.Count)];
-                            iLimit++;
                             if (!smallTraitList.Contains(possibleTrait) &&
                                 !agent.statusEffects.hasTrait(possibleTrait.unlockName) &&
                                 possibleTrait.unlocked &&
@@ -332,6 +331,7 @@ public class ScrollingMenu : MonoBehaviour
                             {
                                 break;
                             }
+                            iLimit++;
                         } while (iLimit < 500); 
                     }
                     
