@@ -357,7 +357,7 @@ public enum rowIds
 				// The cast makes the member's declared number the list index, so this relies on
 				// Rows matching rowIds order.
 				row = Rows[(int)in_RowID];
-			} catch (System.Collections.Generic.KeyNotFoundException exception) {
+			} catch (System.ArgumentOutOfRangeException exception) {
 				Debug.LogError (in_RowID + " not found: " + exception.Message);
 			}
 			return row;
@@ -373,7 +373,7 @@ public enum rowIds
 
 			try {
 				row = Rows[(int)in_RowID];
-			} catch (System.Collections.Generic.KeyNotFoundException exception) {
+			} catch (System.ArgumentOutOfRangeException exception) {
 				Debug.LogError (in_RowID + " not found: " + exception.Message);
 			}
 			return row;

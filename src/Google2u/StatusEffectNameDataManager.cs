@@ -250,11 +250,11 @@ public class StatusEffectNameDB : Google2uComponentBase, IGoogle2uDB
         IGoogle2uRow retVal = null;
         try
         {
-            // List indexing throws ArgumentOutOfRangeException, not KeyNotFoundException, so a
-            // missing row propagates out of this method instead of being logged.
+            // List indexing throws ArgumentOutOfRangeException for a missing row, which is logged
+            // here and null returned.
             retVal =Rows[(int)in_RowID];
         }
-        catch (KeyNotFoundException e)
+        catch (ArgumentOutOfRangeException e)
         {
             UnityEngine.Debug.LogError(in_RowID + " not found: " + e.Message);
         }
@@ -266,10 +266,10 @@ public class StatusEffectNameDB : Google2uComponentBase, IGoogle2uDB
         try
         {
             // Same as GetGenRow: an index past the loaded rows, or a cast value outside the enum,
-            // throws ArgumentOutOfRangeException, which this catch does not handle.
+            // throws ArgumentOutOfRangeException, which this catch logs.
             retVal = Rows[(int)in_RowID];
         }
-        catch (KeyNotFoundException e)
+        catch (ArgumentOutOfRangeException e)
         {
             UnityEngine.Debug.LogError(in_RowID + " not found: " + e.Message);
         }
