@@ -1963,11 +1963,11 @@ public class InvDatabase : MonoBehaviour
             {
                 otherAgent.inventory.ChooseWeapon();
             }
-            else if (myItem.isArmor && myItem.invItemName != otherAgent.inventory.equippedArmor.invItemName)
+            else if (myItem.isArmor && (otherAgent.inventory.equippedArmor == null || myItem.invItemName != otherAgent.inventory.equippedArmor.invItemName))
             {
                 otherAgent.inventory.ChooseArmor();
             }
-            else if (myItem.isArmorHead && myItem.invItemName != otherAgent.inventory.equippedArmorHead.invItemName)
+            else if (myItem.isArmorHead && (otherAgent.inventory.equippedArmorHead == null || myItem.invItemName != otherAgent.inventory.equippedArmorHead.invItemName))
             {
                 otherAgent.inventory.ChooseArmorHead();
             }

@@ -395,6 +395,23 @@ public class AgentTests
 		Assert.True(soldier.inventory.HasItem("Wrench"));
 	}
 
+	[Fact]
+	public void AFollowerWhoWearsNoneTakesAWornOutVestWithoutPuttingItOn()
+	{
+		Start();
+		Agent soldier = Spawn("Soldier");
+		Cmd("interact Soldier");
+		Press("HireAsProtection");
+		Cmd("give BulletproofVest 100");
+		player.inventory.DepleteArmor("Normal", 100); // worn out: kept at 0, to be fixed
+		Cmd("interact Soldier");
+		Press("GiveItem");
+		string shown = Cmd("press " + WorldSpaceGUI.ItemName(player.inventory.FindItem("BulletproofVest")));
+		Assert.False(shown.StartsWith("!"), shown);
+		Assert.True(soldier.inventory.HasItem("BulletproofVest"));
+		Assert.Null(soldier.inventory.equippedArmor);
+	}
+
 	// The level's slavemaster owns its slaves, each in a helmet.
 	Agent Slave(Agent master, string name)
 	{
