@@ -2214,10 +2214,8 @@ public class InvDatabase : MonoBehaviour
                 gc.audioHandler.Play(agent, "MeleeWeaponBreak");
                 gc.spawnerMain.SpawnStatusText(agent, "OutOfAmmo", depleteMelee.invItemRealName);
 
-                DestroyItem(depleteMelee);
-
-                // Both branches pick a new weapon. Only items that can't be fixed are destroyed a
-                // second time after the choice.
+                // Both branches pick a new weapon. Only items that can't be fixed are destroyed,
+                // after the choice; the others are kept at 0.
                 if (depleteMelee.canFix)
                 {
                     ChooseWeapon();

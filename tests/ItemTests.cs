@@ -789,6 +789,20 @@ public class ItemTests : System.IDisposable
 	}
 
 	[Fact]
+	public void AWornOutWrenchIsKeptAtNoneToBeFixed()
+	{
+		Begin();
+		InvItem wrench = Give("Wrench", 1);
+		Assert.True(wrench.equipped);
+		Do("spawn Worker");
+		Do("attack Worker");
+		Assert.Same(wrench, Inv.FindItem("Wrench")); // fixable: kept at 0, put away
+		Assert.Equal(0, wrench.invItemCount);
+		Assert.False(wrench.equipped);
+		Assert.Equal("Knife", Inv.equippedWeapon.invItemName);
+	}
+
+	[Fact]
 	public void SpendingAllTheMoneyLeavesNone()
 	{
 		Begin();
