@@ -1291,7 +1291,7 @@ public class InvDatabase : MonoBehaviour
     // This copies any agent's items to your inventory. Items that don't fit are dropped by the other agent.
     public void CopyAllFromOtherAgent(Agent otherAgent)
     {
-        foreach (var item in otherAgent.inventory.InvItemList)
+        foreach (var item in otherAgent.inventory.InvItemList.ToList())
         {
             if (item != null && item.invItemName != string.Empty && item.invItemName != null)
             {

@@ -644,6 +644,22 @@ public class ItemTests : System.IDisposable
 	}
 
 	[Fact]
+	public void CopyingAnAgentsItemsIntoAFullInventoryDropsWhatDoesNotFit()
+	{
+		Begin();
+		Agent worker = Spawn("Worker", "Worker");
+		worker.inventory.ClearInventory();
+		worker.inventory.AddItem("Beer", 1);
+		worker.inventory.AddItem("Banana", 1);
+		while (Inv.hasEmptySlot())
+			Give("Laptop", 1);
+		Inv.CopyAllFromOtherAgent(worker);
+		Assert.False(worker.inventory.HasItem("Beer")); // no room: dropped by the worker
+		Assert.Contains(Object.FindObjectsOfType<Item>(), i => i.invItem.invItemName == "Beer");
+		Assert.Equal(3, Count("Banana")); // a stack still takes more
+	}
+
+	[Fact]
 	public void ADroppedItemLiesOnTheFloorUntilPickedUp()
 	{
 		Begin();
