@@ -133,9 +133,10 @@ public class InvDatabase : MonoBehaviour
 
         // This exists just to avoid breaking a lot of scripts, to make sure the agent/player has a Money item whether or not they have any money
         moneyEmpty = new InvItem();
-        money.invItemName = "Money";
-        money.SetupDetails(false);
-        money.invItemCount = 0;
+        moneyEmpty.invItemName = "Money";
+        moneyEmpty.SetupDetails(false);
+        moneyEmpty.invItemCount = 0;
+        money = moneyEmpty;
 
         // The shop inventory belongs to its parent agent
         if (CompareTag("SpecialInvDatabase"))
