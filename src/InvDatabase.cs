@@ -355,7 +355,7 @@ public class InvDatabase : MonoBehaviour
                                     myKey.specificChunk = ourDoor.startingChunk;
                                     myKey.specificSector = ourDoor.startingSector;
                                     myKey.chunks.Add(ourDoor.startingChunk);
-                                    myKey.sectors.Add(ourDoor.startingChunk);
+                                    myKey.sectors.Add(ourDoor.startingSector);
                                     myKey.contents.Add(ourDoor.startingChunkReal.description);
                                     ourDoor.distributedKey = agent;
                                     questItemCount++;
@@ -406,7 +406,7 @@ public class InvDatabase : MonoBehaviour
                                 myKey.specificChunk = ourDoor.startingChunk;
                                 myKey.specificSector = ourDoor.startingSector;
                                 myKey.chunks.Add(ourDoor.startingChunk);
-                                myKey.sectors.Add(ourDoor.startingChunk);
+                                myKey.sectors.Add(ourDoor.startingSector);
                                 myKey.contents.Add(ourDoor.startingChunkReal.description);
                                 ourDoor.distributedKey = agent;
                                 questItemCount++;
@@ -450,7 +450,7 @@ public class InvDatabase : MonoBehaviour
                                 mySafeCombo.specificChunk = ourSafe.startingChunk;
                                 mySafeCombo.specificSector = ourSafe.startingSector;
                                 mySafeCombo.chunks.Add(ourSafe.startingChunk);
-                                mySafeCombo.sectors.Add(ourSafe.startingChunk);
+                                mySafeCombo.sectors.Add(ourSafe.startingSector);
                                 mySafeCombo.contents.Add(ourSafe.startingChunkReal.description);
                                 ourSafe.distributedKey = agent;
                                 questItemCount++;
@@ -745,7 +745,7 @@ public class InvDatabase : MonoBehaviour
 
         curItem = SwapWeaponTypes(curItem); // This makes sure weapons are being given out correctly when certain challenges are selected.
 
-        if (curItem != "Empty")
+        if (curItem != "Empty" && curItem != string.Empty)
         {
             InvItem newItem = AddItem(curItem, 1);
             int newItemCount = 1;
@@ -790,7 +790,7 @@ public class InvDatabase : MonoBehaviour
 
         curItem = SwapWeaponTypes(curItem); // This makes sure weapons are being given out correctly when certain challenges are selected.
 
-        if (curItem != "Empty")
+        if (curItem != "Empty" && curItem != string.Empty)
         {
             InvItem newItem = AddItem(curItem, 1);
             int newItemCount = 1;
@@ -3439,7 +3439,7 @@ public class InvDatabase : MonoBehaviour
                 int healthChange = item.itemFunctions.DetermineHealthChange(item, agent);
 
                 // Only items that won't overheal are considered, and the largest heal wins.
-                if (agent.health <= (agent.healthMax - healthChange) && item.healthChange > test)
+                if (agent.health <= (agent.healthMax - healthChange) && healthChange > test)
                 {
                     bestItem = item;
                     test = healthChange;
