@@ -133,9 +133,10 @@ public class InvDatabase : MonoBehaviour
 
         // This exists just to avoid breaking a lot of scripts, to make sure the agent/player has a Money item whether or not they have any money
         moneyEmpty = new InvItem();
-        money.invItemName = "Money";
-        money.SetupDetails(false);
-        money.invItemCount = 0;
+        moneyEmpty.invItemName = "Money";
+        moneyEmpty.SetupDetails(false);
+        moneyEmpty.invItemCount = 0;
+        money = moneyEmpty;
 
         // The shop inventory belongs to its parent agent
         if (CompareTag("SpecialInvDatabase"))
@@ -354,7 +355,7 @@ public class InvDatabase : MonoBehaviour
                                     myKey.specificChunk = ourDoor.startingChunk;
                                     myKey.specificSector = ourDoor.startingSector;
                                     myKey.chunks.Add(ourDoor.startingChunk);
-                                    myKey.sectors.Add(ourDoor.startingChunk);
+                                    myKey.sectors.Add(ourDoor.startingSector);
                                     myKey.contents.Add(ourDoor.startingChunkReal.description);
                                     ourDoor.distributedKey = agent;
                                     questItemCount++;
@@ -405,7 +406,7 @@ public class InvDatabase : MonoBehaviour
                                 myKey.specificChunk = ourDoor.startingChunk;
                                 myKey.specificSector = ourDoor.startingSector;
                                 myKey.chunks.Add(ourDoor.startingChunk);
-                                myKey.sectors.Add(ourDoor.startingChunk);
+                                myKey.sectors.Add(ourDoor.startingSector);
                                 myKey.contents.Add(ourDoor.startingChunkReal.description);
                                 ourDoor.distributedKey = agent;
                                 questItemCount++;
@@ -449,7 +450,7 @@ public class InvDatabase : MonoBehaviour
                                 mySafeCombo.specificChunk = ourSafe.startingChunk;
                                 mySafeCombo.specificSector = ourSafe.startingSector;
                                 mySafeCombo.chunks.Add(ourSafe.startingChunk);
-                                mySafeCombo.sectors.Add(ourSafe.startingChunk);
+                                mySafeCombo.sectors.Add(ourSafe.startingSector);
                                 mySafeCombo.contents.Add(ourSafe.startingChunkReal.description);
                                 ourSafe.distributedKey = agent;
                                 questItemCount++;
@@ -744,7 +745,7 @@ public class InvDatabase : MonoBehaviour
 
         curItem = SwapWeaponTypes(curItem); // This makes sure weapons are being given out correctly when certain challenges are selected.
 
-        if (curItem != "Empty")
+        if (curItem != "Empty" && curItem != string.Empty)
         {
             InvItem newItem = AddItem(curItem, 1);
             int newItemCount = 1;
@@ -789,7 +790,7 @@ public class InvDatabase : MonoBehaviour
 
         curItem = SwapWeaponTypes(curItem); // This makes sure weapons are being given out correctly when certain challenges are selected.
 
-        if (curItem != "Empty")
+        if (curItem != "Empty" && curItem != string.Empty)
         {
             InvItem newItem = AddItem(curItem, 1);
             int newItemCount = 1;
@@ -1291,7 +1292,7 @@ public class InvDatabase : MonoBehaviour
     // This copies any agent's items to your inventory. Items that don't fit are dropped by the other agent.
     public void CopyAllFromOtherAgent(Agent otherAgent)
     {
-        foreach (var item in otherAgent.inventory.InvItemList)
+        foreach (var item in otherAgent.inventory.InvItemList.ToList())
         {
             if (item != null && item.invItemName != string.Empty && item.invItemName != null)
             {
@@ -1963,11 +1964,11 @@ public class InvDatabase : MonoBehaviour
             {
                 otherAgent.inventory.ChooseWeapon();
             }
-            else if (myItem.isArmor && myItem.invItemName != otherAgent.inventory.equippedArmor.invItemName)
+            else if (myItem.isArmor && (otherAgent.inventory.equippedArmor == null || myItem.invItemName != otherAgent.inventory.equippedArmor.invItemName))
             {
                 otherAgent.inventory.ChooseArmor();
             }
-            else if (myItem.isArmorHead && myItem.invItemName != otherAgent.inventory.equippedArmorHead.invItemName)
+            else if (myItem.isArmorHead && (otherAgent.inventory.equippedArmorHead == null || myItem.invItemName != otherAgent.inventory.equippedArmorHead.invItemName))
             {
                 otherAgent.inventory.ChooseArmorHead();
             }
@@ -2214,10 +2215,8 @@ public class InvDatabase : MonoBehaviour
                 gc.audioHandler.Play(agent, "MeleeWeaponBreak");
                 gc.spawnerMain.SpawnStatusText(agent, "OutOfAmmo", depleteMelee.invItemRealName);
 
-                DestroyItem(depleteMelee);
-
-                // Both branches pick a new weapon. Only items that can't be fixed are destroyed a
-                // second time after the choice.
+                // Both branches pick a new weapon. Only items that can't be fixed are destroyed,
+                // after the choice; the others are kept at 0.
                 if (depleteMelee.canFix)
                 {
                     ChooseWeapon();
@@ -3440,7 +3439,7 @@ public class InvDatabase : MonoBehaviour
                 int healthChange = item.itemFunctions.DetermineHealthChange(item, agent);
 
                 // Only items that won't overheal are considered, and the largest heal wins.
-                if (agent.health <= (agent.healthMax - healthChange) && item.healthChange > test)
+                if (agent.health <= (agent.healthMax - healthChange) && healthChange > test)
                 {
                     bestItem = item;
                     test = healthChange;

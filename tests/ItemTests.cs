@@ -644,6 +644,22 @@ public class ItemTests : System.IDisposable
 	}
 
 	[Fact]
+	public void CopyingAnAgentsItemsIntoAFullInventoryDropsWhatDoesNotFit()
+	{
+		Begin();
+		Agent worker = Spawn("Worker", "Worker");
+		worker.inventory.ClearInventory();
+		worker.inventory.AddItem("Beer", 1);
+		worker.inventory.AddItem("Banana", 1);
+		while (Inv.hasEmptySlot())
+			Give("Laptop", 1);
+		Inv.CopyAllFromOtherAgent(worker);
+		Assert.False(worker.inventory.HasItem("Beer")); // no room: dropped by the worker
+		Assert.Contains(Object.FindObjectsOfType<Item>(), i => i.invItem.invItemName == "Beer");
+		Assert.Equal(3, Count("Banana")); // a stack still takes more
+	}
+
+	[Fact]
 	public void ADroppedItemLiesOnTheFloorUntilPickedUp()
 	{
 		Begin();
@@ -785,6 +801,20 @@ public class ItemTests : System.IDisposable
 		Assert.True(Give("BaseballBat", 100).equipped); // over bare fists
 		Inv.DepleteMelee(100);
 		Assert.False(Inv.HasItem("BaseballBat"));
+		Assert.Equal("Knife", Inv.equippedWeapon.invItemName);
+	}
+
+	[Fact]
+	public void AWornOutWrenchIsKeptAtNoneToBeFixed()
+	{
+		Begin();
+		InvItem wrench = Give("Wrench", 1);
+		Assert.True(wrench.equipped);
+		Do("spawn Worker");
+		Do("attack Worker");
+		Assert.Same(wrench, Inv.FindItem("Wrench")); // fixable: kept at 0, put away
+		Assert.Equal(0, wrench.invItemCount);
+		Assert.False(wrench.equipped);
 		Assert.Equal("Knife", Inv.equippedWeapon.invItemName);
 	}
 
