@@ -36,7 +36,8 @@ public class ProTip : MonoBehaviour
         proTips = gc.sessionDataBig.proTips;
 
         // Early tips are used until they have all been shown, unless debug mode is on.
-        if (gc.sessionDataBig.finishedEarlyProTips == false && gc.debugMode == false)
+        bool early = gc.sessionDataBig.finishedEarlyProTips == false && gc.debugMode == false;
+        if (early)
         {
             // The list is shared by reference with session data, so removing tips later shrinks
             // the saved list too.
@@ -52,7 +53,7 @@ public class ProTip : MonoBehaviour
         if (proTips == null)
         {
             proTips = new List<string>();
-            if (gc.sessionDataBig.finishedEarlyProTips == false && gc.debugMode == false)
+            if (early)
             {
                 gc.sessionDataBig.earlyProTips = proTips;
             }
