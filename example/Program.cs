@@ -155,10 +155,10 @@ public static class Program
 		Vector3 offset;
 		switch (side.ToUpperInvariant())
 		{
-			case "N": offset = new Vector3(0f, 0.64f, 0f); break;
-			case "E": offset = new Vector3(0.64f, 0f, 0f); break;
-			case "W": offset = new Vector3(-0.64f, 0f, 0f); break;
-			default: offset = new Vector3(0f, -0.64f, 0f); break;
+			case "N": offset = new Vector3(0f, TileInfo.tileSize, 0f); break;
+			case "E": offset = new Vector3(TileInfo.tileSize, 0f, 0f); break;
+			case "W": offset = new Vector3(-TileInfo.tileSize, 0f, 0f); break;
+			default: offset = new Vector3(0f, -TileInfo.tileSize, 0f); break;
 		}
 		MoveTo(target.transform.position + offset);
 	}
