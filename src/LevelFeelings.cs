@@ -42,7 +42,6 @@ public class LevelFeelings : MonoBehaviour
 		{
 			gc.clock.countingDown = true;
 		}
-		yield break;
 	}
 	
 	public void StartLevelFeelings()
@@ -120,8 +119,8 @@ public class LevelFeelings : MonoBehaviour
 				}
 				while (vector == Vector2.zero || Vector2.Distance(vector, gc.playerAgent.tr.position) < 20f);
 				string agentName = gc.rnd.RandomSelect("SlumsAgent", "Agents");
-				Agent agent3 = gc.spawnerMain.SpawnAgent((Vector3)vector, null, agentName);
-				agent3.movement.RotateToAngleTransform((float)UnityEngine.Random.Range(0, 360));
+				Agent agent3 = gc.spawnerMain.SpawnAgent(vector, null, agentName);
+				agent3.movement.RotateToAngleTransform(UnityEngine.Random.Range(0, 360));
 				agent3.lowerItemChance = true;
 				agent3.rioter = true;
 			}
@@ -136,7 +135,7 @@ public class LevelFeelings : MonoBehaviour
 				vector2 = gc.tileInfo.FindRandLocationGeneral();
 			}
 			while (vector2 == Vector2.zero || Vector2.Distance(vector2, gc.playerAgent.tr.position) < 40f);
-			gc.spawnerMain.SpawnAgent((Vector3)vector2, null, "Robot");
+			gc.spawnerMain.SpawnAgent(vector2, null, "Robot");
 		}
 		else if (gc.levelFeeling == "HarmAtIntervals")
 		{
@@ -219,7 +218,7 @@ public class LevelFeelings : MonoBehaviour
 					{
 						if (rel == "Neutral" || rel == "Annoyed" || rel == "Friendly")
 						{
-							if (agent.agentName != "Slave" && (!agent2.statusEffects.hasStatusEffect("GenericAgentsAligned") || !(agent.agentName == "Hobo")))
+							if (agent.agentName != "Slave" && (!agent2.statusEffects.hasStatusEffect("GenericAgentsAligned") || agent.agentName != "Hobo"))
 							{
 								agent.relationships.SetRel(agent2, "Hateful");
 								agent.relationships.SetRelHate(agent2, 5);
@@ -297,12 +296,11 @@ public class LevelFeelings : MonoBehaviour
 			myAlpha2 = (byte)(myAlpha / 1.5f);
 			myAlpha3 = (byte)myAlpha;
 			floorCover.color = new Color32(9, byte.MaxValue, 33, myAlpha2);
-			RenderSettings.ambientSkyColor = new Color32((byte)((float)byte.MaxValue - myAlpha3), byte.MaxValue, (byte)((float)byte.MaxValue - myAlpha3), byte.MaxValue);
+			RenderSettings.ambientSkyColor = new Color32((byte)(byte.MaxValue - myAlpha3), byte.MaxValue, (byte)(byte.MaxValue - myAlpha3), byte.MaxValue);
 			RenderSettings.ambientIntensity = 1f + myAlpha / 100f;
 			yield return new WaitForFixedUpdate();
 		}
 		while (myAlpha != 0f);
-		yield break;
 	}
 	
 	/// <summary>
@@ -318,7 +316,7 @@ public class LevelFeelings : MonoBehaviour
 		}
 		else
 		{
-			int num = gc.Choose(1, 2, new int[0]);
+			int num = gc.Choose(1, 2);
 			if (num == 1)
 			{
 				agent = gc.playerAgent;
@@ -349,7 +347,7 @@ public class LevelFeelings : MonoBehaviour
 		if (!flag)
 		{
 			// The bomb lands 0.32 to 3.84 units from the chosen player.
-			BombFalling bombFalling = gc.spawnerMain.SpawnBombFalling((Vector3)gc.tileInfo.FindLocationNearLocation(agent.tr.position, agent, 0.32f, 3.84f, false, false), "Normal");
+			BombFalling bombFalling = gc.spawnerMain.SpawnBombFalling(gc.tileInfo.FindLocationNearLocation(agent.tr.position, agent, 0.32f, 3.84f, false, false), "Normal");
 			StartCoroutine(bombFalling.DropBomb());
 		}
 	}
