@@ -221,7 +221,7 @@ public class LevelFeelings : MonoBehaviour
 							if (agent.agentName != "Slave" && (!agent2.statusEffects.hasStatusEffect("GenericAgentsAligned") || agent.agentName != "Hobo"))
 							{
 								agent.relationships.SetRel(agent2, "Hateful");
-								agent.relationships.SetRelHate(agent2, 5);
+								agent.relationships.SetRelHate(agent2, Relationships.hateLimit);
 							}
 						}
 					}
