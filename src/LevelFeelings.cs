@@ -52,15 +52,15 @@ public class LevelFeelings : MonoBehaviour
 		{
 			if (gc.levelFeeling == string.Empty || gc.levelFeeling == null)
 			{
-				bool flag = false;
-				while (!flag)
+				bool chosen = false;
+				while (!chosen)
 				{
 					gc.levelFeeling = gc.rnd.RandomSelect("LevelFeelings", "Scenarios");
-					flag = true;
+					chosen = true;
 					// FindBombs is re-rolled on level 3, so level 3 never gets it.
 					if (gc.sessionDataBig.curLevel == 3 && gc.levelFeeling == "FindBombs")
 					{
-						flag = false;
+						chosen = false;
 					}
 				}
 			}
@@ -95,12 +95,12 @@ public class LevelFeelings : MonoBehaviour
 				}
 			}
 			// Only outside doors lock, so agents stay inside while indoor doors still work.
-			foreach (KeyValuePair<int, ObjectReal> keyValuePair in gc.objectRealDic)
+			foreach (KeyValuePair<int, ObjectReal> entry in gc.objectRealDic)
 			{
-				ObjectReal value = keyValuePair.Value;
-				if (value.objectName == "Door")
+				ObjectReal objectReal = entry.Value;
+				if (objectReal.objectName == "Door")
 				{
-					Door door = (Door)value;
+					Door door = (Door)objectReal;
 					if (door.outsideDoor)
 					{
 						door.Lock();
@@ -112,30 +112,30 @@ public class LevelFeelings : MonoBehaviour
 		{
 			for (int k = 0; k < 35; k++)
 			{
-				Vector2 vector = Vector2.zero;
+				Vector2 spot = Vector2.zero;
 				do
 				{
-					vector = gc.tileInfo.FindRandLocationGeneral();
+					spot = gc.tileInfo.FindRandLocationGeneral();
 				}
-				while (vector == Vector2.zero || Vector2.Distance(vector, gc.playerAgent.tr.position) < 20f);
+				while (spot == Vector2.zero || Vector2.Distance(spot, gc.playerAgent.tr.position) < 20f);
 				string agentName = gc.rnd.RandomSelect("SlumsAgent", "Agents");
-				Agent agent3 = gc.spawnerMain.SpawnAgent(vector, null, agentName);
-				agent3.movement.RotateToAngleTransform(UnityEngine.Random.Range(0, 360));
-				agent3.lowerItemChance = true;
-				agent3.rioter = true;
+				Agent agent = gc.spawnerMain.SpawnAgent(spot, null, agentName);
+				agent.movement.RotateToAngleTransform(UnityEngine.Random.Range(0, 360));
+				agent.lowerItemChance = true;
+				agent.rioter = true;
 			}
 			// Delayed 0.1 s so the 35 spawned rioters are in agentList when relationships are set.
 			Invoke("Riot", 0.1f);
 		}
 		else if (gc.levelFeeling == "Killer")
 		{
-			Vector2 vector2 = Vector2.zero;
+			Vector2 spot = Vector2.zero;
 			do
 			{
-				vector2 = gc.tileInfo.FindRandLocationGeneral();
+				spot = gc.tileInfo.FindRandLocationGeneral();
 			}
-			while (vector2 == Vector2.zero || Vector2.Distance(vector2, gc.playerAgent.tr.position) < 40f);
-			gc.spawnerMain.SpawnAgent(vector2, null, "Robot");
+			while (spot == Vector2.zero || Vector2.Distance(spot, gc.playerAgent.tr.position) < 40f);
+			gc.spawnerMain.SpawnAgent(spot, null, "Robot");
 		}
 		else if (gc.levelFeeling == "HarmAtIntervals")
 		{
@@ -156,7 +156,7 @@ public class LevelFeelings : MonoBehaviour
 	/// </summary>
 	public void RemoveOutdoorAgents()
 	{
-		List<Agent> list = new List<Agent>();
+		List<Agent> outdoorAgents = new List<Agent>();
 		for (int i = 0; i < gc.agentList.Count; i++)
 		{
 			Agent agent = gc.agentList[i];
@@ -164,22 +164,22 @@ public class LevelFeelings : MonoBehaviour
 			{
 				if (!gc.tileInfo.IsIndoors(agent.tr.position))
 				{
-					list.Add(agent);
+					outdoorAgents.Add(agent);
 				}
 				else
 				{
-					bool flag = false;
+					bool done = false;
 					// An interest is removed and the foreach restarted, because changing the list
 					// inside foreach would throw.
-					while (!flag)
+					while (!done)
 					{
-						flag = true;
+						done = true;
 						foreach (Interest interest in agent.interests)
 						{
 							if (!gc.tileInfo.IsIndoors(interest.playfieldObject.tr.position))
 							{
 								agent.interests.Remove(interest);
-								flag = false;
+								done = false;
 								break;
 							}
 						}
@@ -191,14 +191,14 @@ public class LevelFeelings : MonoBehaviour
 		// enters the loop once; the foreach then just does nothing.
 		do
 		{
-			foreach (Agent agent2 in list)
+			foreach (Agent agent2 in outdoorAgents)
 			{
-				list.Remove(agent2);
+				outdoorAgents.Remove(agent2);
 				agent2.DestroyMe();
 				break;
 			}
 		}
-		while (list.Count > 0);
+		while (outdoorAgents.Count > 0);
 	}
 	
 	public void Riot()
@@ -254,19 +254,19 @@ public class LevelFeelings : MonoBehaviour
 	{
 		tk2dSprite floorCover = GameObject.Find("FloorCover").GetComponent<tk2dSprite>();
 		float myAlpha = 0f;
-		byte myAlpha2 = 0;
-		byte myAlpha3 = 0;
+		byte coverAlpha = 0;
+		byte skyFade = 0;
 		gc.audioHandler.Play(gc.playerAgent, "RadiationBlast");
-		int part2 = 0;
+		int phase = 0;
 		do
 		{
-			if (part2 == 0)
+			if (phase == 0)
 			{
 				myAlpha += 40f;
 				if (myAlpha >= 255f)
 				{
 					myAlpha = 255f;
-					part2++;
+					phase++;
 					for (int i = 0; i < gc.agentList.Count; i++)
 					{
 						Agent myAgent = gc.agentList[i];
@@ -279,7 +279,7 @@ public class LevelFeelings : MonoBehaviour
 					}
 				}
 			}
-			else if (part2 == 1)
+			else if (phase == 1)
 			{
 				myAlpha -= 6f;
 				if (myAlpha < 0f)
@@ -289,14 +289,14 @@ public class LevelFeelings : MonoBehaviour
 			}
 			else
 			{
-				part2++;
+				phase++;
 			}
 			// Floor cover peaks at 255 / 1.5 = 170 alpha; the ambient red and blue drop to 0 at
 			// the peak, giving a green tint, and intensity peaks at 3.55.
-			myAlpha2 = (byte)(myAlpha / 1.5f);
-			myAlpha3 = (byte)myAlpha;
-			floorCover.color = new Color32(9, byte.MaxValue, 33, myAlpha2);
-			RenderSettings.ambientSkyColor = new Color32((byte)(byte.MaxValue - myAlpha3), byte.MaxValue, (byte)(byte.MaxValue - myAlpha3), byte.MaxValue);
+			coverAlpha = (byte)(myAlpha / 1.5f);
+			skyFade = (byte)myAlpha;
+			floorCover.color = new Color32(9, byte.MaxValue, 33, coverAlpha);
+			RenderSettings.ambientSkyColor = new Color32((byte)(byte.MaxValue - skyFade), byte.MaxValue, (byte)(byte.MaxValue - skyFade), byte.MaxValue);
 			RenderSettings.ambientIntensity = 1f + myAlpha / 100f;
 			yield return new WaitForFixedUpdate();
 		}
@@ -316,8 +316,8 @@ public class LevelFeelings : MonoBehaviour
 		}
 		else
 		{
-			int num = gc.Choose(1, 2);
-			if (num == 1)
+			int pick = gc.Choose(1, 2);
+			if (pick == 1)
 			{
 				agent = gc.playerAgent;
 			}
@@ -334,17 +334,17 @@ public class LevelFeelings : MonoBehaviour
 				agent = gc.playerAgent;
 			}
 		}
-		bool flag = false;
+		bool allFinished = false;
 		// No bomb falls once the player, and in co-op both players, have finished the level.
 		if (gc.playerAgent.finishedLevel)
 		{
-			flag = true;
+			allFinished = true;
 			if (gc.coopMode && !gc.playerAgent2.finishedLevel)
 			{
-				flag = false;
+				allFinished = false;
 			}
 		}
-		if (!flag)
+		if (!allFinished)
 		{
 			// The bomb lands 0.32 to 3.84 units from the chosen player.
 			BombFalling bombFalling = gc.spawnerMain.SpawnBombFalling(gc.tileInfo.FindLocationNearLocation(agent.tr.position, agent, 0.32f, 3.84f, false, false), "Normal");
