@@ -48,7 +48,7 @@ public class Cinematics : MonoBehaviour
 			yield return new WaitForSeconds(secondsPerLine);
 		}
 		// The screen fades, and the fade's end skips what is left of the scene (Fader.SkipCinematic).
-		GameController.gameController.mainGUI.fader.GetComponent<Animator>().Play("CinematicEnd");
+		gc.mainGUI.fader.GetComponent<Animator>().Play("CinematicEnd");
 	}
 
 	public void SkipCinematic()

@@ -52,7 +52,7 @@ public class Quests : MonoBehaviour
 		ObjectReal[] targets = new ObjectReal[quest.totalTargets];
 		for (int i = 0; i < targets.Length; i++)
 		{
-			targets[i] = gc.spawnerMain.SpawnObjectReal((Vector3)gc.tileInfo.FindRandLocationGeneral(), null, "Chest");
+			targets[i] = gc.spawnerMain.SpawnObjectReal(gc.tileInfo.FindRandLocationGeneral(), null, "Chest");
 		}
 		quest.questTarget1 = targets[0];
 		quest.questTarget2 = targets[1];

@@ -155,8 +155,7 @@ public class SpawnerMain : MonoBehaviour
 
 	Rigidbody2D Body(GameObject go)
 	{
-		Rigidbody2D body = go.AddComponent<Rigidbody2D>();
-		return body;
+		return go.AddComponent<Rigidbody2D>();
 	}
 
 	// The visual child every playfield object has first: sprite, renderer, hitbox and ObjectSprite.

@@ -461,8 +461,7 @@ public class WorldSpaceGUI : MonoBehaviour
 		}
 		if ((openedChest || openedNPCChest) && (chestObject == null || chestDatabase == null))
 		{
-			Agent myAgent = chestAgent;
-			CloseChestWindow(myAgent);
+			CloseChestWindow(chestAgent);
 		}
 	}
 }
