@@ -183,7 +183,7 @@ public class GameController : MonoBehaviour
 	{
 		playerAgent = SpawnPlayer(1, loadLevel.playerStartPos);
 		if (coopMode)
-			playerAgent2 = SpawnPlayer(2, loadLevel.playerStartPos + new Vector3(0.64f, 0f, 0f));
+			playerAgent2 = SpawnPlayer(2, loadLevel.playerStartPos + new Vector3(TileInfo.tileSize, 0f, 0f));
 	}
 
 	// A player's agent: made by the spawner like every agent, then given its controls, screens and kit.

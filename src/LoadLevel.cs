@@ -327,7 +327,7 @@ public class LoadLevel : MonoBehaviour
 		foreach (Agent agent in keep)
 		{
 			agent.finishedLevel = false;
-			agent.tr.position = playerStartPos + new Vector3(0.64f * i, 0f, 0f);
+			agent.tr.position = playerStartPos + new Vector3(TileInfo.tileSize * i, 0f, 0f);
 			agent.startingChunk = gc.tileInfo.GetTileData(agent.tr.position).chunkID;
 			agent.startingChunkReal = GetChunk(agent.startingChunk);
 			if (agent.isPlayer == 0)

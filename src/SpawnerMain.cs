@@ -423,7 +423,7 @@ public class SpawnerMain : MonoBehaviour
 		go.layer = 30;
 		Body(go).isKinematic = true;
 		Collider<BoxCollider2D>(go, false).size = new Vector2(0.56f, 0.56f);
-		ObjectSprite objectSprite = SpriteChild(go, "ObjectRealSprite", new Vector2(0.64f, 0.64f));
+		ObjectSprite objectSprite = SpriteChild(go, "ObjectRealSprite", new Vector2(TileInfo.tileSize, TileInfo.tileSize));
 		objectSprite.GetComponent<tk2dSprite>().SetSprite(objectName);
 		go.AddComponent<Animator>();
 		go.AddComponent<GraphUpdateScene>();
@@ -467,7 +467,7 @@ public class SpawnerMain : MonoBehaviour
 			Door door = (Door)objectReal;
 			door.doorType = string.Empty;
 			// Where an agent stands to knock or wait: on both sides of the door.
-			Vector3 side = direction == "E" || direction == "W" ? new Vector3(0.64f, 0f, 0f) : new Vector3(0f, 0.64f, 0f);
+			Vector3 side = direction == "E" || direction == "W" ? new Vector3(TileInfo.tileSize, 0f, 0f) : new Vector3(0f, TileInfo.tileSize, 0f);
 			door.doorHelper = SpawnHelper(go, "DoorHelper", side);
 			door.doorHelper2 = SpawnHelper(go, "DoorHelper", -side);
 		}
@@ -482,11 +482,11 @@ public class SpawnerMain : MonoBehaviour
 		{
 			Window window = (Window)objectReal;
 			// The helper stands on the side the window's direction names (a building's inside), else below it.
-			Vector3 side = new Vector3(0f, -0.64f, 0f);
+			Vector3 side = new Vector3(0f, -TileInfo.tileSize, 0f);
 			if (!string.IsNullOrEmpty(direction))
 			{
 				window.windowHelperDir = direction;
-				side = direction == "N" ? new Vector3(0f, 0.64f, 0f) : direction == "S" ? side : new Vector3(direction == "E" ? 0.64f : -0.64f, 0f, 0f);
+				side = direction == "N" ? new Vector3(0f, TileInfo.tileSize, 0f) : direction == "S" ? side : new Vector3(direction == "E" ? TileInfo.tileSize : -TileInfo.tileSize, 0f, 0f);
 			}
 			window.windowHelper = (WindowHelper)SpawnHelper(go, "WindowHelper", side);
 			window.windowHelper.window = window;
@@ -499,8 +499,8 @@ public class SpawnerMain : MonoBehaviour
 	{
 		GameObject go = Child(parent, helperName, "ObjectReal");
 		go.transform.localPosition = localPos;
-		Collider<BoxCollider2D>(go, true).size = new Vector2(0.64f, 0.64f);
-		SpriteChild(go, "ObjectRealSprite", new Vector2(0.64f, 0.64f));
+		Collider<BoxCollider2D>(go, true).size = new Vector2(TileInfo.tileSize, TileInfo.tileSize);
+		SpriteChild(go, "ObjectRealSprite", new Vector2(TileInfo.tileSize, TileInfo.tileSize));
 		go.AddComponent<GraphUpdateScene>();
 		ObjectReal helper = (ObjectReal)go.AddComponent(ObjectScript(helperName));
 		helper.objectName = helperName;
@@ -742,10 +742,10 @@ public class SpawnerMain : MonoBehaviour
 		go.transform.rotation = rot;
 		go.transform.localScale = scale;
 		Body(go).isKinematic = true;
-		Collider<BoxCollider2D>(go, true).size = new Vector2(0.64f, 0.64f);
-		SpriteChild(go, "HoleSprite", new Vector2(0.64f, 0.64f));
+		Collider<BoxCollider2D>(go, true).size = new Vector2(TileInfo.tileSize, TileInfo.tileSize);
+		SpriteChild(go, "HoleSprite", new Vector2(TileInfo.tileSize, TileInfo.tileSize));
 		GameObject noWalk = Child(go, "NoWalkZone");
-		Collider<BoxCollider2D>(noWalk, true).size = new Vector2(0.64f, 0.64f);
+		Collider<BoxCollider2D>(noWalk, true).size = new Vector2(TileInfo.tileSize, TileInfo.tileSize);
 		NoWalkZone zone = noWalk.AddComponent<NoWalkZone>();
 		Hole hole = go.AddComponent<Hole>();
 		hole.noWalkZone = zone;
