@@ -443,8 +443,7 @@ public class QuestMarker : MonoBehaviour {
 		
 		// Height grows with the parent sprite's scale. At scale 1 the offset is 0.85+0.0 = 0.85;
 		// at scale 2 it is 0.85+0.625 = 1.475. z = -6 keeps it drawn in front.
-		Vector3 tempPos = new Vector3(tr.parent.transform.position.x, tr.parent.transform.position.y + 0.85f + (myObject.objectSprite.tr.localScale.x / 1.6f  - 0.625f), -6f);
-		tr.position = tempPos;
+		tr.position = new Vector3(tr.parent.transform.position.x, tr.parent.transform.position.y + 0.85f + (myObject.objectSprite.tr.localScale.x / 1.6f  - 0.625f), -6f);
 		
 		if (nonQuestObject == false && nonQuestAgent == false && homeBaseMarkerType == string.Empty)
 		{
