@@ -91,9 +91,9 @@ public class SpawnerMain : MonoBehaviour
 		lightReal2Prefab = Child(prefabsNest, "LightReal2");
 		lightReal2Prefab.AddComponent<Light>();
 		lightReal2Prefab.AddComponent<MeshRenderer>();
-		GameObject fancy = Child(lightReal2Prefab, "LightSprite");
-		fancy.AddComponent<MeshRenderer>();
-		fancy.AddComponent<Light2D.LightSprite>();
+		GameObject lightSprite = Child(lightReal2Prefab, "LightSprite");
+		lightSprite.AddComponent<MeshRenderer>();
+		lightSprite.AddComponent<Light2D.LightSprite>();
 		lightReal2Prefab.AddComponent<LightReal>();
 		specialInvDatabasePrefab = Child(prefabsNest, "SpecialInvDatabase", "SpecialInvDatabase");
 		specialInvDatabasePrefab.AddComponent<InvDatabase>();
@@ -830,9 +830,9 @@ public class SpawnerMain : MonoBehaviour
 		GameObject go = Build("LightTemp(Clone)", new Vector3(pos.x, pos.y, -0.5f), "LightTemp");
 		go.AddComponent<Light>();
 		go.AddComponent<Animator>();
-		GameObject fancy = Child(go, "LightSprite");
-		fancy.AddComponent<MeshRenderer>();
-		fancy.AddComponent<Light2D.LightSprite>();
+		GameObject lightSprite = Child(go, "LightSprite");
+		lightSprite.AddComponent<MeshRenderer>();
+		lightSprite.AddComponent<Light2D.LightSprite>();
 		LightTemp light = go.AddComponent<LightTemp>();
 		Activate(go);
 		light.lightType = lightType;
