@@ -32,7 +32,7 @@ public class SpawnerMain : MonoBehaviour
 	public bool setMeleeMaterials;
 	public tk2dSpriteCollectionData itemSprites;
 
-	// "Prefabs" that the first-commit scripts copy with Instantiate or Spawn. They sit under an
+	// "Prefabs" that the game's scripts copy with Instantiate or Spawn. They sit under an
 	// inactive holder, so their own scripts never wake; a copy is made at the root and wakes.
 	public GameObject prefabsNest;
 	public GameObject lightRealPrefab;
