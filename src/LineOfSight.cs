@@ -22,31 +22,31 @@ public class LineOfSight : MonoBehaviour
 	{
 		if (other.CompareTag("Agent") && other.name != "Playerr" && !LOSList.Contains(other.gameObject))
 		{
-			Vector2 vector = other.transform.position - base.transform.position;
-			float num = Vector2.Angle(vector, base.transform.right);
+			Vector2 toOther = other.transform.position - base.transform.position;
+			float angle = Vector2.Angle(toOther, base.transform.right);
 			// Half the cone on each side, e.g. a 90 degree LOSCone accepts targets up to 45
 			// degrees off transform.right.
-			if (num < agent.LOSCone * 0.5f)
+			if (angle < agent.LOSCone * 0.5f)
 			{
-				RaycastHit2D[] array = Physics2D.RaycastAll(base.transform.position, vector.normalized, col.radius, myLayerMask);
+				RaycastHit2D[] hits = Physics2D.RaycastAll(base.transform.position, toOther.normalized, col.radius, myLayerMask);
 				// Wall distance is measured to the collider's transform, not the hit point; with
 				// no wall on the ray every agent hit counts.
-				float num2 = 1E+06f;
-				foreach (RaycastHit2D item in array)
+				float wallDistance = 1E+06f;
+				foreach (RaycastHit2D hit in hits)
 				{
-					if (item.collider.CompareTag("Wall") && Vector2.Distance(base.transform.position, item.collider.transform.position) < num2)
+					if (hit.collider.CompareTag("Wall") && Vector2.Distance(base.transform.position, hit.collider.transform.position) < wallDistance)
 					{
-						num2 = Vector2.Distance(base.transform.position, item.collider.transform.position);
+						wallDistance = Vector2.Distance(base.transform.position, hit.collider.transform.position);
 					}
 				}
-				foreach (RaycastHit2D item2 in array)
+				foreach (RaycastHit2D hit in hits)
 				{
-					if (item2.collider.CompareTag("Agent") && Vector2.Distance(base.transform.position, item2.collider.transform.position) < num2)
+					if (hit.collider.CompareTag("Agent") && Vector2.Distance(base.transform.position, hit.collider.transform.position) < wallDistance)
 					{
-						Debug.Log(item2.collider.name);
-						if (!LOSList.Contains(item2.collider.gameObject))
+						Debug.Log(hit.collider.name);
+						if (!LOSList.Contains(hit.collider.gameObject))
 						{
-							LOSList.Add(item2.collider.gameObject);
+							LOSList.Add(hit.collider.gameObject);
 						}
 					}
 				}
