@@ -45,16 +45,16 @@ public class BuffDisplay : MonoBehaviour
 		// The spawn position is temporary, because LateUpdate overwrites localPosition every
 		// frame.
 		Vector2 position = new Vector2(100f, 100f);
-		GameObject gameObject = (GameObject)Instantiate(equippedItemSlotPrefab, position, base.transform.rotation);
-		gameObject.name = "SpecialAbilitySlot";
-		mySpecialAbilitySlot = gameObject;
+		GameObject slot = (GameObject)Instantiate(equippedItemSlotPrefab, position, base.transform.rotation);
+		slot.name = "SpecialAbilitySlot";
+		mySpecialAbilitySlot = slot;
 		specialAbilitySlot = mySpecialAbilitySlot.GetComponent<EquippedItemSlot>();
-		gameObject.transform.SetParent(base.transform);
-		gameObject.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
+		slot.transform.SetParent(base.transform);
+		slot.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
 		// slotsFilled is also changed by status effects, which add no GameObject, so it can be
 		// larger than myBuffs.Count.
 		slotsFilled++;
-		myBuffs.Add(gameObject);
+		myBuffs.Add(slot);
 	}
 
 	public void RemoveSpecialAbility()
@@ -67,24 +67,24 @@ public class BuffDisplay : MonoBehaviour
 	public void AddArmor(string armorType)
 	{
 		Vector2 position = new Vector2(100f, 100f);
-		GameObject gameObject = (GameObject)Instantiate(equippedItemSlotPrefab, position, base.transform.rotation);
+		GameObject slot = (GameObject)Instantiate(equippedItemSlotPrefab, position, base.transform.rotation);
 		// An armorType other than the two cases still creates and lists a slot, but neither armour
 		// field points to it.
 		switch (armorType)
 		{
 		case "Armor":
-			gameObject.name = "ArmorSlot";
-			myArmorSlot = gameObject;
+			slot.name = "ArmorSlot";
+			myArmorSlot = slot;
 			break;
 		case "ArmorHead":
-			gameObject.name = "ArmorHeadSlot";
-			myArmorHeadSlot = gameObject;
+			slot.name = "ArmorHeadSlot";
+			myArmorHeadSlot = slot;
 			break;
 		}
-		gameObject.transform.SetParent(base.transform);
-		gameObject.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
+		slot.transform.SetParent(base.transform);
+		slot.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
 		slotsFilled++;
-		myBuffs.Add(gameObject);
+		myBuffs.Add(slot);
 	}
 
 	public void RemoveArmor(string armorType)
@@ -119,39 +119,39 @@ public class BuffDisplay : MonoBehaviour
 	/// </summary>
 	private void LateUpdate()
 	{
-		float num = 0f;
-		float num2 = 0f;
+		float originX = 0f;
+		float originY = 0f;
 		// Any isPlayer value other than 1 or 2 leaves the origin at 0,0 and takes the leftward
 		// branch.
 		if (agent.isPlayer == 1)
 		{
-			num = -814f;
-			num2 = 434f;
+			originX = -814f;
+			originY = 434f;
 		}
 		else if (agent.isPlayer == 2)
 		{
-			num = 253f;
-			num2 = 434f;
+			originX = 253f;
+			originY = 434f;
 		}
-		int num3 = 2;
-		int num4 = 0;
+		int column = 2;
+		int row = 0;
 		if (agent.isPlayer == 1)
 		{
 			for (int i = 0; i < myBuffs.Count; i++)
 			{
-				GameObject gameObject = myBuffs[i];
-				gameObject.transform.localPosition = new Vector2(num + (float)num3 * 80f, num2 + (float)num4 * 80f);
-				num3++;
+				GameObject buff = myBuffs[i];
+				buff.transform.localPosition = new Vector2(originX + (float)column * 80f, originY + (float)row * 80f);
+				column++;
 			}
 		}
 		else
 		{
-			num3 = -1;
+			column = -1;
 			for (int j = 0; j < myBuffs.Count; j++)
 			{
-				GameObject gameObject2 = myBuffs[j];
-				gameObject2.transform.localPosition = new Vector2(num + (float)num3 * 80f, num2 + (float)num4 * 80f);
-				num3--;
+				GameObject buff = myBuffs[j];
+				buff.transform.localPosition = new Vector2(originX + (float)column * 80f, originY + (float)row * 80f);
+				column--;
 			}
 		}
 	}
