@@ -139,8 +139,7 @@ public class BuffDisplay : MonoBehaviour
 		{
 			for (int i = 0; i < myBuffs.Count; i++)
 			{
-				GameObject buff = myBuffs[i];
-				buff.transform.localPosition = new Vector2(originX + (float)column * 80f, originY + (float)row * 80f);
+				myBuffs[i].transform.localPosition = new Vector2(originX + column * 80f, originY + row * 80f);
 				column++;
 			}
 		}
@@ -149,8 +148,7 @@ public class BuffDisplay : MonoBehaviour
 			column = -1;
 			for (int j = 0; j < myBuffs.Count; j++)
 			{
-				GameObject buff = myBuffs[j];
-				buff.transform.localPosition = new Vector2(originX + (float)column * 80f, originY + (float)row * 80f);
+				myBuffs[j].transform.localPosition = new Vector2(originX + column * 80f, originY + row * 80f);
 				column--;
 			}
 		}
