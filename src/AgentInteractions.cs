@@ -16,7 +16,7 @@ public class AgentInteractions
         buttons = buttons1;
         buttonsExtra = buttonsExtra1;
         buttonPrices = buttonPrices1;
-        bool boolean = false;
+        bool questButtonAdded = false;
         if (agent.gc.levelType == "HomeBase")
         {
             switch (agent.agentName)
@@ -88,10 +88,10 @@ public class AgentInteractions
             if (agent.questGiverQuest != null && agent.questGiverQuest.questStatus != "Failed" && agent.questGiverQuest.questStatus != "Done")
             {
                 AddButton("Quest");
-                boolean = true;
+                questButtonAdded = true;
             }
 
-            if (agent.questEnderQuest != null && !boolean && agent.questEnderQuest.questStatus == "Completed")
+            if (agent.questEnderQuest != null && !questButtonAdded && agent.questEnderQuest.questStatus == "Completed")
             {
                 AddButton("Quest");
             }
@@ -133,18 +133,18 @@ public class AgentInteractions
 
             
             int numFollowing;
-            bool canEmployerThis1 = false;
-            bool canEmployerThis2 = false;
-            bool canEmployerThis3 = false;
-            bool canEmployerThis4 = false;
+            bool offerAttack = false;
+            bool offerGoHere = false;
+            bool offerGiveItem = false;
+            bool offerYouCanGo = false;
             // A hired agent that can travel between levels always gets the Attack, GoHere,
             // GiveItem and YouCanGo options below, even if its own case adds none.
             if (agent.employer == interactingAgent && agent.canGoBetweenLevels)
             {
-                canEmployerThis1 = true;
-                canEmployerThis2 = true;
-                canEmployerThis3 = true;
-                canEmployerThis4 = true;
+                offerAttack = true;
+                offerGoHere = true;
+                offerGiveItem = true;
+                offerYouCanGo = true;
             }
 
             // Give the quest item
@@ -595,7 +595,7 @@ public class AgentInteractions
             }
 
             // Alternatives       
-            if (canEmployerThis1 && !buttons.Contains("Attack"))
+            if (offerAttack && !buttons.Contains("Attack"))
             {
                 numFollowing = agent.FindNumFollowingCanAttack(interactingAgent);
                 if (numFollowing > 1)
@@ -607,7 +607,7 @@ public class AgentInteractions
             }
 
             // GoHere is not added again if the agent's case already gave StandGuard or GoHere.
-            if (canEmployerThis2 && !buttons.Contains("StandGuard") && !buttons.Contains("GoHere"))
+            if (offerGoHere && !buttons.Contains("StandGuard") && !buttons.Contains("GoHere"))
             {
                 if (agent.job == "GoHere")
                 {
@@ -619,12 +619,12 @@ public class AgentInteractions
                 }
             }
 
-            if (canEmployerThis3 && !buttons.Contains("GiveItem"))
+            if (offerGiveItem && !buttons.Contains("GiveItem"))
             {
                 AddButton("GiveItem");
             }
             
-            if (canEmployerThis4 && !buttons.Contains("YouCanGo"))
+            if (offerYouCanGo && !buttons.Contains("YouCanGo"))
             {
                 AddButton("YouCanGo");
             }
