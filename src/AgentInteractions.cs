@@ -826,8 +826,8 @@ public class AgentInteractions
                         && agent.gc.objectRealList[i].startingChunk == agent.startingChunk
                         && agent.gc.objectRealList[i].owner == agent.ownerID)
                     {
-                        Door door2 = (Door) agent.gc.objectRealList[i];
-                        door2.boughtKeyInChunk = true;
+                        Door door = (Door) agent.gc.objectRealList[i];
+                        door.boughtKeyInChunk = true;
                     }
 
                     if (agent.gc.objectRealList[i].objectName == "Safe"
@@ -864,8 +864,8 @@ public class AgentInteractions
                                 && agent.gc.objectRealList[i2].startingChunk == agent.startingChunk
                                 && agent.gc.objectRealList[i2].owner == agent.ownerID)
                             {
-                                Door door2 = (Door) agent.gc.objectRealList[i2];
-                                door2.boughtKeyInChunk = true;
+                                Door door = (Door) agent.gc.objectRealList[i2];
+                                door.boughtKeyInChunk = true;
                             }
                         }
 
@@ -942,8 +942,8 @@ public class AgentInteractions
                         && agent.gc.objectRealList[i].startingChunk == agent.startingChunk
                         && agent.gc.objectRealList[i].owner == agent.ownerID)
                     {
-                        Door door2 = (Door) agent.gc.objectRealList[i];
-                        door2.boughtKeyInChunk = true;
+                        Door door = (Door) agent.gc.objectRealList[i];
+                        door.boughtKeyInChunk = true;
                     }
 
                     if (agent.gc.objectRealList[i].objectName == "Safe"
@@ -997,8 +997,8 @@ public class AgentInteractions
                                 && agent.gc.objectRealList[i2].startingChunk == agent.startingChunk
                                 && agent.gc.objectRealList[i2].owner == agent.ownerID)
                             {
-                                Door door2 = (Door) agent.gc.objectRealList[i2];
-                                door2.boughtKeyInChunk = true;
+                                Door door = (Door) agent.gc.objectRealList[i2];
+                                door.boughtKeyInChunk = true;
                             }
                         }
 
@@ -1362,9 +1362,9 @@ public class AgentInteractions
                 // Up
                 Collider2D[] collidersUp =
                     Physics2D.OverlapPointAll(new Vector2(agent.tr.position.x, agent.tr.position.y + 0.16f));
-                foreach (Collider2D collider2D2 in collidersUp)
+                foreach (Collider2D collider2D in collidersUp)
                 {
-                    if (collider2D2.CompareTag("ObjectReal") || collider2D2.CompareTag("Wall"))
+                    if (collider2D.CompareTag("ObjectReal") || collider2D.CompareTag("Wall"))
                     {
                         blocked = true;
                         break;
@@ -1374,9 +1374,9 @@ public class AgentInteractions
                 // Left
                 Collider2D[] collidersLeft =
                     Physics2D.OverlapPointAll(new Vector2(agent.tr.position.x - 0.16f, agent.tr.position.y));
-                foreach (Collider2D collider2D3 in collidersLeft)
+                foreach (Collider2D collider2D in collidersLeft)
                 {
-                    if (collider2D3.CompareTag("ObjectReal") || collider2D3.CompareTag("Wall"))
+                    if (collider2D.CompareTag("ObjectReal") || collider2D.CompareTag("Wall"))
                     {
                         blocked = true;
                         break;
@@ -1386,9 +1386,9 @@ public class AgentInteractions
                 // Right
                 Collider2D[] collidersRight =
                     Physics2D.OverlapPointAll(new Vector2(agent.tr.position.x + 0.16f, agent.tr.position.y));
-                foreach (Collider2D collider2D4 in collidersRight)
+                foreach (Collider2D collider2D in collidersRight)
                 {
-                    if (collider2D4.CompareTag("ObjectReal") || collider2D4.CompareTag("Wall"))
+                    if (collider2D.CompareTag("ObjectReal") || collider2D.CompareTag("Wall"))
                     {
                         blocked = true;
                         break;
@@ -1398,9 +1398,9 @@ public class AgentInteractions
                 // Down
                 Collider2D[] collidersDown =
                     Physics2D.OverlapPointAll(new Vector2(agent.tr.position.x, agent.tr.position.y - 0.16f));
-                foreach (Collider2D collider2D5 in collidersDown)
+                foreach (Collider2D collider2D in collidersDown)
                 {
-                    if (collider2D5.CompareTag("ObjectReal") || collider2D5.CompareTag("Wall"))
+                    if (collider2D.CompareTag("ObjectReal") || collider2D.CompareTag("Wall"))
                     {
                         blocked = true;
                         break;
