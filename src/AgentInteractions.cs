@@ -498,19 +498,19 @@ public class AgentInteractions
                         {
                             agent.SayDialogue("Interact");
                             agent.gc.audioHandler.Play(agent, "AgentTalk");
-                            bool hasWrench = false;
+                            bool hasTool = false;
                             // Check has remover
                             foreach (InvItem invItem in interactingAgent.inventory.InvItemList)
                             {
                                 if (invItem.invItemName == "SlaveHelmetRemover")
                                 {
-                                    hasWrench = true;
+                                    hasTool = true;
                                     AddButton("RemoveHelmetSlaveHelmetRemover");
                                 }
                             }
 
                             // check if has wrench or saw
-                            if (!hasWrench)
+                            if (!hasTool)
                             {
                                 foreach (InvItem invItem in interactingAgent.inventory.InvItemList)
                                 {
@@ -518,14 +518,14 @@ public class AgentInteractions
                                     {
                                         AddButton("RemoveHelmetWrench",
                                             " (" + interactingAgent.inventory.FindItem("Wrench").invItemCount + ") -30");
-                                        hasWrench = true;
+                                        hasTool = true;
                                     }
 
                                     if (invItem.invItemName == "Saw")
                                     {
                                         AddButton("RemoveHelmetSaw",
                                             " (" + interactingAgent.inventory.FindItem("Saw").invItemCount + ") -30");
-                                        hasWrench = true;
+                                        hasTool = true;
                                     }
                                 }
                             }
@@ -685,7 +685,7 @@ public class AgentInteractions
 
         // Reset on every press so an earlier Attack or AllAttack is not carried into this one.
         int numFollowing = 0;
-        bool okToGiveItem = false;
+        bool canFollow = false;
         interactor = null;
         allAttack = false;
 
@@ -1219,7 +1219,7 @@ public class AgentInteractions
                 if (interactingAgent.statusEffects.hasTrait("MoreFollowers")
                     && numFollowing < 3)
                 {
-                    okToGiveItem = true;
+                    canFollow = true;
                 }
                 else if (interactingAgent.statusEffects.hasTrait("Unlikeable") 
                     && !interactingAgent.statusEffects.hasTrait("Likeable")
@@ -1230,7 +1230,7 @@ public class AgentInteractions
                 }
                 else if (numFollowing < 1)
                 {
-                    okToGiveItem = true;
+                    canFollow = true;
                 }
                 else
                 {
@@ -1238,7 +1238,7 @@ public class AgentInteractions
                     agent.StopInteraction();
                 }
 
-                if (okToGiveItem)
+                if (canFollow)
                 {
                     if (!agent.moneySuccess(buttonPrice))
                     {
@@ -1265,10 +1265,10 @@ public class AgentInteractions
                 QualifyHireAsProtection(agent, interactingAgent, buttonPrice);
                 break;
             case "GiveMeSlave":
-                GiveSlave(agent, interactingAgent, false, numFollowing, buttonPrice, okToGiveItem);
+                GiveSlave(agent, interactingAgent, false, numFollowing, buttonPrice, canFollow);
                 break;
             case "PurchaseSlave":
-                GiveSlave(agent, interactingAgent, true, numFollowing, buttonPrice, okToGiveItem);
+                GiveSlave(agent, interactingAgent, true, numFollowing, buttonPrice, canFollow);
                 break;
             case "YoureFree":
                 agent.SayDialogue("LetGo");
@@ -1618,7 +1618,7 @@ public class AgentInteractions
     public void QualifyHireAsProtection(Agent agent, Agent interactingAgent, int buttonPrice)
     {
         int numFollowing = agent.FindNumFollowing(interactingAgent);
-        bool okToGiveItem = false;
+        bool canFollow = false;
         // The checks run in order: prisoners always refuse, then Gangbangers at a third of their
         // max health or less, then the follower limits. MoreFollowers allows up to 3 followers,
         // the normal limit is 1, and Unlikeable refuses unless Likeable or NiceSmelling offsets
@@ -1637,7 +1637,7 @@ public class AgentInteractions
         else if (interactingAgent.statusEffects.hasTrait("MoreFollowers")
             && numFollowing < 3)
         {
-            okToGiveItem = true;
+            canFollow = true;
         }
         else if (interactingAgent.statusEffects.hasTrait("Unlikeable") 
             && !interactingAgent.statusEffects.hasTrait("Likeable")
@@ -1648,7 +1648,7 @@ public class AgentInteractions
         }
         else if (numFollowing < 1)
         {
-            okToGiveItem = true;
+            canFollow = true;
         }
         else
         {
@@ -1656,7 +1656,7 @@ public class AgentInteractions
             agent.StopInteraction();
         }
 
-        if (okToGiveItem)
+        if (canFollow)
         {
             bool moneySuccess = true;
             // A price of 0 (JoinMe, or a Gorilla hired for free) skips moneySuccess entirely, so
