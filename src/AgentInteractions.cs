@@ -1171,7 +1171,7 @@ public class AgentInteractions
 
                 agent.StopInteraction();
                 agent.SayDialogue("ThreatenedAngry", true);
-                agent.relationships.SetRelHate(interactingAgent, 5);
+                agent.relationships.SetRelHate(interactingAgent, Relationships.hateLimit);
                 agent.melee.Attack(interactingAgent);
                 break;
             case "Heal":
@@ -2231,11 +2231,11 @@ public class AgentInteractions
                         if (slaveOwner.movement.HasLOSObjectNormal(agent.operatingAgent))
                         {
                             slaveOwner.relationships.SetRel(agent.operatingAgent, "Hateful");
-                            slaveOwner.relationships.SetRelHate(agent.operatingAgent, 5);
+                            slaveOwner.relationships.SetRelHate(agent.operatingAgent, Relationships.hateLimit);
                         }
                         slaveOwner.gc.spawnerMain.SpawnDanger(slaveOwner, "Targeted", "Huge", agent);
                         slaveOwner.relationships.SetRel(agent, "Hateful");
-                        slaveOwner.relationships.SetRelHate(agent, 5);
+                        slaveOwner.relationships.SetRelHate(agent, Relationships.hateLimit);
                         agent.relationships.SetRel(slaveOwner, "Neutral");
                     }
 
@@ -2287,7 +2287,7 @@ public class AgentInteractions
                 && current.relationships.GetRel(otherAgent) != "Aligned")
             {
                 current.relationships.SetRel(otherAgent, "Hateful");
-                current.relationships.SetRelHate(otherAgent, 5);
+                current.relationships.SetRelHate(otherAgent, Relationships.hateLimit);
             }
         }
     }
