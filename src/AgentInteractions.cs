@@ -127,7 +127,7 @@ public class AgentInteractions
                 else if (agent.inventory.HasItem("SafeCombination"))
                 {
                     AddButton("BuySafeCombination",
-                        agent.determineMoneyCost((40), "ShopkeeperDeal"));
+                        agent.determineMoneyCost(40, "ShopkeeperDeal"));
                 }
             }
 
