@@ -53,13 +53,13 @@ public class AgentHealthBar : MonoBehaviour
 		if (!agent.dead && !agent.ghost)
 		{
 			isActive = true;
-		activeTime = defaultActiveTime;
+			activeTime = defaultActiveTime;
 
-		// Fraction of max health drives the bar width; e.g. 30 of 120 gives scaleX 0.25. Only
-		// negatives are cut to 0.
-		float scaleX = Mathf.Clamp(agent.health / agent.healthMax, 0, 1000);
+			// Fraction of max health drives the bar width; e.g. 30 of 120 gives scaleX 0.25. Only
+			// negatives are cut to 0.
+			float scaleX = Mathf.Clamp(agent.health / agent.healthMax, 0, 1000);
 
-		dTr.localScale = new Vector3(scaleX, dTr.localScale.y, dTr.localScale.z);
+			dTr.localScale = new Vector3(scaleX, dTr.localScale.y, dTr.localScale.z);
 		}
 	}
 
