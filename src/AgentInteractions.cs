@@ -16,7 +16,7 @@ public class AgentInteractions
         buttons = buttons1;
         buttonsExtra = buttonsExtra1;
         buttonPrices = buttonPrices1;
-        bool boolean = false;
+        bool questButtonAdded = false;
         if (agent.gc.levelType == "HomeBase")
         {
             switch (agent.agentName)
@@ -88,10 +88,10 @@ public class AgentInteractions
             if (agent.questGiverQuest != null && agent.questGiverQuest.questStatus != "Failed" && agent.questGiverQuest.questStatus != "Done")
             {
                 AddButton("Quest");
-                boolean = true;
+                questButtonAdded = true;
             }
 
-            if (agent.questEnderQuest != null && !boolean && agent.questEnderQuest.questStatus == "Completed")
+            if (agent.questEnderQuest != null && !questButtonAdded && agent.questEnderQuest.questStatus == "Completed")
             {
                 AddButton("Quest");
             }
@@ -127,24 +127,24 @@ public class AgentInteractions
                 else if (agent.inventory.HasItem("SafeCombination"))
                 {
                     AddButton("BuySafeCombination",
-                        agent.determineMoneyCost((40), "ShopkeeperDeal"));
+                        agent.determineMoneyCost(40, "ShopkeeperDeal"));
                 }
             }
 
             
             int numFollowing;
-            bool canEmployerThis1 = false;
-            bool canEmployerThis2 = false;
-            bool canEmployerThis3 = false;
-            bool canEmployerThis4 = false;
+            bool offerAttack = false;
+            bool offerGoHere = false;
+            bool offerGiveItem = false;
+            bool offerYouCanGo = false;
             // A hired agent that can travel between levels always gets the Attack, GoHere,
             // GiveItem and YouCanGo options below, even if its own case adds none.
             if (agent.employer == interactingAgent && agent.canGoBetweenLevels)
             {
-                canEmployerThis1 = true;
-                canEmployerThis2 = true;
-                canEmployerThis3 = true;
-                canEmployerThis4 = true;
+                offerAttack = true;
+                offerGoHere = true;
+                offerGiveItem = true;
+                offerYouCanGo = true;
             }
 
             // Give the quest item
@@ -498,19 +498,19 @@ public class AgentInteractions
                         {
                             agent.SayDialogue("Interact");
                             agent.gc.audioHandler.Play(agent, "AgentTalk");
-                            bool hasWrench = false;
+                            bool hasTool = false;
                             // Check has remover
                             foreach (InvItem invItem in interactingAgent.inventory.InvItemList)
                             {
                                 if (invItem.invItemName == "SlaveHelmetRemover")
                                 {
-                                    hasWrench = true;
+                                    hasTool = true;
                                     AddButton("RemoveHelmetSlaveHelmetRemover");
                                 }
                             }
 
                             // check if has wrench or saw
-                            if (!hasWrench)
+                            if (!hasTool)
                             {
                                 foreach (InvItem invItem in interactingAgent.inventory.InvItemList)
                                 {
@@ -518,14 +518,14 @@ public class AgentInteractions
                                     {
                                         AddButton("RemoveHelmetWrench",
                                             " (" + interactingAgent.inventory.FindItem("Wrench").invItemCount + ") -30");
-                                        hasWrench = true;
+                                        hasTool = true;
                                     }
 
                                     if (invItem.invItemName == "Saw")
                                     {
                                         AddButton("RemoveHelmetSaw",
                                             " (" + interactingAgent.inventory.FindItem("Saw").invItemCount + ") -30");
-                                        hasWrench = true;
+                                        hasTool = true;
                                     }
                                 }
                             }
@@ -595,7 +595,7 @@ public class AgentInteractions
             }
 
             // Alternatives       
-            if (canEmployerThis1 && !buttons.Contains("Attack"))
+            if (offerAttack && !buttons.Contains("Attack"))
             {
                 numFollowing = agent.FindNumFollowingCanAttack(interactingAgent);
                 if (numFollowing > 1)
@@ -607,7 +607,7 @@ public class AgentInteractions
             }
 
             // GoHere is not added again if the agent's case already gave StandGuard or GoHere.
-            if (canEmployerThis2 && !buttons.Contains("StandGuard") && !buttons.Contains("GoHere"))
+            if (offerGoHere && !buttons.Contains("StandGuard") && !buttons.Contains("GoHere"))
             {
                 if (agent.job == "GoHere")
                 {
@@ -619,12 +619,12 @@ public class AgentInteractions
                 }
             }
 
-            if (canEmployerThis3 && !buttons.Contains("GiveItem"))
+            if (offerGiveItem && !buttons.Contains("GiveItem"))
             {
                 AddButton("GiveItem");
             }
             
-            if (canEmployerThis4 && !buttons.Contains("YouCanGo"))
+            if (offerYouCanGo && !buttons.Contains("YouCanGo"))
             {
                 AddButton("YouCanGo");
             }
@@ -685,7 +685,7 @@ public class AgentInteractions
 
         // Reset on every press so an earlier Attack or AllAttack is not carried into this one.
         int numFollowing = 0;
-        bool okToGiveItem = false;
+        bool canFollow = false;
         interactor = null;
         allAttack = false;
 
@@ -826,8 +826,8 @@ public class AgentInteractions
                         && agent.gc.objectRealList[i].startingChunk == agent.startingChunk
                         && agent.gc.objectRealList[i].owner == agent.ownerID)
                     {
-                        Door door2 = (Door) agent.gc.objectRealList[i];
-                        door2.boughtKeyInChunk = true;
+                        Door door = (Door) agent.gc.objectRealList[i];
+                        door.boughtKeyInChunk = true;
                     }
 
                     if (agent.gc.objectRealList[i].objectName == "Safe"
@@ -864,8 +864,8 @@ public class AgentInteractions
                                 && agent.gc.objectRealList[i2].startingChunk == agent.startingChunk
                                 && agent.gc.objectRealList[i2].owner == agent.ownerID)
                             {
-                                Door door2 = (Door) agent.gc.objectRealList[i2];
-                                door2.boughtKeyInChunk = true;
+                                Door door = (Door) agent.gc.objectRealList[i2];
+                                door.boughtKeyInChunk = true;
                             }
                         }
 
@@ -942,8 +942,8 @@ public class AgentInteractions
                         && agent.gc.objectRealList[i].startingChunk == agent.startingChunk
                         && agent.gc.objectRealList[i].owner == agent.ownerID)
                     {
-                        Door door2 = (Door) agent.gc.objectRealList[i];
-                        door2.boughtKeyInChunk = true;
+                        Door door = (Door) agent.gc.objectRealList[i];
+                        door.boughtKeyInChunk = true;
                     }
 
                     if (agent.gc.objectRealList[i].objectName == "Safe"
@@ -997,8 +997,8 @@ public class AgentInteractions
                                 && agent.gc.objectRealList[i2].startingChunk == agent.startingChunk
                                 && agent.gc.objectRealList[i2].owner == agent.ownerID)
                             {
-                                Door door2 = (Door) agent.gc.objectRealList[i2];
-                                door2.boughtKeyInChunk = true;
+                                Door door = (Door) agent.gc.objectRealList[i2];
+                                door.boughtKeyInChunk = true;
                             }
                         }
 
@@ -1171,7 +1171,7 @@ public class AgentInteractions
 
                 agent.StopInteraction();
                 agent.SayDialogue("ThreatenedAngry", true);
-                agent.relationships.SetRelHate(interactingAgent, 5);
+                agent.relationships.SetRelHate(interactingAgent, Relationships.hateLimit);
                 agent.melee.Attack(interactingAgent);
                 break;
             case "Heal":
@@ -1219,7 +1219,7 @@ public class AgentInteractions
                 if (interactingAgent.statusEffects.hasTrait("MoreFollowers")
                     && numFollowing < 3)
                 {
-                    okToGiveItem = true;
+                    canFollow = true;
                 }
                 else if (interactingAgent.statusEffects.hasTrait("Unlikeable") 
                     && !interactingAgent.statusEffects.hasTrait("Likeable")
@@ -1230,7 +1230,7 @@ public class AgentInteractions
                 }
                 else if (numFollowing < 1)
                 {
-                    okToGiveItem = true;
+                    canFollow = true;
                 }
                 else
                 {
@@ -1238,7 +1238,7 @@ public class AgentInteractions
                     agent.StopInteraction();
                 }
 
-                if (okToGiveItem)
+                if (canFollow)
                 {
                     if (!agent.moneySuccess(buttonPrice))
                     {
@@ -1265,10 +1265,10 @@ public class AgentInteractions
                 QualifyHireAsProtection(agent, interactingAgent, buttonPrice);
                 break;
             case "GiveMeSlave":
-                GiveSlave(agent, interactingAgent, false, numFollowing, buttonPrice, okToGiveItem);
+                GiveSlave(agent, interactingAgent, false, numFollowing, buttonPrice, canFollow);
                 break;
             case "PurchaseSlave":
-                GiveSlave(agent, interactingAgent, true, numFollowing, buttonPrice, okToGiveItem);
+                GiveSlave(agent, interactingAgent, true, numFollowing, buttonPrice, canFollow);
                 break;
             case "YoureFree":
                 agent.SayDialogue("LetGo");
@@ -1362,9 +1362,9 @@ public class AgentInteractions
                 // Up
                 Collider2D[] collidersUp =
                     Physics2D.OverlapPointAll(new Vector2(agent.tr.position.x, agent.tr.position.y + 0.16f));
-                foreach (Collider2D collider2D2 in collidersUp)
+                foreach (Collider2D collider2D in collidersUp)
                 {
-                    if (collider2D2.CompareTag("ObjectReal") || collider2D2.CompareTag("Wall"))
+                    if (collider2D.CompareTag("ObjectReal") || collider2D.CompareTag("Wall"))
                     {
                         blocked = true;
                         break;
@@ -1374,9 +1374,9 @@ public class AgentInteractions
                 // Left
                 Collider2D[] collidersLeft =
                     Physics2D.OverlapPointAll(new Vector2(agent.tr.position.x - 0.16f, agent.tr.position.y));
-                foreach (Collider2D collider2D3 in collidersLeft)
+                foreach (Collider2D collider2D in collidersLeft)
                 {
-                    if (collider2D3.CompareTag("ObjectReal") || collider2D3.CompareTag("Wall"))
+                    if (collider2D.CompareTag("ObjectReal") || collider2D.CompareTag("Wall"))
                     {
                         blocked = true;
                         break;
@@ -1386,9 +1386,9 @@ public class AgentInteractions
                 // Right
                 Collider2D[] collidersRight =
                     Physics2D.OverlapPointAll(new Vector2(agent.tr.position.x + 0.16f, agent.tr.position.y));
-                foreach (Collider2D collider2D4 in collidersRight)
+                foreach (Collider2D collider2D in collidersRight)
                 {
-                    if (collider2D4.CompareTag("ObjectReal") || collider2D4.CompareTag("Wall"))
+                    if (collider2D.CompareTag("ObjectReal") || collider2D.CompareTag("Wall"))
                     {
                         blocked = true;
                         break;
@@ -1398,9 +1398,9 @@ public class AgentInteractions
                 // Down
                 Collider2D[] collidersDown =
                     Physics2D.OverlapPointAll(new Vector2(agent.tr.position.x, agent.tr.position.y - 0.16f));
-                foreach (Collider2D collider2D5 in collidersDown)
+                foreach (Collider2D collider2D in collidersDown)
                 {
-                    if (collider2D5.CompareTag("ObjectReal") || collider2D5.CompareTag("Wall"))
+                    if (collider2D.CompareTag("ObjectReal") || collider2D.CompareTag("Wall"))
                     {
                         blocked = true;
                         break;
@@ -1618,7 +1618,7 @@ public class AgentInteractions
     public void QualifyHireAsProtection(Agent agent, Agent interactingAgent, int buttonPrice)
     {
         int numFollowing = agent.FindNumFollowing(interactingAgent);
-        bool okToGiveItem = false;
+        bool canFollow = false;
         // The checks run in order: prisoners always refuse, then Gangbangers at a third of their
         // max health or less, then the follower limits. MoreFollowers allows up to 3 followers,
         // the normal limit is 1, and Unlikeable refuses unless Likeable or NiceSmelling offsets
@@ -1637,7 +1637,7 @@ public class AgentInteractions
         else if (interactingAgent.statusEffects.hasTrait("MoreFollowers")
             && numFollowing < 3)
         {
-            okToGiveItem = true;
+            canFollow = true;
         }
         else if (interactingAgent.statusEffects.hasTrait("Unlikeable") 
             && !interactingAgent.statusEffects.hasTrait("Likeable")
@@ -1648,7 +1648,7 @@ public class AgentInteractions
         }
         else if (numFollowing < 1)
         {
-            okToGiveItem = true;
+            canFollow = true;
         }
         else
         {
@@ -1656,7 +1656,7 @@ public class AgentInteractions
             agent.StopInteraction();
         }
 
-        if (okToGiveItem)
+        if (canFollow)
         {
             bool moneySuccess = true;
             // A price of 0 (JoinMe, or a Gorilla hired for free) skips moneySuccess entirely, so
@@ -2231,11 +2231,11 @@ public class AgentInteractions
                         if (slaveOwner.movement.HasLOSObjectNormal(agent.operatingAgent))
                         {
                             slaveOwner.relationships.SetRel(agent.operatingAgent, "Hateful");
-                            slaveOwner.relationships.SetRelHate(agent.operatingAgent, 5);
+                            slaveOwner.relationships.SetRelHate(agent.operatingAgent, Relationships.hateLimit);
                         }
                         slaveOwner.gc.spawnerMain.SpawnDanger(slaveOwner, "Targeted", "Huge", agent);
                         slaveOwner.relationships.SetRel(agent, "Hateful");
-                        slaveOwner.relationships.SetRelHate(agent, 5);
+                        slaveOwner.relationships.SetRelHate(agent, Relationships.hateLimit);
                         agent.relationships.SetRel(slaveOwner, "Neutral");
                     }
 
@@ -2287,7 +2287,7 @@ public class AgentInteractions
                 && current.relationships.GetRel(otherAgent) != "Aligned")
             {
                 current.relationships.SetRel(otherAgent, "Hateful");
-                current.relationships.SetRelHate(otherAgent, 5);
+                current.relationships.SetRelHate(otherAgent, Relationships.hateLimit);
             }
         }
     }
