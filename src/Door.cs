@@ -48,8 +48,8 @@ public class Door : ObjectReal
 		base.Start();
 		distributedKey = null;
 		doorDetonatorAgent = null;
-		attachmentImage = ((Component)tr.FindChild("AttachmentImage")).GetComponent<tk2dSprite>();
-		((Component)attachmentImage).transform.position = new Vector3(tr.position.x, tr.position.y, objectSprite.tr.position.z - 0.0001f);
+		attachmentImage = tr.FindChild("AttachmentImage").GetComponent<tk2dSprite>();
+		attachmentImage.transform.position = new Vector3(tr.position.x, tr.position.y, objectSprite.tr.position.z - 0.0001f);
 		graphUpdateScene.modifyTag = true;
 		// An empty type means a plain door; Normal and no-entry doors break at 30 damage with
 		// accumulation, all others at 50 per single hit.
@@ -102,14 +102,14 @@ public class Door : ObjectReal
 			}
 		}
 		noStrikesIfDestroyed = true;
-		lightObstacle = ((Component)tr.FindChild("LightObstacle")).gameObject;
+		lightObstacle = tr.FindChild("LightObstacle").gameObject;
 		if (direction == "E" || direction == "W")
 		{
 			objectSprite.objectHitbox.size = new Vector2(0.56f, 1.04f);
 			lightObstacle.transform.position = new Vector3(lightObstacle.transform.position.x, lightObstacle.transform.position.y - 0.3f, lightObstacle.transform.position.z);
-			lightObstacle.transform.position = new Vector3(((Component)this).transform.position.x + 0.24f, lightObstacle.transform.position.y, lightObstacle.transform.position.z);
+			lightObstacle.transform.position = new Vector3(transform.position.x + 0.24f, lightObstacle.transform.position.y, lightObstacle.transform.position.z);
 			lightObstacle.transform.localScale = new Vector3(0.4f, 1.14f, 1f);
-			((MonoBehaviour)this).StartCoroutine((IEnumerator)SetLightObstacleStuff());
+			StartCoroutine(SetLightObstacleStuff());
 		}
 		else
 		{
@@ -118,9 +118,9 @@ public class Door : ObjectReal
 			lightObstacle.transform.localScale = new Vector3(1.5f, 1.2f, 1f);
 			lightObstacle.transform.localScale = new Vector3(1.1f, 0.2f, 1f);
 			lightObstacle.transform.localPosition = new Vector3(0f, 0.54f, 0f);
-			((MonoBehaviour)this).StartCoroutine((IEnumerator)SetLightObstacleStuff());
+			StartCoroutine(SetLightObstacleStuff());
 		}
-		((MonoBehaviour)this).StartCoroutine((IEnumerator)SetDoorAsWall());
+		StartCoroutine(SetDoorAsWall());
 		// Inside, unlocked doors stretch the first helper across both sides, doubling its scale on
 		// the crossing axis.
 		if (!outsideDoor && !locked)
@@ -138,7 +138,7 @@ public class Door : ObjectReal
 		}
 		if (doorType != "Hard")
 		{
-			((MonoBehaviour)this).StartCoroutine((IEnumerator)HardIfBars());
+			StartCoroutine(HardIfBars());
 		}
 	}
 
@@ -149,7 +149,7 @@ public class Door : ObjectReal
 	public IEnumerator HardIfBars()
 	{
 		yield return null;
-		if ((bool)(Object)gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x, tr.position.y + 0.64f), "ObjectReal", "Bars") || (bool)(Object)gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x, tr.position.y - 0.64f), "ObjectReal", "Bars") || (bool)(Object)gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x + 0.64f, tr.position.y), "ObjectReal", "Bars") || (bool)(Object)gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x - 0.64f, tr.position.y), "ObjectReal", "Bars"))
+		if (gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x, tr.position.y + 0.64f), "ObjectReal", "Bars") || gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x, tr.position.y - 0.64f), "ObjectReal", "Bars") || gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x + 0.64f, tr.position.y), "ObjectReal", "Bars") || gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x - 0.64f, tr.position.y), "ObjectReal", "Bars"))
 		{
 			doorMustBeHard = true;
 		}
@@ -158,15 +158,15 @@ public class Door : ObjectReal
 	public IEnumerator SetLightObstacleStuff()
 	{
 		yield return null;
-		((Component)lightObstacle.transform.GetChild(0)).GetComponent<Light2D.LightObstacleSprite>().Color = new Color32((byte)0, (byte)0, (byte)0, (byte)0);
-		((Component)lightObstacle.transform.GetChild(0)).GetComponent<Light2D.LightObstacleSprite>().AdditiveColor = new Color32((byte)128, (byte)128, (byte)128, (byte)79);
+		lightObstacle.transform.GetChild(0).GetComponent<Light2D.LightObstacleSprite>().Color = new Color32(0, 0, 0, 0);
+		lightObstacle.transform.GetChild(0).GetComponent<Light2D.LightObstacleSprite>().AdditiveColor = new Color32(128, 128, 128, 79);
 		Vector3 checkSidesN = new Vector3(tr.position.x, tr.position.y + 0.48f, tr.position.z);
 		Vector3 checkSidesS = new Vector3(tr.position.x, tr.position.y - 0.48f, tr.position.z);
 		Vector3 checkSidesE = new Vector3(tr.position.x + 0.48f, tr.position.y, tr.position.z);
 		Vector3 checkSidesW = new Vector3(tr.position.x - 0.48f, tr.position.y, tr.position.z);
 		// A door with no wall on any side at 0.48 units drops its light obstacle and casts an
 		// ordinary shadow.
-		if (!(bool)(Object)gc.tileInfo.IsOverlapping((Vector2)checkSidesN, "Wall") && !(bool)(Object)gc.tileInfo.IsOverlapping((Vector2)checkSidesS, "Wall") && !(bool)(Object)gc.tileInfo.IsOverlapping((Vector2)checkSidesE, "Wall") && !(bool)(Object)gc.tileInfo.IsOverlapping((Vector2)checkSidesW, "Wall"))
+		if (!gc.tileInfo.IsOverlapping(checkSidesN, "Wall") && !gc.tileInfo.IsOverlapping(checkSidesS, "Wall") && !gc.tileInfo.IsOverlapping(checkSidesE, "Wall") && !gc.tileInfo.IsOverlapping(checkSidesW, "Wall"))
 		{
 			lightObstacle.SetActive(false);
 			hasLightObstacle = false;
@@ -250,7 +250,7 @@ public class Door : ObjectReal
 			{
 				// A locked door of a prison is opened directly when the agent stands on its first
 				// helper, outside tutorial and home base on the basic level shape.
-				if (agent.interactionHelper.TriggerList.Contains(((Component)doorHelper.tr.FindChild("ObjectSprite")).gameObject) && gc.levelShape == 0 && gc.levelType != "Tutorial" && gc.levelType != "HomeBase")
+				if (agent.interactionHelper.TriggerList.Contains(doorHelper.tr.FindChild("ObjectSprite").gameObject) && gc.levelShape == 0 && gc.levelType != "Tutorial" && gc.levelType != "HomeBase")
 				{
 					if (!open)
 					{
@@ -362,7 +362,7 @@ public class Door : ObjectReal
 			ShowUseOn("Unlock");
 			break;
 		case "PlaceDetonator":
-			((MonoBehaviour)this).StartCoroutine(Operating(interactingAgent, interactingAgent.inventory.FindItem("DoorDetonator"), 2f, true, "PlacingDetonator"));
+			StartCoroutine(Operating(interactingAgent, interactingAgent.inventory.FindItem("DoorDetonator"), 2f, true, "PlacingDetonator"));
 			break;
 		case "UseKey":
 		{
@@ -385,10 +385,10 @@ public class Door : ObjectReal
 			break;
 		}
 		case "UseLockpick":
-			((MonoBehaviour)this).StartCoroutine(Operating(interactingAgent, interactingAgent.inventory.FindItem("Lockpick"), 2f, true, "Unlocking"));
+			StartCoroutine(Operating(interactingAgent, interactingAgent.inventory.FindItem("Lockpick"), 2f, true, "Unlocking"));
 			break;
 		case "UseCrowbar":
-			((MonoBehaviour)this).StartCoroutine(Operating(interactingAgent, interactingAgent.inventory.FindItem("Crowbar"), 2f, true, "Unlocking"));
+			StartCoroutine(Operating(interactingAgent, interactingAgent.inventory.FindItem("Crowbar"), 2f, true, "Unlocking"));
 			break;
 		case "UseSkeletonKey":
 			Unlock();
@@ -396,7 +396,7 @@ public class Door : ObjectReal
 			StopInteraction();
 			break;
 		case "AttemptDisarmDoorDetonator":
-			((MonoBehaviour)this).StartCoroutine(Operating(interactingAgent, (InvItem)null, 2f, true, "DisarmingDetonator"));
+			StartCoroutine(Operating(interactingAgent, null, 2f, true, "DisarmingDetonator"));
 			break;
 		default:
 			StopInteraction();
@@ -426,7 +426,7 @@ public class Door : ObjectReal
 		else if (gc.percentChance(50) && !startingChunkReal.quested)
 		{
 			Lock();
-			((MonoBehaviour)this).StartCoroutine(MakeDoorHard());
+			StartCoroutine(MakeDoorHard());
 		}
 		else if (!startingChunkReal.quested)
 		{
@@ -440,7 +440,7 @@ public class Door : ObjectReal
 		if (gc.percentChance(75))
 		{
 			Lock();
-			((MonoBehaviour)this).StartCoroutine(MakeDoorHard());
+			StartCoroutine(MakeDoorHard());
 		}
 		else
 		{
@@ -497,9 +497,9 @@ public class Door : ObjectReal
 		}
 		// The ownership check for unlocking runs 0.1 seconds later unless the key was bought in
 		// this chunk.
-		if ((Object)interactingAgent != (Object)null && !boughtKeyInChunk)
+		if (interactingAgent != null && !boughtKeyInChunk)
 		{
-			((MonoBehaviour)this).StartCoroutine(delayedOwnCheck(interactingAgent));
+			StartCoroutine(delayedOwnCheck(interactingAgent));
 		}
 		if (direction == "N" || direction == "S")
 		{
@@ -542,7 +542,7 @@ public class Door : ObjectReal
 		placedDetonatorInitial = false;
 		damageAccumulates = true;
 		damageThreshold = 30;
-		((Component)attachmentImage).gameObject.SetActive(false);
+		attachmentImage.gameObject.SetActive(false);
 		noInterest = true;
 		RemoveAgentInterests();
 		Unlock();
@@ -558,10 +558,10 @@ public class Door : ObjectReal
 
 	public bool DoorBlocked()
 	{
-		Collider2D[] array = Physics2D.OverlapCircleAll((Vector2)tr.position, 0.32f);
+		Collider2D[] array = Physics2D.OverlapCircleAll(tr.position, 0.32f);
 		foreach (Collider2D val in array)
 		{
-			if (((Component)val).CompareTag("AgentSprite") && (Object)((Component)((Component)val).transform.parent).GetComponent<Agent>() != (Object)interactingAgent)
+			if (val.CompareTag("AgentSprite") && val.transform.parent.GetComponent<Agent>() != interactingAgent)
 			{
 				return true;
 			}
@@ -601,7 +601,7 @@ public class Door : ObjectReal
 		// open guard.
 		open = true;
 		// A null opener counts as clearing the no-entry rule, the same as a player opening it.
-		if ((Object)myAgent != (Object)null)
+		if (myAgent != null)
 		{
 			if (myAgent.isPlayer > 0)
 			{
@@ -613,7 +613,7 @@ public class Door : ObjectReal
 			noEntryCleared = true;
 		}
 		RemoveObjectAgent();
-		if ((Object)myAgent != (Object)null)
+		if (myAgent != null)
 		{
 			if (myAgent.isPlayer > 0)
 			{
@@ -632,28 +632,28 @@ public class Door : ObjectReal
 		graphUpdateScene.Apply();
 		gc.tileInfo.DirtyWalls();
 		gc.tileInfo.ToggleDoorAtPosition(tr.position.x, tr.position.y, false);
-		((MonoBehaviour)this).StartCoroutine(OpenDoorAnim());
-		if ((Object)objectShadow != (Object)null)
+		StartCoroutine(OpenDoorAnim());
+		if (objectShadow != null)
 		{
-			((Component)objectShadow).gameObject.SetActive(false);
+			objectShadow.gameObject.SetActive(false);
 		}
-		if ((Object)objectShadowCustom != (Object)null)
+		if (objectShadowCustom != null)
 		{
-			((Component)objectShadowCustom).gameObject.SetActive(false);
+			objectShadowCustom.gameObject.SetActive(false);
 		}
-		((Behaviour)((Component)this).GetComponent<BoxCollider2D>()).enabled = false;
+		GetComponent<BoxCollider2D>().enabled = false;
 		bulletsCanPass = true;
 		meleeCanPass = true;
 		// 0.25 seconds before the door can be toggled again, counted down in Update unless
 		// doorPaused.
 		doorCooldown = 0.25f;
-		gc.spawnerMain.SpawnNoise(tr.position, 0.2f, (PlayfieldObject)null, (string)null, myAgent);
-		if ((Object)myAgent != (Object)null && !remote && !boughtKeyInChunk)
+		gc.spawnerMain.SpawnNoise(tr.position, 0.2f, null, null, myAgent);
+		if (myAgent != null && !remote && !boughtKeyInChunk)
 		{
 			gc.OwnCheck(myAgent, go, "Door", 0);
-			if ((prisonObject > 0 || doorType == "DoorNoEntry") && (Object)interactingAgent != (Object)null)
+			if ((prisonObject > 0 || doorType == "DoorNoEntry") && interactingAgent != null)
 			{
-				((MonoBehaviour)this).StartCoroutine(delayedOwnCheck(interactingAgent));
+				StartCoroutine(delayedOwnCheck(interactingAgent));
 				openingOwnCheck = true;
 			}
 		}
@@ -687,14 +687,14 @@ public class Door : ObjectReal
 		tileData.wallSide = string.Empty;
 		StopInteraction();
 		// Opening puts out any fire burning on the door.
-		if ((Object)fire != (Object)null && !fire.destroying)
+		if (fire != null && !fire.destroying)
 		{
 			fire.timeLeft = 0f;
 			fire.DestroyMe();
 		}
 		for (int i = 0; i < gc.agentList.Count; i++)
 		{
-			if ((Object)gc.agentList[i].blockedByDoor == (Object)this)
+			if (gc.agentList[i].blockedByDoor == this)
 			{
 				gc.agentList[i].blockedByDoor = null;
 			}
@@ -736,24 +736,24 @@ public class Door : ObjectReal
 			graphUpdateScene.Apply();
 		}
 		gc.tileInfo.DirtyWalls();
-		((MonoBehaviour)this).StartCoroutine(CloseDoorAnim());
-		if ((Object)objectShadow != (Object)null)
+		StartCoroutine(CloseDoorAnim());
+		if (objectShadow != null)
 		{
-			((Component)objectShadow).gameObject.SetActive(true);
+			objectShadow.gameObject.SetActive(true);
 		}
-		if ((Object)objectShadowCustom != (Object)null)
+		if (objectShadowCustom != null)
 		{
-			((Component)objectShadowCustom).gameObject.SetActive(true);
+			objectShadowCustom.gameObject.SetActive(true);
 		}
-		((Behaviour)((Component)this).GetComponent<BoxCollider2D>()).enabled = true;
+		GetComponent<BoxCollider2D>().enabled = true;
 		bulletsCanPass = false;
 		meleeCanPass = false;
 		doorCooldown = 0.25f;
 		if (myAgent.isPlayer > 0)
 		{
-			gc.spawnerMain.SpawnNoise(tr.position, 0.2f, (PlayfieldObject)null, (string)null, myAgent);
+			gc.spawnerMain.SpawnNoise(tr.position, 0.2f, null, null, myAgent);
 		}
-		if ((Object)myAgent != (Object)null && !remote && !boughtKeyInChunk)
+		if (myAgent != null && !remote && !boughtKeyInChunk)
 		{
 			gc.OwnCheck(myAgent, go, "Door", 0);
 		}
@@ -820,14 +820,14 @@ public class Door : ObjectReal
 		foreach (KeyValuePair<int, Noise> noise in gc.noiseDic)
 		{
 			Noise value = noise.Value;
-			if ((Object)value.playfieldObject == (Object)doorHelper)
+			if (value.playfieldObject == doorHelper)
 			{
 				flag = true;
 			}
 		}
 		if (!flag)
 		{
-			gc.spawnerMain.SpawnNoise(new Vector3(doorHelper.tr.position.x, doorHelper.tr.position.y, doorHelper.tr.position.z), 2f, (PlayfieldObject)doorHelper, "DoorHelper", interactingAgent);
+			gc.spawnerMain.SpawnNoise(new Vector3(doorHelper.tr.position.x, doorHelper.tr.position.y, doorHelper.tr.position.z), 2f, doorHelper, "DoorHelper", interactingAgent);
 		}
 	}
 
@@ -870,8 +870,8 @@ public class Door : ObjectReal
 					agent.agentActive = true;
 					agent.defaultGoal = "WanderFar";
 					agent.canGoBetweenLevels = true;
-					Danger danger = gc.spawnerMain.SpawnDanger((PlayfieldObject)this, "Prison", "ChunkSizePlus");
-					danger.tr.position = ((Component)startingChunkReal).transform.position;
+					Danger danger = gc.spawnerMain.SpawnDanger(this, "Prison", "ChunkSizePlus");
+					danger.tr.position = startingChunkReal.transform.position;
 					if (gc.percentChance(25))
 					{
 						agent.SayDialogue("PrisonEscape");
@@ -892,7 +892,7 @@ public class Door : ObjectReal
 		foreach (KeyValuePair<int, ObjectReal> item in gc.objectRealDic)
 		{
 			ObjectReal value = item.Value;
-			if (value.startingChunk == startingChunk && value.prisonObject == prisonObject && (Object)value != (Object)this)
+			if (value.startingChunk == startingChunk && value.prisonObject == prisonObject && value != this)
 			{
 				value.prisonObject = 0;
 			}
@@ -923,7 +923,7 @@ public class Door : ObjectReal
 	{
 		// When a non-player freed the prisoners, a freed gorilla still credits a player, the
 		// nearer one in co-op; a player freer sets playerFreed instead.
-		if ((Object)freerAgent == (Object)null || ((Object)freerAgent != (Object)gc.playerAgent && (Object)freerAgent != (Object)gc.playerAgent2))
+		if (freerAgent == null || (freerAgent != gc.playerAgent && freerAgent != gc.playerAgent2))
 		{
 			if (myAgent.agentName == "Gorilla")
 			{
@@ -931,7 +931,7 @@ public class Door : ObjectReal
 				{
 					freerAgent = gc.playerAgent;
 				}
-				else if (Vector2.Distance((Vector2)myAgent.tr.position, (Vector2)gc.playerAgent.tr.position) < Vector2.Distance((Vector2)myAgent.tr.position, (Vector2)gc.playerAgent2.tr.position))
+				else if (Vector2.Distance(myAgent.tr.position, gc.playerAgent.tr.position) < Vector2.Distance(myAgent.tr.position, gc.playerAgent2.tr.position))
 				{
 					freerAgent = gc.playerAgent;
 				}
@@ -945,7 +945,7 @@ public class Door : ObjectReal
 		{
 			playerFreed = true;
 		}
-		if ((Object)freerAgent != (Object)null)
+		if (freerAgent != null)
 		{
 			Agent agent = null;
 			// Only these agent names join a party, and only with a player of the same name,
@@ -968,7 +968,7 @@ public class Door : ObjectReal
 						{
 							agent = gc.playerAgent2;
 						}
-						else if (Vector2.Distance((Vector2)myAgent.tr.position, (Vector2)gc.playerAgent.tr.position) < Vector2.Distance((Vector2)myAgent.tr.position, (Vector2)gc.playerAgent2.tr.position))
+						else if (Vector2.Distance(myAgent.tr.position, gc.playerAgent.tr.position) < Vector2.Distance(myAgent.tr.position, gc.playerAgent2.tr.position))
 						{
 							agent = gc.playerAgent;
 						}
@@ -978,7 +978,7 @@ public class Door : ObjectReal
 						}
 					}
 				}
-				if ((Object)agent != (Object)null)
+				if (agent != null)
 				{
 					if (playerFreed)
 					{
@@ -1022,7 +1022,7 @@ public class Door : ObjectReal
 		{
 			if (combineType == "Combine")
 			{
-				((MonoBehaviour)this).StartCoroutine(Operating(interactingAgent, item, 2f, true, "Unlocking"));
+				StartCoroutine(Operating(interactingAgent, item, 2f, true, "Unlocking"));
 			}
 			return true;
 		}
@@ -1030,7 +1030,7 @@ public class Door : ObjectReal
 		{
 			if (combineType == "Combine")
 			{
-				((MonoBehaviour)this).StartCoroutine(Operating(interactingAgent, item, 2f, true, "Unlocking"));
+				StartCoroutine(Operating(interactingAgent, item, 2f, true, "Unlocking"));
 			}
 			return true;
 		}
@@ -1098,7 +1098,7 @@ public class Door : ObjectReal
 				// through countdownReachedZero.
 				timer = 10f;
 				timeCountdownClock = (int)timer;
-				((MonoBehaviour)this).InvokeRepeating("TimeCountdown", 0.01f, 1f);
+				InvokeRepeating("TimeCountdown", 0.01f, 1f);
 				PlaceDetonator();
 				StopInteraction();
 				break;
@@ -1158,18 +1158,18 @@ public class Door : ObjectReal
 		hasDetonator = true;
 		damageAccumulates = true;
 		damageThreshold = 30;
-		attachmentImage = ((Component)tr.FindChild("AttachmentImage")).GetComponent<tk2dSprite>();
-		((Component)attachmentImage).gameObject.SetActive(true);
-		Vector3 localPosition = ((Component)attachmentImage).transform.localPosition;
+		attachmentImage = tr.FindChild("AttachmentImage").GetComponent<tk2dSprite>();
+		attachmentImage.gameObject.SetActive(true);
+		Vector3 localPosition = attachmentImage.transform.localPosition;
 		if (direction == "N" || direction == "S")
 		{
 			attachmentImage.SetSprite(attachmentImage.GetSpriteIdByName("DoorDetonator"));
-			((Component)attachmentImage).transform.localPosition = new Vector3(localPosition.x, localPosition.y + 0.08f, localPosition.z);
+			attachmentImage.transform.localPosition = new Vector3(localPosition.x, localPosition.y + 0.08f, localPosition.z);
 		}
 		else
 		{
 			attachmentImage.SetSprite(attachmentImage.GetSpriteIdByName("DoorDetonatorEW"));
-			((Component)attachmentImage).transform.localPosition = new Vector3(localPosition.x, localPosition.y - 0.128f, localPosition.z);
+			attachmentImage.transform.localPosition = new Vector3(localPosition.x, localPosition.y - 0.128f, localPosition.z);
 		}
 	}
 
@@ -1187,14 +1187,14 @@ public class Door : ObjectReal
 	{
 		Vector3 pos = new Vector3(tr.position.x, tr.position.y + 0.02f, tr.position.z);
 		// With no recorded placer the explosion is credited to the last agent that hit the door.
-		if ((Object)doorDetonatorAgent == (Object)null)
+		if (doorDetonatorAgent == null)
 		{
 			doorDetonatorAgent = lastHitByAgent;
 		}
 		gc.spawnerMain.SpawnExplosion(doorDetonatorAgent, pos, "Big");
 		doorDetonatorAgent = null;
 		hasDetonator = false;
-		((Component)attachmentImage).gameObject.SetActive(false);
+		attachmentImage.gameObject.SetActive(false);
 		if (prisonObject > 0 && !prisonWallDown)
 		{
 			FreeFromPrison("Door");
@@ -1204,16 +1204,16 @@ public class Door : ObjectReal
 	public override void ObjectCollide(PlayfieldObject collidingObject, bool isTrigger)
 	{
 		base.ObjectCollide(collidingObject, isTrigger);
-		if (((Component)collidingObject).CompareTag("Agent"))
+		if (collidingObject.CompareTag("Agent"))
 		{
-			Agent agent = (Agent)(object)collidingObject;
+			Agent agent = (Agent)collidingObject;
 			// Closed doors take 300 damage from a robot walking into them, far above either
 			// threshold.
 			if (agent.agentName == "Robot" && !open)
 			{
-				DamagedObject((PlayfieldObject)agent, 300f);
+				DamagedObject(agent, 300f);
 			}
-			if ((Object)fire != (Object)null && !fire.destroying)
+			if (fire != null && !fire.destroying)
 			{
 				fire.OnTriggerEnter2D(agent.agentCollider);
 			}
@@ -1281,11 +1281,11 @@ public class Door : ObjectReal
 					// agent's own position, and at most 100 hits fit the reused buffer.
 					if (!flag2 && prisonObject == 0)
 					{
-						num = Physics2D.OverlapCircleNonAlloc((Vector2)agent.tr.position, 0.08f, hitsAlloc);
+						num = Physics2D.OverlapCircleNonAlloc(agent.tr.position, 0.08f, hitsAlloc);
 						for (int i = 0; i < num; i++)
 						{
 							Collider2D val = hitsAlloc[i];
-							if (((Component)val).CompareTag("DoorHelper"))
+							if (val.CompareTag("DoorHelper"))
 							{
 								flag2 = true;
 							}
@@ -1315,7 +1315,7 @@ public class Door : ObjectReal
 					{
 						agent.justKnocked = 0.2f;
 						KnockOnDoor(agent);
-						if ((Object)agent.blockedByDoor == (Object)null)
+						if (agent.blockedByDoor == null)
 						{
 							agent.pathing = 0;
 							agent.movement.PathStop();
@@ -1333,25 +1333,25 @@ public class Door : ObjectReal
 		base.ObjectCollideStay(collidingObject, isTrigger);
 		// Re-runs the entry check while a walking agent stays against the door, so an agent
 		// refused during cooldown gets another try once the cooldown runs out.
-		if (((Component)collidingObject).CompareTag("Agent") && doorCooldown <= 0f)
+		if (collidingObject.CompareTag("Agent") && doorCooldown <= 0f)
 		{
-			Agent agent = (Agent)(object)collidingObject;
+			Agent agent = (Agent)collidingObject;
 			if (agent.walking)
 			{
-				ObjectCollide((PlayfieldObject)agent, false);
+				ObjectCollide(agent, false);
 			}
 		}
 	}
 
 	private IEnumerator OpenDoorAnim()
 	{
-		((Renderer)((Component)objectHitbox).GetComponent<MeshRenderer>()).enabled = false;
+		objectHitbox.GetComponent<MeshRenderer>().enabled = false;
 		yield return new WaitForSeconds(0.02f);
 	}
 
 	private IEnumerator CloseDoorAnim()
 	{
-		((Renderer)((Component)objectHitbox).GetComponent<MeshRenderer>()).enabled = true;
+		objectHitbox.GetComponent<MeshRenderer>().enabled = true;
 		yield return new WaitForSeconds(0.02f);
 	}
 
@@ -1364,7 +1364,7 @@ public class Door : ObjectReal
 		{
 			DoorDetonatorExplode();
 		}
-		else if (damageAmount >= (float)damageThreshold)
+		else if (damageAmount >= damageThreshold)
 		{
 			DestroyMe(damagerObject);
 		}
@@ -1388,7 +1388,7 @@ public class Door : ObjectReal
 		tileData.wallSide = string.Empty;
 		doorHelper.DestroyMe();
 		doorHelper2.DestroyMe();
-		Object.Destroy((Object)lightObstacle);
+		Object.Destroy(lightObstacle);
 		base.DestroyMe(damagerObject);
 		if (gc.levelType == "Tutorial")
 		{
@@ -1413,7 +1413,7 @@ public class Door : ObjectReal
 		base.LateUpdate();
 		if (freedPrisoners > 0)
 		{
-			if ((Object)freerAgent != (Object)null && playerFreed)
+			if (freerAgent != null && playerFreed)
 			{
 				freerAgent.skillPoints.AddPoints("FreedPrisoner", freedPrisoners);
 			}
