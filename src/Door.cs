@@ -74,12 +74,12 @@ public class Door : ObjectReal
 		// Unlocked, unarmed plain outside doors of the hideout chunk become no-entry doors.
 		if (doorType == "Normal" && outsideDoor && startingChunkReal.description == "Hideout" && !locked && !hasDetonator)
 		{
-			string text = string.Empty;
+			string spriteSuffix = string.Empty;
 			if (direction == "E" || direction == "W")
 			{
-				text = "NS";
+				spriteSuffix = "NS";
 			}
-			spr.SetSprite("DoorNoEntry" + text);
+			spr.SetSprite("DoorNoEntry" + spriteSuffix);
 			doorType = "DoorNoEntry";
 		}
 		if (placedDetonatorInitial)
@@ -197,23 +197,23 @@ public class Door : ObjectReal
 			yield return null;
 		}
 		int myDifficulty = gc.FindScenarioDifficulty(this);
-		string text = gc.rnd.RandomSelect("DoorIsHard" + myDifficulty, "Others");
+		string hardChoice = gc.rnd.RandomSelect("DoorIsHard" + myDifficulty, "Others");
 		// Quest chunks never get a random hard door unless it is a prison door; bars next to it
 		// still force it.
 		if (startingChunkReal.quested && prisonDoor == 0)
 		{
-			text = "No";
+			hardChoice = "No";
 		}
-		if (text == "Yes" || doorMustBeHard)
+		if (hardChoice == "Yes" || doorMustBeHard)
 		{
 			doorType = "Hard";
 			cantMakeFollowersAttack = true;
-			string text2 = string.Empty;
+			string spriteSuffix = string.Empty;
 			if (direction == "E" || direction == "W")
 			{
-				text2 = "NS";
+				spriteSuffix = "NS";
 			}
-			spr.SetSprite("DoorHardLocked" + text2);
+			spr.SetSprite("DoorHardLocked" + spriteSuffix);
 			damageAccumulates = false;
 			damageThreshold = 50;
 			fireProof = true;
@@ -245,7 +245,7 @@ public class Door : ObjectReal
 		}
 		else
 		{
-			Agent a = interactingAgent;
+			Agent interactor = interactingAgent;
 			if (locked && !placedDetonatorInitial)
 			{
 				// A locked door of a prison is opened directly when the agent stands on its first
@@ -289,7 +289,7 @@ public class Door : ObjectReal
 			// A locked door that offers no usable buttons makes the agent say it cannot be opened.
 			if (buttons.Count == 0 && locked)
 			{
-				a.SayDialogue("CantOpenDoor");
+				interactor.SayDialogue("CantOpenDoor");
 			}
 		}
 		if (gc.levelType == "Tutorial")
@@ -312,7 +312,7 @@ public class Door : ObjectReal
 			buttons.Add("Knock");
 			buttonsExtra.Add(string.Empty);
 		}
-		bool flag = false;
+		bool hasKey = false;
 		// One UseKey button is added per matching key; keys match by chunk, or by sector when the
 		// sector is not 0.
 		foreach (InvItem invItem in interactingAgent.inventory.InvItemList)
@@ -321,23 +321,23 @@ public class Door : ObjectReal
 			{
 				buttons.Add("UseKey");
 				buttonsExtra.Add(string.Empty);
-				flag = true;
+				hasKey = true;
 			}
 		}
 		// A skeleton key hides the lockpick and crowbar options, and any matching key hides all
 		// three.
-		if (!flag && interactingAgent.inventory.HasItem("SkeletonKey"))
+		if (!hasKey && interactingAgent.inventory.HasItem("SkeletonKey"))
 		{
 			buttons.Add("UseSkeletonKey");
 			buttonsExtra.Add(string.Empty);
-			flag = true;
+			hasKey = true;
 		}
-		if (!flag && interactingAgent.inventory.HasItem("Lockpick"))
+		if (!hasKey && interactingAgent.inventory.HasItem("Lockpick"))
 		{
 			buttons.Add("UseLockpick");
 			buttonsExtra.Add(" (" + interactingAgent.inventory.FindItem("Lockpick").invItemCount + ")");
 		}
-		if (!flag && interactingAgent.inventory.HasItem("Crowbar"))
+		if (!hasKey && interactingAgent.inventory.HasItem("Crowbar"))
 		{
 			buttons.Add("UseCrowbar");
 			buttonsExtra.Add(" (" + interactingAgent.inventory.FindItem("Crowbar").invItemCount + ") -30");
@@ -558,10 +558,10 @@ public class Door : ObjectReal
 
 	public bool DoorBlocked()
 	{
-		Collider2D[] array = Physics2D.OverlapCircleAll(tr.position, 0.32f);
-		foreach (Collider2D val in array)
+		Collider2D[] nearby = Physics2D.OverlapCircleAll(tr.position, 0.32f);
+		foreach (Collider2D nearbyCollider in nearby)
 		{
-			if (val.CompareTag("AgentSprite") && val.transform.parent.GetComponent<Agent>() != interactingAgent)
+			if (nearbyCollider.CompareTag("AgentSprite") && nearbyCollider.transform.parent.GetComponent<Agent>() != interactingAgent)
 			{
 				return true;
 			}
@@ -816,16 +816,16 @@ public class Door : ObjectReal
 		{
 			gc.audioHandler.Play(this, "DoorKnock");
 		}
-		bool flag = false;
+		bool knockNoiseExists = false;
 		foreach (KeyValuePair<int, Noise> noise in gc.noiseDic)
 		{
 			Noise value = noise.Value;
 			if (value.playfieldObject == doorHelper)
 			{
-				flag = true;
+				knockNoiseExists = true;
 			}
 		}
-		if (!flag)
+		if (!knockNoiseExists)
 		{
 			gc.spawnerMain.SpawnNoise(new Vector3(doorHelper.tr.position.x, doorHelper.tr.position.y, doorHelper.tr.position.z), 2f, doorHelper, "DoorHelper", interactingAgent);
 		}
@@ -889,20 +889,20 @@ public class Door : ObjectReal
 		}
 		// Other objects and items of the same prison in this chunk are detached from it; this door
 		// keeps its own prisonObject.
-		foreach (KeyValuePair<int, ObjectReal> item in gc.objectRealDic)
+		foreach (KeyValuePair<int, ObjectReal> objectPair in gc.objectRealDic)
 		{
-			ObjectReal value = item.Value;
-			if (value.startingChunk == startingChunk && value.prisonObject == prisonObject && value != this)
+			ObjectReal otherObject = objectPair.Value;
+			if (otherObject.startingChunk == startingChunk && otherObject.prisonObject == prisonObject && otherObject != this)
 			{
-				value.prisonObject = 0;
+				otherObject.prisonObject = 0;
 			}
 		}
-		foreach (KeyValuePair<int, Item> item2 in gc.itemDic)
+		foreach (KeyValuePair<int, Item> itemPair in gc.itemDic)
 		{
-			Item value2 = item2.Value;
-			if (value2.startingChunk == startingChunk && value2.prisonObject == prisonObject)
+			Item otherItem = itemPair.Value;
+			if (otherItem.startingChunk == startingChunk && otherItem.prisonObject == prisonObject)
 			{
-				value2.prisonObject = 0;
+				otherItem.prisonObject = 0;
 			}
 		}
 		// Scans the full tile grid, levelSizeAxis times 16 on each side, marking this prison's
@@ -1221,29 +1221,29 @@ public class Door : ObjectReal
 			{
 				if ((agent.isPlayer == 0 || agent.outOfControl) && doorCooldown <= 0f && !open && !locked)
 				{
-					bool flag = true;
+					bool letThrough = true;
 					// A no-entry door turns back agents from other chunks unless they are on a
 					// job, enraged, rioting, the door was opened by a player or nothing, or the
 					// door is already in front of them along their heading.
 					if (doorType == "DoorNoEntry" && startingChunk != agent.startingChunk && agent.brain.Goals[0].goalName != "DoJob" && !noEntryCleared && !agent.enraged && !agent.rioter)
 					{
-						flag = false;
+						letThrough = false;
 						if (DoorIsInFrontOfAgent(agent))
 						{
-							flag = true;
+							letThrough = true;
 						}
 					}
 					// Patrolling agents never open doors on their own unless they are returning to
 					// their post.
 					if (agent.brain.Goals[0].goalName == "Patrol" && !agent.runBackToPosition && !agent.goBackToPosition)
 					{
-						flag = false;
+						letThrough = false;
 					}
 					if (hasDetonator && !agent.answeringDoor && agent.mostRecentGoal != "FleeDanger")
 					{
-						flag = false;
+						letThrough = false;
 					}
-					if (flag)
+					if (letThrough)
 					{
 						OpenDoor(agent);
 						doorCooldown = 0.25f;
@@ -1262,32 +1262,32 @@ public class Door : ObjectReal
 				}
 				if ((agent.isPlayer == 0 || agent.outOfControl) && doorCooldown <= 0f && !open && locked)
 				{
-					int num = 0;
-					bool flag2 = false;
+					int hitCount = 0;
+					bool letThrough = false;
 					if (owner == agent.ownerID && startingChunk == agent.startingChunk && prisonWallDown)
 					{
 						// A locked door still opens for an agent of the same owner and home chunk
 						// when the prison wall is down, when neither side is tied to a prison,
 						// when the agent is not a prisoner and the door carries the plain locked
 						// tag 4, or when a prisoner of this prison is fleeing danger.
-						flag2 = true;
+						letThrough = true;
 					}
 					else if (owner == agent.ownerID && startingChunk == agent.startingChunk && ((agent.prisoner == 0 && prisonObject == 0) || (agent.prisoner == 0 && graphUpdateScene.setTag == 4) || (prisonObject != 0 && prisonObject == agent.prisoner && agent.mostRecentGoal == "FleeDanger")))
 					{
-						flag2 = true;
+						letThrough = true;
 					}
 					// Outside a prison, an agent standing on a door helper collider is let through
 					// even without ownership; the 0.08 radius only catches helpers under the
 					// agent's own position, and at most 100 hits fit the reused buffer.
-					if (!flag2 && prisonObject == 0)
+					if (!letThrough && prisonObject == 0)
 					{
-						num = Physics2D.OverlapCircleNonAlloc(agent.tr.position, 0.08f, hitsAlloc);
-						for (int i = 0; i < num; i++)
+						hitCount = Physics2D.OverlapCircleNonAlloc(agent.tr.position, 0.08f, hitsAlloc);
+						for (int i = 0; i < hitCount; i++)
 						{
-							Collider2D val = hitsAlloc[i];
-							if (val.CompareTag("DoorHelper"))
+							Collider2D hit = hitsAlloc[i];
+							if (hit.CompareTag("DoorHelper"))
 							{
-								flag2 = true;
+								letThrough = true;
 							}
 						}
 					}
@@ -1296,18 +1296,18 @@ public class Door : ObjectReal
 					// not set off the charge by walking into it.
 					if (hasDetonator && !agent.answeringDoor && agent.mostRecentGoal != "FleeDanger")
 					{
-						flag2 = false;
+						letThrough = false;
 					}
-					if (flag2)
+					if (letThrough)
 					{
 						OpenDoor(agent);
 						doorCooldown = 0.25f;
-						foreach (KeyValuePair<int, Noise> noise2 in gc.noiseDic)
+						foreach (KeyValuePair<int, Noise> noise in gc.noiseDic)
 						{
-							Noise value2 = noise2.Value;
-							if (value2.type == "DoorHelper" && value2.tr.position == doorHelper.tr.position)
+							Noise value = noise.Value;
+							if (value.type == "DoorHelper" && value.tr.position == doorHelper.tr.position)
 							{
-								value2.timeLeft = 0f;
+								value.timeLeft = 0f;
 							}
 						}
 					}
