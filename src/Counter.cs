@@ -57,15 +57,15 @@ public class Counter : ObjectReal
             if (Vector2.Distance(tr.position, counterAgent.tr.position) < 0.84f)
             {
                 StopInteraction();
-                Agent oldAgent = counterAgent;
-                if (agent.interactionHelper.CanInteractWithAgent(oldAgent))
+                Agent clerk = counterAgent;
+                if (agent.interactionHelper.CanInteractWithAgent(clerk))
                 {
                     // The customer is redirected to the clerk as a far, counter interaction, so
                     // talking happens across the counter.
-                    agent.interactionHelper.interactionObject = oldAgent.objectSprite.gameObject;
+                    agent.interactionHelper.interactionObject = clerk.objectSprite.gameObject;
                     agent.interactionHelper.interactingFar = true;
                     agent.interactionHelper.interactingCounter = true;
-                    oldAgent.Interact(agent);
+                    clerk.Interact(agent);
                 }
             }
             else

@@ -132,16 +132,16 @@ public class Shelf : ObjectReal
     /// </summary>
     public override void DestroyMe3()
     {
-        GameObject myShelfButt = gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x, tr.position.y + 0.64f), "ObjectReal", "Shelf");
-        if (myShelfButt)
+        GameObject shelfAbove = gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x, tr.position.y + 0.64f), "ObjectReal", "Shelf");
+        if (shelfAbove)
         {
-            myShelfButt.GetComponent<Shelf>().SetShelfSprite();
+            shelfAbove.GetComponent<Shelf>().SetShelfSprite();
         }
 
-        GameObject myShelfButt2 = gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x, tr.position.y - 0.64f), "ObjectReal", "Shelf");
-        if (myShelfButt2)
+        GameObject shelfBelow = gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x, tr.position.y - 0.64f), "ObjectReal", "Shelf");
+        if (shelfBelow)
         {
-            myShelfButt2.GetComponent<Shelf>().SetShelfSprite();
+            shelfBelow.GetComponent<Shelf>().SetShelfSprite();
         }
     }
 }

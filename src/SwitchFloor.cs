@@ -75,8 +75,8 @@ public class SwitchFloor : ObjectReal
             stepCountE++;
             Vector2 posToFind = Vector2.zero;
             posToFind = new Vector2(tr.position.x + (stepCountE * 0.64f), tr.position.y);
-            GameObject button = gc.tileInfo.IsOverlapping(posToFind, "Wall");
-            if (button != null)
+            GameObject wall = gc.tileInfo.IsOverlapping(posToFind, "Wall");
+            if (wall != null)
             {
                 wallFound = true;
             }           
@@ -88,8 +88,8 @@ public class SwitchFloor : ObjectReal
             stepCountW++;
             Vector2 posToFind = Vector2.zero;
             posToFind = new Vector2(tr.position.x - (stepCountW * 0.64f), tr.position.y);
-            GameObject button = gc.tileInfo.IsOverlapping(posToFind, "Wall");
-            if (button != null)
+            GameObject wall = gc.tileInfo.IsOverlapping(posToFind, "Wall");
+            if (wall != null)
             {
                 wallFound = true;
             }
@@ -102,8 +102,8 @@ public class SwitchFloor : ObjectReal
             Vector2 posToFind = Vector2.zero;
             // The north probe is nudged up 0.08.
             posToFind = new Vector2(tr.position.x, tr.position.y + (stepCountN * 0.64f) + 0.08f);
-            GameObject button = gc.tileInfo.IsOverlapping(posToFind, "Wall");
-            if (button != null)
+            GameObject wall = gc.tileInfo.IsOverlapping(posToFind, "Wall");
+            if (wall != null)
             {
                 wallFound = true;
             }
@@ -115,8 +115,8 @@ public class SwitchFloor : ObjectReal
             stepCountS++;
             Vector2 posToFind = Vector2.zero;
             posToFind = new Vector2(tr.position.x, tr.position.y - (stepCountS * 0.64f));
-            GameObject button = gc.tileInfo.IsOverlapping(posToFind, "Wall");
-            if (button != null)
+            GameObject wall = gc.tileInfo.IsOverlapping(posToFind, "Wall");
+            if (wall != null)
             {
                 wallFound = true;
             }

@@ -363,9 +363,9 @@ public class Turret : ObjectReal
         if (functional && !destroyed && activeObject && opponent != null)
         {
             timeSinceLastBullet -= Time.deltaTime;
-            Vector3 dirToSecurityCamera = opponent.tr.position - tr.position;
-            dirToSecurityCamera.Normalize();
-            float angle = Mathf.Atan2(dirToSecurityCamera.y, dirToSecurityCamera.x) * Mathf.Rad2Deg;
+            Vector3 dirToOpponent = opponent.tr.position - tr.position;
+            dirToOpponent.Normalize();
+            float angle = Mathf.Atan2(dirToOpponent.y, dirToOpponent.x) * Mathf.Rad2Deg;
             Quaternion newRot = Quaternion.Euler(0, 0, angle);
             // Multiplying by deltaTime * 15 turns the turret toward the target quickly but
             // smoothly instead of snapping to it.
