@@ -27,18 +27,18 @@ public class AirConditioner : ObjectReal
 		base.Interact(agent);
 		if (!isBroken())
 		{
-			var flag = false;
+			var hasUsableItem = false;
 			// Buttons are only offered if at least one inventory item passes playerHasUsableItem;
 			// otherwise the agent refuses and the interaction ends.
 			for (var i = 0; i < interactingAgent.inventory.InvItemList.Count; i++)
 			{
 				if (playerHasUsableItem(interactingAgent.inventory.InvItemList[i]))
 				{
-					flag = true;
+					hasUsableItem = true;
 					break;
 				}
 			}
-			if (flag)
+			if (hasUsableItem)
 			{
 				ShowObjectButtons();
 			}

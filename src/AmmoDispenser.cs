@@ -37,17 +37,17 @@ public class AmmoDispenser : ObjectReal
 		base.Interact(agent);
 		if (!isBroken())
 		{
-			var flag = false;
+			var hasGun = false;
 			// Only projectile weapons can be refilled, so without one the menu is never shown.
 			for (var i = 0; i < interactingAgent.inventory.InvItemList.Count; i++)
 			{
 				if (interactingAgent.inventory.InvItemList[i].itemType == "WeaponProjectile")
 				{
-					flag = true;
+					hasGun = true;
 					break;
 				}
 			}
-			if (flag)
+			if (hasGun)
 			{
 				ShowObjectButtons();
 			}
@@ -143,16 +143,16 @@ public class AmmoDispenser : ObjectReal
 			{
 				// Price multiplier, e.g. itemValue 40 costs determineMoneyCost(40) normally,
 				// determineMoneyCost(30) once hacked.
-				var num = 1f;
+				var priceFactor = 1f;
 				if (hacked == 1)
 				{
-					num = 0.75f;
+					priceFactor = 0.75f;
 				}
 				if (item.invItemCount == item.maxAmmo)
 				{
 					interactingAgent.SayDialogue("AmmoDispenserFull");
 				}
-				else if (moneySuccess(determineMoneyCost((int)(item.itemValue * num))))
+				else if (moneySuccess(determineMoneyCost((int)(item.itemValue * priceFactor))))
 				{
 					item.invItemCount = item.maxAmmo;
 					interactingAgent.SayDialogue("AmmoDispenserFilled");

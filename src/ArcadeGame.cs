@@ -69,32 +69,32 @@ public class ArcadeGame : ObjectReal
 	{
 		isHighVolume = true;
 		// Noise radius passed to SpawnNoise for each pulse.
-		var num2 = 3f;
+		var noiseVolume = 3f;
 		// Four pulses one second apart, about four seconds in total; a pulse is skipped if the
 		// cabinet stops working or is destroyed mid-burst.
 		for (int i = 0; i < 4; i++)
 		{
 			if (functional && !destroyed)
 			{
-				var num = 0f;
-				var num3 = 0f;
+				var offsetX = 0f;
+				var offsetY = 0f;
 				// The noise is pushed 0.32 units toward the cabinet's facing side.
 				switch (direction)
 				{
 					case "N":
-						num3 = 0.32f;
+						offsetY = 0.32f;
 						break;
 					case "S":
-						num3 = -0.32f;
+						offsetY = -0.32f;
 						break;
 					case "E":
-						num = 0.32f;
+						offsetX = 0.32f;
 						break;
 					case "W":
-						num = -0.32f;
+						offsetX = -0.32f;
 						break;
 				}
-				var myNoise = gc.spawnerMain.SpawnNoise(new Vector3(tr.position.x + num, tr.position.y + num3, tr.position.z), num2, this, "Attract");
+				var myNoise = gc.spawnerMain.SpawnNoise(new Vector3(tr.position.x + offsetX, tr.position.y + offsetY, tr.position.z), noiseVolume, this, "Attract");
 				myNoise.distraction = true;
 			}
 			yield return new WaitForSeconds(1f);

@@ -64,21 +64,21 @@ public class AugmentationBooth : ObjectReal
 		// runs low.
 		if (potentialTraitList.Count > 0)
 		{
-			var text = potentialTraitList[Random.Range(0, potentialTraitList.Count)];
-			finalTraitList.Add(text);
-			potentialTraitList.Remove(text);
+			var trait = potentialTraitList[Random.Range(0, potentialTraitList.Count)];
+			finalTraitList.Add(trait);
+			potentialTraitList.Remove(trait);
 		}
 		if (potentialTraitList.Count > 0)
 		{
-			var text2 = potentialTraitList[Random.Range(0, potentialTraitList.Count)];
-			finalTraitList.Add(text2);
-			potentialTraitList.Remove(text2);
+			var trait = potentialTraitList[Random.Range(0, potentialTraitList.Count)];
+			finalTraitList.Add(trait);
+			potentialTraitList.Remove(trait);
 		}
 		if (potentialTraitList.Count > 0)
 		{
-			var text3 = potentialTraitList[Random.Range(0, potentialTraitList.Count)];
-			finalTraitList.Add(text3);
-			potentialTraitList.Remove(text3);
+			var trait = potentialTraitList[Random.Range(0, potentialTraitList.Count)];
+			finalTraitList.Add(trait);
+			potentialTraitList.Remove(trait);
 		}
 		// With nothing left to offer the booth is made non-functional.
 		if (finalTraitList.Count == 0)
@@ -116,35 +116,35 @@ public class AugmentationBooth : ObjectReal
 	public override void EnteredButton(string buttonText)
 	{
 		base.EnteredButton(buttonText);
-		Text component;
-		Text component2;
-		Text component3;
+		Text nameText;
+		Text descriptionText;
+		Text extraText;
 		// Keyboard players use the screen tooltip; other controllers use the world-space one. Both
 		// are expected to have three Text children.
 		if (interactingAgent.controllerType == "Keyboard")
 		{
-			component = interactingAgent.mainGUI.invInterface.tooltip.transform.GetChild(0).GetComponent<Text>();
-			component2 = interactingAgent.mainGUI.invInterface.tooltip.transform.GetChild(1).GetComponent<Text>();
-			component3 = interactingAgent.mainGUI.invInterface.tooltip.transform.GetChild(2).GetComponent<Text>();
+			nameText = interactingAgent.mainGUI.invInterface.tooltip.transform.GetChild(0).GetComponent<Text>();
+			descriptionText = interactingAgent.mainGUI.invInterface.tooltip.transform.GetChild(1).GetComponent<Text>();
+			extraText = interactingAgent.mainGUI.invInterface.tooltip.transform.GetChild(2).GetComponent<Text>();
 		}
 		else
 		{
-			component = interactingAgent.mainGUI.invInterface.tooltipWorldSpace.transform.GetChild(0).GetComponent<Text>();
-			component2 = interactingAgent.mainGUI.invInterface.tooltipWorldSpace.transform.GetChild(1).GetComponent<Text>();
-			component3 = interactingAgent.mainGUI.invInterface.tooltipWorldSpace.transform.GetChild(2).GetComponent<Text>();
+			nameText = interactingAgent.mainGUI.invInterface.tooltipWorldSpace.transform.GetChild(0).GetComponent<Text>();
+			descriptionText = interactingAgent.mainGUI.invInterface.tooltipWorldSpace.transform.GetChild(1).GetComponent<Text>();
+			extraText = interactingAgent.mainGUI.invInterface.tooltipWorldSpace.transform.GetChild(2).GetComponent<Text>();
 		}
 		if (buttonText == "Done")
 		{
-			component.text = string.Empty;
-			component2.text = string.Empty;
-			component3.text = string.Empty;
+			nameText.text = string.Empty;
+			descriptionText.text = string.Empty;
+			extraText.text = string.Empty;
 		}
 		else
 		{
 			// Tooltip texts are looked up by trait name as the name and description keys.
-			component.text = gc.nameDB.GetName(buttonText, "StatusEffect");
-			component2.text = gc.nameDB.GetName(buttonText, "Description");
-			component3.text = string.Empty;
+			nameText.text = gc.nameDB.GetName(buttonText, "StatusEffect");
+			descriptionText.text = gc.nameDB.GetName(buttonText, "Description");
+			extraText.text = string.Empty;
 		}
 	}
 

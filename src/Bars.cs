@@ -26,19 +26,19 @@ public class Bars : ObjectReal
 	protected override void Start()
 	{
 		base.Start();
-		var flag = false;
-		var flag2 = false;
+		var barsAbove = false;
+		var barsBelow = false;
 		// Bars with bar neighbors 0.64 above or below, or facing east or west, run vertically: a
 		// thin tall collider, shifted up 0.24.
 		if (gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x, tr.position.y + 0.64f), "ObjectReal", "Bars"))
 		{
-			flag = true;
+			barsAbove = true;
 		}
 		if (gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x, tr.position.y - 0.64f), "ObjectReal", "Bars"))
 		{
-			flag2 = true;
+			barsBelow = true;
 		}
-		if (flag || flag2)
+		if (barsAbove || barsBelow)
 		{
 			spr.SetSprite(spr.GetSpriteIdByName("BarsNS20"));
 			objectCollider.offset = new Vector2(0f, 0f);

@@ -99,31 +99,31 @@ public class CloneMachine : ObjectReal
 		// The spawn spot is the first wall-free tile of south, north, east, west, 0.64 away. If
 		// all four are walls it stays Vector3.zero, the world origin.
 		var position = Vector3.zero;
-		var position2 = new Vector3(tr.position.x, tr.position.y - 0.64f, tr.position.z);
-		var position3 = new Vector3(tr.position.x, tr.position.y + 0.64f, tr.position.z);
-		var position4 = new Vector3(tr.position.x + 0.64f, tr.position.y, tr.position.z);
-		var position5 = new Vector3(tr.position.x - 0.64f, tr.position.y, tr.position.z);
-		var tileData = gc.tileInfo.GetTileData(position2);
-		var tileData2 = gc.tileInfo.GetTileData(position3);
-		var tileData3 = gc.tileInfo.GetTileData(position4);
-		var tileData4 = gc.tileInfo.GetTileData(position5);
-		if (tileData.wallMaterial == string.Empty)
+		var south = new Vector3(tr.position.x, tr.position.y - 0.64f, tr.position.z);
+		var north = new Vector3(tr.position.x, tr.position.y + 0.64f, tr.position.z);
+		var east = new Vector3(tr.position.x + 0.64f, tr.position.y, tr.position.z);
+		var west = new Vector3(tr.position.x - 0.64f, tr.position.y, tr.position.z);
+		var southTile = gc.tileInfo.GetTileData(south);
+		var northTile = gc.tileInfo.GetTileData(north);
+		var eastTile = gc.tileInfo.GetTileData(east);
+		var westTile = gc.tileInfo.GetTileData(west);
+		if (southTile.wallMaterial == string.Empty)
 		{
-			position = position2;
+			position = south;
 		}
-		else if (tileData2.wallMaterial == string.Empty)
+		else if (northTile.wallMaterial == string.Empty)
 		{
-			position = position3;
+			position = north;
 		}
-		else if (tileData3.wallMaterial == string.Empty)
+		else if (eastTile.wallMaterial == string.Empty)
 		{
-			position = position4;
+			position = east;
 		}
-		else if (tileData4.wallMaterial == string.Empty)
+		else if (westTile.wallMaterial == string.Empty)
 		{
-			position = position5;
+			position = west;
 		}
-		string text = interactingAgent.agentName;
+		string agentType = interactingAgent.agentName;
 		if (personType == "Random")
 		{
 			var list = new List<string>();
@@ -153,9 +153,9 @@ public class CloneMachine : ObjectReal
 			list.Add("Wrestler");
 			// A random clone takes one of these agent types; otherwise it copies the interacting
 			// agent's type.
-			text = list[Random.Range(0, list.Count)];
+			agentType = list[Random.Range(0, list.Count)];
 		}
-		var agent = gc.spawnerMain.SpawnAgent(position, this, text);
+		var agent = gc.spawnerMain.SpawnAgent(position, this, agentType);
 		// The clone joins the interacting agent and may follow them between levels.
 		agent.agentInteractions.HireUnofficially(agent, interactingAgent);
 		agent.SayDialogue("CloneMachineAgent");
