@@ -87,18 +87,18 @@ public class ObjectReal : PlayfieldObject
     {
         if (collider2D.CompareTag("Agent"))
         {
-            Agent component = collider2D.GetComponent<Agent>();
+            Agent otherAgent = collider2D.GetComponent<Agent>();
             // The same agent triggers ObjectCollide at most once every 0.05 seconds.
             // AgentCollisionTimer takes the agent out of the list again after that delay.
-            if (!this.AgentCollisions.Contains(component))
+            if (!this.AgentCollisions.Contains(otherAgent))
             {
                 // Objects lying on the floor ignore agents with the DontTriggerFloorHazards trait.
                 // Enter, stay and exit all apply this same test.
-                if (!this.OnFloor || !component.statusEffects.hasTrait("DontTriggerFloorHazards"))
+                if (!this.OnFloor || !otherAgent.statusEffects.hasTrait("DontTriggerFloorHazards"))
                 {
-                    this.ObjectCollide(component, isTrigger);
-                    this.AgentCollisions.Add(component);
-                    base.StartCoroutine(this.AgentCollisionTimer(component));
+                    this.ObjectCollide(otherAgent, isTrigger);
+                    this.AgentCollisions.Add(otherAgent);
+                    base.StartCoroutine(this.AgentCollisionTimer(otherAgent));
                 }
             }
         }
@@ -106,8 +106,8 @@ public class ObjectReal : PlayfieldObject
         {
             // Item and ObjectReal sprite colliders sit on a child object, so the component is
             // looked up on the parent transform.
-            Item component2 = collider2D.transform.parent.GetComponent<Item>();
-            this.ObjectCollide(component2, isTrigger);
+            Item otherItem = collider2D.transform.parent.GetComponent<Item>();
+            this.ObjectCollide(otherItem, isTrigger);
         }
         else if (this.movingObject)
         {
@@ -117,12 +117,12 @@ public class ObjectReal : PlayfieldObject
             }
             else if (collider2D.CompareTag("ObjectRealSprite"))
             {
-                ObjectReal component3 = collider2D.transform.parent.GetComponent<ObjectReal>();
+                ObjectReal otherObject = collider2D.transform.parent.GetComponent<ObjectReal>();
                 // An object's own sprite collider is skipped, so a moving object does not collide
                 // with itself.
-                if (component3 != this)
+                if (otherObject != this)
                 {
-                    this.ObjectCollide(component3, isTrigger);
+                    this.ObjectCollide(otherObject, isTrigger);
                 }
             }
         }
@@ -152,10 +152,10 @@ public class ObjectReal : PlayfieldObject
     {
         if (collider2D.CompareTag("Agent"))
         {
-            Agent component = collider2D.GetComponent<Agent>();
-            if (!this.OnFloor || !component.statusEffects.hasTrait("DontTriggerFloorHazards"))
+            Agent otherAgent = collider2D.GetComponent<Agent>();
+            if (!this.OnFloor || !otherAgent.statusEffects.hasTrait("DontTriggerFloorHazards"))
             {
-                this.ObjectCollideStay(component, isTrigger);
+                this.ObjectCollideStay(otherAgent, isTrigger);
             }
         }
     }
@@ -177,10 +177,10 @@ public class ObjectReal : PlayfieldObject
     {
         if (collider2D.CompareTag("Agent"))
         {
-            Agent component = collider2D.GetComponent<Agent>();
-            if (!this.OnFloor || !component.statusEffects.hasTrait("DontTriggerFloorHazards"))
+            Agent otherAgent = collider2D.GetComponent<Agent>();
+            if (!this.OnFloor || !otherAgent.statusEffects.hasTrait("DontTriggerFloorHazards"))
             {
-                this.ObjectExit(component, isTrigger);
+                this.ObjectExit(otherAgent, isTrigger);
             }
         }
     }
@@ -225,22 +225,22 @@ public class ObjectReal : PlayfieldObject
     public override void Damage(PlayfieldObject damagerObject)
     {
         base.Damage(damagerObject);
-        int num = this.FindDamage(damagerObject);
+        int hitDamage = this.FindDamage(damagerObject);
         // A FindDamage result of exactly 9999 makes the whole hit be ignored: no flash, no added
         // total and no DamagedObject call.
-        if (num != 9999)
+        if (hitDamage != 9999)
         {
             // When damage does not accumulate, each hit is judged on its own amount. Otherwise
             // damageTotal grows, and subclasses receive the running total, not the hit. For
             // example, hits of 3 and then 4 pass 3 and then 7.
             if (!this.damageAccumulates)
             {
-                this.DamagedObject(damagerObject, (float)num);
+                this.DamagedObject(damagerObject, hitDamage);
                 return;
             }
             // Zero-damage hits on accumulating objects still call DamagedObject, but they skip the
             // flash.
-            if (num > 0)
+            if (hitDamage > 0)
             {
                 if (damagerObject.bulletType == "GhostBlaster")
                 {
@@ -251,7 +251,7 @@ public class ObjectReal : PlayfieldObject
                     this.objectSprite.Flash();
                 }
             }
-            this.damageTotal += (float)num;
+            this.damageTotal += hitDamage;
             this.DamagedObject(damagerObject, this.damageTotal);
         }
     }
@@ -287,7 +287,7 @@ public class ObjectReal : PlayfieldObject
     public void DestroyMeGeneric(PlayfieldObject damagerObject, Agent causerAgent)
     {
         this.Damage(damagerObject);
-        this.gc.spawnerMain.SpawnNoise(this.FindDamageNoisePos(this.tr.position), (float)this.noiseHitVol, null, "Normal", causerAgent);
+        this.gc.spawnerMain.SpawnNoise(this.FindDamageNoisePos(this.tr.position), this.noiseHitVol, null, "Normal", causerAgent);
         if (causerAgent != null)
         {
             this.gc.OwnCheck(causerAgent, this.go, "Normal", 0);
@@ -413,8 +413,8 @@ public class ObjectReal : PlayfieldObject
         }
         if (this.attachedParticleEffect != null)
         {
-            ParticleSystem component = this.attachedParticleEffect.GetComponent<ParticleSystem>();
-            ParticleSystem.EmissionModule emission = component.emission;
+            ParticleSystem particles = this.attachedParticleEffect.GetComponent<ParticleSystem>();
+            ParticleSystem.EmissionModule emission = particles.emission;
             emission.enabled = false;
         }
         // StopInteraction is wrapped in an empty catch so that an exception there cannot stop
