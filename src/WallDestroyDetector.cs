@@ -54,32 +54,32 @@ public class WallDestroyDetector : MonoBehaviour
 
 	public void RaycastCollisions()
 	{
-		bool flag = false;
+		bool hitFound = false;
 		// Casts back along the last physics step, so walls passed between two steps at high speed
 		// are still found.
 		Vector2 normalized = this.previousPosition - this.agent.tr.position;
-		int num = Physics2D.RaycastNonAlloc(this.agent.tr.position, normalized.normalized, this.hitsAlloc, Vector2.Distance(this.previousPosition, this.agent.tr.position), this.myLayerMask);
-		for (int i = 0; i < num; i++)
+		int hitCount = Physics2D.RaycastNonAlloc(this.agent.tr.position, normalized.normalized, this.hitsAlloc, Vector2.Distance(this.previousPosition, this.agent.tr.position), this.myLayerMask);
+		for (int i = 0; i < hitCount; i++)
 		{
 			RaycastHit2D raycastHit2D = this.hitsAlloc[i];
 			if (raycastHit2D.collider.CompareTag("Wall") || raycastHit2D.collider.CompareTag("ObjectReal"))
 			{
 				this.collided(raycastHit2D.collider, true);
-				flag = true;
+				hitFound = true;
 			}
 		}
 		// Only when the last step hit nothing is the longer span back two steps tried.
-		if (!flag)
+		if (!hitFound)
 		{
 			Vector2 normalized2 = this.previousPreviousPosition - this.agent.tr.position;
-			int num2 = Physics2D.RaycastNonAlloc(this.agent.tr.position, normalized2.normalized, this.hitsAlloc, Vector2.Distance(this.previousPreviousPosition, this.agent.tr.position), this.myLayerMask);
-			for (int j = 0; j < num2; j++)
+			int olderHitCount = Physics2D.RaycastNonAlloc(this.agent.tr.position, normalized2.normalized, this.hitsAlloc, Vector2.Distance(this.previousPreviousPosition, this.agent.tr.position), this.myLayerMask);
+			for (int j = 0; j < olderHitCount; j++)
 			{
 				RaycastHit2D raycastHit2D2 = this.hitsAlloc[j];
 				if (raycastHit2D2.collider.CompareTag("Wall") || raycastHit2D2.collider.CompareTag("ObjectReal"))
 				{
 					this.collided(raycastHit2D2.collider, true);
-					flag = true;
+					hitFound = true;
 				}
 			}
 		}
@@ -121,16 +121,16 @@ public class WallDestroyDetector : MonoBehaviour
 		}
 		if (other.CompareTag("Wall"))
 		{
-			float num = this.agent.rb.velocity.magnitude;
+			float speed = this.agent.rb.velocity.magnitude;
 			// A raycast hit is a wall already passed, so the speed recorded back then is used
 			// rather than current velocity, taking the larger of the two recorded speeds.
 			if (isRaycast && this.previousPreviousMagnitude != -1f)
 			{
-				num = this.previousPreviousMagnitude;
+				speed = this.previousPreviousMagnitude;
 			}
-			if (isRaycast && this.previousMagnitude != -1f && this.previousMagnitude > num)
+			if (isRaycast && this.previousMagnitude != -1f && this.previousMagnitude > speed)
 			{
-				num = this.previousMagnitude;
+				speed = this.previousMagnitude;
 			}
 			else if (!isRaycast)
 			{
@@ -138,38 +138,38 @@ public class WallDestroyDetector : MonoBehaviour
 				// back one slot.
 				if (Time.frameCount == this.curFrameCount)
 				{
-					if (num > this.previousMagnitude)
+					if (speed > this.previousMagnitude)
 					{
-						this.previousMagnitude = num;
+						this.previousMagnitude = speed;
 					}
 				}
 				else
 				{
 					this.curFrameCount = Time.frameCount;
 					this.previousPreviousMagnitude = this.previousMagnitude;
-					this.previousMagnitude = num;
+					this.previousMagnitude = speed;
 				}
 			}
-			this.SetBreakModifier(num);
+			this.SetBreakModifier(speed);
 			// Nothing happens unless the agent is fast enough, a giant or charging.
-			if (num > 17 - this.breakSpeedModifier || this.agent.agentSpriteTransform.localScale.x == 3f || this.agent.chargingForward)
+			if (speed > 17 - this.breakSpeedModifier || this.agent.agentSpriteTransform.localScale.x == 3f || this.agent.chargingForward)
 			{
 				Vector3 position = other.transform.position;
 				TileData tileData = this.gc.tileInfo.GetTileData(position);
 				// By speed alone, Normal walls need more than 22 and Wood more than 17, unless a
 				// player was just hit by a player. Giants break all but Steel, chargers all but
 				// Steel and Border.
-				if ((((tileData.wallMaterial == "Normal" && num > 22 - this.breakSpeedModifier) || (tileData.wallMaterial == "Wood" && num > 17 - this.breakSpeedModifier)) && (this.agent.isPlayer <= 0 || this.agent.justHitByAgent.isPlayer <= 0)) || (this.agent.agentSpriteTransform.localScale.x == 3f && tileData.wallMaterial != "Steel") || (this.agent.chargingForward && tileData.wallMaterial != "Steel" && tileData.wallMaterial != "Border"))
+				if ((((tileData.wallMaterial == "Normal" && speed > 22 - this.breakSpeedModifier) || (tileData.wallMaterial == "Wood" && speed > 17 - this.breakSpeedModifier)) && (this.agent.isPlayer <= 0 || this.agent.justHitByAgent.isPlayer <= 0)) || (this.agent.agentSpriteTransform.localScale.x == 3f && tileData.wallMaterial != "Steel") || (this.agent.chargingForward && tileData.wallMaterial != "Steel" && tileData.wallMaterial != "Border"))
 				{
 					// A trigger touch from a normal-size, non-charging agent never breaks a wall;
 					// only the raycast does.
 					if (isRaycast || this.agent.agentSpriteTransform.localScale.x == 3f || this.agent.chargingForward)
 					{
-						GameObject gameObject = other.gameObject;
+						GameObject wall = other.gameObject;
 						Door.freerAgent = this.agent.lastHitByAgent;
 						this.gc.tileInfo.DestroyWallTileAtPosition(position.x, position.y, true);
 						this.gc.audioHandler.Play(this.agent, "WallDestroy");
-						gameObject.layer = 1;
+						wall.layer = 1;
 						// Rescans the A* graph around the removed wall.
 						other.GetComponent<GraphUpdateScene>().Apply();
 						this.gc.spawnerMain.SpawnNoise(position, 1f, null, null, this.agent);
@@ -179,7 +179,7 @@ public class WallDestroyDetector : MonoBehaviour
 						}
 						if (this.agent.agentSpriteTransform.localScale.x == 3f || this.agent.chargingForward)
 						{
-							this.gc.OwnCheck(this.agent, gameObject, "Normal", 0);
+							this.gc.OwnCheck(this.agent, wall, "Normal", 0);
 							this.gc.ScreenShake(0.25f, 80f, Vector2.zero, this.agent);
 						}
 						else
@@ -192,7 +192,7 @@ public class WallDestroyDetector : MonoBehaviour
 							}
 						}
 						// Only speed-driven breaks count toward the five-wall limit.
-						if (num > 17 - this.breakSpeedModifier)
+						if (speed > 17 - this.breakSpeedModifier)
 						{
 							this.numWallsBroken++;
 						}
@@ -219,7 +219,7 @@ public class WallDestroyDetector : MonoBehaviour
 					{
 						this.agent.movement.StopChargingForward();
 						this.agent.agentHelperTr.localPosition = new Vector3(0.32f, 0f, 0f);
-						this.agent.movement.KnockBackCharge(this.agent.agentHelperTr.gameObject, num * 30f, null);
+						this.agent.movement.KnockBackCharge(this.agent.agentHelperTr.gameObject, speed * 30f, null);
 						this.agent.Trip(null);
 						this.gc.audioHandler.Play(this.agent, "ChargeIntoSolidWall");
 						this.gc.spawnerMain.SpawnNoise(this.agent.tr.position, 1f, null, null, this.agent);
@@ -230,56 +230,56 @@ public class WallDestroyDetector : MonoBehaviour
 		}
 		else if (other.CompareTag("ObjectReal"))
 		{
-			float num2 = this.agent.rb.velocity.magnitude;
-			this.SetBreakModifier(num2);
-			ObjectReal component = other.GetComponent<ObjectReal>();
+			float speed = this.agent.rb.velocity.magnitude;
+			this.SetBreakModifier(speed);
+			ObjectReal objectReal = other.GetComponent<ObjectReal>();
 			// true while the object may be broken by this impact.
-			bool flag = true;
-			if (component.objectName == "Door")
+			bool breakable = true;
+			if (objectReal.objectName == "Door")
 			{
-				Door door = (Door)component;
+				Door door = (Door)objectReal;
 				if (door.doorType == "Hard")
 				{
-					flag = false;
+					breakable = false;
 				}
 			}
-			else if (component.objectName == "Laser")
+			else if (objectReal.objectName == "Laser")
 			{
-				Laser laser = (Laser)component;
+				Laser laser = (Laser)objectReal;
 				laser.TripLaser(this.agent.myCollider2D);
 			}
-			else if (component.cantBeDestroyed)
+			else if (objectReal.cantBeDestroyed)
 			{
-				flag = false;
+				breakable = false;
 			}
-			else if (component.damageThreshold > 30 && !component.damageAccumulates && component.objectName != "Window")
+			else if (objectReal.damageThreshold > 30 && !objectReal.damageAccumulates && objectReal.objectName != "Window")
 			{
-				flag = false;
+				breakable = false;
 			}
 			// Objects on the floor are always breakable unless the agent has already been stopped
 			// (layer 20).
-			if (component.OnFloor && this.agent.go.layer != 20)
+			if (objectReal.OnFloor && this.agent.go.layer != 20)
 			{
-				flag = true;
-				component.ObjectCollide(this.agent, true);
+				breakable = true;
+				objectReal.ObjectCollide(this.agent, true);
 			}
-			if (num2 > 17 - this.breakSpeedModifier || this.agent.agentSpriteTransform.localScale.x == 3f || this.agent.chargingForward)
+			if (speed > 17 - this.breakSpeedModifier || this.agent.agentSpriteTransform.localScale.x == 3f || this.agent.chargingForward)
 			{
-				if (flag && (isRaycast || this.agent.agentSpriteTransform.localScale.x == 3f || this.agent.chargingForward))
+				if (breakable && (isRaycast || this.agent.agentSpriteTransform.localScale.x == 3f || this.agent.chargingForward))
 				{
 					if (this.agent.agentSpriteTransform.localScale.x == 3f || this.agent.chargingForward)
 					{
-						component.Damage(this.agent);
+						objectReal.Damage(this.agent);
 					}
 					else if (this.agent.lastHitByAgent != null)
 					{
-						component.Damage(this.agent.lastHitByAgent);
+						objectReal.Damage(this.agent.lastHitByAgent);
 					}
 					else
 					{
-						component.Damage(this.agent);
+						objectReal.Damage(this.agent);
 					}
-					if (component.destroying || component.justDamaged)
+					if (objectReal.destroying || objectReal.justDamaged)
 					{
 						if (this.agent.agentSpriteTransform.localScale.x == 3f || this.agent.chargingForward)
 						{
@@ -290,7 +290,7 @@ public class WallDestroyDetector : MonoBehaviour
 							this.gc.ScreenShake(0.25f, 160f, Vector2.zero, this.agent);
 						}
 					}
-					this.gc.spawnerMain.SpawnNoise(component.FindDamageNoisePos(component.tr.position), (float)component.noiseHitVol, null, null, this.agent);
+					this.gc.spawnerMain.SpawnNoise(objectReal.FindDamageNoisePos(objectReal.tr.position), objectReal.noiseHitVol, null, null, this.agent);
 					if (this.agent.rigidBody2D.velocity.magnitude > 17 - this.breakSpeedModifier)
 					{
 						this.gc.OwnCheck(this.agent, other.gameObject, "AgentBody", 1);
@@ -301,7 +301,7 @@ public class WallDestroyDetector : MonoBehaviour
 				}
 			}
 			// Anything unbreakable stops a normal-size agent.
-			if (this.agent.agentSpriteTransform.localScale.x != 3f && !flag)
+			if (this.agent.agentSpriteTransform.localScale.x != 3f && !breakable)
 			{
 				this.wallsStop = true;
 				this.agent.go.layer = 20;
@@ -311,7 +311,7 @@ public class WallDestroyDetector : MonoBehaviour
 				{
 					this.agent.movement.StopChargingForward();
 					this.agent.agentHelperTr.localPosition = new Vector3(0.32f, 0f, 0f);
-					this.agent.movement.KnockBackCharge(this.agent.agentHelperTr.gameObject, num2 * 30f, null);
+					this.agent.movement.KnockBackCharge(this.agent.agentHelperTr.gameObject, speed * 30f, null);
 					this.agent.Trip(null);
 					this.gc.audioHandler.Play(this.agent, "ChargeIntoSolidWall");
 					this.gc.spawnerMain.SpawnNoise(this.agent.tr.position, 1f, null, null, this.agent);
