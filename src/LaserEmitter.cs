@@ -39,7 +39,7 @@ public class LaserEmitter : ObjectReal
 		case "S": return Vector2.up;
 		case "E": return Vector2.left;
 		case "W": return Vector2.right;
-		default: return (Vector2)(tr.rotation * Vector3.right);
+		default: return tr.rotation * Vector3.right;
 		}
 	}
 

@@ -375,7 +375,7 @@ public class SecurityCam : ObjectReal
 
     public bool HasLOSObjectNormal(PlayfieldObject playfieldObject)
     {
-        Vector2 toV2 = (Vector2)(playfieldObject.tr.position - tr.position);
+        Vector2 toV2 = playfieldObject.tr.position - tr.position;
         // The sight cone is ±25 degrees around the camera's facing (tr.right). Inside it, anything
         // on myLayerMaskEfficient between camera and target blocks the view.
         float angleBetween = Vector2.Angle(toV2, tr.right);
