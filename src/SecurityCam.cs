@@ -855,7 +855,7 @@ public class SecurityCam : ObjectReal
                                                 // or Owners, turns hostile toward the camera's
                                                 // objectAgent.
                                                 agentsInView[i].relationships.SetRel(objectAgent, "Hateful");
-                                                agentsInView[i].relationships.SetRelHate(objectAgent, 5);
+                                                agentsInView[i].relationships.SetRelHate(objectAgent, Relationships.hateLimit);
                                             }
                                         }
                                     }
@@ -891,7 +891,7 @@ public class SecurityCam : ObjectReal
                                             if (agentsInView[i].startingChunk == startingChunk)
                                             {
                                                 agentsInView[i].relationships.SetRel(objectAgent, "Hateful");
-                                                agentsInView[i].relationships.SetRelHate(objectAgent, 5);
+                                                agentsInView[i].relationships.SetRelHate(objectAgent, Relationships.hateLimit);
                                             }
                                         }
                                     }
