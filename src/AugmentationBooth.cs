@@ -52,11 +52,11 @@ public class AugmentationBooth : ObjectReal
 		}
 		if (gc.coopMode)
 		{
-			foreach (var trait2 in gc.playerAgent2.statusEffects.TraitList)
+			foreach (var trait in gc.playerAgent2.statusEffects.TraitList)
 			{
-				if (potentialTraitList.Contains(trait2.traitName))
+				if (potentialTraitList.Contains(trait.traitName))
 				{
-					potentialTraitList.Remove(trait2.traitName);
+					potentialTraitList.Remove(trait.traitName);
 				}
 			}
 		}
