@@ -48,8 +48,8 @@ public class Door : ObjectReal
 		base.Start();
 		distributedKey = null;
 		doorDetonatorAgent = null;
-		attachmentImage = ((Component)tr.FindChild("AttachmentImage")).GetComponent<tk2dSprite>();
-		((Component)attachmentImage).transform.position = new Vector3(tr.position.x, tr.position.y, objectSprite.tr.position.z - 0.0001f);
+		attachmentImage = tr.FindChild("AttachmentImage").GetComponent<tk2dSprite>();
+		attachmentImage.transform.position = new Vector3(tr.position.x, tr.position.y, objectSprite.tr.position.z - 0.0001f);
 		graphUpdateScene.modifyTag = true;
 		// An empty type means a plain door; Normal and no-entry doors break at 30 damage with
 		// accumulation, all others at 50 per single hit.
@@ -74,12 +74,12 @@ public class Door : ObjectReal
 		// Unlocked, unarmed plain outside doors of the hideout chunk become no-entry doors.
 		if (doorType == "Normal" && outsideDoor && startingChunkReal.description == "Hideout" && !locked && !hasDetonator)
 		{
-			string text = string.Empty;
+			string spriteSuffix = string.Empty;
 			if (direction == "E" || direction == "W")
 			{
-				text = "NS";
+				spriteSuffix = "NS";
 			}
-			spr.SetSprite("DoorNoEntry" + text);
+			spr.SetSprite("DoorNoEntry" + spriteSuffix);
 			doorType = "DoorNoEntry";
 		}
 		if (placedDetonatorInitial)
@@ -102,14 +102,14 @@ public class Door : ObjectReal
 			}
 		}
 		noStrikesIfDestroyed = true;
-		lightObstacle = ((Component)tr.FindChild("LightObstacle")).gameObject;
+		lightObstacle = tr.FindChild("LightObstacle").gameObject;
 		if (direction == "E" || direction == "W")
 		{
 			objectSprite.objectHitbox.size = new Vector2(0.56f, 1.04f);
 			lightObstacle.transform.position = new Vector3(lightObstacle.transform.position.x, lightObstacle.transform.position.y - 0.3f, lightObstacle.transform.position.z);
-			lightObstacle.transform.position = new Vector3(((Component)this).transform.position.x + 0.24f, lightObstacle.transform.position.y, lightObstacle.transform.position.z);
+			lightObstacle.transform.position = new Vector3(transform.position.x + 0.24f, lightObstacle.transform.position.y, lightObstacle.transform.position.z);
 			lightObstacle.transform.localScale = new Vector3(0.4f, 1.14f, 1f);
-			((MonoBehaviour)this).StartCoroutine((IEnumerator)SetLightObstacleStuff());
+			StartCoroutine(SetLightObstacleStuff());
 		}
 		else
 		{
@@ -118,9 +118,9 @@ public class Door : ObjectReal
 			lightObstacle.transform.localScale = new Vector3(1.5f, 1.2f, 1f);
 			lightObstacle.transform.localScale = new Vector3(1.1f, 0.2f, 1f);
 			lightObstacle.transform.localPosition = new Vector3(0f, 0.54f, 0f);
-			((MonoBehaviour)this).StartCoroutine((IEnumerator)SetLightObstacleStuff());
+			StartCoroutine(SetLightObstacleStuff());
 		}
-		((MonoBehaviour)this).StartCoroutine((IEnumerator)SetDoorAsWall());
+		StartCoroutine(SetDoorAsWall());
 		// Inside, unlocked doors stretch the first helper across both sides, doubling its scale on
 		// the crossing axis.
 		if (!outsideDoor && !locked)
@@ -138,7 +138,7 @@ public class Door : ObjectReal
 		}
 		if (doorType != "Hard")
 		{
-			((MonoBehaviour)this).StartCoroutine((IEnumerator)HardIfBars());
+			StartCoroutine(HardIfBars());
 		}
 	}
 
@@ -149,7 +149,7 @@ public class Door : ObjectReal
 	public IEnumerator HardIfBars()
 	{
 		yield return null;
-		if ((bool)(Object)gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x, tr.position.y + 0.64f), "ObjectReal", "Bars") || (bool)(Object)gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x, tr.position.y - 0.64f), "ObjectReal", "Bars") || (bool)(Object)gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x + 0.64f, tr.position.y), "ObjectReal", "Bars") || (bool)(Object)gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x - 0.64f, tr.position.y), "ObjectReal", "Bars"))
+		if (gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x, tr.position.y + 0.64f), "ObjectReal", "Bars") || gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x, tr.position.y - 0.64f), "ObjectReal", "Bars") || gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x + 0.64f, tr.position.y), "ObjectReal", "Bars") || gc.tileInfo.IsOverlappingObject(new Vector2(tr.position.x - 0.64f, tr.position.y), "ObjectReal", "Bars"))
 		{
 			doorMustBeHard = true;
 		}
@@ -158,15 +158,15 @@ public class Door : ObjectReal
 	public IEnumerator SetLightObstacleStuff()
 	{
 		yield return null;
-		((Component)lightObstacle.transform.GetChild(0)).GetComponent<Light2D.LightObstacleSprite>().Color = new Color32((byte)0, (byte)0, (byte)0, (byte)0);
-		((Component)lightObstacle.transform.GetChild(0)).GetComponent<Light2D.LightObstacleSprite>().AdditiveColor = new Color32((byte)128, (byte)128, (byte)128, (byte)79);
+		lightObstacle.transform.GetChild(0).GetComponent<Light2D.LightObstacleSprite>().Color = new Color32(0, 0, 0, 0);
+		lightObstacle.transform.GetChild(0).GetComponent<Light2D.LightObstacleSprite>().AdditiveColor = new Color32(128, 128, 128, 79);
 		Vector3 checkSidesN = new Vector3(tr.position.x, tr.position.y + 0.48f, tr.position.z);
 		Vector3 checkSidesS = new Vector3(tr.position.x, tr.position.y - 0.48f, tr.position.z);
 		Vector3 checkSidesE = new Vector3(tr.position.x + 0.48f, tr.position.y, tr.position.z);
 		Vector3 checkSidesW = new Vector3(tr.position.x - 0.48f, tr.position.y, tr.position.z);
 		// A door with no wall on any side at 0.48 units drops its light obstacle and casts an
 		// ordinary shadow.
-		if (!(bool)(Object)gc.tileInfo.IsOverlapping((Vector2)checkSidesN, "Wall") && !(bool)(Object)gc.tileInfo.IsOverlapping((Vector2)checkSidesS, "Wall") && !(bool)(Object)gc.tileInfo.IsOverlapping((Vector2)checkSidesE, "Wall") && !(bool)(Object)gc.tileInfo.IsOverlapping((Vector2)checkSidesW, "Wall"))
+		if (!gc.tileInfo.IsOverlapping(checkSidesN, "Wall") && !gc.tileInfo.IsOverlapping(checkSidesS, "Wall") && !gc.tileInfo.IsOverlapping(checkSidesE, "Wall") && !gc.tileInfo.IsOverlapping(checkSidesW, "Wall"))
 		{
 			lightObstacle.SetActive(false);
 			hasLightObstacle = false;
@@ -197,23 +197,23 @@ public class Door : ObjectReal
 			yield return null;
 		}
 		int myDifficulty = gc.FindScenarioDifficulty(this);
-		string text = gc.rnd.RandomSelect("DoorIsHard" + myDifficulty, "Others");
+		string hardChoice = gc.rnd.RandomSelect("DoorIsHard" + myDifficulty, "Others");
 		// Quest chunks never get a random hard door unless it is a prison door; bars next to it
 		// still force it.
 		if (startingChunkReal.quested && prisonDoor == 0)
 		{
-			text = "No";
+			hardChoice = "No";
 		}
-		if (text == "Yes" || doorMustBeHard)
+		if (hardChoice == "Yes" || doorMustBeHard)
 		{
 			doorType = "Hard";
 			cantMakeFollowersAttack = true;
-			string text2 = string.Empty;
+			string spriteSuffix = string.Empty;
 			if (direction == "E" || direction == "W")
 			{
-				text2 = "NS";
+				spriteSuffix = "NS";
 			}
-			spr.SetSprite("DoorHardLocked" + text2);
+			spr.SetSprite("DoorHardLocked" + spriteSuffix);
 			damageAccumulates = false;
 			damageThreshold = 50;
 			fireProof = true;
@@ -245,12 +245,12 @@ public class Door : ObjectReal
 		}
 		else
 		{
-			Agent a = interactingAgent;
+			Agent interactor = interactingAgent;
 			if (locked && !placedDetonatorInitial)
 			{
 				// A locked door of a prison is opened directly when the agent stands on its first
 				// helper, outside tutorial and home base on the basic level shape.
-				if (agent.interactionHelper.TriggerList.Contains(((Component)doorHelper.tr.FindChild("ObjectSprite")).gameObject) && gc.levelShape == 0 && gc.levelType != "Tutorial" && gc.levelType != "HomeBase")
+				if (agent.interactionHelper.TriggerList.Contains(doorHelper.tr.FindChild("ObjectSprite").gameObject) && gc.levelShape == 0 && gc.levelType != "Tutorial" && gc.levelType != "HomeBase")
 				{
 					if (!open)
 					{
@@ -289,7 +289,7 @@ public class Door : ObjectReal
 			// A locked door that offers no usable buttons makes the agent say it cannot be opened.
 			if (buttons.Count == 0 && locked)
 			{
-				a.SayDialogue("CantOpenDoor");
+				interactor.SayDialogue("CantOpenDoor");
 			}
 		}
 		if (gc.levelType == "Tutorial")
@@ -312,7 +312,7 @@ public class Door : ObjectReal
 			buttons.Add("Knock");
 			buttonsExtra.Add(string.Empty);
 		}
-		bool flag = false;
+		bool hasKey = false;
 		// One UseKey button is added per matching key; keys match by chunk, or by sector when the
 		// sector is not 0.
 		foreach (InvItem invItem in interactingAgent.inventory.InvItemList)
@@ -321,23 +321,23 @@ public class Door : ObjectReal
 			{
 				buttons.Add("UseKey");
 				buttonsExtra.Add(string.Empty);
-				flag = true;
+				hasKey = true;
 			}
 		}
 		// A skeleton key hides the lockpick and crowbar options, and any matching key hides all
 		// three.
-		if (!flag && interactingAgent.inventory.HasItem("SkeletonKey"))
+		if (!hasKey && interactingAgent.inventory.HasItem("SkeletonKey"))
 		{
 			buttons.Add("UseSkeletonKey");
 			buttonsExtra.Add(string.Empty);
-			flag = true;
+			hasKey = true;
 		}
-		if (!flag && interactingAgent.inventory.HasItem("Lockpick"))
+		if (!hasKey && interactingAgent.inventory.HasItem("Lockpick"))
 		{
 			buttons.Add("UseLockpick");
 			buttonsExtra.Add(" (" + interactingAgent.inventory.FindItem("Lockpick").invItemCount + ")");
 		}
-		if (!flag && interactingAgent.inventory.HasItem("Crowbar"))
+		if (!hasKey && interactingAgent.inventory.HasItem("Crowbar"))
 		{
 			buttons.Add("UseCrowbar");
 			buttonsExtra.Add(" (" + interactingAgent.inventory.FindItem("Crowbar").invItemCount + ") -30");
@@ -362,7 +362,7 @@ public class Door : ObjectReal
 			ShowUseOn("Unlock");
 			break;
 		case "PlaceDetonator":
-			((MonoBehaviour)this).StartCoroutine(Operating(interactingAgent, interactingAgent.inventory.FindItem("DoorDetonator"), 2f, true, "PlacingDetonator"));
+			StartCoroutine(Operating(interactingAgent, interactingAgent.inventory.FindItem("DoorDetonator"), 2f, true, "PlacingDetonator"));
 			break;
 		case "UseKey":
 		{
@@ -385,10 +385,10 @@ public class Door : ObjectReal
 			break;
 		}
 		case "UseLockpick":
-			((MonoBehaviour)this).StartCoroutine(Operating(interactingAgent, interactingAgent.inventory.FindItem("Lockpick"), 2f, true, "Unlocking"));
+			StartCoroutine(Operating(interactingAgent, interactingAgent.inventory.FindItem("Lockpick"), 2f, true, "Unlocking"));
 			break;
 		case "UseCrowbar":
-			((MonoBehaviour)this).StartCoroutine(Operating(interactingAgent, interactingAgent.inventory.FindItem("Crowbar"), 2f, true, "Unlocking"));
+			StartCoroutine(Operating(interactingAgent, interactingAgent.inventory.FindItem("Crowbar"), 2f, true, "Unlocking"));
 			break;
 		case "UseSkeletonKey":
 			Unlock();
@@ -396,7 +396,7 @@ public class Door : ObjectReal
 			StopInteraction();
 			break;
 		case "AttemptDisarmDoorDetonator":
-			((MonoBehaviour)this).StartCoroutine(Operating(interactingAgent, (InvItem)null, 2f, true, "DisarmingDetonator"));
+			StartCoroutine(Operating(interactingAgent, null, 2f, true, "DisarmingDetonator"));
 			break;
 		default:
 			StopInteraction();
@@ -426,7 +426,7 @@ public class Door : ObjectReal
 		else if (gc.percentChance(50) && !startingChunkReal.quested)
 		{
 			Lock();
-			((MonoBehaviour)this).StartCoroutine(MakeDoorHard());
+			StartCoroutine(MakeDoorHard());
 		}
 		else if (!startingChunkReal.quested)
 		{
@@ -440,7 +440,7 @@ public class Door : ObjectReal
 		if (gc.percentChance(75))
 		{
 			Lock();
-			((MonoBehaviour)this).StartCoroutine(MakeDoorHard());
+			StartCoroutine(MakeDoorHard());
 		}
 		else
 		{
@@ -497,9 +497,9 @@ public class Door : ObjectReal
 		}
 		// The ownership check for unlocking runs 0.1 seconds later unless the key was bought in
 		// this chunk.
-		if ((Object)interactingAgent != (Object)null && !boughtKeyInChunk)
+		if (interactingAgent != null && !boughtKeyInChunk)
 		{
-			((MonoBehaviour)this).StartCoroutine(delayedOwnCheck(interactingAgent));
+			StartCoroutine(delayedOwnCheck(interactingAgent));
 		}
 		if (direction == "N" || direction == "S")
 		{
@@ -542,7 +542,7 @@ public class Door : ObjectReal
 		placedDetonatorInitial = false;
 		damageAccumulates = true;
 		damageThreshold = 30;
-		((Component)attachmentImage).gameObject.SetActive(false);
+		attachmentImage.gameObject.SetActive(false);
 		noInterest = true;
 		RemoveAgentInterests();
 		Unlock();
@@ -558,10 +558,10 @@ public class Door : ObjectReal
 
 	public bool DoorBlocked()
 	{
-		Collider2D[] array = Physics2D.OverlapCircleAll((Vector2)tr.position, 0.32f);
-		foreach (Collider2D val in array)
+		Collider2D[] nearby = Physics2D.OverlapCircleAll(tr.position, 0.32f);
+		foreach (Collider2D nearbyCollider in nearby)
 		{
-			if (((Component)val).CompareTag("AgentSprite") && (Object)((Component)((Component)val).transform.parent).GetComponent<Agent>() != (Object)interactingAgent)
+			if (nearbyCollider.CompareTag("AgentSprite") && nearbyCollider.transform.parent.GetComponent<Agent>() != interactingAgent)
 			{
 				return true;
 			}
@@ -601,7 +601,7 @@ public class Door : ObjectReal
 		// open guard.
 		open = true;
 		// A null opener counts as clearing the no-entry rule, the same as a player opening it.
-		if ((Object)myAgent != (Object)null)
+		if (myAgent != null)
 		{
 			if (myAgent.isPlayer > 0)
 			{
@@ -613,7 +613,7 @@ public class Door : ObjectReal
 			noEntryCleared = true;
 		}
 		RemoveObjectAgent();
-		if ((Object)myAgent != (Object)null)
+		if (myAgent != null)
 		{
 			if (myAgent.isPlayer > 0)
 			{
@@ -632,28 +632,28 @@ public class Door : ObjectReal
 		graphUpdateScene.Apply();
 		gc.tileInfo.DirtyWalls();
 		gc.tileInfo.ToggleDoorAtPosition(tr.position.x, tr.position.y, false);
-		((MonoBehaviour)this).StartCoroutine(OpenDoorAnim());
-		if ((Object)objectShadow != (Object)null)
+		StartCoroutine(OpenDoorAnim());
+		if (objectShadow != null)
 		{
-			((Component)objectShadow).gameObject.SetActive(false);
+			objectShadow.gameObject.SetActive(false);
 		}
-		if ((Object)objectShadowCustom != (Object)null)
+		if (objectShadowCustom != null)
 		{
-			((Component)objectShadowCustom).gameObject.SetActive(false);
+			objectShadowCustom.gameObject.SetActive(false);
 		}
-		((Behaviour)((Component)this).GetComponent<BoxCollider2D>()).enabled = false;
+		GetComponent<BoxCollider2D>().enabled = false;
 		bulletsCanPass = true;
 		meleeCanPass = true;
 		// 0.25 seconds before the door can be toggled again, counted down in Update unless
 		// doorPaused.
 		doorCooldown = 0.25f;
-		gc.spawnerMain.SpawnNoise(tr.position, 0.2f, (PlayfieldObject)null, (string)null, myAgent);
-		if ((Object)myAgent != (Object)null && !remote && !boughtKeyInChunk)
+		gc.spawnerMain.SpawnNoise(tr.position, 0.2f, null, null, myAgent);
+		if (myAgent != null && !remote && !boughtKeyInChunk)
 		{
 			gc.OwnCheck(myAgent, go, "Door", 0);
-			if ((prisonObject > 0 || doorType == "DoorNoEntry") && (Object)interactingAgent != (Object)null)
+			if ((prisonObject > 0 || doorType == "DoorNoEntry") && interactingAgent != null)
 			{
-				((MonoBehaviour)this).StartCoroutine(delayedOwnCheck(interactingAgent));
+				StartCoroutine(delayedOwnCheck(interactingAgent));
 				openingOwnCheck = true;
 			}
 		}
@@ -687,14 +687,14 @@ public class Door : ObjectReal
 		tileData.wallSide = string.Empty;
 		StopInteraction();
 		// Opening puts out any fire burning on the door.
-		if ((Object)fire != (Object)null && !fire.destroying)
+		if (fire != null && !fire.destroying)
 		{
 			fire.timeLeft = 0f;
 			fire.DestroyMe();
 		}
 		for (int i = 0; i < gc.agentList.Count; i++)
 		{
-			if ((Object)gc.agentList[i].blockedByDoor == (Object)this)
+			if (gc.agentList[i].blockedByDoor == this)
 			{
 				gc.agentList[i].blockedByDoor = null;
 			}
@@ -736,24 +736,24 @@ public class Door : ObjectReal
 			graphUpdateScene.Apply();
 		}
 		gc.tileInfo.DirtyWalls();
-		((MonoBehaviour)this).StartCoroutine(CloseDoorAnim());
-		if ((Object)objectShadow != (Object)null)
+		StartCoroutine(CloseDoorAnim());
+		if (objectShadow != null)
 		{
-			((Component)objectShadow).gameObject.SetActive(true);
+			objectShadow.gameObject.SetActive(true);
 		}
-		if ((Object)objectShadowCustom != (Object)null)
+		if (objectShadowCustom != null)
 		{
-			((Component)objectShadowCustom).gameObject.SetActive(true);
+			objectShadowCustom.gameObject.SetActive(true);
 		}
-		((Behaviour)((Component)this).GetComponent<BoxCollider2D>()).enabled = true;
+		GetComponent<BoxCollider2D>().enabled = true;
 		bulletsCanPass = false;
 		meleeCanPass = false;
 		doorCooldown = 0.25f;
 		if (myAgent.isPlayer > 0)
 		{
-			gc.spawnerMain.SpawnNoise(tr.position, 0.2f, (PlayfieldObject)null, (string)null, myAgent);
+			gc.spawnerMain.SpawnNoise(tr.position, 0.2f, null, null, myAgent);
 		}
-		if ((Object)myAgent != (Object)null && !remote && !boughtKeyInChunk)
+		if (myAgent != null && !remote && !boughtKeyInChunk)
 		{
 			gc.OwnCheck(myAgent, go, "Door", 0);
 		}
@@ -816,18 +816,18 @@ public class Door : ObjectReal
 		{
 			gc.audioHandler.Play(this, "DoorKnock");
 		}
-		bool flag = false;
+		bool knockNoiseExists = false;
 		foreach (KeyValuePair<int, Noise> noise in gc.noiseDic)
 		{
 			Noise value = noise.Value;
-			if ((Object)value.playfieldObject == (Object)doorHelper)
+			if (value.playfieldObject == doorHelper)
 			{
-				flag = true;
+				knockNoiseExists = true;
 			}
 		}
-		if (!flag)
+		if (!knockNoiseExists)
 		{
-			gc.spawnerMain.SpawnNoise(new Vector3(doorHelper.tr.position.x, doorHelper.tr.position.y, doorHelper.tr.position.z), 2f, (PlayfieldObject)doorHelper, "DoorHelper", interactingAgent);
+			gc.spawnerMain.SpawnNoise(new Vector3(doorHelper.tr.position.x, doorHelper.tr.position.y, doorHelper.tr.position.z), 2f, doorHelper, "DoorHelper", interactingAgent);
 		}
 	}
 
@@ -870,8 +870,8 @@ public class Door : ObjectReal
 					agent.agentActive = true;
 					agent.defaultGoal = "WanderFar";
 					agent.canGoBetweenLevels = true;
-					Danger danger = gc.spawnerMain.SpawnDanger((PlayfieldObject)this, "Prison", "ChunkSizePlus");
-					danger.tr.position = ((Component)startingChunkReal).transform.position;
+					Danger danger = gc.spawnerMain.SpawnDanger(this, "Prison", "ChunkSizePlus");
+					danger.tr.position = startingChunkReal.transform.position;
 					if (gc.percentChance(25))
 					{
 						agent.SayDialogue("PrisonEscape");
@@ -889,20 +889,20 @@ public class Door : ObjectReal
 		}
 		// Other objects and items of the same prison in this chunk are detached from it; this door
 		// keeps its own prisonObject.
-		foreach (KeyValuePair<int, ObjectReal> item in gc.objectRealDic)
+		foreach (KeyValuePair<int, ObjectReal> objectPair in gc.objectRealDic)
 		{
-			ObjectReal value = item.Value;
-			if (value.startingChunk == startingChunk && value.prisonObject == prisonObject && (Object)value != (Object)this)
+			ObjectReal otherObject = objectPair.Value;
+			if (otherObject.startingChunk == startingChunk && otherObject.prisonObject == prisonObject && otherObject != this)
 			{
-				value.prisonObject = 0;
+				otherObject.prisonObject = 0;
 			}
 		}
-		foreach (KeyValuePair<int, Item> item2 in gc.itemDic)
+		foreach (KeyValuePair<int, Item> itemPair in gc.itemDic)
 		{
-			Item value2 = item2.Value;
-			if (value2.startingChunk == startingChunk && value2.prisonObject == prisonObject)
+			Item otherItem = itemPair.Value;
+			if (otherItem.startingChunk == startingChunk && otherItem.prisonObject == prisonObject)
 			{
-				value2.prisonObject = 0;
+				otherItem.prisonObject = 0;
 			}
 		}
 		// Scans the full tile grid, levelSizeAxis times 16 on each side, marking this prison's
@@ -923,7 +923,7 @@ public class Door : ObjectReal
 	{
 		// When a non-player freed the prisoners, a freed gorilla still credits a player, the
 		// nearer one in co-op; a player freer sets playerFreed instead.
-		if ((Object)freerAgent == (Object)null || ((Object)freerAgent != (Object)gc.playerAgent && (Object)freerAgent != (Object)gc.playerAgent2))
+		if (freerAgent == null || (freerAgent != gc.playerAgent && freerAgent != gc.playerAgent2))
 		{
 			if (myAgent.agentName == "Gorilla")
 			{
@@ -931,7 +931,7 @@ public class Door : ObjectReal
 				{
 					freerAgent = gc.playerAgent;
 				}
-				else if (Vector2.Distance((Vector2)myAgent.tr.position, (Vector2)gc.playerAgent.tr.position) < Vector2.Distance((Vector2)myAgent.tr.position, (Vector2)gc.playerAgent2.tr.position))
+				else if (Vector2.Distance(myAgent.tr.position, gc.playerAgent.tr.position) < Vector2.Distance(myAgent.tr.position, gc.playerAgent2.tr.position))
 				{
 					freerAgent = gc.playerAgent;
 				}
@@ -945,7 +945,7 @@ public class Door : ObjectReal
 		{
 			playerFreed = true;
 		}
-		if ((Object)freerAgent != (Object)null)
+		if (freerAgent != null)
 		{
 			Agent agent = null;
 			// Only these agent names join a party, and only with a player of the same name,
@@ -968,7 +968,7 @@ public class Door : ObjectReal
 						{
 							agent = gc.playerAgent2;
 						}
-						else if (Vector2.Distance((Vector2)myAgent.tr.position, (Vector2)gc.playerAgent.tr.position) < Vector2.Distance((Vector2)myAgent.tr.position, (Vector2)gc.playerAgent2.tr.position))
+						else if (Vector2.Distance(myAgent.tr.position, gc.playerAgent.tr.position) < Vector2.Distance(myAgent.tr.position, gc.playerAgent2.tr.position))
 						{
 							agent = gc.playerAgent;
 						}
@@ -978,7 +978,7 @@ public class Door : ObjectReal
 						}
 					}
 				}
-				if ((Object)agent != (Object)null)
+				if (agent != null)
 				{
 					if (playerFreed)
 					{
@@ -1022,7 +1022,7 @@ public class Door : ObjectReal
 		{
 			if (combineType == "Combine")
 			{
-				((MonoBehaviour)this).StartCoroutine(Operating(interactingAgent, item, 2f, true, "Unlocking"));
+				StartCoroutine(Operating(interactingAgent, item, 2f, true, "Unlocking"));
 			}
 			return true;
 		}
@@ -1030,7 +1030,7 @@ public class Door : ObjectReal
 		{
 			if (combineType == "Combine")
 			{
-				((MonoBehaviour)this).StartCoroutine(Operating(interactingAgent, item, 2f, true, "Unlocking"));
+				StartCoroutine(Operating(interactingAgent, item, 2f, true, "Unlocking"));
 			}
 			return true;
 		}
@@ -1098,7 +1098,7 @@ public class Door : ObjectReal
 				// through countdownReachedZero.
 				timer = 10f;
 				timeCountdownClock = (int)timer;
-				((MonoBehaviour)this).InvokeRepeating("TimeCountdown", 0.01f, 1f);
+				InvokeRepeating("TimeCountdown", 0.01f, 1f);
 				PlaceDetonator();
 				StopInteraction();
 				break;
@@ -1158,18 +1158,18 @@ public class Door : ObjectReal
 		hasDetonator = true;
 		damageAccumulates = true;
 		damageThreshold = 30;
-		attachmentImage = ((Component)tr.FindChild("AttachmentImage")).GetComponent<tk2dSprite>();
-		((Component)attachmentImage).gameObject.SetActive(true);
-		Vector3 localPosition = ((Component)attachmentImage).transform.localPosition;
+		attachmentImage = tr.FindChild("AttachmentImage").GetComponent<tk2dSprite>();
+		attachmentImage.gameObject.SetActive(true);
+		Vector3 localPosition = attachmentImage.transform.localPosition;
 		if (direction == "N" || direction == "S")
 		{
 			attachmentImage.SetSprite(attachmentImage.GetSpriteIdByName("DoorDetonator"));
-			((Component)attachmentImage).transform.localPosition = new Vector3(localPosition.x, localPosition.y + 0.08f, localPosition.z);
+			attachmentImage.transform.localPosition = new Vector3(localPosition.x, localPosition.y + 0.08f, localPosition.z);
 		}
 		else
 		{
 			attachmentImage.SetSprite(attachmentImage.GetSpriteIdByName("DoorDetonatorEW"));
-			((Component)attachmentImage).transform.localPosition = new Vector3(localPosition.x, localPosition.y - 0.128f, localPosition.z);
+			attachmentImage.transform.localPosition = new Vector3(localPosition.x, localPosition.y - 0.128f, localPosition.z);
 		}
 	}
 
@@ -1187,14 +1187,14 @@ public class Door : ObjectReal
 	{
 		Vector3 pos = new Vector3(tr.position.x, tr.position.y + 0.02f, tr.position.z);
 		// With no recorded placer the explosion is credited to the last agent that hit the door.
-		if ((Object)doorDetonatorAgent == (Object)null)
+		if (doorDetonatorAgent == null)
 		{
 			doorDetonatorAgent = lastHitByAgent;
 		}
 		gc.spawnerMain.SpawnExplosion(doorDetonatorAgent, pos, "Big");
 		doorDetonatorAgent = null;
 		hasDetonator = false;
-		((Component)attachmentImage).gameObject.SetActive(false);
+		attachmentImage.gameObject.SetActive(false);
 		if (prisonObject > 0 && !prisonWallDown)
 		{
 			FreeFromPrison("Door");
@@ -1204,16 +1204,16 @@ public class Door : ObjectReal
 	public override void ObjectCollide(PlayfieldObject collidingObject, bool isTrigger)
 	{
 		base.ObjectCollide(collidingObject, isTrigger);
-		if (((Component)collidingObject).CompareTag("Agent"))
+		if (collidingObject.CompareTag("Agent"))
 		{
-			Agent agent = (Agent)(object)collidingObject;
+			Agent agent = (Agent)collidingObject;
 			// Closed doors take 300 damage from a robot walking into them, far above either
 			// threshold.
 			if (agent.agentName == "Robot" && !open)
 			{
-				DamagedObject((PlayfieldObject)agent, 300f);
+				DamagedObject(agent, 300f);
 			}
-			if ((Object)fire != (Object)null && !fire.destroying)
+			if (fire != null && !fire.destroying)
 			{
 				fire.OnTriggerEnter2D(agent.agentCollider);
 			}
@@ -1221,29 +1221,29 @@ public class Door : ObjectReal
 			{
 				if ((agent.isPlayer == 0 || agent.outOfControl) && doorCooldown <= 0f && !open && !locked)
 				{
-					bool flag = true;
+					bool letThrough = true;
 					// A no-entry door turns back agents from other chunks unless they are on a
 					// job, enraged, rioting, the door was opened by a player or nothing, or the
 					// door is already in front of them along their heading.
 					if (doorType == "DoorNoEntry" && startingChunk != agent.startingChunk && agent.brain.Goals[0].goalName != "DoJob" && !noEntryCleared && !agent.enraged && !agent.rioter)
 					{
-						flag = false;
+						letThrough = false;
 						if (DoorIsInFrontOfAgent(agent))
 						{
-							flag = true;
+							letThrough = true;
 						}
 					}
 					// Patrolling agents never open doors on their own unless they are returning to
 					// their post.
 					if (agent.brain.Goals[0].goalName == "Patrol" && !agent.runBackToPosition && !agent.goBackToPosition)
 					{
-						flag = false;
+						letThrough = false;
 					}
 					if (hasDetonator && !agent.answeringDoor && agent.mostRecentGoal != "FleeDanger")
 					{
-						flag = false;
+						letThrough = false;
 					}
-					if (flag)
+					if (letThrough)
 					{
 						OpenDoor(agent);
 						doorCooldown = 0.25f;
@@ -1262,32 +1262,32 @@ public class Door : ObjectReal
 				}
 				if ((agent.isPlayer == 0 || agent.outOfControl) && doorCooldown <= 0f && !open && locked)
 				{
-					int num = 0;
-					bool flag2 = false;
+					int hitCount = 0;
+					bool letThrough = false;
 					if (owner == agent.ownerID && startingChunk == agent.startingChunk && prisonWallDown)
 					{
 						// A locked door still opens for an agent of the same owner and home chunk
 						// when the prison wall is down, when neither side is tied to a prison,
 						// when the agent is not a prisoner and the door carries the plain locked
 						// tag 4, or when a prisoner of this prison is fleeing danger.
-						flag2 = true;
+						letThrough = true;
 					}
 					else if (owner == agent.ownerID && startingChunk == agent.startingChunk && ((agent.prisoner == 0 && prisonObject == 0) || (agent.prisoner == 0 && graphUpdateScene.setTag == 4) || (prisonObject != 0 && prisonObject == agent.prisoner && agent.mostRecentGoal == "FleeDanger")))
 					{
-						flag2 = true;
+						letThrough = true;
 					}
 					// Outside a prison, an agent standing on a door helper collider is let through
 					// even without ownership; the 0.08 radius only catches helpers under the
 					// agent's own position, and at most 100 hits fit the reused buffer.
-					if (!flag2 && prisonObject == 0)
+					if (!letThrough && prisonObject == 0)
 					{
-						num = Physics2D.OverlapCircleNonAlloc((Vector2)agent.tr.position, 0.08f, hitsAlloc);
-						for (int i = 0; i < num; i++)
+						hitCount = Physics2D.OverlapCircleNonAlloc(agent.tr.position, 0.08f, hitsAlloc);
+						for (int i = 0; i < hitCount; i++)
 						{
-							Collider2D val = hitsAlloc[i];
-							if (((Component)val).CompareTag("DoorHelper"))
+							Collider2D hit = hitsAlloc[i];
+							if (hit.CompareTag("DoorHelper"))
 							{
-								flag2 = true;
+								letThrough = true;
 							}
 						}
 					}
@@ -1296,18 +1296,18 @@ public class Door : ObjectReal
 					// not set off the charge by walking into it.
 					if (hasDetonator && !agent.answeringDoor && agent.mostRecentGoal != "FleeDanger")
 					{
-						flag2 = false;
+						letThrough = false;
 					}
-					if (flag2)
+					if (letThrough)
 					{
 						OpenDoor(agent);
 						doorCooldown = 0.25f;
-						foreach (KeyValuePair<int, Noise> noise2 in gc.noiseDic)
+						foreach (KeyValuePair<int, Noise> noise in gc.noiseDic)
 						{
-							Noise value2 = noise2.Value;
-							if (value2.type == "DoorHelper" && value2.tr.position == doorHelper.tr.position)
+							Noise value = noise.Value;
+							if (value.type == "DoorHelper" && value.tr.position == doorHelper.tr.position)
 							{
-								value2.timeLeft = 0f;
+								value.timeLeft = 0f;
 							}
 						}
 					}
@@ -1315,7 +1315,7 @@ public class Door : ObjectReal
 					{
 						agent.justKnocked = 0.2f;
 						KnockOnDoor(agent);
-						if ((Object)agent.blockedByDoor == (Object)null)
+						if (agent.blockedByDoor == null)
 						{
 							agent.pathing = 0;
 							agent.movement.PathStop();
@@ -1333,25 +1333,25 @@ public class Door : ObjectReal
 		base.ObjectCollideStay(collidingObject, isTrigger);
 		// Re-runs the entry check while a walking agent stays against the door, so an agent
 		// refused during cooldown gets another try once the cooldown runs out.
-		if (((Component)collidingObject).CompareTag("Agent") && doorCooldown <= 0f)
+		if (collidingObject.CompareTag("Agent") && doorCooldown <= 0f)
 		{
-			Agent agent = (Agent)(object)collidingObject;
+			Agent agent = (Agent)collidingObject;
 			if (agent.walking)
 			{
-				ObjectCollide((PlayfieldObject)agent, false);
+				ObjectCollide(agent, false);
 			}
 		}
 	}
 
 	private IEnumerator OpenDoorAnim()
 	{
-		((Renderer)((Component)objectHitbox).GetComponent<MeshRenderer>()).enabled = false;
+		objectHitbox.GetComponent<MeshRenderer>().enabled = false;
 		yield return new WaitForSeconds(0.02f);
 	}
 
 	private IEnumerator CloseDoorAnim()
 	{
-		((Renderer)((Component)objectHitbox).GetComponent<MeshRenderer>()).enabled = true;
+		objectHitbox.GetComponent<MeshRenderer>().enabled = true;
 		yield return new WaitForSeconds(0.02f);
 	}
 
@@ -1364,7 +1364,7 @@ public class Door : ObjectReal
 		{
 			DoorDetonatorExplode();
 		}
-		else if (damageAmount >= (float)damageThreshold)
+		else if (damageAmount >= damageThreshold)
 		{
 			DestroyMe(damagerObject);
 		}
@@ -1388,7 +1388,7 @@ public class Door : ObjectReal
 		tileData.wallSide = string.Empty;
 		doorHelper.DestroyMe();
 		doorHelper2.DestroyMe();
-		Object.Destroy((Object)lightObstacle);
+		Object.Destroy(lightObstacle);
 		base.DestroyMe(damagerObject);
 		if (gc.levelType == "Tutorial")
 		{
@@ -1413,7 +1413,7 @@ public class Door : ObjectReal
 		base.LateUpdate();
 		if (freedPrisoners > 0)
 		{
-			if ((Object)freerAgent != (Object)null && playerFreed)
+			if (freerAgent != null && playerFreed)
 			{
 				freerAgent.skillPoints.AddPoints("FreedPrisoner", freedPrisoners);
 			}

@@ -375,7 +375,7 @@ public class SecurityCam : ObjectReal
 
     public bool HasLOSObjectNormal(PlayfieldObject playfieldObject)
     {
-        Vector2 toV2 = (Vector2)(playfieldObject.tr.position - tr.position);
+        Vector2 toV2 = playfieldObject.tr.position - tr.position;
         // The sight cone is ±25 degrees around the camera's facing (tr.right). Inside it, anything
         // on myLayerMaskEfficient between camera and target blocks the view.
         float angleBetween = Vector2.Angle(toV2, tr.right);
@@ -855,7 +855,7 @@ public class SecurityCam : ObjectReal
                                                 // or Owners, turns hostile toward the camera's
                                                 // objectAgent.
                                                 agentsInView[i].relationships.SetRel(objectAgent, "Hateful");
-                                                agentsInView[i].relationships.SetRelHate(objectAgent, 5);
+                                                agentsInView[i].relationships.SetRelHate(objectAgent, Relationships.hateLimit);
                                             }
                                         }
                                     }
@@ -891,7 +891,7 @@ public class SecurityCam : ObjectReal
                                             if (agentsInView[i].startingChunk == startingChunk)
                                             {
                                                 agentsInView[i].relationships.SetRel(objectAgent, "Hateful");
-                                                agentsInView[i].relationships.SetRelHate(objectAgent, 5);
+                                                agentsInView[i].relationships.SetRelHate(objectAgent, Relationships.hateLimit);
                                             }
                                         }
                                     }
