@@ -166,7 +166,6 @@ public class ItemHitbox : MonoBehaviour
 	public void SetRandomWreckage()
 	{
 		item.itemImageReal.SetSprite(item.itemImageReal.GetSpriteIdByName(item.wallType + "Wreckage" + (UnityEngine.Random.Range(0, 5) + 1)));
-		Transform transform = base.transform;
 		if (item.gc.tileInfo.IsOverlapping(transform.position, "Hole"))
 		{
 			DestroyMe();

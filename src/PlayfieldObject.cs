@@ -213,8 +213,7 @@ public class PlayfieldObject : MonoBehaviour
 		Item weaponItem = null;
 
 		if (damagerObject.CompareTag ("Agent")) {
-			Agent damagerAgent2 = damagerObject.GetComponent<Agent> ();
-			damagerAgent = damagerAgent2;
+			damagerAgent = damagerObject.GetComponent<Agent> ();
 			if (damagerAgent.statusEffects.hasStatusEffect ("Giant")) {
 				damage = 30f;
 			} else if (damagerAgent.statusEffects.hasStatusEffect ("ElectroTouch")) {
