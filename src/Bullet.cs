@@ -268,28 +268,28 @@ public class Bullet : PlayfieldObject
 		switch (this.bulletType)
 		{
 		case "Normal":
-			this.movement.MoveForwardAtSpeed((float)this.speed);
+			this.movement.MoveForwardAtSpeed(this.speed);
 			return;
 		case "Shotgun":
-			this.movement.MoveForwardAtSpeed((float)this.speed);
+			this.movement.MoveForwardAtSpeed(this.speed);
 			return;
 		case "Fire":
-			this.movement.MoveForwardAtSpeed((float)this.speed);
+			this.movement.MoveForwardAtSpeed(this.speed);
 			return;
 		case "Rocket":
-			this.movement.MoveForwardAtSpeed((float)this.speed);
+			this.movement.MoveForwardAtSpeed(this.speed);
 			return;
 		case "Tranquilizer":
-			this.movement.MoveForwardAtSpeed((float)this.speed);
+			this.movement.MoveForwardAtSpeed(this.speed);
 			return;
 		case "Dart":
-			this.movement.MoveForwardAtSpeed((float)this.speed);
+			this.movement.MoveForwardAtSpeed(this.speed);
 			return;
 		case "Shrink":
-			this.movement.MoveForwardAtSpeed((float)this.speed);
+			this.movement.MoveForwardAtSpeed(this.speed);
 			return;
 		case "FreezeRay":
-			this.movement.MoveForwardAtSpeed((float)this.speed);
+			this.movement.MoveForwardAtSpeed(this.speed);
 			return;
 		default:
 			return;

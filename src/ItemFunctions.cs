@@ -63,7 +63,7 @@ public class ItemFunctions
 			}
 			else
 			{
-				agent.statusEffects.ChangeHealth ((float) (DetermineHealthChange (item, agent)));
+				agent.statusEffects.ChangeHealth (DetermineHealthChange (item, agent));
 				
 				item.database.SubtractFromItemCount (item, 1);
 				
@@ -80,7 +80,7 @@ public class ItemFunctions
 			}
 			else
 			{
-				agent.statusEffects.ChangeHealth ((float) (DetermineHealthChange (item, agent)));
+				agent.statusEffects.ChangeHealth (DetermineHealthChange (item, agent));
 				
 				item.database.SubtractFromItemCount (item, 1);
 				
@@ -100,7 +100,7 @@ public class ItemFunctions
 			}
 			else
 			{
-				agent.statusEffects.ChangeHealth ((float) (DetermineHealthChange (item, agent)));
+				agent.statusEffects.ChangeHealth (DetermineHealthChange (item, agent));
 				
 				item.database.SubtractFromItemCount (item, 1);
 				
@@ -279,7 +279,7 @@ public class ItemFunctions
 			}
 			else
 			{
-				agent.statusEffects.ChangeHealth ((float) (DetermineHealthChange (item, agent)));
+				agent.statusEffects.ChangeHealth (DetermineHealthChange (item, agent));
 				
 				item.database.SubtractFromItemCount (item, 1);
 				
@@ -360,7 +360,7 @@ public class ItemFunctions
 			}
 			else
 			{
-				agent.statusEffects.ChangeHealth ((float) DetermineHealthChange (item, agent));
+				agent.statusEffects.ChangeHealth (DetermineHealthChange (item, agent));
 				
 				item.database.SubtractFromItemCount (item, 1);
 				
@@ -699,7 +699,7 @@ public class ItemFunctions
 			}
 			else
 			{
-				agent.statusEffects.ChangeHealth ((float) (DetermineHealthChange (item, agent)));
+				agent.statusEffects.ChangeHealth (DetermineHealthChange (item, agent));
 				
 				item.database.SubtractFromItemCount (item, 1);
 				

@@ -101,8 +101,8 @@ public class Melee : PlayfieldObject
 		canAttackAgain = true;
 		mainGUI = agent.mainGUI;
 		worldSpaceGUI = agent.worldSpaceGUI;
-		arm1Sprite.color = (Color)agent.agentHitboxScript.skinColor;
-		arm2Sprite.color = (Color)agent.agentHitboxScript.skinColor;
+		arm1Sprite.color = agent.agentHitboxScript.skinColor;
+		arm2Sprite.color = agent.agentHitboxScript.skinColor;
 		// Hides the swing arms and weapon at spawn so only the agent's own arms show until an
 		// attack.
 		HideMelee ();

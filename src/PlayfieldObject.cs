@@ -1556,7 +1556,7 @@ public class PlayfieldObject : MonoBehaviour
 		if (tickEndDamage > 0) {
 			if (playfieldObjectType == "Agent") { 
 				Agent damagedAgent = (Agent)this;
-				damagedAgent.statusEffects.ChangeHealth ((float)-tickEndDamage, tickEndObject);
+				damagedAgent.statusEffects.ChangeHealth (-tickEndDamage, tickEndObject);
 				if (damagedAgent.justDied == false) {
 					Agent shootingAgent = null;
 					// tickEndBullet is only set when a Bullet deferred the hit, so this relies on
@@ -1580,13 +1580,13 @@ public class PlayfieldObject : MonoBehaviour
 							}
 						}
 					}
-					damagedAgent.movement.KnockBackBullet (tickEndRotation, (float)(damagedAgent.tickEndDamage) * 10f, false, tickEndBullet);
+					damagedAgent.movement.KnockBackBullet (tickEndRotation, damagedAgent.tickEndDamage * 10f, false, tickEndBullet);
 				} else if (damagedAgent.isPlayer > 0 || tickEndBullet.agent.isPlayer > 0) {
 					gc.ScreenShake (0.25f, 160f, Vector2.zero, tickEndBullet.agent);
 					gc.FreezeFrames (2);
 					damagedAgent.rb.velocity = Vector2.zero;
 					damagedAgent.rb.angularVelocity = 0f;
-					damagedAgent.movement.KnockBackBullet (tickEndRotation, (float)(damagedAgent.tickEndDamage) * 20f, false, tickEndBullet);
+					damagedAgent.movement.KnockBackBullet (tickEndRotation, damagedAgent.tickEndDamage * 20f, false, tickEndBullet);
 				}
 				if (tickEndShakes) {
 					if (damagedAgent.tickEndDamage < 10) {

@@ -135,7 +135,7 @@ public class WeaponSelectImage : MonoBehaviour, IComparable<WeaponSelectImage>
 	public float GetCorrectXPos()
 	{
 		// 80 units per position, e.g. curPos -2 gives -160.
-		return (float)this.curPos * 80f;
+		return this.curPos * 80f;
 	}
 
 	private void LateUpdate()
