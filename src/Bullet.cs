@@ -449,7 +449,7 @@ public class Bullet : PlayfieldObject
 			{
 				// Non-ghost agents are knocked back and grow hostile instead of taking damage.
 				agent.movement.KnockBackBullet (this.go, 15f, false, this);
-				agent.relationships.AddRelHate (this.agent, 5);
+				agent.relationships.AddRelHate (this.agent, Relationships.hateLimit);
 			}
 		}
 	}

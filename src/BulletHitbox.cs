@@ -237,7 +237,7 @@ public class BulletHitbox : MonoBehaviour {
 									hitAgent.statusEffects.AddStatusEffect ("Tranquilized");
 									hitAgent.tranqer = myBullet.agent;
 									if (hitAgent.movement.HasLOSObjectNormal (myBullet.agent)) {
-										hitAgent.relationships.AddRelHate (myBullet.agent, 5);
+										hitAgent.relationships.AddRelHate (myBullet.agent, Relationships.hateLimit);
 									}
 									if (myBullet.agent.relationships.HurtFriendCheck (hitAgent)) {
 										Noise getNoise = gc.spawnerMain.SpawnNoise (hitAgent.FindDamageNoisePos (transform.position), 0, null, "BulletHitAgent", myBullet.agent, true);
@@ -258,7 +258,7 @@ public class BulletHitbox : MonoBehaviour {
 									if (myBullet.agent != null) {
 										hitAgent.tranqer = myBullet.agent;
 										if (hitAgent.movement.HasLOSObjectNormal (myBullet.agent)) {
-											hitAgent.relationships.AddRelHate (myBullet.agent, 5);
+											hitAgent.relationships.AddRelHate (myBullet.agent, Relationships.hateLimit);
 										}
 										if (myBullet.agent.relationships.HurtFriendCheck (hitAgent)) {
 											Noise getNoise = gc.spawnerMain.SpawnNoise (hitAgent.FindDamageNoisePos (transform.position), 0, null, "BulletHitAgent", myBullet.agent, true);
@@ -281,7 +281,7 @@ public class BulletHitbox : MonoBehaviour {
 									gc.playerControl.Vibrate (hitAgent.isPlayer, 0.15f, 0.1f);
 								} else if (myBullet.bulletType == "Shrink") {
 									hitAgent.statusEffects.AddStatusEffect ("Shrunk");
-									hitAgent.relationships.AddRelHate (myBullet.agent, 5);
+									hitAgent.relationships.AddRelHate (myBullet.agent, Relationships.hateLimit);
 									gc.tileInfo.DirtyWalls ();
 									Noise getNoise = gc.spawnerMain.SpawnNoise (hitAgent.FindDamageNoisePos (transform.position), 0, null, "BulletHitAgent", myBullet.agent, true);
 									getNoise.transform.eulerAngles = myBullet.tr.eulerAngles;
@@ -294,7 +294,7 @@ public class BulletHitbox : MonoBehaviour {
 									gc.playerControl.Vibrate (hitAgent.isPlayer, 0.15f, 0.1f);
 								} else if (myBullet.bulletType == "FreezeRay") {
 									hitAgent.statusEffects.AddStatusEffect ("Frozen");
-									hitAgent.relationships.AddRelHate (myBullet.agent, 5);
+									hitAgent.relationships.AddRelHate (myBullet.agent, Relationships.hateLimit);
 									gc.tileInfo.DirtyWalls ();
 									Noise getNoise = gc.spawnerMain.SpawnNoise (hitAgent.FindDamageNoisePos (transform.position), 0, null, "BulletHitAgent", myBullet.agent, true);
 									getNoise.transform.eulerAngles = myBullet.tr.eulerAngles;

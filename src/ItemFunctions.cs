@@ -126,7 +126,7 @@ public class ItemFunctions
 				{
 					float dist = Vector2.Distance (agent.tr.position, thatAgent.tr.position);
 
-					if (dist < 0.64f && dist < closestDist)
+					if (dist < TileInfo.tileSize && dist < closestDist)
 					{
 						closestDist = dist;
 						closestAgent = thatAgent;
@@ -324,7 +324,7 @@ public class ItemFunctions
 
 					if (otherAgent.opponent == agent)
 					{
-						friend.relationships.SetRelHate (otherAgent, 5);
+						friend.relationships.SetRelHate (otherAgent, Relationships.hateLimit);
 					}
 				}
 			}

@@ -497,10 +497,10 @@ public class PlayfieldObject : MonoBehaviour
 						allVar = gc.agentList [i];
 						if (allVar.employer == damagerAgent) {
 							if (allVar.relationships.GetRel (agent) != "Aligned" && allVar.relationships.GetRel (agent) != "LightAligned") {
-								allVar.relationships.SetRelHate (agent, 5);
+								allVar.relationships.SetRelHate (agent, Relationships.hateLimit);
 							} else {
 								if (allVar.relationships.GetRel (agent) == "Aligned" && allVar.relationships.GetRel (damagerAgent) == "LightAligned") {
-									allVar.relationships.SetRelHate (damagerAgent, 5);
+									allVar.relationships.SetRelHate (damagerAgent, Relationships.hateLimit);
 									damagerAgent.agentInteractions.LetGo (allVar, damagerAgent);
 								}
 							}
