@@ -112,13 +112,13 @@ public class Bullet : PlayfieldObject
 	/// </summary>
 	public Vector2 FindStoppingPoint()
 	{
-		Vector2 zero = Vector2.zero;
+		Vector2 aimDir = Vector2.zero;
 		if (this.agent.controllerType == "Keyboard") 
 		{
-			zero = this.agent.agentCamera.actualCamera.ScreenCamera.ScreenToWorldPoint (Input.mousePosition) - this.agent.tr.position;
+			aimDir = this.agent.agentCamera.actualCamera.ScreenCamera.ScreenToWorldPoint (Input.mousePosition) - this.agent.tr.position;
 		} else if (this.agent.target.AttackTowardTarget()) 
 		{
-			zero = this.agent.target.tr.position - this.agent.tr.position;
+			aimDir = this.agent.target.tr.position - this.agent.tr.position;
 		} 
 		else 
 		{
@@ -126,13 +126,13 @@ public class Bullet : PlayfieldObject
 			// DirHelper 0.32 ahead of the rotated bullet.
 			this.tr.rotation = Quaternion.Euler (0, 0, this.agent.gun.FindWeaponAngleGamepad () - 90);
 			this.dirHelper.localPosition = new Vector3 (0, 0.32f, 0);
-			zero = this.dirHelper.position - this.agent.tr.position;
+			aimDir = this.dirHelper.position - this.agent.tr.position;
 		}
 
-		float num = 13.44f;
-		int numOfHits = Physics2D.RaycastNonAlloc(this.agent.tr.position, zero.normalized, this.hitsAlloc, num, this.myLayerMask);
-		// num is reset because the stored distance serves as the running nearest-hit bound below.
-		num = 13.44f;
+		float nearestDist = 13.44f;
+		int numOfHits = Physics2D.RaycastNonAlloc(this.agent.tr.position, aimDir.normalized, this.hitsAlloc, nearestDist, this.myLayerMask);
+		// nearestDist is reset because the stored distance serves as the running nearest-hit bound below.
+		nearestDist = 13.44f;
 		Vector2 result = Vector2.zero;
 		this.stoppingPointObject = null;
 		Window windowToSkip = null;
@@ -141,27 +141,27 @@ public class Bullet : PlayfieldObject
 			RaycastHit2D raycastHit2D = this.hitsAlloc[i];
 			if (raycastHit2D.collider.CompareTag("Wall")) 
 			{
-				if (raycastHit2D.distance < num) 
+				if (raycastHit2D.distance < nearestDist) 
 				{
-					num = raycastHit2D.distance;
+					nearestDist = raycastHit2D.distance;
 					result = raycastHit2D.collider.transform.position;
 					this.stoppingPointObject = null;
 				}
 			} 
 			else if (raycastHit2D.collider.CompareTag("ObjectRealSprite")) 
 			{
-				bool flag = true;
+				bool stops = true;
 				ObjectReal objectReal = raycastHit2D.collider.transform.parent.GetComponent<ObjectReal>();
 				// Pass-through objects do not stop the ray, except windows. The beam always stops
 				// at them, and other types stop only at a window not yet hit.
 				if (objectReal.bulletsCanPass) 
 				{
-					flag = false;
+					stops = false;
 					if (objectReal.objectName == "Window") 
 					{
 						if (this.bulletType == "GhostBlaster") 
 						{
-							flag = true;
+							stops = true;
 						} 
 						else 
 						{
@@ -169,14 +169,14 @@ public class Bullet : PlayfieldObject
 							if (!window.hitWindowOnce) 
 							{
 								windowToSkip = window;
-								flag = true;
+								stops = true;
 							}
 						}
 					}
 				}
-				if (flag && raycastHit2D.distance < num) 
+				if (stops && raycastHit2D.distance < nearestDist) 
 				{
-					num = raycastHit2D.distance;
+					nearestDist = raycastHit2D.distance;
 					result = raycastHit2D.collider.transform.position;
 					this.stoppingPointObject = objectReal;
 				}
@@ -186,8 +186,8 @@ public class Bullet : PlayfieldObject
 				Agent agent = raycastHit2D.collider.transform.parent.GetComponent<Agent> ();
 				if (!agent.bulletsCanPass || agent.ghost) 
 				{
-					if (raycastHit2D.distance < num) {
-						num = raycastHit2D.distance;
+					if (raycastHit2D.distance < nearestDist) {
+						nearestDist = raycastHit2D.distance;
 						result = raycastHit2D.collider.transform.position;
 						this.stoppingPointObject = raycastHit2D.collider.transform.parent.GetComponent<PlayfieldObject> ();
 					}
@@ -201,59 +201,59 @@ public class Bullet : PlayfieldObject
 			windowToSkip.hitWindowOnce = true;
 			this.RayHit(windowToSkip);
 		}
-		this.stoppingPointDistance = num;
+		this.stoppingPointDistance = nearestDist;
 		return result;
 	}
 
 	public void SetupBullet()
 	{
-		tk2dSprite component = this.tr.GetChild(0).GetComponent<tk2dSprite>();
+		tk2dSprite sprite = this.tr.GetChild(0).GetComponent<tk2dSprite>();
 		// Cases that return instead of break behave the same, since nothing follows the switch.
 		// GhostBlaster has speed 0 because LateUpdate positions it each frame.
 		switch (this.bulletType)
 		{
 		case "Normal":
-			component.SetSprite(component.GetSpriteIdByName("Bullet"));
+			sprite.SetSprite(sprite.GetSpriteIdByName("Bullet"));
 			this.damage = 5;
 			this.speed = 17;
 			break;
 		case "Shotgun":
-			component.SetSprite(component.GetSpriteIdByName("Bullet"));
+			sprite.SetSprite(sprite.GetSpriteIdByName("Bullet"));
 			this.damage = 5;
 			this.speed = 17;
 			break;
 		case "Fire":
-			component.SetSprite(component.GetSpriteIdByName("Clear"));
+			sprite.SetSprite(sprite.GetSpriteIdByName("Clear"));
 			this.damage = 2;
 			this.speed = 10;
 			break;
 		case "GhostBlaster":
-			component.SetSprite(component.GetSpriteIdByName("Clear"));
+			sprite.SetSprite(sprite.GetSpriteIdByName("Clear"));
 			this.damage = 2;
 			this.speed = 0;
 			break;
 		case "Rocket":
-			component.SetSprite(component.GetSpriteIdByName(this.bulletType));
+			sprite.SetSprite(sprite.GetSpriteIdByName(this.bulletType));
 			this.damage = 0;
 			this.speed = 10;
 			return;
 		case "Tranquilizer":
-			component.SetSprite(component.GetSpriteIdByName("TranquilizerDart"));
+			sprite.SetSprite(sprite.GetSpriteIdByName("TranquilizerDart"));
 			this.damage = 0;
 			this.speed = 17;
 			return;
 		case "Dart":
-			component.SetSprite(component.GetSpriteIdByName("TranquilizerDart"));
+			sprite.SetSprite(sprite.GetSpriteIdByName("TranquilizerDart"));
 			this.damage = 0;
 			this.speed = 17;
 			return;
 		case "Shrink":
-			component.SetSprite(component.GetSpriteIdByName("ShrinkerBullet"));
+			sprite.SetSprite(sprite.GetSpriteIdByName("ShrinkerBullet"));
 			this.damage = 0;
 			this.speed = 10;
 			return;
 		case "FreezeRay":
-			component.SetSprite(component.GetSpriteIdByName("ShrinkerBullet"));
+			sprite.SetSprite(sprite.GetSpriteIdByName("ShrinkerBullet"));
 			this.damage = 0;
 			this.speed = 10;
 			return;
@@ -334,22 +334,22 @@ public class Bullet : PlayfieldObject
 	private void FixedUpdate()
 	{
 		this.travelForward();
-		bool flag = true;
-		// A bullet without an agent keeps flag true, so it is never culled here.
+		bool nearOwner = true;
+		// A bullet without an agent keeps nearOwner true, so it is never culled here.
 		if (this.agent != null && Vector2.Distance(this.agent.tr.position, this.tr.position) > 13f) 
 		{
-			flag = false;
+			nearOwner = false;
 		}
 		// The bullet is culled only when it is more than 13 units from its owner and also from
 		// every active camera.
 		if (!this.gc.splitScreen) 
 		{
-			if (Vector2.Distance(this.gc.cameraContainer.transform.position, this.tr.position) > 13f && !flag) 
+			if (Vector2.Distance(this.gc.cameraContainer.transform.position, this.tr.position) > 13f && !nearOwner) 
 			{
 				base.DestroyMe();
 			}
 		} 
-		else if (Vector2.Distance(this.gc.cameraContainerS1.transform.position, this.tr.position) > 13f && Vector2.Distance(this.gc.cameraContainerS2.transform.position, this.tr.position) > 13f && !flag) 
+		else if (Vector2.Distance(this.gc.cameraContainerS1.transform.position, this.tr.position) > 13f && Vector2.Distance(this.gc.cameraContainerS2.transform.position, this.tr.position) > 13f && !nearOwner) 
 		{
 			base.DestroyMe();
 		}
@@ -369,16 +369,16 @@ public class Bullet : PlayfieldObject
 	{
 		if (other.CompareTag("Wall") && this.bulletType != "GhostBlaster") 
 		{
-			bool flag = true;
+			bool stops = true;
 			// Walls named "Front" that lie above the bullet do not stop it, so shots can pass
 			// behind front wall faces.
 			if (other.transform.position.y > this.tr.position.y && other.name.Contains("Front")) 
 			{
-				flag = false;
+				stops = false;
 			}
-			if (flag) 
+			if (stops) 
 			{
-				GameObject gameObject = null;
+				GameObject hitEffect = null;
 				if (this.bulletType == "Fire") 
 				{
 					this.gc.spawnerMain.SpawnFire(this, other.gameObject);
@@ -389,37 +389,37 @@ public class Bullet : PlayfieldObject
 					}
 				} else if (this.bulletType == "Normal" || this.bulletType == "Shotgun") 
 				{
-					gameObject = this.gc.spawnerMain.SpawnParticleEffect("BulletHit", this.tr.position, this.tr.eulerAngles.z);
+					hitEffect = this.gc.spawnerMain.SpawnParticleEffect("BulletHit", this.tr.position, this.tr.eulerAngles.z);
 					this.gc.audioHandler.Play(this, "BulletHitWall");
 				} else if (this.bulletType == "Tranquilizer") 
 				{
-					gameObject = this.gc.spawnerMain.SpawnParticleEffect("BulletHitTranquilizer", this.tr.position, this.tr.eulerAngles.z);
+					hitEffect = this.gc.spawnerMain.SpawnParticleEffect("BulletHitTranquilizer", this.tr.position, this.tr.eulerAngles.z);
 					this.gc.audioHandler.Play(this, "BulletHitWall");
 				} else if (this.bulletType == "Dart") 
 				{
-					gameObject = this.gc.spawnerMain.SpawnParticleEffect("BulletHitTranquilizer", this.tr.position, this.tr.eulerAngles.z);
+					hitEffect = this.gc.spawnerMain.SpawnParticleEffect("BulletHitTranquilizer", this.tr.position, this.tr.eulerAngles.z);
 					this.gc.audioHandler.Play(this, "BulletHitWall");
 				} else if (this.bulletType == "Shrink") 
 				{
-					gameObject = this.gc.spawnerMain.SpawnParticleEffect("BulletHitShrinkRay", this.tr.position, this.tr.eulerAngles.z);
+					hitEffect = this.gc.spawnerMain.SpawnParticleEffect("BulletHitShrinkRay", this.tr.position, this.tr.eulerAngles.z);
 					this.gc.audioHandler.Play(this, "BulletHitWall");
 				} else if (this.bulletType == "FreezeRay") 
 				{
-					gameObject = this.gc.spawnerMain.SpawnParticleEffect("BulletHitFreezeRay", this.tr.position, this.tr.eulerAngles.z);
+					hitEffect = this.gc.spawnerMain.SpawnParticleEffect("BulletHitFreezeRay", this.tr.position, this.tr.eulerAngles.z);
 					this.gc.audioHandler.Play(this, "BulletHitWall");
 				}
-				if (gameObject != null && this.agent != null) 
+				if (hitEffect != null && this.agent != null) 
 				{
 					// Hit effects match the shooter's sprite scale. The BigBullets trait doubles
 					// them only at normal scale.
-					float num = this.agent.spr.transform.localScale.x;
-					if (num != 1) 
+					float shooterScale = this.agent.spr.transform.localScale.x;
+					if (shooterScale != 1) 
 					{
-						gameObject.transform.localScale = new Vector3 (num, num, num);
+						hitEffect.transform.localScale = new Vector3 (shooterScale, shooterScale, shooterScale);
 					} 
 					else if (this.agent.statusEffects.hasTrait ("BigBullets")) 
 					{
-						gameObject.transform.localScale = new Vector3 (2, 2, 2);
+						hitEffect.transform.localScale = new Vector3 (2, 2, 2);
 					}
 				}
 				this.DestroyMe();
@@ -494,8 +494,8 @@ public class Bullet : PlayfieldObject
 				{
 					this.tr.rotation = Quaternion.Euler (0, 0, this.agent.gun.FindWeaponAngleGamepad () - 90);
 				}
-				Vector2 vector = this.FindStoppingPoint();
-				if (vector != Vector2.zero) 
+				Vector2 stoppingPoint = this.FindStoppingPoint();
+				if (stoppingPoint != Vector2.zero) 
 				{
 					// Moving forward by half the distance and scaling y to half the distance
 					// centres the stretched sprite between the owner and the stop point.
