@@ -58,63 +58,63 @@ public class ItemHitbox : MonoBehaviour
 				{
 					return;
 				}
-				Item item2 = other.transform.parent.GetComponent<Item>();
+				Item otherItem = other.transform.parent.GetComponent<Item>();
 				// If the other item has already recorded this image, the pair was handled from its
 				// side; this stops both hitboxes resolving one collision.
-				if (item2.itemHitbox.objectList.Contains(other.gameObject))
+				if (otherItem.itemHitbox.objectList.Contains(other.gameObject))
 				{
 					return;
 				}
 				// Two items from the same non-null source don't hit each other.
-				if (item.source == item2.source && item.source != null && item2.source != null)
+				if (item.source == otherItem.source && item.source != null && otherItem.source != null)
 				{
 					return;
 				}
-				if (!item2.CompareTag("Item"))
+				if (!otherItem.CompareTag("Item"))
 				{
 					return;
 				}
-				item.TouchMe(item2);
-				item2.TouchMe(item);
+				item.TouchMe(otherItem);
+				otherItem.TouchMe(item);
 				// Damage and a loud noise happen only when at least one item is on layer 19;
 				// otherwise the touch makes a silent (volume 0) noise.
-				if (item.go.layer == 19 || item2.go.layer == 19)
+				if (item.go.layer == 19 || otherItem.go.layer == 19)
 				{
-					item2.Damage(item);
-					item.Damage(item2);
+					otherItem.Damage(item);
+					item.Damage(otherItem);
 					item.gc.audioHandler.Play(item, "ItemHitItem");
-					item.gc.spawnerMain.SpawnNoise(item2.FindDamageNoisePos(base.transform.position), 1f, null, null, item.thrower);
+					item.gc.spawnerMain.SpawnNoise(otherItem.FindDamageNoisePos(base.transform.position), 1f, null, null, item.thrower);
 					// The thrower of the layer-19 item is credited and passed on to the struck
 					// item, so anything it then hits counts as the thrower's.
 					if (item.thrower != null && item.go.layer == 19)
 					{
-						item.gc.OwnCheck(item.thrower, item2.gameObject, "Normal", 1);
-						item2.thrower = item.thrower;
+						item.gc.OwnCheck(item.thrower, otherItem.gameObject, "Normal", 1);
+						otherItem.thrower = item.thrower;
 					}
-					else if (item2.thrower != null && item2.go.layer == 19)
+					else if (otherItem.thrower != null && otherItem.go.layer == 19)
 					{
-						item2.gc.OwnCheck(item2.thrower, item.gameObject, "Normal", 1);
-						item.thrower = item2.thrower;
+						otherItem.gc.OwnCheck(otherItem.thrower, item.gameObject, "Normal", 1);
+						item.thrower = otherItem.thrower;
 					}
 				}
 				else
 				{
-					item.gc.spawnerMain.SpawnNoise(item2.FindDamageNoisePos(base.transform.position), 0f, null, null, item.thrower);
+					item.gc.spawnerMain.SpawnNoise(otherItem.FindDamageNoisePos(base.transform.position), 0f, null, null, item.thrower);
 				}
 				// Both hitboxes record each other so neither resolves the pair again; the item not
 				// on layer 19 is knocked back by the other's speed, e.g. 8 units/s gives 8 / 4 *
 				// 100 = 200.
-				if (item2.go.layer == 19)
+				if (otherItem.go.layer == 19)
 				{
-					item.itemHitbox.objectList.Add(item2.itemHitbox.gameObject);
-					item2.itemHitbox.objectList.Add(item.itemHitbox.gameObject);
-					item.movement.KnockBack(item2.gameObject, item2.rb.velocity.magnitude / 4f * 100f, item2);
+					item.itemHitbox.objectList.Add(otherItem.itemHitbox.gameObject);
+					otherItem.itemHitbox.objectList.Add(item.itemHitbox.gameObject);
+					item.movement.KnockBack(otherItem.gameObject, otherItem.rb.velocity.magnitude / 4f * 100f, otherItem);
 				}
 				else
 				{
-					item2.itemHitbox.objectList.Add(item.itemHitbox.gameObject);
-					item.itemHitbox.objectList.Add(item2.itemHitbox.gameObject);
-					item2.movement.KnockBack(item.gameObject, item.rb.velocity.magnitude / 4f * 100f, item);
+					otherItem.itemHitbox.objectList.Add(item.itemHitbox.gameObject);
+					item.itemHitbox.objectList.Add(otherItem.itemHitbox.gameObject);
+					otherItem.movement.KnockBack(item.gameObject, item.rb.velocity.magnitude / 4f * 100f, item);
 				}
 			}
 			else
