@@ -1001,8 +1001,7 @@ public class Gun : MonoBehaviour {
 		}
 		
 		if (visibleTime > 0) {
-			// The unary + is a no-op; this just subtracts deltaTime.
-			visibleTime-= + Time.deltaTime;
+			visibleTime -= Time.deltaTime;
 			
 			// AI and out-of-control agents put the gun away when the top goal is not Battle, Flee
 			// or RobotFollow.

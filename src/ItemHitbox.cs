@@ -47,7 +47,7 @@ public class ItemHitbox : MonoBehaviour
 			if (other.CompareTag("ItemImage"))
 			{
 				// Items whose invItem type is "NonItem" never collide with other items.
-				if (objectList.Contains(other.gameObject) || !(item.invItem.itemType != "NonItem"))
+				if (objectList.Contains(other.gameObject) || item.invItem.itemType == "NonItem")
 				{
 					return;
 				}
