@@ -421,9 +421,9 @@ public class PlayfieldObject : MonoBehaviour
 				bool backstabbed = false;
 				// Melee wear uses damage with the attacker's scale removed, then capped at 15 per
 				// hit, so size changes do not speed up weapon wear.
-				float damageDivider = damage / damagerAgent.agentSpriteTransform.localScale.x;
+				float unscaledDamage = damage / damagerAgent.agentSpriteTransform.localScale.x;
 				if (agent.dead == false && !testOnly) {
-					damagerAgent.inventory.DepleteMelee (Mathf.Clamp ((int)damageDivider, 0, 15));
+					damagerAgent.inventory.DepleteMelee (Mathf.Clamp ((int)unscaledDamage, 0, 15));
 				}
 				if (damagerAgent.statusEffects.hasTrait ("SleepKiller") && agent.sleeping) {
 					damage = 200f;
@@ -492,16 +492,16 @@ public class PlayfieldObject : MonoBehaviour
 				// they are aligned with the victim and only lightly aligned with the attacker, in
 				// which case they turn on the attacker and are let go.
 				if (damagerAgent.relationships.GetRel (agent) != "Aligned" && damagerAgent.relationships.GetRel (agent) != "LightAligned") {
-					Agent allVar = null;
+					Agent otherAgent = null;
 					for (int i = 0; i < gc.agentList.Count; i++) {
-						allVar = gc.agentList [i];
-						if (allVar.employer == damagerAgent) {
-							if (allVar.relationships.GetRel (agent) != "Aligned" && allVar.relationships.GetRel (agent) != "LightAligned") {
-								allVar.relationships.SetRelHate (agent, Relationships.hateLimit);
+						otherAgent = gc.agentList [i];
+						if (otherAgent.employer == damagerAgent) {
+							if (otherAgent.relationships.GetRel (agent) != "Aligned" && otherAgent.relationships.GetRel (agent) != "LightAligned") {
+								otherAgent.relationships.SetRelHate (agent, Relationships.hateLimit);
 							} else {
-								if (allVar.relationships.GetRel (agent) == "Aligned" && allVar.relationships.GetRel (damagerAgent) == "LightAligned") {
-									allVar.relationships.SetRelHate (damagerAgent, Relationships.hateLimit);
-									damagerAgent.agentInteractions.LetGo (allVar, damagerAgent);
+								if (otherAgent.relationships.GetRel (agent) == "Aligned" && otherAgent.relationships.GetRel (damagerAgent) == "LightAligned") {
+									otherAgent.relationships.SetRelHate (damagerAgent, Relationships.hateLimit);
+									damagerAgent.agentInteractions.LetGo (otherAgent, damagerAgent);
 								}
 							}
 						}
@@ -611,18 +611,18 @@ public class PlayfieldObject : MonoBehaviour
 				// add 5.
 				agent.relationships.AddRelHate (damagerAgent, Mathf.Clamp (finalDamage, 5, 200));
 				if (pushChange) {
-					Agent allVar;
+					Agent otherAgent;
 					for (int i = 0; i < gc.agentList.Count; i++) {
-						allVar = gc.agentList [i];
-						if (allVar.brain.active || allVar.isPlayer > 0) {
-							if (agent != allVar && allVar.dead == false && allVar.ghost == false && agent.prisoner == allVar.prisoner) {
+						otherAgent = gc.agentList [i];
+						if (otherAgent.brain.active || otherAgent.isPlayer > 0) {
+							if (agent != otherAgent && otherAgent.dead == false && otherAgent.ghost == false && agent.prisoner == otherAgent.prisoner) {
 								// Only active or player agents within 13.44 units who share the
 								// victim's prisoner state and are aligned with it re-check
 								// alignment.
-								if (Vector2.Distance (agent.tr.position, allVar.tr.position) < 13.44f) {
-									string tempRel = agent.relationships.GetRel (allVar);
+								if (Vector2.Distance (agent.tr.position, otherAgent.tr.position) < 13.44f) {
+									string tempRel = agent.relationships.GetRel (otherAgent);
 									if (tempRel == "Aligned" || tempRel == "LightAligned") {
-										allVar.relationships.AlignmentCheck (agent);
+										otherAgent.relationships.AlignmentCheck (agent);
 									}	
 								}
 							}
