@@ -159,26 +159,26 @@ public class WeaponSelectImage : MonoBehaviour, IComparable<WeaponSelectImage>
 		this.offsetX = Mathf.Lerp(this.tr.localPosition.x, this.GetCorrectXPos(), 0.2f * (Time.deltaTime * 1f / Time.timeScale) * 60f);
 		Vector3 localPosition = new Vector3(this.offsetX, 0.8f, this.agent.tr.position.z);
 		this.tr.localPosition = localPosition;
-		float num = 0f;
+		float fadePerUnit = 0f;
 		// Fewer weapons fade faster with distance: at x = 80, one weapon gives alpha below 0, six
 		// or more give 0.7.
 		if (this.agent.inventory.weaponList.Count == 1)
 		{
-			num = 0.015f;
+			fadePerUnit = 0.015f;
 		}
 		else if (this.agent.inventory.weaponList.Count < 4)
 		{
-			num = 0.007f;
+			fadePerUnit = 0.007f;
 		}
 		else if (this.agent.inventory.weaponList.Count >= 4 && this.agent.inventory.weaponList.Count <= 5)
 		{
-			num = 0.0045f;
+			fadePerUnit = 0.0045f;
 		}
 		else
 		{
-			num = 0.00375f;
+			fadePerUnit = 0.00375f;
 		}
-		this.canvasGroup.alpha = 1f - Mathf.Abs(this.tr.localPosition.x) * num;
+		this.canvasGroup.alpha = 1f - Mathf.Abs(this.tr.localPosition.x) * fadePerUnit;
 		if (this.isActive && this.item != null)
 		{
 			if (this.item.invItemName == "Fist")
