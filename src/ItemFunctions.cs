@@ -753,9 +753,7 @@ public class ItemFunctions
 		}
 
 		// The cast truncates rather than rounds, so fractional gains are lost.
-		int changeAmount = ((int) newHealthChange);
-		
-		return changeAmount;
+		return (int) newHealthChange;
 
 	}
 

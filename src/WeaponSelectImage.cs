@@ -157,8 +157,7 @@ public class WeaponSelectImage : MonoBehaviour, IComparable<WeaponSelectImage>
 		// Dividing by timeScale gives unscaled time, so the glide keeps its speed during slow
 		// time; the zero check above prevents division by zero.
 		this.offsetX = Mathf.Lerp(this.tr.localPosition.x, this.GetCorrectXPos(), 0.2f * (Time.deltaTime * 1f / Time.timeScale) * 60f);
-		Vector3 localPosition = new Vector3(this.offsetX, 0.8f, this.agent.tr.position.z);
-		this.tr.localPosition = localPosition;
+		this.tr.localPosition = new Vector3(this.offsetX, 0.8f, this.agent.tr.position.z);
 		float fadePerUnit = 0f;
 		// Fewer weapons fade faster with distance: at x = 80, one weapon gives alpha below 0, six
 		// or more give 0.7.
