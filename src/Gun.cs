@@ -324,7 +324,7 @@ public class Gun : MonoBehaviour {
 	/// Turns the angle into the Dir value for the animator: 1 to 8 going from SE round to S; an
 	/// unknown direction gives 0.
 	/// </summary>
-	public int GetAimAngleString (float myAngle) {
+	public int GetAimAngleNumber (float myAngle) {
 		
 		string myAngleString = movement.FindAngle8Dir (myAngle);
 		int myNumber = 0;
@@ -390,7 +390,7 @@ public class Gun : MonoBehaviour {
 				myAngle -= 360;
 			}
 			
-			int animNumber = GetAimAngleString (myAngle);
+			int animNumber = GetAimAngleNumber (myAngle);
 			
 			gunAnim.SetInteger ("Dir", animNumber);
 			
@@ -415,7 +415,7 @@ public class Gun : MonoBehaviour {
 					}
 				}
 				
-				int animNumber = GetAimAngleString (tr.eulerAngles.z);
+				int animNumber = GetAimAngleNumber (tr.eulerAngles.z);
 			
 				gunAnim.SetInteger ("Dir", animNumber);
 			}
