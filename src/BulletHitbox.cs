@@ -203,17 +203,17 @@ public class BulletHitbox : MonoBehaviour {
 					// dead bodies lying down, so corpses can be set alight.
 					if (!hitAgent.bulletsCanPass || myBullet.bulletType == "Fire") {
 						if (hitAgent.ghost == false) {
-							bool damage = true;
+							bool doDamage = true;
 							if (myBullet.agent != null) {
 								// Friendly fire is cancelled when either side is aligned with the
 								// other and holds the DontHitAligned trait.
 								if (myBullet.agent.relationships.GetRel (hitAgent) == "Aligned" && myBullet.agent.statusEffects.hasTrait ("DontHitAligned")) {
-									damage = false;
+									doDamage = false;
 								} else if (hitAgent.relationships.GetRel (myBullet.agent) == "Aligned" && hitAgent.statusEffects.hasTrait ("DontHitAligned")) {
-									damage = false;
+									doDamage = false;
 								}
 							}
-							if (hitAgent != myBullet.agent && damage) {
+							if (hitAgent != myBullet.agent && doDamage) {
 								if (myBullet.bulletType == "Rocket") {
 									hitAgent.hitByRocket = new Vector3 (myBullet.tr.eulerAngles.x, myBullet.tr.eulerAngles.y, myBullet.tr.eulerAngles.z);
 								}
