@@ -3432,17 +3432,17 @@ public class InvDatabase : MonoBehaviour
                     healthItems.Add(item);
                 }
             }
-            int test = 0;
+            int bestHeal = 0;
 
             foreach (InvItem item in healthItems)
             {
                 int healthChange = item.itemFunctions.DetermineHealthChange(item, agent);
 
                 // Only items that won't overheal are considered, and the largest heal wins.
-                if (agent.health <= (agent.healthMax - healthChange) && healthChange > test)
+                if (agent.health <= (agent.healthMax - healthChange) && healthChange > bestHeal)
                 {
                     bestItem = item;
-                    test = healthChange;
+                    bestHeal = healthChange;
                 }
             }
 
