@@ -523,7 +523,7 @@ public class Gun : MonoBehaviour {
 					
 				case "Flamethrower":
 					
-					Bullet myBullet1 = spawnBullet ("Fire", myWeapon);
+					Bullet fireBullet = spawnBullet ("Fire", myWeapon);
 					gc.spawnerMain.SpawnDanger(agent, "Minor", "Huge");
 					
 					SetWeaponCooldown (0.05f);
@@ -553,27 +553,27 @@ public class Gun : MonoBehaviour {
 						gc.audioHandler.Play (agent, "FlamethrowerFire");
 					}
 					
-					StartCoroutine (StartedFire (myBullet1));
+					StartCoroutine (StartedFire (fireBullet));
 					
 					gc.playerControl.Vibrate (agent.isPlayer, 0.1f, 0.075f);
 					break;
 					
 				case "GhostBlaster":
 					
-					Bullet myBullet2 = null;
+					Bullet beam = null;
 					
 					// Only one GhostBlaster beam is kept per agent: holding fire resets the beam's
 					// launch timer instead of spawning a new one.
 					for (int i=0; i<gc.bulletList.Count; i++) {
 						if (gc.bulletList[i].bulletType == "GhostBlaster" && gc.bulletList[i].agent == agent) {
 							gc.bulletList[i].timeSinceLaunch = 0;
-							myBullet2 = gc.bulletList[i];
+							beam = gc.bulletList[i];
 							break;
 						}
 					}
 					
-					if (myBullet2 == null) {
-						myBullet2 = spawnBullet ("GhostBlaster", myWeapon);
+					if (beam == null) {
+						beam = spawnBullet ("GhostBlaster", myWeapon);
 					}
 					
 					gc.spawnerMain.SpawnDanger(agent, "Minor", "Huge");
@@ -597,7 +597,7 @@ public class Gun : MonoBehaviour {
 						gc.audioHandler.Play (agent, "GhostGibberFire");
 					}
 					
-					StartCoroutine (StartedFire (myBullet2));
+					StartCoroutine (StartedFire (beam));
 					
 					gc.playerControl.Vibrate (agent.isPlayer, 0.1f, 0.075f);
 					break;
