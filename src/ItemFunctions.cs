@@ -1053,9 +1053,9 @@ public class ItemFunctions
 		}
 		else if (item.invItemName == "Haterator" && otherObject.playfieldObjectType == "Agent")
 		{
-			Agent haterator = (Agent) otherObject;
+			Agent hateratorTarget = (Agent) otherObject;
 			
-			if (haterator.isPlayer == 0 && !haterator.preventsMindControl && !haterator.invisible)
+			if (hateratorTarget.isPlayer == 0 && !hateratorTarget.preventsMindControl && !hateratorTarget.invisible)
 			{
 				if (combineType == "Combine")
 				{
@@ -1063,11 +1063,11 @@ public class ItemFunctions
 
 					item.database.SubtractFromItemCount (item, 1);
 
-					haterator.haterated = true;
+					hateratorTarget.haterated = true;
 
 					gc.audioHandler.Play (otherObject, "Hypnotize");
 
-					gc.spawnerMain.SpawnParticleEffect ("Hack2", otherObject.tr.position, 0, haterator.tr);
+					gc.spawnerMain.SpawnParticleEffect ("Hack2", otherObject.tr.position, 0, hateratorTarget.tr);
 				}
 				
 				return true;
@@ -1448,7 +1448,7 @@ public class ItemFunctions
 				
 				// This index tracks the foreach position, so the equip animation plays for the gun
 				// just refilled.
-				int inumber = 0;
+				int slotIndex = 0;
 				
 				foreach (InvItem invItem in agent.agentInvDatabase.InvItemList)
 				{
@@ -1463,10 +1463,10 @@ public class ItemFunctions
 							invItem.invItemCount = invItem.maxAmmo;
 						}
 
-						agent.agentInvDatabase.StartCoroutine (agent.agentInvDatabase.EquipItemAnim (agent.agentInvDatabase.InvItemList[inumber]));
+						agent.agentInvDatabase.StartCoroutine (agent.agentInvDatabase.EquipItemAnim (agent.agentInvDatabase.InvItemList[slotIndex]));
 					}
 					
-					inumber ++;
+					slotIndex ++;
 				}
 				
 				if (otherItem.invItemName == "AmmoProcessor")
