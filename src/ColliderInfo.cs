@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Serialized pairing of an object, a position and its box collider.
 /// </summary>
-[global::System.Serializable]
+[Serializable]
 public class ColliderInfo
 {
 	public GameObject go;
