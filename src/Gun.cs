@@ -324,7 +324,7 @@ public class Gun : MonoBehaviour {
 	/// Turns the angle into the Dir value for the animator: 1 to 8 going from SE round to S; an
 	/// unknown direction gives 0.
 	/// </summary>
-	public int GetAimAngleString (float myAngle) {
+	public int GetAimAngleNumber (float myAngle) {
 		
 		string myAngleString = movement.FindAngle8Dir (myAngle);
 		int myNumber = 0;
@@ -390,7 +390,7 @@ public class Gun : MonoBehaviour {
 				myAngle -= 360;
 			}
 			
-			int animNumber = GetAimAngleString (myAngle);
+			int animNumber = GetAimAngleNumber (myAngle);
 			
 			gunAnim.SetInteger ("Dir", animNumber);
 			
@@ -415,7 +415,7 @@ public class Gun : MonoBehaviour {
 					}
 				}
 				
-				int animNumber = GetAimAngleString (tr.eulerAngles.z);
+				int animNumber = GetAimAngleNumber (tr.eulerAngles.z);
 			
 				gunAnim.SetInteger ("Dir", animNumber);
 			}
@@ -523,7 +523,7 @@ public class Gun : MonoBehaviour {
 					
 				case "Flamethrower":
 					
-					Bullet myBullet1 = spawnBullet ("Fire", myWeapon);
+					Bullet fireBullet = spawnBullet ("Fire", myWeapon);
 					gc.spawnerMain.SpawnDanger(agent, "Minor", "Huge");
 					
 					SetWeaponCooldown (0.05f);
@@ -553,27 +553,27 @@ public class Gun : MonoBehaviour {
 						gc.audioHandler.Play (agent, "FlamethrowerFire");
 					}
 					
-					StartCoroutine (StartedFire (myBullet1));
+					StartCoroutine (StartedFire (fireBullet));
 					
 					gc.playerControl.Vibrate (agent.isPlayer, 0.1f, 0.075f);
 					break;
 					
 				case "GhostBlaster":
 					
-					Bullet myBullet2 = null;
+					Bullet beam = null;
 					
 					// Only one GhostBlaster beam is kept per agent: holding fire resets the beam's
 					// launch timer instead of spawning a new one.
 					for (int i=0; i<gc.bulletList.Count; i++) {
 						if (gc.bulletList[i].bulletType == "GhostBlaster" && gc.bulletList[i].agent == agent) {
 							gc.bulletList[i].timeSinceLaunch = 0;
-							myBullet2 = gc.bulletList[i];
+							beam = gc.bulletList[i];
 							break;
 						}
 					}
 					
-					if (myBullet2 == null) {
-						myBullet2 = spawnBullet ("GhostBlaster", myWeapon);
+					if (beam == null) {
+						beam = spawnBullet ("GhostBlaster", myWeapon);
 					}
 					
 					gc.spawnerMain.SpawnDanger(agent, "Minor", "Huge");
@@ -597,7 +597,7 @@ public class Gun : MonoBehaviour {
 						gc.audioHandler.Play (agent, "GhostGibberFire");
 					}
 					
-					StartCoroutine (StartedFire (myBullet2));
+					StartCoroutine (StartedFire (beam));
 					
 					gc.playerControl.Vibrate (agent.isPlayer, 0.1f, 0.075f);
 					break;
@@ -1001,8 +1001,7 @@ public class Gun : MonoBehaviour {
 		}
 		
 		if (visibleTime > 0) {
-			// The unary + is a no-op; this just subtracts deltaTime.
-			visibleTime-= + Time.deltaTime;
+			visibleTime -= Time.deltaTime;
 			
 			// AI and out-of-control agents put the gun away when the top goal is not Battle, Flee
 			// or RobotFollow.

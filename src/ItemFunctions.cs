@@ -63,7 +63,7 @@ public class ItemFunctions
 			}
 			else
 			{
-				agent.statusEffects.ChangeHealth ((float) (DetermineHealthChange (item, agent)));
+				agent.statusEffects.ChangeHealth (DetermineHealthChange (item, agent));
 				
 				item.database.SubtractFromItemCount (item, 1);
 				
@@ -80,7 +80,7 @@ public class ItemFunctions
 			}
 			else
 			{
-				agent.statusEffects.ChangeHealth ((float) (DetermineHealthChange (item, agent)));
+				agent.statusEffects.ChangeHealth (DetermineHealthChange (item, agent));
 				
 				item.database.SubtractFromItemCount (item, 1);
 				
@@ -100,7 +100,7 @@ public class ItemFunctions
 			}
 			else
 			{
-				agent.statusEffects.ChangeHealth ((float) (DetermineHealthChange (item, agent)));
+				agent.statusEffects.ChangeHealth (DetermineHealthChange (item, agent));
 				
 				item.database.SubtractFromItemCount (item, 1);
 				
@@ -126,7 +126,7 @@ public class ItemFunctions
 				{
 					float dist = Vector2.Distance (agent.tr.position, thatAgent.tr.position);
 
-					if (dist < 0.64f && dist < closestDist)
+					if (dist < TileInfo.tileSize && dist < closestDist)
 					{
 						closestDist = dist;
 						closestAgent = thatAgent;
@@ -279,7 +279,7 @@ public class ItemFunctions
 			}
 			else
 			{
-				agent.statusEffects.ChangeHealth ((float) (DetermineHealthChange (item, agent)));
+				agent.statusEffects.ChangeHealth (DetermineHealthChange (item, agent));
 				
 				item.database.SubtractFromItemCount (item, 1);
 				
@@ -324,7 +324,7 @@ public class ItemFunctions
 
 					if (otherAgent.opponent == agent)
 					{
-						friend.relationships.SetRelHate (otherAgent, 5);
+						friend.relationships.SetRelHate (otherAgent, Relationships.hateLimit);
 					}
 				}
 			}
@@ -360,7 +360,7 @@ public class ItemFunctions
 			}
 			else
 			{
-				agent.statusEffects.ChangeHealth ((float) DetermineHealthChange (item, agent));
+				agent.statusEffects.ChangeHealth (DetermineHealthChange (item, agent));
 				
 				item.database.SubtractFromItemCount (item, 1);
 				
@@ -699,7 +699,7 @@ public class ItemFunctions
 			}
 			else
 			{
-				agent.statusEffects.ChangeHealth ((float) (DetermineHealthChange (item, agent)));
+				agent.statusEffects.ChangeHealth (DetermineHealthChange (item, agent));
 				
 				item.database.SubtractFromItemCount (item, 1);
 				
@@ -753,9 +753,7 @@ public class ItemFunctions
 		}
 
 		// The cast truncates rather than rounds, so fractional gains are lost.
-		int changeAmount = ((int) newHealthChange);
-		
-		return changeAmount;
+		return (int) newHealthChange;
 
 	}
 
@@ -1055,9 +1053,9 @@ public class ItemFunctions
 		}
 		else if (item.invItemName == "Haterator" && otherObject.playfieldObjectType == "Agent")
 		{
-			Agent haterator = (Agent) otherObject;
+			Agent hateratorTarget = (Agent) otherObject;
 			
-			if (haterator.isPlayer == 0 && !haterator.preventsMindControl && !haterator.invisible)
+			if (hateratorTarget.isPlayer == 0 && !hateratorTarget.preventsMindControl && !hateratorTarget.invisible)
 			{
 				if (combineType == "Combine")
 				{
@@ -1065,11 +1063,11 @@ public class ItemFunctions
 
 					item.database.SubtractFromItemCount (item, 1);
 
-					haterator.haterated = true;
+					hateratorTarget.haterated = true;
 
 					gc.audioHandler.Play (otherObject, "Hypnotize");
 
-					gc.spawnerMain.SpawnParticleEffect ("Hack2", otherObject.tr.position, 0, haterator.tr);
+					gc.spawnerMain.SpawnParticleEffect ("Hack2", otherObject.tr.position, 0, hateratorTarget.tr);
 				}
 				
 				return true;
@@ -1450,7 +1448,7 @@ public class ItemFunctions
 				
 				// This index tracks the foreach position, so the equip animation plays for the gun
 				// just refilled.
-				int inumber = 0;
+				int slotIndex = 0;
 				
 				foreach (InvItem invItem in agent.agentInvDatabase.InvItemList)
 				{
@@ -1465,10 +1463,10 @@ public class ItemFunctions
 							invItem.invItemCount = invItem.maxAmmo;
 						}
 
-						agent.agentInvDatabase.StartCoroutine (agent.agentInvDatabase.EquipItemAnim (agent.agentInvDatabase.InvItemList[inumber]));
+						agent.agentInvDatabase.StartCoroutine (agent.agentInvDatabase.EquipItemAnim (agent.agentInvDatabase.InvItemList[slotIndex]));
 					}
 					
-					inumber ++;
+					slotIndex ++;
 				}
 				
 				if (otherItem.invItemName == "AmmoProcessor")
