@@ -184,7 +184,7 @@ public class WallDestroyDetector : MonoBehaviour
 						}
 						else
 						{
-							this.gc.OwnCheck(this.agent, gameObject, "AgentBody", 1);
+							this.gc.OwnCheck(this.agent, wall, "AgentBody", 1);
 							this.gc.ScreenShake(0.25f, 160f, Vector2.zero, this.agent);
 							if (this.agent.knockedByObject != null && this.agent.knockedByObject.playfieldObjectType == "Agent" && this.agent.lastHitByAgent != null && this.agent.lastHitByAgent.isPlayer > 0)
 							{

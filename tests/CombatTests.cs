@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -386,6 +387,30 @@ public class CombatTests
 
 		Assert.False(IsWall(gc, 10, 8));
 		Assert.Empty(Host.Errors);
+	}
+
+	// A body knocked through an owned wood wall breaks it, and the owners' people who see it turn hostile.
+	[Fact]
+	public void ABodyKnockedThroughAnOwnedWallAngersTheWallsOwners()
+	{
+		GameController gc = StartGame();
+		TileInfo tiles = gc.tileInfo;
+		tiles.tileArray[10, 8].wallMaterial = "Wood";
+		Agent body = gc.spawnerMain.SpawnAgent(tiles.TilePosition(11, 6), null, "Hobo");
+		Agent owner = gc.spawnerMain.SpawnAgent(tiles.TilePosition(9, 9), null, "Worker"); // indoors, so one of the house owners' people
+		Collider2D wall = tiles.wallObjects[10, 8].GetComponent<Collider2D>();
+		// Within a frame, as the raycast meets the wall, at a speed above Wood's 17.
+		IEnumerator KnockThrough()
+		{
+			yield return null;
+			body.rb.velocity = new Vector2(0f, 20f);
+			body.GetComponentInChildren<WallDestroyDetector>().collided(wall, true);
+		}
+		gc.StartCoroutine(KnockThrough());
+		Host.Step(2);
+
+		Assert.False(IsWall(gc, 10, 8));
+		Assert.Equal("Hateful", owner.relationships.GetRel(body));
 	}
 
 	[Fact]
